@@ -1,0 +1,66 @@
+using Rfms.Model;
+using Rfms.Model.Common;
+using Rfms.Model.Commands;
+using Rfms.Model.Composite;
+using Rfms.Model.Query;
+
+using Rfms.Lib;
+using Rfms.Lib.Conversion;
+
+using Rfms.JsonModel;
+using Rfms.JsonModel.Conversion;
+
+using Rfms.Core.Api;
+using Rfms.Core.Messaging.Api;
+using Rfms.Core.Messaging.MessageHandler;
+using Rfms.Core.Messaging.MessageHandler.Conversion;
+
+using Rfms.Repository;
+using Rfms.Repository.Cryptography;
+using Rfms.Repository.Payroll;
+
+using Newtonsoft.Json.Linq;
+
+using NLog;
+
+namespace MeasureOrderEntryService.Model
+{
+    public partial class ModelMessageHandler : IMessageHandler
+    {
+        #region Command Handlers
+        #region SchedulePro
+
+        [MessageHandlerMethod]
+        private AbstractMessageHandlerResponse SchedulePro_XTRACK2DeleteRecord(JObject jObject)
+        {
+            AbstractMessageHandlerResponse response = null;
+
+            byte xTRACK2RecordID = GetParameter<byte>(ParameterNames.xTRACK2_ID, jObject, 0);
+            bool ignoreUsage = GetParameter<bool>(ParameterNames.IgnoreUsage, jObject, false);
+
+            XTRACK2 model = XTRACK2.Get(xTRACK2RecordID);
+            if (model != null)
+            {
+                OperationResponseList result = model.Delete(ignoreUsage);
+                if (!result.IsError)
+                {
+                    response = new AbstractMessageHandlerResponse(nameof(SchedulePro_XTRACK2DeleteRecord), new OperationResponseListJsonModel(false, "deleted xTRACK2 setup record"));
+                }
+                else
+                {
+                    response = new AbstractMessageHandlerResponse(nameof(SchedulePro_XTRACK2DeleteRecord), new OperationResponseListJsonModel(result));
+                }
+            }
+            else
+            {
+                response = new AbstractMessageHandlerResponse(nameof(SchedulePro_XTRACK2DeleteRecord), new OperationResponseListJsonModel(true, "xTRACK2 record was not found"));
+            }
+
+            return response;
+        }
+
+        #endregion
+        #endregion
+
+    }
+}

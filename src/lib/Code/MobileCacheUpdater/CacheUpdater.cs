@@ -1,0 +1,319 @@
+using Azure.Messaging.ServiceBus;
+using Newtonsoft.Json;
+using NLog;
+using Quartz;
+using Zenlavo.JsonModel.Legacy;
+using Zenlavo.JsonModel.Legacy.Measure;
+using Zenlavo.Model.Flags;
+using Zenlavo.Utility;
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace MobileCacheUpdater
+{
+    public class CacheUpdater : IJob
+    {
+        private ServiceBusClient _cacheUpdateClient;
+        private ServiceBusSender _cacheUpdateSend;
+        private string _storeId;
+
+        private static readonly Logger LOG = LogManager.GetCurrentClassLogger(typeof(CacheUpdater));
+
+        private static int SUBGROUP_SIZE = 3;
+
+        public CacheUpdater()
+        {
+            Zenlavo.Database.DbLogon.Initialize(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), Environment.UserName, Zenlavo.Model.Flags.UnitTestDatabase.ProductionModel);
+
+            string user = Zenlavo.Database.DbLogon.SystemConfiguration.MobileSettings.User;
+
+            if (string.IsNullOrWhiteSpace(user))
+                user = Environment.UserName;
+
+            Zenlavo.Database.DbLogon.Username = user;
+
+            _cacheUpdateClient = null;
+            _cacheUpdateSend = null;
+            _storeId = Zenlavo.Database.DbLogon.SystemConfiguration.MobileSettings.StoreCacheQueue;
+        }
+
+        public async Task<bool> Execute(bool forceFullSync = false)
+        {
+            bool ret = true;
+            try
+            {
+                ServiceBusClientOptions clientOptions = new ServiceBusClientOptions { TransportType = ServiceBusTransportType.AmqpWebSockets };
+
+                _cacheUpdateClient = new ServiceBusClient(Zenlavo.Database.DbLogon.SystemConfiguration.MobileSettings.StoreCacheAccess, clientOptions);
+                _cacheUpdateSend = _cacheUpdateClient.CreateSender(_storeId);
+
+                List<ProductWithColors> products;
+                List<ProductWithColors> currentSubsetProducts;
+                int i;
+
+                using (SqlCommand cmd = Zenlavo.Database.DbLogon.SqlCommand)
+                {
+                    if (forceFullSync)
+                    {
+                        try
+                        {
+                            products = ProductWithColors.GetMeasureProducts(MeasureStatusFlag.FullCacheSync);
+
+                            LOG.Info("CacheRefresh update record count {count}", products.Count);
+
+                            if (products.Count > 0)
+                            {
+                                for (i = 0; i < products.Count; i += SUBGROUP_SIZE)
+                                {
+                                    currentSubsetProducts = Utilities.GetSubset<ProductWithColors>(products, i, SUBGROUP_SIZE);
+
+                                    SendDataPacket("CACHE-CacheRefresh", JsonConvert.SerializeObject(currentSubsetProducts));
+
+                                    UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync);
+                                }
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            LOG.Error(ex);
+                            ret = false;
+                        }
+                    }
+
+                    try
+                    {
+                        products = ProductWithColors.GetMeasureProducts(MeasureStatusFlag.Add);
+
+                        LOG.Info("CacheUpdate insert record count {count}", products.Count);
+
+                        if (products.Count > 0)
+                        {
+                            for (i = 0; i < products.Count; i += SUBGROUP_SIZE)
+                            {
+                                currentSubsetProducts = Utilities.GetSubset<ProductWithColors>(products, i, SUBGROUP_SIZE);
+
+                                SendDataPacket("CACHE-CacheAdd", JsonConvert.SerializeObject(currentSubsetProducts));
+
+                                UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync);
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LOG.Error(ex);
+                        ret = false;
+                    }
+
+                    try
+                    {
+                        products = ProductWithColors.GetMeasureProducts(MeasureStatusFlag.Update);
+
+                        LOG.Info("CacheUpdate update record count {count}", products.Count);
+
+                        if (products.Count > 0)
+                        {
+                            for (i = 0; i < products.Count; i += SUBGROUP_SIZE)
+                            {
+                                currentSubsetProducts = Utilities.GetSubset<ProductWithColors>(products, i, SUBGROUP_SIZE);
+
+                                SendDataPacket("CACHE-CacheUpdate", JsonConvert.SerializeObject(currentSubsetProducts));
+
+                                UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync);
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LOG.Error(ex);
+                        ret = false;
+                    }
+
+                    try
+                    {
+                        products = ProductWithColors.GetMeasureProducts(MeasureStatusFlag.Delete);
+
+                        LOG.Info("CacheUpdate delete record count {count}", products.Count);
+
+                        if (products.Count > 0)
+                        {
+                            List<int> deleteProductIds = new List<int>();
+
+                            foreach (ProductWithColors product in products)
+                            {
+                                deleteProductIds.Add(product.SeqNum);
+                            }
+
+                            SendDataPacket("CACHE-CacheDelete", JsonConvert.SerializeObject(deleteProductIds));
+
+                            List<int> currentDeleteProductSubset;
+
+                            for (i = 0; i < deleteProductIds.Count; i += SUBGROUP_SIZE)
+                            {
+                                currentDeleteProductSubset = Utilities.GetSubset<int>(deleteProductIds, i, SUBGROUP_SIZE);
+
+                                UpdateProductStatus(currentDeleteProductSubset, MeasureProductFlag.NoAction);
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LOG.Error(ex);
+                        ret = false;
+                    }
+
+                    // send the default parameters
+                    SendDataPacket("CONFIG-Parameters", JsonConvert.SerializeObject(LegacyUserParameters.Get("")));
+
+                    // send parameter data for all users
+                    try
+                    {
+                        List<LegacyUserParameters> parameters = LegacyUserParameters.GetParametersForAllUsers();
+
+                        for (i = 0; i < parameters.Count; i += SUBGROUP_SIZE)
+                        {
+                            List<LegacyUserParameters> currentParameters = Utilities.GetSubset<LegacyUserParameters>(parameters, i, SUBGROUP_SIZE);
+
+                            SendDataPacket("CONFIG-ParametersList", JsonConvert.SerializeObject(currentParameters));
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LOG.Error(ex);
+                        ret = false;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LOG.Error(ex);
+                ret = false;
+            }
+            finally
+            {
+                try
+                {
+                    if (_cacheUpdateSend != null)
+                        await _cacheUpdateSend.DisposeAsync(); ;
+                }
+                catch (Exception) { }
+
+                try
+                {
+                    if (_cacheUpdateClient != null)
+                        await _cacheUpdateClient.DisposeAsync();
+                }
+                catch (Exception) { }
+                _cacheUpdateSend = null;
+                _cacheUpdateClient = null;
+
+                LOG.Info("CacheUpdate complete");
+            }
+
+            return ret;
+        }
+
+        public async void Execute(IJobExecutionContext context)
+        {
+            await Execute();
+        }
+
+        private async void SendDataPacket(string method, string data)
+        {
+            try
+            {
+                if (_cacheUpdateSend != null && method != null 
+                    && data != null && method.Length > 0 )
+                {
+                    int bodySize = Encoding.ASCII.GetByteCount(data);
+                    if (bodySize < (256 * 1024))
+                    {
+                        ServiceBusMessage message = new ServiceBusMessage(data);
+
+                        message.ApplicationProperties.Add("ReplyToMessageId", method);
+                        message.ApplicationProperties.Add("StoreId", Zenlavo.Database.DbLogon.SystemConfiguration.MobileSettings.StoreQueue);
+                        message.ApplicationProperties.Add("Subject", method);
+                        message.ApplicationProperties.Add("ApiTime", "");
+                        message.ApplicationProperties.Add("IsError", false);
+
+                        await _cacheUpdateSend.SendMessageAsync(message);
+                        LOG.Info("Data packet sent for {method}", method);
+                    }
+                    else
+                    {
+                        LOG.Error("{Method} exceeded body size {Size}", method, bodySize);
+                    }
+                }
+                else
+                    LOG.Error("No Send queu, Missing method and or data");
+
+            }
+            catch (Exception ex)
+            {
+                LOG.Error(ex);
+            }
+        }
+
+        private void UpdateProductStatus(List<ProductWithColors> products, MeasureStatusFlag newStatus)
+        {
+            try
+            {
+                if(products != null && products.Count > 0)
+                {
+                    List<int> productIds = new List<int>();
+
+                    foreach( ProductWithColors product in products )
+                    {
+                        productIds.Add(product.SeqNum);
+                    }
+
+                    using( SqlCommand cmd = Zenlavo.Database.DbLogon.SqlCommand )
+                    {
+                        cmd.CommandText = "UPDATE [dbo].[PriceList] SET [MeasureProduct]=@Flag WHERE ";
+                        SqlHelper.AddSqlInClause<int>(cmd, "@S", "[SeqNum]", productIds, false, false);
+                        cmd.Parameters.AddWithValue("@Flag", newStatus);
+
+                        SqlHelper.ExecuteUpdate(cmd);
+                    }
+                }
+            }
+            catch( Exception ex )
+            {
+                LOG.Error(ex);
+            }
+        }
+
+        private void UpdateProductStatus(List<int> products, MeasureProductFlag newStatus)
+        {
+            try
+            {
+                if (products != null && products.Count > 0)
+                {
+                    List<int> productIds = new List<int>();
+
+                    foreach (int productId in products)
+                    {
+                        productIds.Add(productId);
+                    }
+
+                    using (SqlCommand cmd = Zenlavo.Database.DbLogon.SqlCommand)
+                    {
+                        cmd.CommandText = "UPDATE [dbo].[PriceList] SET [MeasureProduct]=@Flag WHERE ";
+                        SqlHelper.AddSqlInClause<int>(cmd, "@S", "[SeqNum]", productIds, false, false);
+                        cmd.Parameters.AddWithValue("@Flag", (byte)newStatus);
+
+                        SqlHelper.ExecuteUpdate(cmd);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LOG.Error(ex);
+            }
+        }
+    }
+}
