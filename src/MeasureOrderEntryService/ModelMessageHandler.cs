@@ -24,7 +24,6 @@ using Rfms.Model.GridDataSources;
 using Rfms.Model.Query;
 using Rfms.Model.Types;
 using Rfms.Utility;
-using SystemInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

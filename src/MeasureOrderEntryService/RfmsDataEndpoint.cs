@@ -144,7 +144,7 @@ namespace MeasureOrderEntryService
                     if (_scheduler == null)
                     {
                         ISchedulerFactory sf = new StdSchedulerFactory();
-                        _scheduler = sf.GetScheduler();
+                        _scheduler = sf.GetScheduler().Result;
                     }
                     _scheduler.Clear();
 

@@ -1,11 +1,11 @@
-using Zenlavo.Service;
+using Rfms.Service;
 using System.ComponentModel;
 using System.ServiceProcess;
 
 namespace MeasureOrderEntryService
 {
     [RunInstaller(true)]
-    public class Installer : BaseZenlavoInstaller
+    public class Installer : BaseRfmsInstaller
     {
         public Installer()
         {

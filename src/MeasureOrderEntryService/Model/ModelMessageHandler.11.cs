@@ -1,8 +1,8 @@
 namespace MeasureOrderEntryService.Model
 {
-    public partial class ModelMessageHandler : Rfms.Core.Queue.IMessageHandler
+    public partial class ModelMessageHandler : IMessageHandler
     {
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_OrdersReadyToSchedule(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -33,7 +33,7 @@ namespace MeasureOrderEntryService.Model
             return response;
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_MaterialProductCodeListRecords(Newtonsoft.Json.Linq.JObject jObject)
         {
             var lstJsonModel = new System.Collections.Generic.List<Rfms.JsonModel.Common.XMATPCJsonModel>();
@@ -45,7 +45,7 @@ namespace MeasureOrderEntryService.Model
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_MaterialProductCodeListRecords", false, lstJsonModel);
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_MaterialProductCodeSaveRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -77,7 +77,7 @@ namespace MeasureOrderEntryService.Model
             return response;
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_MaterialTypeGetRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             var materialType = Rfms.Model.Composite.ScheduleProMaterialType.Get(GetParameter<int>(Rfms.Model.Query.ParameterNames.TableID, jObject, 0));
@@ -87,7 +87,7 @@ namespace MeasureOrderEntryService.Model
             }
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_MaterialTypeGetRecord", new Rfms.JsonModel.OperationResponseListJsonModel(true, "Material Type set up record was not found"));
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_MaterialTypeListRecords(Newtonsoft.Json.Linq.JObject jObject)
         {
             var lstJsonModel = new System.Collections.Generic.List<Rfms.JsonModel.Composite.ScheduleProMaterialTypeJsonModel>();
@@ -99,7 +99,7 @@ namespace MeasureOrderEntryService.Model
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_MaterialTypeListRecords", false, lstJsonModel);
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_MaterialTypeSaveRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -131,7 +131,7 @@ namespace MeasureOrderEntryService.Model
             return response;
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_MaterialTypeDeleteRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -158,7 +158,7 @@ namespace MeasureOrderEntryService.Model
             return response;
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XStatusSaveRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -190,7 +190,7 @@ namespace MeasureOrderEntryService.Model
             return response;
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XStatusGetRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             var detail = Rfms.Model.Common.XSTATUS.Get(GetParameter<byte>(Rfms.Model.Query.ParameterNames.TableID, jObject, 0));
@@ -201,7 +201,7 @@ namespace MeasureOrderEntryService.Model
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_XStatusGetRecord", new Rfms.JsonModel.OperationResponseListJsonModel(true, "no xStatus record provided (null or 0)"));
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XStatusListRecords(Newtonsoft.Json.Linq.JObject jObject)
         {
             var lstJsonModel = new System.Collections.Generic.List<Rfms.JsonModel.Common.XSTATUSJsonModel>();
@@ -213,7 +213,7 @@ namespace MeasureOrderEntryService.Model
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_XStatusListRecords", false, lstJsonModel);
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XStatusDeleteRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -239,7 +239,7 @@ namespace MeasureOrderEntryService.Model
             }
             return response;
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XSKILLSSaveRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -270,7 +270,7 @@ namespace MeasureOrderEntryService.Model
             }
             return response;
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XSKILLSDeleteRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -297,7 +297,7 @@ namespace MeasureOrderEntryService.Model
             return response;
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XSKILLSGetRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             var model = Rfms.Model.Common.XSKILLS.Get(GetParameter<byte>(Rfms.Model.Query.ParameterNames.TableID, jObject, 0));
@@ -308,7 +308,7 @@ namespace MeasureOrderEntryService.Model
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_XSKILLSGetRecord", new Rfms.JsonModel.OperationResponseListJsonModel(true, "XSKILLS set up record was not found"));
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XSKILLSListRecords(Newtonsoft.Json.Linq.JObject jObject)
         {
             var lstJsonModel = new System.Collections.Generic.List<Rfms.JsonModel.Common.XSKILLSJsonModel>();
@@ -319,7 +319,7 @@ namespace MeasureOrderEntryService.Model
 
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_XSKILLSListRecords", false, lstJsonModel);
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTIMESaveRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -357,7 +357,7 @@ namespace MeasureOrderEntryService.Model
             }
             return response;
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTIMEGetRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             var model = Rfms.Model.Common.XTIME.Get(GetParameter<byte>(Rfms.Model.Query.ParameterNames.TableID, jObject, 0));
@@ -367,7 +367,7 @@ namespace MeasureOrderEntryService.Model
             }
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_XTIMEGetRecord", new Rfms.JsonModel.OperationResponseListJsonModel(true, "no xTime record provided (null or 0)"));
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTIMEListRecords(Newtonsoft.Json.Linq.JObject jObject)
         {
             var lstJsonModel = new System.Collections.Generic.List<Rfms.JsonModel.Common.XTIMEJsonModel>();
@@ -379,7 +379,7 @@ namespace MeasureOrderEntryService.Model
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_XTIMEListRecords", false, lstJsonModel);
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTRACK1GetRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             var model = Rfms.Model.Common.XTRACK1.Get(GetParameter<byte>(Rfms.Model.Query.ParameterNames.TableID, jObject, 0));
@@ -389,7 +389,7 @@ namespace MeasureOrderEntryService.Model
             }
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_XTRACK1GetRecord", new Rfms.JsonModel.OperationResponseListJsonModel(true, "no xTRACK1 record provided (null or 0)"));
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTRACK1SaveRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -421,7 +421,7 @@ namespace MeasureOrderEntryService.Model
             return response;
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTRACK1ListRecords(Newtonsoft.Json.Linq.JObject jObject)
         {
             var lstJsonModel = new System.Collections.Generic.List<Rfms.JsonModel.Common.XTRACK1JsonModel>();
@@ -432,7 +432,7 @@ namespace MeasureOrderEntryService.Model
 
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_XTRACK1ListRecords", false, lstJsonModel);
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTRACK1DeleteRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -458,7 +458,7 @@ namespace MeasureOrderEntryService.Model
             return response;
         }
 
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTRACK2GetRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             var model = Rfms.Model.Common.XTRACK2.Get(GetParameter<byte>(Rfms.Model.Query.ParameterNames.TableID, jObject, 0));
@@ -468,7 +468,7 @@ namespace MeasureOrderEntryService.Model
             }
             return new Rfms.Core.Api.AbstractMessageHandlerResponse("SchedulePro_XTRACK2GetRecord", new Rfms.JsonModel.OperationResponseListJsonModel(true, "no xTRACK2 record provided (null or 0)"));
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTRACK2SaveRecord(Newtonsoft.Json.Linq.JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -499,7 +499,7 @@ namespace MeasureOrderEntryService.Model
             }
             return response;
         }
-        [Rfms.Core.Queue.MessageHandlerMethod]
+        [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_XTRACK2ListRecords(Newtonsoft.Json.Linq.JObject jObject)
         {
             var lstJsonModel = new System.Collections.Generic.List<Rfms.JsonModel.Common.XTRACK2JsonModel>();

@@ -1,37 +1,37 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NLog;
-using Zenlavo.BusinessLogic;
-using Zenlavo.BusinessLogic.Accounting;
-using Zenlavo.BusinessLogic.Accounting.Checking;
-using Zenlavo.BusinessLogic.Accounting.Deposits;
-using Zenlavo.BusinessLogic.Accounting.Payables;
-using Zenlavo.BusinessLogic.Accounting.PayrollPostSave;
-using Zenlavo.BusinessLogic.Accounting.PayrollPostSave.Transactions;
-using Zenlavo.BusinessLogic.Accounting.PayrollPostSave.Transactions.EndOfYear;
-using Zenlavo.BusinessLogic.Accounting.PayrollPostSave.Transactions.Normal;
-using Zenlavo.BusinessLogic.Accounting.PayrollPostSave.Transactions.Reversal;
-using Zenlavo.BusinessLogic.Accounting.Ledger;
-using Zenlavo.Core.Api;
-using Zenlavo.Database;
-using Zenlavo.JsonModel;
-using Zenlavo.JsonModel.Common;
-using Zenlavo.JsonModel.Composite;
-using Zenlavo.JsonModel.GridDataSources;
-using Zenlavo.Locking;
-using Zenlavo.Model;
-using Zenlavo.Model.Common;
-using Zenlavo.Model.Composite;
-using Zenlavo.Model.Find;
-using Zenlavo.Model.GridDataSources;
-using Zenlavo.Model.Query;
-using Zenlavo.Model.Types;
-using Zenlavo.Model.Validation;
+using Rfms.BusinessLogic;
+using Rfms.BusinessLogic.Accounting;
+using Rfms.BusinessLogic.Accounting.Checking;
+using Rfms.BusinessLogic.Accounting.Deposits;
+using Rfms.BusinessLogic.Accounting.Payables;
+using Rfms.BusinessLogic.Accounting.PayrollPostSave;
+using Rfms.BusinessLogic.Accounting.PayrollPostSave.Transactions;
+using Rfms.BusinessLogic.Accounting.PayrollPostSave.Transactions.EndOfYear;
+using Rfms.BusinessLogic.Accounting.PayrollPostSave.Transactions.Normal;
+using Rfms.BusinessLogic.Accounting.PayrollPostSave.Transactions.Reversal;
+using Rfms.BusinessLogic.Accounting.Ledger;
+using Rfms.Core.Api;
+using Rfms.Database;
+using Rfms.JsonModel;
+using Rfms.JsonModel.Common;
+using Rfms.JsonModel.Composite;
+using Rfms.JsonModel.GridDataSources;
+using Rfms.Locking;
+using Rfms.Model;
+using Rfms.Model.Common;
+using Rfms.Model.Composite;
+using Rfms.Model.Find;
+using Rfms.Model.GridDataSources;
+using Rfms.Model.Query;
+using Rfms.Model.Types;
+using Rfms.Model.Validation;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using ChartOfAccounts = Zenlavo.Core.Api.ChartOfAccounts;
-using Date = Zenlavo.Model.Types.Date;
+using ChartOfAccounts = Rfms.Core.Api.ChartOfAccounts;
+using Date = Rfms.Model.Types.Date;
 
 namespace MeasureOrderEntryService.Model
 {
@@ -68,7 +68,7 @@ namespace MeasureOrderEntryService.Model
 
                 if (lockOwnership.OwnLock)
                 {
-                    Tuple<VoidedPayable, OperationResponseList> operationResults = Zenlavo.BusinessLogic.Accounting.VoidPayable.Void(payable, false, showPosting, null);
+                    Tuple<VoidedPayable, OperationResponseList> operationResults = Rfms.BusinessLogic.Accounting.VoidPayable.Void(payable, false, showPosting, null);
 
                     OperationResponseList results = operationResults.Item2;
                     if (!results.IsError)

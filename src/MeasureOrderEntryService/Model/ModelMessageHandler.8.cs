@@ -1,21 +1,21 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Zenlavo.Core.Api;
-using Zenlavo.JsonModel;
-using Zenlavo.JsonModel.BusinessLogic.Products;
-using Zenlavo.JsonModel.Common;
-using Zenlavo.JsonModel.Composite;
-using Zenlavo.JsonModel.Find;
-using Zenlavo.JsonModel.GridDataSources;
-using Zenlavo.Model.Query;
-using Zenlavo.Model.Flags;
-using Zenlavo.BusinessLogic.Products;
-using Zenlavo.Model.Common;
-using Zenlavo.Model.Composite;
-using PriceTag = Zenlavo.Model.Common.PriceTag;
-using Zenlavo.Model.GridDataSources;
-using Zenlavo.Model.Find.Product;
+using Rfms.Core.Api;
+using Rfms.JsonModel;
+using Rfms.JsonModel.BusinessLogic.Products;
+using Rfms.JsonModel.Common;
+using Rfms.JsonModel.Composite;
+using Rfms.JsonModel.Find;
+using Rfms.JsonModel.GridDataSources;
+using Rfms.Model.Query;
+using Rfms.Model.Flags;
+using Rfms.BusinessLogic.Products;
+using Rfms.Model.Common;
+using Rfms.Model.Composite;
+using PriceTag = Rfms.Model.Common.PriceTag;
+using Rfms.Model.GridDataSources;
+using Rfms.Model.Find.Product;
 
 namespace MeasureOrderEntryService.Model
 {
@@ -31,10 +31,10 @@ namespace MeasureOrderEntryService.Model
 
             if (uomThicknessJsonModel != null)
             {
-                Zenlavo.Model.Common.UOMThickness uomThickness = uomThicknessJsonModel.GenerateModel();
+                Rfms.Model.Common.UOMThickness uomThickness = uomThicknessJsonModel.GenerateModel();
                 if (uomThickness != null)
                 {
-                    Zenlavo.Model.OperationResponseList savedResponse = uomThickness.Save();
+                    Rfms.Model.OperationResponseList savedResponse = uomThickness.Save();
 
                     if (!savedResponse.IsError)
                     {
@@ -42,17 +42,17 @@ namespace MeasureOrderEntryService.Model
                     }
                     else
                     {
-                        response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessSaveRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(savedResponse));
+                        response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessSaveRecord), new Rfms.JsonModel.OperationResponseListJsonModel(savedResponse));
                     }
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessSaveRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "could not read uomThickness table"));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessSaveRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "could not read uomThickness table"));
                 }
             }
             else
             {
-                response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessSaveRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "no uomThickness record provided (null)"));
+                response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessSaveRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "no uomThickness record provided (null)"));
             }
             return response;
         }
@@ -65,22 +65,22 @@ namespace MeasureOrderEntryService.Model
             int uthkSeqnum = GetParameter(ParameterNames.seqnum, jObject, 0);
             bool repairHistoricalIfNecessary = GetParameter(ParameterNames.repairHistoricalIfNecessary, jObject, false);
 
-            Zenlavo.Model.Common.UOMThickness uomThickness = Zenlavo.Model.Common.UOMThickness.Get(uthkSeqnum);
+            Rfms.Model.Common.UOMThickness uomThickness = Rfms.Model.Common.UOMThickness.Get(uthkSeqnum);
             if (uomThickness != null)
             {
-                Zenlavo.Model.OperationResponseList deleteResponse = uomThickness.Delete(repairHistoricalIfNecessary);
+                Rfms.Model.OperationResponseList deleteResponse = uomThickness.Delete(repairHistoricalIfNecessary);
                 if (!deleteResponse.IsError)
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessDeleteRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(false, "deleted uomThickness setup record"));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessDeleteRecord), new Rfms.JsonModel.OperationResponseListJsonModel(false, "deleted uomThickness setup record"));
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessDeleteRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(deleteResponse));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessDeleteRecord), new Rfms.JsonModel.OperationResponseListJsonModel(deleteResponse));
                 }
             }
             else
             {
-                response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessDeleteRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "uomThickness record was not found"));
+                response = new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessDeleteRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "uomThickness record was not found"));
             }
             return response;
         }
@@ -89,14 +89,14 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Product_UOMThicknessGetRecord(JObject jObject)
         {
             int uthkSeqnum = GetParameter(ParameterNames.seqnum, jObject, 0);
-            Zenlavo.Model.Common.UOMThickness uomThickness = Zenlavo.Model.Common.UOMThickness.Get(uthkSeqnum);
+            Rfms.Model.Common.UOMThickness uomThickness = Rfms.Model.Common.UOMThickness.Get(uthkSeqnum);
             if (uomThickness != null)
             {
                 return new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessGetRecord), false, new UOMThicknessJsonModel(uomThickness));
             }
             else
             {
-                return new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessGetRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "uomThickness set up record was not found"));
+                return new AbstractMessageHandlerResponse(nameof(Product_UOMThicknessGetRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "uomThickness set up record was not found"));
             }
         }
 
@@ -105,7 +105,7 @@ namespace MeasureOrderEntryService.Model
         {
             List<UOMThicknessJsonModel> response = new List<UOMThicknessJsonModel>();
 
-            foreach (Zenlavo.Model.Common.UOMThickness uomThickness in Zenlavo.Model.Common.UOMThickness.List())
+            foreach (Rfms.Model.Common.UOMThickness uomThickness in Rfms.Model.Common.UOMThickness.List())
             {
                 response.Add(new UOMThicknessJsonModel(uomThickness));
             }
@@ -125,10 +125,10 @@ namespace MeasureOrderEntryService.Model
 
             if (unitOfMeasureJsonModel != null)
             {
-                Zenlavo.Model.Common.UnitOfMeasure unitOfMeasure = unitOfMeasureJsonModel.GenerateModel();
+                Rfms.Model.Common.UnitOfMeasure unitOfMeasure = unitOfMeasureJsonModel.GenerateModel();
                 if (unitOfMeasure != null)
                 {
-                    Zenlavo.Model.OperationResponseList savedResponse = unitOfMeasure.Save();
+                    Rfms.Model.OperationResponseList savedResponse = unitOfMeasure.Save();
 
                     if (!savedResponse.IsError)
                     {
@@ -136,17 +136,17 @@ namespace MeasureOrderEntryService.Model
                     }
                     else
                     {
-                        response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureSaveRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(savedResponse));
+                        response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureSaveRecord), new Rfms.JsonModel.OperationResponseListJsonModel(savedResponse));
                     }
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureSaveRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "could not read UnitOfMeasure table"));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureSaveRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "could not read UnitOfMeasure table"));
                 }
             }
             else
             {
-                response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureSaveRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "no UnitOfMeasure record provided (null)"));
+                response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureSaveRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "no UnitOfMeasure record provided (null)"));
             }
             return response;
         }
@@ -159,22 +159,22 @@ namespace MeasureOrderEntryService.Model
             int uomSeqnum = GetParameter(ParameterNames.seqnum, jObject, 0);
             bool repairHistoricalIfNecessary = GetParameter(ParameterNames.repairHistoricalIfNecessary, jObject, false);
 
-            Zenlavo.Model.Common.UnitOfMeasure unitOfMeasure = Zenlavo.Model.Common.UnitOfMeasure.Get(uomSeqnum);
+            Rfms.Model.Common.UnitOfMeasure unitOfMeasure = Rfms.Model.Common.UnitOfMeasure.Get(uomSeqnum);
             if (unitOfMeasure != null)
             {
-                Zenlavo.Model.OperationResponseList deleteResponse = unitOfMeasure.Delete(repairHistoricalIfNecessary);
+                Rfms.Model.OperationResponseList deleteResponse = unitOfMeasure.Delete(repairHistoricalIfNecessary);
                 if (!deleteResponse.IsError)
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureDeleteRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(false, "deleted UnitOfMeasure setup record"));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureDeleteRecord), new Rfms.JsonModel.OperationResponseListJsonModel(false, "deleted UnitOfMeasure setup record"));
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureDeleteRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(deleteResponse));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureDeleteRecord), new Rfms.JsonModel.OperationResponseListJsonModel(deleteResponse));
                 }
             }
             else
             {
-                response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureDeleteRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "UnitOfMeasure record was not found"));
+                response = new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureDeleteRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "UnitOfMeasure record was not found"));
             }
             return response;
         }
@@ -183,14 +183,14 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Product_UnitOfMeasureGetRecord(JObject jObject)
         {
             int uomSeqnum = GetParameter(ParameterNames.seqnum, jObject, 0);
-            Zenlavo.Model.Common.UnitOfMeasure unitOfMeasure = Zenlavo.Model.Common.UnitOfMeasure.Get(uomSeqnum);
+            Rfms.Model.Common.UnitOfMeasure unitOfMeasure = Rfms.Model.Common.UnitOfMeasure.Get(uomSeqnum);
             if (unitOfMeasure != null)
             {
                 return new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureGetRecord), false, new UnitOfMeasureJsonModel(unitOfMeasure));
             }
             else
             {
-                return new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureGetRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "UnitOfMeasure set up record was not found"));
+                return new AbstractMessageHandlerResponse(nameof(Product_UnitOfMeasureGetRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "UnitOfMeasure set up record was not found"));
             }
         }
 
@@ -199,7 +199,7 @@ namespace MeasureOrderEntryService.Model
         {
             List<UnitOfMeasureJsonModel> response = new List<UnitOfMeasureJsonModel>();
 
-            foreach (Zenlavo.Model.Common.UnitOfMeasure unitOfMeasure in Zenlavo.Model.Common.UnitOfMeasure.List())
+            foreach (Rfms.Model.Common.UnitOfMeasure unitOfMeasure in Rfms.Model.Common.UnitOfMeasure.List())
             {
                 response.Add(new UnitOfMeasureJsonModel(unitOfMeasure));
             }
@@ -214,14 +214,14 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Product_ProductGetRecord(JObject jObject)
         {
             int prodSeqnum = GetParameter(ParameterNames.seqnum, jObject, 0);
-            Zenlavo.Model.Composite.Product multiProduct = Zenlavo.Model.Composite.Product.Get(prodSeqnum);
+            Rfms.Model.Composite.Product multiProduct = Rfms.Model.Composite.Product.Get(prodSeqnum);
             if (multiProduct != null)
             {
                 return new AbstractMessageHandlerResponse(nameof(Product_ProductGetRecord), false, new ProductCompositeJsonModel(multiProduct));
             }
             else
             {
-                return new AbstractMessageHandlerResponse(nameof(Product_ProductGetRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "Product record was not found"));
+                return new AbstractMessageHandlerResponse(nameof(Product_ProductGetRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "Product record was not found"));
             }
         }
 
@@ -232,18 +232,18 @@ namespace MeasureOrderEntryService.Model
 
             AbstractMessageHandlerResponse response = null;
 
-            List<Zenlavo.JsonModel.Find.ProductRefreshJsonModel> itemsToSelect = GetParameter(ParameterNames.prods, jObject, (List<ProductRefreshJsonModel>)null);
+            List<Rfms.JsonModel.Find.ProductRefreshJsonModel> itemsToSelect = GetParameter(ParameterNames.prods, jObject, (List<ProductRefreshJsonModel>)null);
             if (itemsToSelect != null && itemsToSelect.Count > 0)
             {
-                List<Zenlavo.BusinessLogic.Products.ProductSequenceNumber> seqNums = ProductRefreshJsonModel.GenerateModel(itemsToSelect);
+                List<Rfms.BusinessLogic.Products.ProductSequenceNumber> seqNums = ProductRefreshJsonModel.GenerateModel(itemsToSelect);
                 if (seqNums.Count > 0)
                 {
-                    List<Zenlavo.Model.Composite.Product> products = Zenlavo.Model.Composite.Product.Get(seqNums);
-                    products = Zenlavo.Model.Composite.Product.ValidProducts(products);
+                    List<Rfms.Model.Composite.Product> products = Rfms.Model.Composite.Product.Get(seqNums);
+                    products = Rfms.Model.Composite.Product.ValidProducts(products);
                     if (products.Count > 0)
                     {
                         List<ProductCompositeJsonModel> results = new List<ProductCompositeJsonModel>();
-                        foreach (Zenlavo.Model.Composite.Product product in products)
+                        foreach (Rfms.Model.Composite.Product product in products)
                         {
                             results.Add(new ProductCompositeJsonModel(product));
                         }
@@ -253,17 +253,17 @@ namespace MeasureOrderEntryService.Model
                     }
                     else
                     {
-                        response = new AbstractMessageHandlerResponse(nameof(Product_ProductList), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "no applicable records to retrieve"));
+                        response = new AbstractMessageHandlerResponse(nameof(Product_ProductList), new Rfms.JsonModel.OperationResponseListJsonModel(true, "no applicable records to retrieve"));
                     }
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_ProductList), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "no data to retrieve"));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_ProductList), new Rfms.JsonModel.OperationResponseListJsonModel(true, "no data to retrieve"));
                 }
             }
             else
             {
-                response = new AbstractMessageHandlerResponse(nameof(Product_ProductList), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "could not read Json data"));
+                response = new AbstractMessageHandlerResponse(nameof(Product_ProductList), new Rfms.JsonModel.OperationResponseListJsonModel(true, "could not read Json data"));
             }
 
             return response;
@@ -275,22 +275,22 @@ namespace MeasureOrderEntryService.Model
             AbstractMessageHandlerResponse response = null;
 
             int prodSeqnum = GetParameter(ParameterNames.seqnum, jObject, 0);
-            Zenlavo.Model.Composite.Product multiProduct = Zenlavo.Model.Composite.Product.Get(prodSeqnum);
+            Rfms.Model.Composite.Product multiProduct = Rfms.Model.Composite.Product.Get(prodSeqnum);
             if (multiProduct != null)
             {
-                Zenlavo.Model.OperationResponseList deleteResponse = multiProduct.Delete();
+                Rfms.Model.OperationResponseList deleteResponse = multiProduct.Delete();
                 if (!deleteResponse.IsError)
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_ProductDeleteRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(false, "deleted product record"));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_ProductDeleteRecord), new Rfms.JsonModel.OperationResponseListJsonModel(false, "deleted product record"));
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_ProductDeleteRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(deleteResponse));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_ProductDeleteRecord), new Rfms.JsonModel.OperationResponseListJsonModel(deleteResponse));
                 }
             }
             else
             {
-                response = new AbstractMessageHandlerResponse(nameof(Product_ProductDeleteRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "product record was not found"));
+                response = new AbstractMessageHandlerResponse(nameof(Product_ProductDeleteRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "product record was not found"));
             }
             return response;
         }
@@ -304,10 +304,10 @@ namespace MeasureOrderEntryService.Model
 
             if (productJsonModel != null)
             {
-                Zenlavo.Model.Composite.Product multiProduct = productJsonModel.GenerateModel();
+                Rfms.Model.Composite.Product multiProduct = productJsonModel.GenerateModel();
                 if (multiProduct != null)
                 {
-                    Zenlavo.Model.OperationResponseList savedResponse = multiProduct.Save();
+                    Rfms.Model.OperationResponseList savedResponse = multiProduct.Save();
 
                     if (!savedResponse.IsError)
                     {
@@ -315,17 +315,17 @@ namespace MeasureOrderEntryService.Model
                     }
                     else
                     {
-                        response = new AbstractMessageHandlerResponse(nameof(Product_ProductSaveRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(savedResponse));
+                        response = new AbstractMessageHandlerResponse(nameof(Product_ProductSaveRecord), new Rfms.JsonModel.OperationResponseListJsonModel(savedResponse));
                     }
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_ProductSaveRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "could not read Product data from database"));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_ProductSaveRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "could not read Product data from database"));
                 }
             }
             else
             {
-                response = new AbstractMessageHandlerResponse(nameof(Product_ProductSaveRecord), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "no Product record provided (null)"));
+                response = new AbstractMessageHandlerResponse(nameof(Product_ProductSaveRecord), new Rfms.JsonModel.OperationResponseListJsonModel(true, "no Product record provided (null)"));
             }
             return response;
         }
@@ -410,12 +410,12 @@ namespace MeasureOrderEntryService.Model
             List<int> prodSeqnums = GetParameter(ParameterNames.parameters, jObject, (List<int>)null);
             if (prodSeqnums != null && prodSeqnums.Count > 0)
             {
-                Zenlavo.Model.OperationResponseList deleteResponse = Zenlavo.Model.Composite.Product.Delete(prodSeqnums);
-                response = new AbstractMessageHandlerResponse(nameof(Product_ProductRangeDelete), new Zenlavo.JsonModel.OperationResponseListJsonModel(deleteResponse));
+                Rfms.Model.OperationResponseList deleteResponse = Rfms.Model.Composite.Product.Delete(prodSeqnums);
+                response = new AbstractMessageHandlerResponse(nameof(Product_ProductRangeDelete), new Rfms.JsonModel.OperationResponseListJsonModel(deleteResponse));
             }
             else
             {
-                response = new AbstractMessageHandlerResponse(nameof(Product_ProductRangeDelete), new Zenlavo.JsonModel.OperationResponseListJsonModel(true, "no seqnums to delete"));
+                response = new AbstractMessageHandlerResponse(nameof(Product_ProductRangeDelete), new Rfms.JsonModel.OperationResponseListJsonModel(true, "no seqnums to delete"));
             }
             return response;
         }
@@ -541,7 +541,7 @@ namespace MeasureOrderEntryService.Model
 
             if (prodSeqNumList.Count != 0)
             {
-                Zenlavo.Model.OperationResponseList response = PriceTag.TagProduct(prodSeqNumList, tagType);
+                Rfms.Model.OperationResponseList response = PriceTag.TagProduct(prodSeqNumList, tagType);
 
                 if (response.IsError == true)
                 {
@@ -581,7 +581,7 @@ namespace MeasureOrderEntryService.Model
 
             if (prodCostJsonModelList != null)
             {
-                List<Zenlavo.Model.Common.ProdCost> prodCostList = new List<Zenlavo.Model.Common.ProdCost>();
+                List<Rfms.Model.Common.ProdCost> prodCostList = new List<Rfms.Model.Common.ProdCost>();
 
                 foreach (ProdCostJsonModel prodCostJsonModel in prodCostJsonModelList)
                 {

@@ -1,23 +1,14 @@
 using Rfms.Model;
 using Rfms.Model.Common;
-using Rfms.Model.Commands;
 using Rfms.Model.Composite;
 using Rfms.Model.Query;
 
-using Rfms.Lib;
-using Rfms.Lib.Conversion;
 
 using Rfms.JsonModel;
-using Rfms.JsonModel.Conversion;
 
 using Rfms.Core.Api;
-using Rfms.Core.Messaging.Api;
 using Rfms.Core.Messaging.MessageHandler;
-using Rfms.Core.Messaging.MessageHandler.Conversion;
 
-using Rfms.Repository;
-using Rfms.Repository.Cryptography;
-using Rfms.Repository.Payroll;
 
 using Newtonsoft.Json.Linq;
 

@@ -1,16 +1,16 @@
 using Newtonsoft.Json.Linq;
-using Zenlavo.Core.Api;
-using Zenlavo.JsonModel;
-using Zenlavo.JsonModel.Common;
-using Zenlavo.JsonModel.Composite;
-using Zenlavo.JsonModel.Find;
-using Zenlavo.JsonModel.GridDataSources;
-using Zenlavo.Model;
-using Zenlavo.Model.BusinessLogic.SchedulePro;
-using Zenlavo.Model.Common;
-using Zenlavo.Model.Find;
-using Zenlavo.Model.GridDataSources;
-using Zenlavo.Model.Query;
+using Rfms.Core.Api;
+using Rfms.JsonModel;
+using Rfms.JsonModel.Common;
+using Rfms.JsonModel.Composite;
+using Rfms.JsonModel.Find;
+using Rfms.JsonModel.GridDataSources;
+using Rfms.Model;
+using Rfms.Model.BusinessLogic.SchedulePro;
+using Rfms.Model.Common;
+using Rfms.Model.Find;
+using Rfms.Model.GridDataSources;
+using Rfms.Model.Query;
 using System;
 using System.Collections.Generic;
 
@@ -20,19 +20,19 @@ namespace MeasureOrderEntryService.Model
     {
 
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_PostFromOrderEntry(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_PostFromOrderEntry(JObject jObject)
         {
             String provEmail = this.GetParameter(ParameterNames.ProvEmail, jObject, "");
             Int32 userId = this.GetParameter(ParameterNames.UserId, jObject, 0);
-            Zenlavo.Model.Types.Date completedOn = this.GetParameter(ParameterNames.Date, jObject, (Zenlavo.Model.Types.Date)null);
+            Rfms.Model.Types.Date completedOn = this.GetParameter(ParameterNames.Date, jObject, (Rfms.Model.Types.Date)null);
             Double liabilityLimit = this.GetParameter(ParameterNames.Quantity, jObject, 0.0);
             Int32 provSkillsId = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, 0);
             Boolean forceEmail = this.GetParameter(ParameterNames.IsForced, jObject, false);
             Double hlimit = this.GetParameter(ParameterNames.HealthClinicsLimit, jObject, 0.0);
             Double rlimit = this.GetParameter(ParameterNames.RetirementLimit, jObject, 0.0);
             Double cblimit = this.GetParameter(ParameterNames.ChangeOrdersLimit, jObject, 0.0);
-            Tuple<Zenlavo.Model.OperationResponseList, Zenlavo.Model.Common.Installer> providerResults = Installer.CreateProviderRecord(provEmail, userId, completedOn, liabilityLimit, provSkillsId, forceEmail, hlimit, rlimit, cblimit);
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = new Zenlavo.Core.Api.AbstractMessageHandlerResponse("Providers_PostFromOrderEntry", new Zenlavo.JsonModel.OperationResponseListJsonModel(providerResults.Item1));
+            Tuple<Rfms.Model.OperationResponseList, Rfms.Model.Common.Installer> providerResults = Installer.CreateProviderRecord(provEmail, userId, completedOn, liabilityLimit, provSkillsId, forceEmail, hlimit, rlimit, cblimit);
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Providers_PostFromOrderEntry", new Rfms.JsonModel.OperationResponseListJsonModel(providerResults.Item1));
             return response;
         }
 
@@ -42,10 +42,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderSkillsGetRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderSkillsGetRecord(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, -1);
 
             if (identifier > 0)
@@ -56,20 +56,20 @@ namespace MeasureOrderEntryService.Model
                     response = new AbstractMessageHandlerResponse(
                         action: "Providers_ProviderSkillsGetRecord",
                         isError: false,
-                        data: new Zenlavo.JsonModel.Common.ProvSkillsJsonModel(provSkills));
+                        data: new Rfms.JsonModel.Common.ProvSkillsJsonModel(provSkills));
                 }
                 else
                 {
                     response = new AbstractMessageHandlerResponse(
                action: "Providers_ProviderSkillsGetRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Skills " + identifier + " not found"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Skills " + identifier + " not found"));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderSkillsGetRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -80,19 +80,19 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderSkillsListRecords(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderSkillsListRecords(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             List<Int32> identifiers = this.GetParameter(ParameterNames.AbstractIdentifiers, jObject, (List<Int32>)null);
 
             if (identifiers != null)
             {
                 List<ProvSkills> provSkillss = ProvSkills.Get(identifiers);
-                List<Zenlavo.JsonModel.Common.ProvSkillsJsonModel> dataModels = new List<Zenlavo.JsonModel.Common.ProvSkillsJsonModel>();
+                List<Rfms.JsonModel.Common.ProvSkillsJsonModel> dataModels = new List<Rfms.JsonModel.Common.ProvSkillsJsonModel>();
                 foreach (var item in provSkillss)
                 {
-                    dataModels.Add(new Zenlavo.JsonModel.Common.ProvSkillsJsonModel(item));
+                    dataModels.Add(new Rfms.JsonModel.Common.ProvSkillsJsonModel(item));
                 }
                 if (dataModels != null)
                 {
@@ -105,14 +105,14 @@ namespace MeasureOrderEntryService.Model
                 {
                     response = new AbstractMessageHandlerResponse(
                action: "Providers_ProviderSkillsListRecords",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Provider skills not found"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Provider skills not found"));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderSkillsListRecords",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -123,11 +123,11 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderSkillsSaveRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderSkillsSaveRecord(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
-            Zenlavo.JsonModel.Common.ProvSkillsJsonModel jsonModel = this.GetParameter(ParameterNames.JsonModel, jObject, (Zenlavo.JsonModel.Common.ProvSkillsJsonModel)null);
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.JsonModel.Common.ProvSkillsJsonModel jsonModel = this.GetParameter(ParameterNames.JsonModel, jObject, (Rfms.JsonModel.Common.ProvSkillsJsonModel)null);
             if (jsonModel != null)
             {
                 ProvSkills dataModel = jsonModel.GenerateModel();
@@ -138,20 +138,20 @@ namespace MeasureOrderEntryService.Model
                     response = new AbstractMessageHandlerResponse(
                         action: "Providers_ProviderSkillsSaveRecord",
                         isError: false,
-                        data: new Zenlavo.JsonModel.Common.ProvSkillsJsonModel(dataModel));
+                        data: new Rfms.JsonModel.Common.ProvSkillsJsonModel(dataModel));
                 }
                 else
                 {
                     response = new AbstractMessageHandlerResponse(
                action: "Providers_ProviderSkillsSaveRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(orl));
+               new Rfms.JsonModel.OperationResponseListJsonModel(orl));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderSkillsSaveRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -162,10 +162,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderSkillsDeleteRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderSkillsDeleteRecord(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, -1);
 
             OperationResponseList orl = new OperationResponseList(ModelOperation.Delete, true, "ProvSkills");
@@ -179,20 +179,20 @@ namespace MeasureOrderEntryService.Model
 
                     response = new AbstractMessageHandlerResponse(
                     action: "Providers_ProviderSkillsDeleteRecord",
-                    new Zenlavo.JsonModel.OperationResponseListJsonModel(orl));
+                    new Rfms.JsonModel.OperationResponseListJsonModel(orl));
                 }
                 else
                 {
                     response = new AbstractMessageHandlerResponse(
                     action: "Providers_ProviderSkillsDeleteRecord",
-                    new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Skill " + identifier + " not found"));
+                    new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Skill " + identifier + " not found"));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderSkillsDeleteRecord",
-                new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+                new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -203,10 +203,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderUnionCodesGetRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderUnionCodesGetRecord(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, -1);
 
 
@@ -218,20 +218,20 @@ namespace MeasureOrderEntryService.Model
                     response = new AbstractMessageHandlerResponse(
                         action: "Providers_ProviderUnionCodesGetRecord",
                         isError: false,
-                        data: new Zenlavo.JsonModel.Common.ProvUnionCodesJsonModel(provUnionCodes));
+                        data: new Rfms.JsonModel.Common.ProvUnionCodesJsonModel(provUnionCodes));
                 }
                 else
                 {
                     response = new AbstractMessageHandlerResponse(
                action: "Providers_ProviderUnionCodesGetRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Union Code " + identifier + " not found"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Union Code " + identifier + " not found"));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderUnionCodesGetRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -242,19 +242,19 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderUnionCodesListRecords(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderUnionCodesListRecords(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             List<Int32> identifiers = this.GetParameter(ParameterNames.AbstractIdentifiers, jObject, (List<Int32>)null);
 
             if (identifiers != null)
             {
                 List<ProvUnionCodes> provUnionCodess = ProvUnionCodes.Get(identifiers);   
-                List<Zenlavo.JsonModel.Common.ProvUnionCodesJsonModel> dataModels = new List<Zenlavo.JsonModel.Common.ProvUnionCodesJsonModel>();
+                List<Rfms.JsonModel.Common.ProvUnionCodesJsonModel> dataModels = new List<Rfms.JsonModel.Common.ProvUnionCodesJsonModel>();
                 foreach (var item in provUnionCodess)
                 {
-                    dataModels.Add(new Zenlavo.JsonModel.Common.ProvUnionCodesJsonModel(item));
+                    dataModels.Add(new Rfms.JsonModel.Common.ProvUnionCodesJsonModel(item));
                 }
                 if (dataModels != null)
                 {
@@ -267,14 +267,14 @@ namespace MeasureOrderEntryService.Model
                 {
                     response = new AbstractMessageHandlerResponse(
                action: "Providers_ProviderUnionCodesListRecords",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Union Codes not found"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Union Codes not found"));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderUnionCodesListRecords",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -285,11 +285,11 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderUnionCodesSaveRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderUnionCodesSaveRecord(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
-            Zenlavo.JsonModel.Common.ProvUnionCodesJsonModel jsonModel = this.GetParameter(ParameterNames.JsonModel, jObject, (Zenlavo.JsonModel.Common.ProvUnionCodesJsonModel)null);
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.JsonModel.Common.ProvUnionCodesJsonModel jsonModel = this.GetParameter(ParameterNames.JsonModel, jObject, (Rfms.JsonModel.Common.ProvUnionCodesJsonModel)null);
             if (jsonModel != null)
             {
                 ProvUnionCodes dataModel = jsonModel.GenerateModel();
@@ -300,20 +300,20 @@ namespace MeasureOrderEntryService.Model
                     response = new AbstractMessageHandlerResponse(
                         action: "Providers_ProviderUnionCodesSaveRecord",
                         isError: false,
-                        data: new Zenlavo.JsonModel.Common.ProvUnionCodesJsonModel(dataModel));
+                        data: new Rfms.JsonModel.Common.ProvUnionCodesJsonModel(dataModel));
                 }
                 else
                 {
                     response = new AbstractMessageHandlerResponse(
                action: "Providers_ProviderUnionCodesSaveRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(orl));
+               new Rfms.JsonModel.OperationResponseListJsonModel(orl));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderUnionCodesSaveRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -324,10 +324,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderUnionCodesDeleteRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderUnionCodesDeleteRecord(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, -1);
 
             OperationResponseList orl = new OperationResponseList(ModelOperation.Delete, true, "ProvUnionCodes");
@@ -341,20 +341,20 @@ namespace MeasureOrderEntryService.Model
 
                     response = new AbstractMessageHandlerResponse(
                     action: "Providers_ProviderUnionCodesDeleteRecord",
-                    new Zenlavo.JsonModel.OperationResponseListJsonModel(orl));
+                    new Rfms.JsonModel.OperationResponseListJsonModel(orl));
                 }
                 else
                 {
                     response = new AbstractMessageHandlerResponse(
                     action: "Providers_ProviderUnionCodesDeleteRecord",
-                    new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Union Code " + identifier + " not found"));
+                    new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Union Code " + identifier + " not found"));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderUnionCodesDeleteRecord",
-                new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+                new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -365,10 +365,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderWageDeterminationsGetRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderWageDeterminationsGetRecord(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, -1);
 
 
@@ -380,20 +380,20 @@ namespace MeasureOrderEntryService.Model
                     response = new AbstractMessageHandlerResponse(
                         action: "Providers_ProviderWageDeterminationsGetRecord",
                         isError: false,
-                        data: new Zenlavo.JsonModel.Common.ProvWageDetersJsonModel(provWageDeters));
+                        data: new Rfms.JsonModel.Common.ProvWageDetersJsonModel(provWageDeters));
                 }
                 else
                 {
                     response = new AbstractMessageHandlerResponse(
                action: "Providers_ProviderWageDeterminationsGetRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Wage Determination " + identifier + " not found"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Wage Determination " + identifier + " not found"));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderWageDeterminationsGetRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -404,19 +404,19 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderWageDeterminationsListRecords(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderWageDeterminationsListRecords(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             List<Int32> identifiers = this.GetParameter(ParameterNames.AbstractIdentifiers, jObject, (List<Int32>)null);
 
             if (identifiers != null)
             {
                 List<ProvWageDeters> provWageDeterss = ProvWageDeters.Get(identifiers);   
-                List<Zenlavo.JsonModel.Common.ProvWageDetersJsonModel> dataModels = new List<Zenlavo.JsonModel.Common.ProvWageDetersJsonModel>();
+                List<Rfms.JsonModel.Common.ProvWageDetersJsonModel> dataModels = new List<Rfms.JsonModel.Common.ProvWageDetersJsonModel>();
                 foreach (var item in provWageDeterss)
                 {
-                    dataModels.Add(new Zenlavo.JsonModel.Common.ProvWageDetersJsonModel(item));
+                    dataModels.Add(new Rfms.JsonModel.Common.ProvWageDetersJsonModel(item));
                 }
                 if (dataModels != null)
                 {
@@ -429,14 +429,14 @@ namespace MeasureOrderEntryService.Model
                 {
                     response = new AbstractMessageHandlerResponse(
                action: "Providers_ProviderWageDeterminationsListRecords",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Wage Determinations not found"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Wage Determinations not found"));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderWageDeterminationsListRecords",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -447,11 +447,11 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderWageDeterminationsSaveRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderWageDeterminationsSaveRecord(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
-            Zenlavo.JsonModel.Common.ProvWageDetersJsonModel jsonModel = this.GetParameter(ParameterNames.JsonModel, jObject, (Zenlavo.JsonModel.Common.ProvWageDetersJsonModel)null);
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.JsonModel.Common.ProvWageDetersJsonModel jsonModel = this.GetParameter(ParameterNames.JsonModel, jObject, (Rfms.JsonModel.Common.ProvWageDetersJsonModel)null);
             if (jsonModel != null)
             {
                 ProvWageDeters dataModel = jsonModel.GenerateModel();
@@ -462,20 +462,20 @@ namespace MeasureOrderEntryService.Model
                     response = new AbstractMessageHandlerResponse(
                         action: "Providers_ProviderWageDeterminationsSaveRecord",
                         isError: false,
-                        data: new Zenlavo.JsonModel.Common.ProvWageDetersJsonModel(dataModel));
+                        data: new Rfms.JsonModel.Common.ProvWageDetersJsonModel(dataModel));
                 }
                 else
                 {
                     response = new AbstractMessageHandlerResponse(
                action: "Providers_ProviderWageDeterminationsSaveRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(orl));
+               new Rfms.JsonModel.OperationResponseListJsonModel(orl));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderWageDeterminationsSaveRecord",
-               new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+               new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -486,10 +486,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse Providers_ProviderWageDeterminationsDeleteRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse Providers_ProviderWageDeterminationsDeleteRecord(JObject jObject)
         {
 
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, -1);
 
             OperationResponseList orl = new OperationResponseList(ModelOperation.Delete, true, "ProvWageDeters");
@@ -503,20 +503,20 @@ namespace MeasureOrderEntryService.Model
 
                     response = new AbstractMessageHandlerResponse(
                     action: "Providers_ProviderWageDeterminationsDeleteRecord",
-                    new Zenlavo.JsonModel.OperationResponseListJsonModel(orl));
+                    new Rfms.JsonModel.OperationResponseListJsonModel(orl));
                 }
                 else
                 {
                     response = new AbstractMessageHandlerResponse(
                     action: "Providers_ProviderWageDeterminationsDeleteRecord",
-                    new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Wage Determination " + identifier + " not found"));
+                    new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Provider Wage Determination " + identifier + " not found"));
                 }
             }
             else
             {
                 response = new AbstractMessageHandlerResponse(
                 action: "Providers_ProviderWageDeterminationsDeleteRecord",
-                new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
+                new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "No data provided"));
             }
             return response;
         }
@@ -527,7 +527,7 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertGetRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertGetRecord(JObject jObject)
         {
             Int32 identifier = (Int32)this.GetParameter(ParameterNames.AbstractIdentifier, jObject, (Int32)0);
             XBCOE xbcoe = XBCOE.Get(identifier);
@@ -549,9 +549,9 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertDeleteRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertDeleteRecord(JObject jObject)
         {
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, (Int32)0);
 
             XBCOE xbcoe = XBCOE.Get(identifier);
@@ -586,9 +586,9 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertSaveRecord(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertSaveRecord(JObject jObject)
         {
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             ScheduleProAlertJsonModel jsonModel = this.GetParameter(ParameterNames.JsonModel, jObject, (ScheduleProAlertJsonModel)null);
             if (jsonModel != null)
             {
@@ -633,9 +633,9 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertQueryRecords(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertQueryRecords(JObject jObject)
         {
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             SPAlertFindJsonModel findJsonModel = this.GetParameter(ParameterNames.FindLogic, jObject, (SPAlertFindJsonModel)null);
             List<SPAlertDataRowJsonModel> resultModel = new List<SPAlertDataRowJsonModel>();
             if(findJsonModel != null)
@@ -667,10 +667,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertDeleteForJobCostedOrders(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertDeleteForJobCostedOrders(JObject jObject)
         {
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
-            Tuple<Zenlavo.Model.OperationResponseList, Int32> results = XBCOE.DeleteForJobCostedOrders();
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
+            Tuple<Rfms.Model.OperationResponseList, Int32> results = XBCOE.DeleteForJobCostedOrders();
             if(results.Item1.IsError)
             {
                 response = new AbstractMessageHandlerResponse(
@@ -693,10 +693,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertDeleteForVoidedOrders(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertDeleteForVoidedOrders(JObject jObject)
         {
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
-            Tuple<Zenlavo.Model.OperationResponseList, Int32, Int32> results = XBCOE.DeleteJobsAndAlertsForVoidedOrders();
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
+            Tuple<Rfms.Model.OperationResponseList, Int32, Int32> results = XBCOE.DeleteJobsAndAlertsForVoidedOrders();
             if (results.Item1.IsError)
             {
                 response = new AbstractMessageHandlerResponse(
@@ -719,10 +719,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertDeleteForDeletedOrderLines(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertDeleteForDeletedOrderLines(JObject jObject)
         {
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
-            Tuple<Zenlavo.Model.OperationResponseList, Int32, Int32> results = XBCOE.DeleteJobLinesAndAlertsForDeletedOrderLines();
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
+            Tuple<Rfms.Model.OperationResponseList, Int32, Int32> results = XBCOE.DeleteJobLinesAndAlertsForDeletedOrderLines();
             if (results.Item1.IsError)
             {
                 response = new AbstractMessageHandlerResponse(
@@ -746,10 +746,10 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject"></param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertUpdateJobQuantityForEditedQuantity(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertUpdateJobQuantityForEditedQuantity(JObject jObject)
         {
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
-            Tuple<Zenlavo.Model.OperationResponseList, Int32, Int32> results = XBCOE.UpdateScheduledQuantityForEditedQuantityAlerts();
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
+            Tuple<Rfms.Model.OperationResponseList, Int32, Int32> results = XBCOE.UpdateScheduledQuantityForEditedQuantityAlerts();
             if (results.Item1.IsError)
             {
                 response = new AbstractMessageHandlerResponse(
@@ -772,17 +772,17 @@ namespace MeasureOrderEntryService.Model
         /// <param name="jObject">JObject parameters passed from the middleware</param>
         /// <returns></returns>
         [MessageHandlerMethod]
-        private Zenlavo.Core.Api.AbstractMessageHandlerResponse SchedulePro_CapacityGetByCrew(JObject jObject)
+        private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_CapacityGetByCrew(JObject jObject)
         {
-            Zenlavo.Core.Api.AbstractMessageHandlerResponse response = null;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             String crewName = this.GetParameter(ParameterNames.CrewName, jObject, (String)null);
             String region = this.GetParameter(ParameterNames.Status, jObject, "ALL");
-            Zenlavo.Model.Find.ValueRange<Zenlavo.Model.Types.Date> dateRange = this.GetParameter(ParameterNames.DateValueRange, jObject, (Zenlavo.Model.Find.ValueRange<Zenlavo.Model.Types.Date>)null);
+            Rfms.Model.Find.ValueRange<Rfms.Model.Types.Date> dateRange = this.GetParameter(ParameterNames.DateValueRange, jObject, (Rfms.Model.Find.ValueRange<Rfms.Model.Types.Date>)null);
             if (crewName == null)
             {
                 response = new AbstractMessageHandlerResponse(
                     action: "SchedulePro_CapacityGetByCrew",
-                    new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Please provide a Crew name"));
+                    new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Please provide a Crew name"));
             }
             else
             {
@@ -791,7 +791,7 @@ namespace MeasureOrderEntryService.Model
                 {
                     response = new AbstractMessageHandlerResponse(
                     action: "SchedulePro_CapacityGetByCrew",
-                    new Zenlavo.JsonModel.OperationResponseListJsonModel(isError: true, "Error calculating capacities"));
+                    new Rfms.JsonModel.OperationResponseListJsonModel(isError: true, "Error calculating capacities"));
                 }
                 else
                 {

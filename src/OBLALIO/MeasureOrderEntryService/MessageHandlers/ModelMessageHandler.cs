@@ -1,36 +1,36 @@
 using Newtonsoft.Json.Linq;
-using Zenlavo.BusinessLogic;
-using Zenlavo.BusinessLogic.Accounting.Journal;
-using Zenlavo.BusinessLogic.Accounting.Reports;
-using Zenlavo.Core.Api;
-using Zenlavo.Database.DbLogon;
-using Zenlavo.JsonModel;
-using Zenlavo.JsonModel.Common;
-using Zenlavo.JsonModel.Composite;
-using Zenlavo.JsonModel.Find;
-using Zenlavo.Model.Common;
-using Zenlavo.Model.Composite;
-using Zenlavo.Model.Transaction.Adhoc;
-using Zenlavo.Model.Types;
-using Zenlavo.Model.Validators;
-using Zenlavo.Utility;
+using Rfms.BusinessLogic;
+using Rfms.BusinessLogic.Accounting.Journal;
+using Rfms.BusinessLogic.Accounting.Reports;
+using Rfms.Core.Api;
+using Rfms.Database.DbLogon;
+using Rfms.JsonModel;
+using Rfms.JsonModel.Common;
+using Rfms.JsonModel.Composite;
+using Rfms.JsonModel.Find;
+using Rfms.Model.Common;
+using Rfms.Model.Composite;
+using Rfms.Model.Transaction.Adhoc;
+using Rfms.Model.Types;
+using Rfms.Model.Validators;
+using Rfms.Utility;
 using System.Collections.Generic;
 using System.Linq;
-using Zenlavo.Model.Query;
-using Zenlavo.Model;
-using Zenlavo.FileExchange.ExportXML;
-using Zenlavo.BusinessLogic.FinanceCharge;
+using Rfms.Model.Query;
+using Rfms.Model;
+using Rfms.FileExchange.ExportXML;
+using Rfms.BusinessLogic.FinanceCharge;
 using System.Xml.Serialization;
-using Zenlavo.BusinessLogic.Accounting;
-using Zenlavo.BusinessLogic.Accounting.GeneralLedger;
-using Zenlavo.Model.Database.BatchTransactions;
-using Zenlavo.BusinessLogic.OrderEntry;
-using Zenlavo.BusinessLogic.OrderEntry.DeliveryTicket;
-using Zenlavo.BusinessLogic.Comparer;
-using Zenlavo.BusinessLogic.Payroll;
+using Rfms.BusinessLogic.Accounting;
+using Rfms.BusinessLogic.Accounting.GeneralLedger;
+using Rfms.Model.Database.BatchTransactions;
+using Rfms.BusinessLogic.OrderEntry;
+using Rfms.BusinessLogic.OrderEntry.DeliveryTicket;
+using Rfms.BusinessLogic.Comparer;
+using Rfms.BusinessLogic.Payroll;
 using System.Security.Cryptography;
-using Zenlavo.BusinessLogic.ValidatorCompareClasses;
-using Zenlavo.BI.Handlers;
+using Rfms.BusinessLogic.ValidatorCompareClasses;
+using Rfms.BI.Handlers;
 using MeasureOrderEntryService.BusinessLogic;
 
 namespace MeasureOrderEntryService.Model
@@ -93,7 +93,7 @@ namespace MeasureOrderEntryService.Model
         {
             return new AbstractMessageHandlerResponse(MessageHandlerActions.Accounting_ImportJournalCreateExampleFile, false,
                 "\"Store\",\"AccountCode\",\"SubAccountCode\",\"" +
-                (Zenlavo.Database.DbLogon.SystemConfiguration.CommonSettings.UseEnglishDates?
+                (Rfms.Database.DbLogon.SystemConfiguration.CommonSettings.UseEnglishDates?
                     "TransactionDate DD/MM/YYYY":
                     "TransactionDate MM/DD/YYYY") + 
                 "\",\"Description\",\"Comment\",\"Debit\",\"Credit\",\"PONumber\",\"InvoiceNumber\",\"Supplier\",\"RollItemNumber\",\"ItemSeqNum\"," +
@@ -335,7 +335,7 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Accounting_GeneralLedgerDatesGetRecord(JObject jObject)
         {
-            var glDates = Zenlavo.BusinessLogic.Accounting.GeneralLedger.GeneralLedgerDates.GetGLDates();
+            var glDates = Rfms.BusinessLogic.Accounting.GeneralLedger.GeneralLedgerDates.GetGLDates();
             if (glDates != null)
                 return new AbstractMessageHandlerResponse(MessageHandlerActions.Accounting_GeneralLedgerDatesGetRecord,
                     false,
@@ -357,7 +357,7 @@ namespace MeasureOrderEntryService.Model
             Date glDate = GetParameter(ParameterNames.GlDate, jObject, Date.LastDayOfMonth_LastMonth(Date.Now));
             Date journalDate = GetParameter(ParameterNames.JournalDate, jObject, Date.LastDayOfMonth_LastMonth(Date.Now));
             bool isNotLocked = GetParameter(ParameterNames.IsNotLocked, jObject, false);
-            var glDates = Zenlavo.BusinessLogic.Accounting.GeneralLedger.GeneralLedgerDates.SaveGLDates(glDate, journalDate, isNotLocked);
+            var glDates = Rfms.BusinessLogic.Accounting.GeneralLedger.GeneralLedgerDates.SaveGLDates(glDate, journalDate, isNotLocked);
             if (glDates)
                 response = new AbstractMessageHandlerResponse(MessageHandlerActions.Accounting_GeneralLedgerDatesSaveRecord,
                         new OperationResponseListJsonModel(false, "Dates Changed"));

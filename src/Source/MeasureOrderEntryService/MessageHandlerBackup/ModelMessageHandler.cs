@@ -1,24 +1,22 @@
 using Newtonsoft.Json.Linq;
 using NLog;
-using Zenlavo.BusinessLogic.Accounting.Payables;
-using Zenlavo.BusinessLogic.Composite;
-using Zenlavo.Core.Api;
-using Zenlavo.JsonModel;
-using Zenlavo.JsonModel.Common;
-using Zenlavo.JsonModel.Composite;
-using Zenlavo.JsonModel.Find;
-using Zenlavo.JsonModel.GridDataSources;
-using Zenlavo.JsonModel.Util;
-using Zenlavo.Model.Bsla;
-using Zenlavo.Model.ChartOfAccounts;
-using Zenlavo.Model.Common;
-using Zenlavo.Model.Composite;
-using Zenlavo.Model.Entities;
-using Zenlavo.Model.Find;
-using Zenlavo.Model.GridDataSources;
-using Zenlavo.Model.Query;
-using Zenlavo.Model.Util;
-using Zenlavo.Utility;
+using Rfms.BusinessLogic.Accounting.Payables;
+using Rfms.Core.Api;
+using Rfms.JsonModel;
+using Rfms.JsonModel.Common;
+using Rfms.JsonModel.Find;
+using Rfms.JsonModel.GridDataSources;
+using Rfms.JsonModel.Util;
+using Rfms.Model.Bsla;
+using Rfms.Model.Common;
+using Rfms.Model.Composite;
+using Rfms.Model.Find;
+using Rfms.Model.GridDataSources;
+using Rfms.Model.Query;
+using Rfms.Model.Util;
+using Rfms.Model;
+using Rfms.Core.Messaging.MessageHandler;
+using Rfms.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -30,7 +28,7 @@ using System.Text;
 
 namespace MeasureOrderEntryService.Model
 {
-	public class ModelMessageHandler : IMessageHandler
+	public partial class ModelMessageHandler : IMessageHandler
 	{
 		private static readonly Logger LOG = LogManager.GetCurrentClassLogger(typeof(ModelMessageHandler));
 
@@ -413,7 +411,7 @@ namespace MeasureOrderEntryService.Model
 
 		private bool IsGetDefaultParameters { get; set; }
 
-		protected bool HasProperty(Zenlavo.Model.Query.ParameterNames paramName, JObject jObject)
+		protected bool HasProperty(Rfms.Model.Query.ParameterNames paramName, JObject jObject)
 		{
 			bool ret = false;
 
@@ -432,7 +430,7 @@ namespace MeasureOrderEntryService.Model
 
 			return ret;
 		}
-		protected bool HasProperty(List<Zenlavo.Model.Query.ParameterNames> paramNames, JObject jObject)
+		protected bool HasProperty(List<Rfms.Model.Query.ParameterNames> paramNames, JObject jObject)
 		{
 			bool ret = false;
 			if (jObject != null)
@@ -448,7 +446,7 @@ namespace MeasureOrderEntryService.Model
 			}
 			return ret;
 		}
-		protected bool HasParameter(Zenlavo.Model.Query.ParameterNames paramName, JObject jObject, QueryParameters queryParameters)
+		protected bool HasParameter(Rfms.Model.Query.ParameterNames paramName, JObject jObject, QueryParameters queryParameters)
 		{
 			bool ret = false;
 
@@ -466,7 +464,7 @@ namespace MeasureOrderEntryService.Model
 
 			return ret;
 		}
-		protected bool HasParameter(List<Zenlavo.Model.Query.ParameterNames> paramNames, JObject jObject, QueryParameters queryParameters)
+		protected bool HasParameter(List<Rfms.Model.Query.ParameterNames> paramNames, JObject jObject, QueryParameters queryParameters)
 		{
 			bool ret = false;
 			if (jObject != null)
@@ -527,7 +525,7 @@ namespace MeasureOrderEntryService.Model
 			AbstractMessageHandlerResponse ret = null;
 			try
 			{
-				Zenlavo.Database.DbLogon.Username = GetParameter<string>(ParameterNames.usr, jObject, defaultUsername);
+				Rfms.Database.DbLogon.Username = GetParameter<string>(ParameterNames.usr, jObject, defaultUsername);
 				if (methodName != null)
 				{
 					if (IsApiMethod(methodName))
@@ -539,8 +537,8 @@ namespace MeasureOrderEntryService.Model
 						{
 							if (rollback)
 							{
-								s = Zenlavo.Database.DbLogon.SqlCommand;
-								Zenlavo.Database.DbLogon.BeginTransation(s);
+								s = Rfms.Database.DbLogon.SqlCommand;
+								Rfms.Database.DbLogon.BeginTransation(s);
 							}
 							ret = ApiMethods[GetMethodName(methodName)].Item1.Invoke(this, new object[] { jObject }) as AbstractMessageHandlerResponse;
 						}
@@ -548,7 +546,7 @@ namespace MeasureOrderEntryService.Model
 						{
 							if (rollback && s != null)
 							{
-								Zenlavo.Database.DbLogon.RollBack(s);
+								Rfms.Database.DbLogon.RollBack(s);
 								s.Dispose();
 							}
 						}

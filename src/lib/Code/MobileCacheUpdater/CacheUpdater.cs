@@ -2,10 +2,10 @@ using Azure.Messaging.ServiceBus;
 using Newtonsoft.Json;
 using NLog;
 using Quartz;
-using Zenlavo.JsonModel.Legacy;
-using Zenlavo.JsonModel.Legacy.Measure;
-using Zenlavo.Model.Flags;
-using Zenlavo.Utility;
+using Rfms.JsonModel.Legacy;
+using Rfms.JsonModel.Legacy.Measure;
+using Rfms.Model.Flags;
+using Rfms.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -28,18 +28,18 @@ namespace MobileCacheUpdater
 
         public CacheUpdater()
         {
-            Zenlavo.Database.DbLogon.Initialize(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), Environment.UserName, Zenlavo.Model.Flags.UnitTestDatabase.ProductionModel);
+            Rfms.Database.DbLogon.Initialize(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), Environment.UserName, Rfms.Model.Flags.UnitTestDatabase.ProductionModel);
 
-            string user = Zenlavo.Database.DbLogon.SystemConfiguration.MobileSettings.User;
+            string user = Rfms.Database.DbLogon.SystemConfiguration.MobileSettings.User;
 
             if (string.IsNullOrWhiteSpace(user))
                 user = Environment.UserName;
 
-            Zenlavo.Database.DbLogon.Username = user;
+            Rfms.Database.DbLogon.Username = user;
 
             _cacheUpdateClient = null;
             _cacheUpdateSend = null;
-            _storeId = Zenlavo.Database.DbLogon.SystemConfiguration.MobileSettings.StoreCacheQueue;
+            _storeId = Rfms.Database.DbLogon.SystemConfiguration.MobileSettings.StoreCacheQueue;
         }
 
         public async Task<bool> Execute(bool forceFullSync = false)
@@ -49,14 +49,14 @@ namespace MobileCacheUpdater
             {
                 ServiceBusClientOptions clientOptions = new ServiceBusClientOptions { TransportType = ServiceBusTransportType.AmqpWebSockets };
 
-                _cacheUpdateClient = new ServiceBusClient(Zenlavo.Database.DbLogon.SystemConfiguration.MobileSettings.StoreCacheAccess, clientOptions);
+                _cacheUpdateClient = new ServiceBusClient(Rfms.Database.DbLogon.SystemConfiguration.MobileSettings.StoreCacheAccess, clientOptions);
                 _cacheUpdateSend = _cacheUpdateClient.CreateSender(_storeId);
 
                 List<ProductWithColors> products;
                 List<ProductWithColors> currentSubsetProducts;
                 int i;
 
-                using (SqlCommand cmd = Zenlavo.Database.DbLogon.SqlCommand)
+                using (SqlCommand cmd = Rfms.Database.DbLogon.SqlCommand)
                 {
                     if (forceFullSync)
                     {
@@ -217,7 +217,7 @@ namespace MobileCacheUpdater
             return ret;
         }
 
-        public async void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             await Execute();
         }
@@ -235,7 +235,7 @@ namespace MobileCacheUpdater
                         ServiceBusMessage message = new ServiceBusMessage(data);
 
                         message.ApplicationProperties.Add("ReplyToMessageId", method);
-                        message.ApplicationProperties.Add("StoreId", Zenlavo.Database.DbLogon.SystemConfiguration.MobileSettings.StoreQueue);
+                        message.ApplicationProperties.Add("StoreId", Rfms.Database.DbLogon.SystemConfiguration.MobileSettings.StoreQueue);
                         message.ApplicationProperties.Add("Subject", method);
                         message.ApplicationProperties.Add("ApiTime", "");
                         message.ApplicationProperties.Add("IsError", false);
@@ -271,7 +271,7 @@ namespace MobileCacheUpdater
                         productIds.Add(product.SeqNum);
                     }
 
-                    using( SqlCommand cmd = Zenlavo.Database.DbLogon.SqlCommand )
+                    using( SqlCommand cmd = Rfms.Database.DbLogon.SqlCommand )
                     {
                         cmd.CommandText = "UPDATE [dbo].[PriceList] SET [MeasureProduct]=@Flag WHERE ";
                         SqlHelper.AddSqlInClause<int>(cmd, "@S", "[SeqNum]", productIds, false, false);
@@ -300,7 +300,7 @@ namespace MobileCacheUpdater
                         productIds.Add(productId);
                     }
 
-                    using (SqlCommand cmd = Zenlavo.Database.DbLogon.SqlCommand)
+                    using (SqlCommand cmd = Rfms.Database.DbLogon.SqlCommand)
                     {
                         cmd.CommandText = "UPDATE [dbo].[PriceList] SET [MeasureProduct]=@Flag WHERE ";
                         SqlHelper.AddSqlInClause<int>(cmd, "@S", "[SeqNum]", productIds, false, false);

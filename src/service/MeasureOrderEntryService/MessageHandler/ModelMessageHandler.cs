@@ -9,7 +9,6 @@ using Azure.Messaging.ServiceBus.Administration;
 using MeasureOrderEntryService.Messaging;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
-using Payroll;
 using Quartz.Util;
 using Rfms.BusinessLogic.Financials;
 using Rfms.BusinessLogic.Payroll;

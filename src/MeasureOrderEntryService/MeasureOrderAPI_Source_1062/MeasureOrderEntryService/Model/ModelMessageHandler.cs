@@ -3,26 +3,26 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 
-using Zenlavo.Core.Api;
-using Zenlavo.JsonModel;
-using Zenlavo.JsonModel.Common;
-using Zenlavo.JsonModel.Composite;
-using Zenlavo.JsonModel.Find;
-using Zenlavo.JsonModel.GridDataSources;
-using Zenlavo.Locking;
-using Zenlavo.Model;
-using Zenlavo.Model.Common;
-using Zenlavo.Model.Composite;
-using Zenlavo.Model.Find;
-using Zenlavo.Model.Find.Order;
-using Zenlavo.Model.Flags;
-using Zenlavo.Model.GridDataSources;
-using Zenlavo.Model.Query;
-using Zenlavo.BusinessLogic.OrderEntry;
+using Rfms.Core.Api;
+using Rfms.JsonModel;
+using Rfms.JsonModel.Common;
+using Rfms.JsonModel.Composite;
+using Rfms.JsonModel.Find;
+using Rfms.JsonModel.GridDataSources;
+using Rfms.Locking;
+using Rfms.Model;
+using Rfms.Model.Common;
+using Rfms.Model.Composite;
+using Rfms.Model.Find;
+using Rfms.Model.Find.Order;
+using Rfms.Model.Flags;
+using Rfms.Model.GridDataSources;
+using Rfms.Model.Query;
+using Rfms.BusinessLogic.OrderEntry;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Params = Zenlavo.Model.Query.ParameterNames;
+using Params = Rfms.Model.Query.ParameterNames;
 namespace MeasureOrderEntryService.Model
 {
     public partial class ModelMessageHandler : IMessageHandler
@@ -129,7 +129,7 @@ namespace MeasureOrderEntryService.Model
             if (orderJsonModel != null)
             {
                 Order order = orderJsonModel.GenerateModel();
-                Zenlavo.Locking.OwnLockResults ownLockResults = Zenlavo.Database.DbLogon.RecordLocking.OwnLock(lockEntry, order);
+                Rfms.Locking.OwnLockResults ownLockResults = Rfms.Database.DbLogon.RecordLocking.OwnLock(lockEntry, order);
                 if (ownLockResults.OwnLock)
                 {
                     var orderModelResponse = order.Save();
@@ -188,10 +188,10 @@ namespace MeasureOrderEntryService.Model
             Header header = Header.Get(GetParameter<string>(Params.InvoiceNumber, jObject, null));
             if (header != null)
             {
-                Zenlavo.Locking.LockResults lockResults = Zenlavo.Database.DbLogon.RecordLocking.Lock(header, true);
+                Rfms.Locking.LockResults lockResults = Rfms.Database.DbLogon.RecordLocking.Lock(header, true);
                 if (lockResults.OwnLock)
                 {
-                    operationResults = Zenlavo.BusinessLogic.OrderEntry.Void.VoidOrder(header.Inv_Num);
+                    operationResults = Rfms.BusinessLogic.OrderEntry.Void.VoidOrder(header.Inv_Num);
                     if (operationResults != null && !operationResults.IsError)
                     {
                         response = new AbstractMessageHandlerResponse("OrderEntry_VoidOrder", false, new OrderJsonModel(operationResults.ResultObject));
@@ -200,7 +200,7 @@ namespace MeasureOrderEntryService.Model
                     {
                         response = new AbstractMessageHandlerResponse("OrderEntry_VoidOrder", new OperationResponseListJsonModel(operationResults.ResponseList));
                     }
-                    Zenlavo.Database.DbLogon.RecordLocking.UnLock(lockResults.LockEntry);
+                    Rfms.Database.DbLogon.RecordLocking.UnLock(lockResults.LockEntry);
                 }
                 else
                 {
@@ -218,7 +218,7 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse OrderEntry_DeliverLines(JObject jObject)
         {
             AbstractMessageHandlerResponse response = null;
-            Zenlavo.BusinessLogic.OrderEntry.DeliverLinesParameters deliverParameters = GetParameter<Zenlavo.BusinessLogic.OrderEntry.DeliverLinesParameters>(Params.DeliverParameters, jObject, null);
+            Rfms.BusinessLogic.OrderEntry.DeliverLinesParameters deliverParameters = GetParameter<Rfms.BusinessLogic.OrderEntry.DeliverLinesParameters>(Params.DeliverParameters, jObject, null);
             LockEntryJsonModel lockEntryJsonModel = GetParameter<LockEntryJsonModel>(Params.LockInfo, jObject, null);
 
             if (deliverParameters != null)
@@ -229,14 +229,14 @@ namespace MeasureOrderEntryService.Model
                     Header header = Header.Get(deliverParameters.OrderNumber, InvoiceType.Order);
                     if (header != null)
                     {
-                        OwnLockResults ownLockResults = Zenlavo.Database.DbLogon.RecordLocking.OwnLock(lockEntry, header);
+                        OwnLockResults ownLockResults = Rfms.Database.DbLogon.RecordLocking.OwnLock(lockEntry, header);
                         if (ownLockResults.OwnLock)
                         {
                             Order order = new Order(header, true, true);
                             deliverParameters.Order = order;
                             if (deliverParameters.SelectedLineNumbers.Count > 0)
                             {
-                                var deliverlines = new Zenlavo.BusinessLogic.OrderEntry.DeliverLines(deliverParameters);
+                                var deliverlines = new Rfms.BusinessLogic.OrderEntry.DeliverLines(deliverParameters);
                                 var result = deliverlines.Deliver();
                                 if (!result.IsError)
                                 {
@@ -507,7 +507,7 @@ namespace MeasureOrderEntryService.Model
             {
                 AddonCreditMemo addonCreditMemo = addonCreditMemoJsonModel.GetModel();
                 LockEntry lockEntry = lockEntryJsonModel.GetModel();
-                Zenlavo.Locking.OwnLockResults ownLockResults = Zenlavo.Database.DbLogon.RecordLocking.OwnLock(lockEntry, addonCreditMemo);
+                Rfms.Locking.OwnLockResults ownLockResults = Rfms.Database.DbLogon.RecordLocking.OwnLock(lockEntry, addonCreditMemo);
                 if (ownLockResults.OwnLock)
                 {
                     var orderModelResponse = addonCreditMemo.Save();
@@ -543,7 +543,7 @@ namespace MeasureOrderEntryService.Model
             {
                 LockEntry lockEntry = lockEntryJsonModel.GetModel();
                 Header header = Header.Get(seqnum);
-                Zenlavo.Locking.OwnLockResults ownLockResults = Zenlavo.Database.DbLogon.RecordLocking.OwnLock(lockEntry, header);
+                Rfms.Locking.OwnLockResults ownLockResults = Rfms.Database.DbLogon.RecordLocking.OwnLock(lockEntry, header);
                 if (ownLockResults.OwnLock)
                 {
                     // validate it's an A or C

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Zenlavo.Core.Api;
-using Zenlavo.JsonModel;
-using Zenlavo.JsonModel.Common;
-using Zenlavo.JsonModel.Composite;
-using Zenlavo.Model;
-using Zenlavo.Model.Flags;
-using Zenlavo.Model.Query;
+using Rfms.Core.Api;
+using Rfms.JsonModel;
+using Rfms.JsonModel.Common;
+using Rfms.JsonModel.Composite;
+using Rfms.Model;
+using Rfms.Model.Flags;
+using Rfms.Model.Query;
 
 
 namespace MeasureOrderEntryService.Model
@@ -25,7 +25,7 @@ namespace MeasureOrderEntryService.Model
                 "JCXTComm");
             if (jcxtCommSeqNum > 0)
             {
-                Zenlavo.Model.Common.JCXTComm xtc = Zenlavo.Model.Common.JCXTComm.Get(jcxtCommSeqNum);
+                Rfms.Model.Common.JCXTComm xtc = Rfms.Model.Common.JCXTComm.Get(jcxtCommSeqNum);
                 if (xtc != null)
                 {
                     list.AddResults(xtc.Delete(false));
@@ -54,9 +54,9 @@ namespace MeasureOrderEntryService.Model
             OrderTypeFlag oeType = GetParameter(ParameterNames.OrderType, jObject, OrderTypeFlag.NONE);
             if (orderSeqNum != 0)
             {
-                List<Zenlavo.Model.Common.JCXTComm> xtcList = Zenlavo.Model.Common.JCXTComm.ImportCustomerExtraCommissions(Zenlavo.Model.Composite.Order.Get(oeType, orderSeqNum, false, false));
-                List<Zenlavo.JsonModel.Common.JCXTCommJsonModel> xtcJsonList = new List<JCXTCommJsonModel>();
-                foreach (Zenlavo.Model.Common.JCXTComm xtc in xtcList)
+                List<Rfms.Model.Common.JCXTComm> xtcList = Rfms.Model.Common.JCXTComm.ImportCustomerExtraCommissions(Rfms.Model.Composite.Order.Get(oeType, orderSeqNum, false, false));
+                List<Rfms.JsonModel.Common.JCXTCommJsonModel> xtcJsonList = new List<JCXTCommJsonModel>();
+                foreach (Rfms.Model.Common.JCXTComm xtc in xtcList)
                 {
                     xtcJsonList.Add(new JCXTCommJsonModel(xtc));
                 }
@@ -92,10 +92,10 @@ namespace MeasureOrderEntryService.Model
             List<int> seqNumList = GetParameter(ParameterNames.Seqnum_List, jObject, (List<int>)null);
             if (orderSeqNum != 0)
             {
-                Tuple<OperationResponseList, Zenlavo.Model.Composite.Order> t = 
-                    Zenlavo.BusinessLogic.OrderEntry.CopyOE.CopyToQuote(invType, orderSeqNum, cn_CustNum, jf_FabNum, jf_LinNum, copyLinesToNewQuote, seqNumList);
+                Tuple<OperationResponseList, Rfms.Model.Composite.Order> t = 
+                    Rfms.BusinessLogic.OrderEntry.CopyOE.CopyToQuote(invType, orderSeqNum, cn_CustNum, jf_FabNum, jf_LinNum, copyLinesToNewQuote, seqNumList);
                 OperationResponseList spaceList = t.Item1;
-                Zenlavo.Model.Composite.Order quote = t.Item2;
+                Rfms.Model.Composite.Order quote = t.Item2;
                 if (!spaceList.IsError)
                 {
                     resp = new AbstractMessageHandlerResponse("OrderEntry_CopyQuote",
@@ -123,11 +123,11 @@ namespace MeasureOrderEntryService.Model
             bool isCustomerOrder = GetParameter(ParameterNames.IsCustomer, jObject, false);
             if (oeSeqNum != null && oeSeqNum.Count != 0)
             {
-                Tuple<OperationResponseList, Zenlavo.Model.Composite.OrderLine> t = Zenlavo.Model.Composite.OrderLine.Combine(oeSeqNum, isCustomerOrder ? OrderTypeFlag.Customer : OrderTypeFlag.Measure);
+                Tuple<OperationResponseList, Rfms.Model.Composite.OrderLine> t = Rfms.Model.Composite.OrderLine.Combine(oeSeqNum, isCustomerOrder ? OrderTypeFlag.Customer : OrderTypeFlag.Measure);
                 OperationResponseList list = t.Item1;
                 if (!list.IsError)
                 {
-                    Zenlavo.Model.Composite.OrderLine oel = t.Item2;
+                    Rfms.Model.Composite.OrderLine oel = t.Item2;
                     resp = new AbstractMessageHandlerResponse("OrderEntry_CopyQuote",
                         false, new OrderLineJsonModel(oel));
                 }
@@ -159,28 +159,28 @@ namespace MeasureOrderEntryService.Model
                 dynamic ord = null;
                 if (isCustOrder)
                 {
-                    oel = Zenlavo.Model.Common.EstLine.Get(oelSeqNum);
+                    oel = Rfms.Model.Common.EstLine.Get(oelSeqNum);
                     if (oel != null)
                     {
-                        ord = Zenlavo.Model.Common.Estimate.Get(oel.Inv_Num);
+                        ord = Rfms.Model.Common.Estimate.Get(oel.Inv_Num);
                     }
                 }
                 else
                 {
-                    oel = Zenlavo.Model.Common.CustLine.Get(oelSeqNum);
+                    oel = Rfms.Model.Common.CustLine.Get(oelSeqNum);
                     if (oel != null)
                     {
-                        ord = Zenlavo.Model.Common.Header.Get(oel.Inv_Num);
+                        ord = Rfms.Model.Common.Header.Get(oel.Inv_Num);
                     }
                 }
-                Zenlavo.Model.Composite.OrderLine coel = null;
+                Rfms.Model.Composite.OrderLine coel = null;
                 if (oel != null && ord != null)
                 {
-                    coel = new Zenlavo.Model.Composite.OrderLine(new Zenlavo.Model.Composite.Order(ord, false, false), oel);
+                    coel = new Rfms.Model.Composite.OrderLine(new Rfms.Model.Composite.Order(ord, false, false), oel);
                 }
                 if (coel != null && coel.SeqNum != 0)
                 {
-                    Zenlavo.Model.Composite.OrderLine oel1 = null;
+                    Rfms.Model.Composite.OrderLine oel1 = null;
                     if (length == 0 && qty != 0)
                     {
                         oel1 = coel.SplitByQuantity(qty);

@@ -6,16 +6,16 @@ using Quartz.Impl;
 using Azure.Messaging.ServiceBus;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Zenlavo.Core.Utility;
-using Zenlavo.Model;
-using Zenlavo.Model.Query;
-using Zenlavo.JsonModel;
-using Zenlavo.JsonModel.Common;
-using Zenlavo.Model.Company;
-using Zenlavo.Model.Address;
-using Zenlavo.Model.Product;
-using Zenlavo.Model.Common;
-using Zenlavo.Core.Api;
+using Rfms.Core.Utility;
+using Rfms.Model;
+using Rfms.Model.Query;
+using Rfms.JsonModel;
+using Rfms.JsonModel.Common;
+using Rfms.Model.Company;
+using Rfms.Model.Address;
+using Rfms.Model.Product;
+using Rfms.Model.Common;
+using Rfms.Core.Api;
 
 namespace MeasureOrderEntryService.Model
 {

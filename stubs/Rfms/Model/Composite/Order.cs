@@ -1,0 +1,43 @@
+// Stand-in for the RFMS library (Rfms.Model.Composite): order and quote numbers. An order (invoice) number is
+// "O" and six digits, a quote number "Q" and six digits; a client may leave off the letter and the zeros.
+using System.Globalization;
+using System.Linq;
+
+namespace Rfms.Model.Composite
+{
+    public static class Order
+    {
+        public const string ORDER_PREFIX = "O";
+        public const string QUOTE_PREFIX = "Q";
+
+        public static bool IsInvoice(string number)
+        {
+            return !(number ?? "").Trim().ToUpperInvariant().StartsWith(QUOTE_PREFIX);
+        }
+
+        public static string GetInvoiceNumber(string number)
+        {
+            return Format(ORDER_PREFIX, Sequence(number));
+        }
+
+        public static string GetQuoteNumber(string number)
+        {
+            return Format(QUOTE_PREFIX, Sequence(number));
+        }
+
+        public static string Format(string prefix, int sequence)
+        {
+            return prefix + sequence.ToString("D6", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The number's digits as a number (0 when it has none).
+        /// </summary>
+        public static int Sequence(string number)
+        {
+            int sequence;
+            int.TryParse(new string((number ?? "").Where(char.IsDigit).ToArray()), out sequence);
+            return sequence;
+        }
+    }
+}
