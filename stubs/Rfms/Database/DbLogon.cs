@@ -147,6 +147,17 @@ namespace Rfms.Database
             }
         }
 
+        /// <summary>
+        /// True when a record of the table holds the value in the field.
+        /// </summary>
+        internal static bool IsUsed(string table, string field, object value)
+        {
+            lock (_lock)
+            {
+                return Table(table).Any(r => SameKey(r[field], value));
+            }
+        }
+
         internal static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
 
         private static bool SameKey(JToken stored, object key)

@@ -1,4 +1,5 @@
 // Stand-in for the RFMS library (Rfms.Utility): small conversions.
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -29,6 +30,14 @@ namespace Rfms.Utility
             {
                 return defaultValue;
             }
+        }
+
+        /// <summary>
+        /// Copies the values of the source's properties onto the target's properties of the same names.
+        /// </summary>
+        public static void Populate(object source, object target)
+        {
+            JsonConvert.PopulateObject(JsonConvert.SerializeObject(source), target);
         }
 
         /// <summary>

@@ -2,52 +2,57 @@
 using Rfms.BusinessLogic.Accounting.Payables;
 using Rfms.JsonModel.Util;
 using Rfms.Model.Find;
-using System;
+using Rfms.Model.Types;
+using Rfms.Utility;
 
 namespace Rfms.JsonModel.Find
 {
-    public partial class PayableReportsFindJsonModel
+    public partial class PayableReportsFindJsonModel : PayableReportsFind
     {
+        /// <summary>
+        /// The report's default parameters: this year to date, all suppliers.
+        /// </summary>
         public static UIController PayablesBySupplierController()
         {
-            throw new NotImplementedException();
+            PayableReportsFindJsonModel defaults = new PayableReportsFindJsonModel { StartDate = new Date(Date.Now.Value.Year * 10000 + 101, false), EndDate = Date.Now };
+            return new UIController { Method = "Accounting.PayablesBySupplier", Parameters = defaults };
         }
 
         public PayableReportsFind GetModel()
         {
-            throw new NotImplementedException();
+            return Utilities.ConvertType<PayableReportsFind>(this, null);
         }
     }
 
-    public partial class PayablesPaidByAccountCodeFindJsonModel
+    public partial class PayablesPaidByAccountCodeFindJsonModel : PayablesPaidByAccountCodeFind
     {
         public PayablesPaidByAccountCodeFind GetModel()
         {
-            throw new NotImplementedException();
+            return Utilities.ConvertType<PayablesPaidByAccountCodeFind>(this, null);
         }
     }
 
-    public partial class PayablesPaidByCheckNumberFindJsonModel
+    public partial class PayablesPaidByCheckNumberFindJsonModel : PayablesPaidByCheckNumberOrOnlineFind
     {
         public PayablesPaidByCheckNumberOrOnlineFind GetModel()
         {
-            throw new NotImplementedException();
+            return Utilities.ConvertType<PayablesPaidByCheckNumberOrOnlineFind>(this, null);
         }
     }
 
-    public partial class PayablesPaidOnlineFindJsonModel
+    public partial class PayablesPaidOnlineFindJsonModel : PayablesPaidByCheckNumberOrOnlineFind
     {
         public PayablesPaidByCheckNumberOrOnlineFind GetModel()
         {
-            throw new NotImplementedException();
+            return Utilities.ConvertType<PayablesPaidByCheckNumberOrOnlineFind>(this, null);
         }
     }
 
-    public partial class AccountsReceivableARTotalsQueryFindJsonModel
+    public partial class AccountsReceivableARTotalsQueryFindJsonModel : AccountsReceivableARTotalsQueryFind
     {
         public AccountsReceivableARTotalsQueryFind GetModel()
         {
-            throw new NotImplementedException();
+            return Utilities.ConvertType<AccountsReceivableARTotalsQueryFind>(this, null);
         }
     }
 }

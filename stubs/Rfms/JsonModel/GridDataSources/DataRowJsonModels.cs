@@ -1,38 +1,38 @@
 // Stand-in for the RFMS library (Rfms.JsonModel.GridDataSources): report rows as the client takes them.
 using Rfms.Model.GridDataSources;
-using System;
+using Rfms.Utility;
 
 namespace Rfms.JsonModel.GridDataSources
 {
-    public partial class PayablesBySupplierDataRowJsonModel
+    public partial class PayablesBySupplierDataRowJsonModel : PayablesBySupplierDataRow
     {
         public PayablesBySupplierDataRowJsonModel(PayablesBySupplierDataRow row)
         {
-            throw new NotImplementedException();
+            Utilities.Populate(row, this);
         }
     }
 
-    public partial class PayablesDueDataRowJsonModel
+    public partial class PayablesDueDataRowJsonModel : PayablesDueDataRow
     {
         public PayablesDueDataRowJsonModel(PayablesDueDataRow row)
         {
-            throw new NotImplementedException();
+            Utilities.Populate(row, this);
         }
     }
 
-    public partial class PayablesFlaggedDataRowJsonModel
+    public partial class PayablesFlaggedDataRowJsonModel : PayablesFlaggedDataRow
     {
         public PayablesFlaggedDataRowJsonModel(PayablesFlaggedDataRow row)
         {
-            throw new NotImplementedException();
+            Utilities.Populate(row, this);
         }
     }
 
-    public partial class AccountsReceivableARTotalsQueryDataRowJsonModel
+    public partial class AccountsReceivableARTotalsQueryDataRowJsonModel : AccountsReceivableARTotalsQueryDataRow
     {
         public AccountsReceivableARTotalsQueryDataRowJsonModel(AccountsReceivableARTotalsQueryDataRow row)
         {
-            throw new NotImplementedException();
+            Utilities.Populate(row, this);
         }
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in for the RFMS library (Rfms.Model.Common): a SchedulePro tracking (xTRACK2) setup record.
+// Stand-in for the RFMS library (Rfms.Model.Common): a SchedulePro tracking 2 value (xTRACK2 setup record).
+using Rfms.Database;
 using Rfms.Model;
-using System;
 using System.ComponentModel.DataAnnotations;
 
 namespace Rfms.Model.Common
@@ -9,10 +9,23 @@ namespace Rfms.Model.Common
     {
         [Key]
         public byte ID { get; set; }
+        public string Description { get; set; }
 
+        /// <summary>
+        /// Deletes the value; while a job still uses it, only when ignoreUsage is set.
+        /// </summary>
         public OperationResponseList Delete(bool ignoreUsage)
         {
-            throw new NotImplementedException();
+            OperationResponseList result = new OperationResponseList();
+            if (!ignoreUsage && DbLogon.IsUsed("XJob", "Tracking2", ID))
+            {
+                result.Add(true, "xTRACK2 record is used by a job");
+            }
+            else
+            {
+                result = Delete();
+            }
+            return result;
         }
     }
 }

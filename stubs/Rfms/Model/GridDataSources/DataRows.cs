@@ -1,59 +1,146 @@
-// Stand-in for the RFMS library (Rfms.Model.GridDataSources): the rows of the accounting reports, computed from stored records.
+// Stand-in for the RFMS library (Rfms.Model.GridDataSources): the rows of the accounting reports, computed from the
+// stored payables (Rfms.Model.Common.Payable) and orders.
 using Rfms.BusinessLogic.Accounting.Payables;
+using Rfms.Model.Common;
 using Rfms.Model.Find;
+using Rfms.Model.Types;
 using Rfms.Model.Util;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Rfms.Model.GridDataSources
 {
+    internal static class Rows
+    {
+        /// <summary>
+        /// True when the date is set and within the range (a missing end leaves it open).
+        /// </summary>
+        public static bool InRange(Date date, Date start, Date end)
+        {
+            return date != null && !date.IsBlank && (start == null || start.IsBlank || date.CompareTo(start) >= 0) && (end == null || end.IsBlank || date.CompareTo(end) <= 0);
+        }
+
+        public static double Balance(Payable payable)
+        {
+            return Math.Round(payable.Amount - payable.AmountPaid, 2);
+        }
+
+        public static List<Payable> Paid(Date start, Date end)
+        {
+            return Payable.List().Where(p => p.AmountPaid > 0 && InRange(p.PaidDate, start, end)).ToList();
+        }
+    }
+
+    /// <summary>
+    /// A supplier's open balance over the payables dated in the range.
+    /// </summary>
     public partial class PayablesBySupplierDataRow
     {
+        public int SupplierNumber { get; set; }
+        public string SupplierName { get; set; }
+        public int InvoiceCount { get; set; }
+        public double Amount { get; set; }
+        public double Balance { get; set; }
+
         public static List<PayablesBySupplierDataRow> List(PayableReportsFind find)
         {
-            throw new NotImplementedException();
+            return Payable.List()
+                .Where(p => (find.SupplierNumber == 0 || p.SupplierNumber == find.SupplierNumber) && Rows.InRange(p.InvoiceDate, find.StartDate, find.EndDate) && Rows.Balance(p) != 0)
+                .GroupBy(p => p.SupplierNumber)
+                .Select(g => new PayablesBySupplierDataRow { SupplierNumber = g.Key, SupplierName = g.First().SupplierName, InvoiceCount = g.Count(), Amount = g.Sum(p => p.Amount), Balance = g.Sum(p => Rows.Balance(p)) })
+                .OrderBy(r => r.SupplierNumber).ToList();
         }
     }
 
+    /// <summary>
+    /// An unpaid payable due in the range, earliest first.
+    /// </summary>
     public partial class PayablesDueDataRow
     {
+        public int SeqNum { get; set; }
+        public int SupplierNumber { get; set; }
+        public string SupplierName { get; set; }
+        public string InvoiceNumber { get; set; }
+        public Date DueDate { get; set; }
+        public double Balance { get; set; }
+
         public static List<PayablesDueDataRow> List(PayableReportsFind find)
         {
-            throw new NotImplementedException();
+            return Payable.List()
+                .Where(p => (find.SupplierNumber == 0 || p.SupplierNumber == find.SupplierNumber) && Rows.InRange(p.DueDate, find.StartDate, find.EndDate) && Rows.Balance(p) > 0)
+                .OrderBy(p => p.DueDate.Value)
+                .Select(p => new PayablesDueDataRow { SeqNum = p.SeqNum, SupplierNumber = p.SupplierNumber, SupplierName = p.SupplierName, InvoiceNumber = p.InvoiceNumber, DueDate = p.DueDate, Balance = Rows.Balance(p) })
+                .ToList();
         }
     }
 
+    /// <summary>
+    /// A payable flagged (held back) with a balance still open.
+    /// </summary>
     public partial class PayablesFlaggedDataRow
     {
+        public int SeqNum { get; set; }
+        public int SupplierNumber { get; set; }
+        public string InvoiceNumber { get; set; }
+        public double Balance { get; set; }
+
         public static List<PayablesFlaggedDataRow> List()
         {
-            throw new NotImplementedException();
+            return Payable.List().Where(p => p.Flagged && Rows.Balance(p) > 0)
+                .Select(p => new PayablesFlaggedDataRow { SeqNum = p.SeqNum, SupplierNumber = p.SupplierNumber, InvoiceNumber = p.InvoiceNumber, Balance = Rows.Balance(p) })
+                .ToList();
         }
     }
 
+    /// <summary>
+    /// What was paid in the range on one account code.
+    /// </summary>
     public partial class PayablesPaidByAccountCodeDataRow
     {
+        public string AccountCode { get; set; }
+        public int PaymentCount { get; set; }
+        public double AmountPaid { get; set; }
+
         public static List<PayablesPaidByAccountCodeDataRow> List(PayablesPaidByAccountCodeFind find)
         {
-            throw new NotImplementedException();
+            return Rows.Paid(find.StartDate, find.EndDate)
+                .Where(p => string.IsNullOrEmpty(find.AccountCode) || string.Equals(p.AccountCode, find.AccountCode, StringComparison.OrdinalIgnoreCase))
+                .GroupBy(p => p.AccountCode ?? "")
+                .Select(g => new PayablesPaidByAccountCodeDataRow { AccountCode = g.Key, PaymentCount = g.Count(), AmountPaid = g.Sum(p => p.AmountPaid) })
+                .OrderBy(r => r.AccountCode).ToList();
         }
 
         public void WriteRecord(CSVOutputClass csv, PayablesPaidByAccountCodeDataRow row)
         {
-            throw new NotImplementedException();
+            csv.Write(new string[] { "AccountCode", "PaymentCount", "AmountPaid" }, row.AccountCode, row.PaymentCount, row.AmountPaid);
         }
     }
 
+    /// <summary>
+    /// A payable paid in the range, by check or online.
+    /// </summary>
     public partial class PayablesPaidByCheckNumberOrOnlineDataRow
     {
+        public string CheckNumber { get; set; }
+        public Date PaidDate { get; set; }
+        public int SupplierNumber { get; set; }
+        public string SupplierName { get; set; }
+        public string InvoiceNumber { get; set; }
+        public double AmountPaid { get; set; }
+
         public static List<PayablesPaidByCheckNumberOrOnlineDataRow> List(PayablesPaidByCheckNumberOrOnlineFind find, bool online)
         {
-            throw new NotImplementedException();
+            return Rows.Paid(find.StartDate, find.EndDate)
+                .Where(p => p.PaidOnline == online && (string.IsNullOrEmpty(find.CheckNumber) || p.CheckNumber == find.CheckNumber) && (find.SupplierNumber == 0 || p.SupplierNumber == find.SupplierNumber))
+                .OrderBy(p => p.PaidDate.Value).ThenBy(p => p.CheckNumber)
+                .Select(p => new PayablesPaidByCheckNumberOrOnlineDataRow { CheckNumber = p.CheckNumber, PaidDate = p.PaidDate, SupplierNumber = p.SupplierNumber, SupplierName = p.SupplierName, InvoiceNumber = p.InvoiceNumber, AmountPaid = p.AmountPaid })
+                .ToList();
         }
 
         public void WriteRecord(CSVOutputClass csv, PayablesPaidByCheckNumberOrOnlineDataRow row)
         {
-            throw new NotImplementedException();
+            csv.Write(new string[] { "CheckNumber", "PaidDate", "SupplierNumber", "SupplierName", "InvoiceNumber", "AmountPaid" }, row.CheckNumber, row.PaidDate, row.SupplierNumber, row.SupplierName, row.InvoiceNumber, row.AmountPaid);
         }
     }
 
