@@ -1,6 +1,8 @@
 // Stand-in for the RFMS library (Rfms.Core.Api): the answer of an API method, with the paging, zip and filter
 // details that the service puts on the reply message.
+using Rfms.Database;
 using Rfms.JsonModel;
+using Rfms.Model.Common;
 using Rfms.Model.Query;
 using System;
 using System.Collections;
@@ -13,9 +15,11 @@ namespace Rfms.Core.Api
     {
         /// <summary>
         /// A list of results is paged when the call asked for ItemsPerPage: Results then holds the CurrentPage (from 1).
+        /// Every reply adds an entry to the API log.
         /// </summary>
         public AbstractMessageHandlerResponse(string methodName, bool isError, object results, QueryParameters queryParameters)
         {
+            new ApiLogEntry() { Method = methodName, Username = DbLogon.Username, Time = DateTime.Now, IsError = isError }.Save();
             MethodName = methodName;
             IsError = isError;
             Results = results;

@@ -1,23 +1,30 @@
-// Stand-in for the RFMS library (Rfms.JsonModel.Common): setup records as the client takes them.
+// Stand-in for the RFMS library (Rfms.JsonModel.Common): setup records as the client takes them (every field of the record).
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Rfms.Model.Modules.Config;
-using System;
 using System.Collections.Generic;
 
 namespace Rfms.JsonModel.Common
 {
     public partial class CreditCardConfJsonModel
     {
+        [JsonExtensionData]
+        private IDictionary<string, JToken> _fields = new Dictionary<string, JToken>();
+
         public static List<CreditCardConfJsonModel> ToJsonModel(List<CreditCardConf> list)
         {
-            throw new NotImplementedException();
+            return JArray.FromObject(list).ToObject<List<CreditCardConfJsonModel>>();
         }
     }
 
     public partial class LineGroupJsonModel
     {
+        [JsonExtensionData]
+        private IDictionary<string, JToken> _fields = new Dictionary<string, JToken>();
+
         public static List<LineGroupJsonModel> ToJsonModel(List<LineGroup> list)
         {
-            throw new NotImplementedException();
+            return JArray.FromObject(list).ToObject<List<LineGroupJsonModel>>();
         }
     }
 }

@@ -4,6 +4,7 @@ namespace Rfms.Model.Listings
     public enum SearchBy
     {
         NONE,
-        NAME
+        NAME,
+        ZIP
     }
 }

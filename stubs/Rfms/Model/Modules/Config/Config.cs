@@ -1,19 +1,20 @@
 // Stand-in for the RFMS library (Rfms.Model.Modules.Config): setup tables (receipts, credit card configurations, line groups).
 using Rfms.Model;
-using System;
+using Rfms.Model.Common;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 namespace Rfms.Model.Modules.Config
 {
-    public partial class ReceiptConfig : Record<ReceiptConfig>
+    public partial class ReceiptConfig : Record<ReceiptConfig>, ISecured
     {
         [Key]
         public int SeqNum { get; set; }
+        public string Security { get; set; }
 
         public static List<ReceiptConfig> List(bool requireSecurity)
         {
-            throw new NotImplementedException();
+            return User.Secure(List(), requireSecurity);
         }
     }
 
@@ -23,14 +24,15 @@ namespace Rfms.Model.Modules.Config
         public int SeqNum { get; set; }
     }
 
-    public partial class LineGroup : Record<LineGroup>
+    public partial class LineGroup : Record<LineGroup>, ISecured
     {
         [Key]
         public int SeqNum { get; set; }
+        public string Security { get; set; }
 
         public static List<LineGroup> List(bool requireSecurity)
         {
-            throw new NotImplementedException();
+            return User.Secure(List(), requireSecurity);
         }
     }
 }

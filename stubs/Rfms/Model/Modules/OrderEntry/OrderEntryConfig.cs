@@ -1,41 +1,48 @@
 // Stand-in for the RFMS library (Rfms.Model.Modules.OrderEntry): order-entry setup tables (customer/job types, up types, ad sources).
 using Rfms.Model;
-using System;
+using Rfms.Model.Common;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 namespace Rfms.Model.Modules.OrderEntry
 {
-    public partial class JobType : Record<JobType>
+    public partial class JobType : Record<JobType>, ISecured
     {
         [Key]
         public string Code { get; set; }
+        public string Security { get; set; }
 
         public static List<JobType> List(bool requireSecurity)
         {
-            throw new NotImplementedException();
+            return User.Secure(List(), requireSecurity);
         }
     }
 
-    public partial class CMUPTYPE : Record<CMUPTYPE>
+    /// <summary>
+    /// An up (lead) type; one with a Salesperson is that salesperson's own code.
+    /// </summary>
+    public partial class CMUPTYPE : Record<CMUPTYPE>, ISecured
     {
         [Key]
         public string Code { get; set; }
+        public string Salesperson { get; set; }
+        public string Security { get; set; }
 
         public static List<CMUPTYPE> List(bool requireSecurity)
         {
-            throw new NotImplementedException();
+            return User.Secure(List(), requireSecurity);
         }
     }
 
-    public partial class AdSource : Record<AdSource>
+    public partial class AdSource : Record<AdSource>, ISecured
     {
         [Key]
         public string Code { get; set; }
+        public string Security { get; set; }
 
         public static List<AdSource> List(bool requireSecurity)
         {
-            throw new NotImplementedException();
+            return User.Secure(List(), requireSecurity);
         }
     }
 }
