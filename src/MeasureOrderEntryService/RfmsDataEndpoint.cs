@@ -219,7 +219,7 @@ namespace MeasureOrderEntryService
 
         protected override async void OnStart(string[] args)
         {
-            RequestAdditionalTime(300000);
+            try { RequestAdditionalTime(300000); } catch (NotImplementedException) { } // mono-service has no service manager to ask
             LOG.Info("Using StoreId: {_storeQueue}", _storeQueue);
             LOG.Info("Using StoreQueue: {_storeQueue}", _storeQueue);
             LOG.Info("Using StoreReplyQueue: {_storeReplyQueue}", _storeReplyQueue);

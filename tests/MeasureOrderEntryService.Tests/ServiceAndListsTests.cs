@@ -67,7 +67,7 @@ namespace MeasureOrderEntryService.Tests
                 { "ListAccounts", "Account" }, { "ListAdSources", "AdSource" }, { "ListAppointmentTypes", "AppointmentType" },
                 { "ListAreas", "Area" }, { "ListCities", "City" }, { "ListContractTypes", "ContractType" },
                 { "ListCreditCardConfigs", "CreditCardConf" }, { "ListCustomerTypes", "JobType" },
-                { "ListEstimatePrintGroups", "EstimatePrintGroup" }, { "ListGstCodes", "GstCode" }, { "ListJobStatuses", "JobStatus" },
+                { "ListEstimatePrintGroups", "EstimatePrintGroup" }, { "ListGstCodes", "GstCode" }, { "ListJobStatuses", "XJobStatus" },
                 { "ListLineGroups", "LineGroup" }, { "ListLocations", "Location" }, { "ListPaperlessDocumentTypes", "PaperlessDocumentType" },
                 { "ListPersonnel", "Personnel" }, { "ListProductCodes", "ProductCode" }, { "ListPromotions", "Promotion" },
                 { "ListReceiptAccounts", "ReceiptConfig" }, { "ListRemarkTypes", "RemarkType" }, { "ListSalespersons", "User" },

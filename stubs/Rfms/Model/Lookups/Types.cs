@@ -55,12 +55,6 @@ namespace Rfms.Model.Lookups
         public string Security { get; set; }
     }
 
-    public class JobStatus : Record<JobStatus>
-    {
-        [Key]
-        public string Code { get; set; }
-    }
-
     public class EstimatePrintGroup : Record<EstimatePrintGroup>
     {
         [Key]

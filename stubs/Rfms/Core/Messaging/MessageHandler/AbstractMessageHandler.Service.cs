@@ -134,7 +134,7 @@ namespace Rfms.Core.Messaging.MessageHandler
 
         protected AbstractMessageHandlerResponse __ListJobStatuses(QueryParameters queryParameters)
         {
-            return new AbstractMessageHandlerResponse("ListJobStatuses", false, JobStatus.List(), queryParameters);
+            return new AbstractMessageHandlerResponse("ListJobStatuses", false, XJobStatus.List(), queryParameters);
         }
 
         protected AbstractMessageHandlerResponse __ListLineGroups(QueryParameters queryParameters, bool requireSecurity)
