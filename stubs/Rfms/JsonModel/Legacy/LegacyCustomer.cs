@@ -6,6 +6,9 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Rfms.JsonModel.Legacy
 {
+    /// <summary>
+    /// A branch account names its main account in MainCustSeqNum.
+    /// </summary>
     [Table("Customer")]
     public partial class LegacyCustomer : Record<LegacyCustomer>
     {
@@ -15,5 +18,10 @@ namespace Rfms.JsonModel.Legacy
         public string LastName { get; set; }
         public string CompanyName { get; set; }
         public string TaxCode { get; set; }
+        public string Phone { get; set; }
+        public string Address { get; set; }
+        public bool Prospect { get; set; }
+        public bool OnHold { get; set; }
+        public int MainCustSeqNum { get; set; }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the RFMS library (Rfms.JsonModel.Legacy): a recurring (standard) note as the legacy API gives it.
 using Rfms.Model.Modules.Config;
-using System;
 
 namespace Rfms.JsonModel.Legacy
 {
@@ -8,7 +7,13 @@ namespace Rfms.JsonModel.Legacy
     {
         public LegacyRecurringNote(StandardNote note)
         {
-            throw new NotImplementedException();
+            SeqNum = note.SeqNum;
+            Title = note.Title;
+            Note = note.Note;
         }
+
+        public int SeqNum { get; set; }
+        public string Title { get; set; }
+        public string Note { get; set; }
     }
 }

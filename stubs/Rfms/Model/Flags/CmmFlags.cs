@@ -2,20 +2,34 @@
 namespace Rfms.Model.Flags
 {
     /// <summary>
-    /// Related records that a Get or Query adds to what it gives.
+    /// Related records that a Get or Query adds to what it gives: those of the record itself (REMARKS) or of its
+    /// customer (CUSTOMER, APPOINTMENTS, TASKS, UPS, ORDERS, BRANCHES).
     /// </summary>
     public enum ExtendedDataFlags
     {
-        NONE
+        CUSTOMER,
+        REMARKS,
+        APPOINTMENTS,
+        TASKS,
+        UPS,
+        ORDERS,
+        BRANCHES
     }
 
     public enum ViewingRights
     {
-        PUBLIC
+        PUBLIC,
+        PRIVATE
     }
 
+    /// <summary>
+    /// The kind of record a remark is made on.
+    /// </summary>
     public enum SourceDestinationTable
     {
-        NONE
+        CUSTOMER,
+        UP,
+        APPOINTMENT,
+        TASK
     }
 }

@@ -3,16 +3,22 @@ namespace Rfms.Model.Listings
 {
     public enum Status
     {
-        ALL
+        ALL,
+        ACTIVE,
+        CANCELLED
     }
 
     public enum Completed
     {
-        ALL
+        ALL,
+        COMPLETED,
+        NOT_COMPLETED
     }
 
     public enum UpCompleted
     {
-        ALL
+        ALL,
+        COMPLETED,
+        NOT_COMPLETED
     }
 }

@@ -8,5 +8,7 @@ namespace Rfms.Model.Modules.Config
     {
         [Key]
         public int SeqNum { get; set; }
+        public string Title { get; set; }
+        public string Note { get; set; }
     }
 }
