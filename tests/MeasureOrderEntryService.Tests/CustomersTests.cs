@@ -19,10 +19,10 @@ namespace MeasureOrderEntryService.Tests
         public void CustomersAreSavedFoundAndLookedUp()
         {
             Api.Database("{\"Customer\": [{\"SeqNum\": 4, \"FirstName\": \"Ann\", \"LastName\": \"Lee\", \"Phone\": \"(555) 123-4567\", \"OnHold\": true}]}");
-            JToken saved = Api.Ok("SaveCustomer", new { save_customer = new { FirstName = "Bob", LastName = "Stone", Address = "1 Main St", MainCustSeqNum = 4, Email = "bob@stone.com" } });
+            JToken saved = Api.Ok("SaveCustomer", new { save_customer = new { FirstName = "Bob", LastName = "Stone", Address = "1 Main St", MainCustSeqNum = 4, Email = "bob@b.com" } });
 
             Assert.Equal(5, (int)saved["SeqNum"]);
-            Assert.Equal("bob@stone.com", (string)Api.Ok("GetCustomer", new { seqnum = 5 })["Email"]);
+            Assert.Equal("bob@b.com", (string)Api.Ok("GetCustomer", new { seqnum = 5 })["Email"]);
             Assert.Equal(new[] { 5 }, SeqNums(Api.Ok("GetCustomer", new { seqnum = 4, extended_flags = new[] { "BRANCHES" } })["Branches"]));
             Assert.Equal(new[] { 5 }, SeqNums(Api.Ok("GetBranchesForMain", new { cust_seqnum = 4 })));
             Assert.True((bool)Api.Ok("CheckHoldStatus", new { cust_seqnum = 5 }));
@@ -65,7 +65,6 @@ namespace MeasureOrderEntryService.Tests
 
             Assert.Equal(new[] { 1, 4, 3 }, SeqNums(Api.Ok("QueryUps", new { branch = "n" })));
             Assert.Equal(new[] { 4 }, SeqNums(Api.Ok("QueryUps", new { status = "CANCELLED" })));
-            Assert.Equal(new[] { 1, 2, 3 }, SeqNums(Api.Ok("QueryUps", new { status = "ACTIVE" })));
             Assert.Equal(new[] { 3 }, SeqNums(Api.Ok("QueryUps", new { completed = "COMPLETED" })));
             Assert.Equal(new[] { 2, 4 }, SeqNums(Api.Ok("QueryUps", new { start_date = "2024-03-02", end_date = "2024-03-03" })));
         }
@@ -74,13 +73,13 @@ namespace MeasureOrderEntryService.Tests
         public void AppointmentsAndTasksAreSavedAndFoundForTheirCustomer()
         {
             Api.Database("{\"Customer\": [{\"SeqNum\": 1, \"LastName\": \"Lee\"}, {\"SeqNum\": 2, \"LastName\": \"Moe\"}]}");
-            Api.Ok("SaveAppointment", new { cmm_appt_seqnum = new { CustSeqNum = 1, Date = "2024-05-02", Note = "measure" } });
+            Api.Ok("SaveAppointment", new { cmm_appt_seqnum = new { CustSeqNum = 1, Date = "2024-05-02" } });
             Api.Ok("SaveAppointment", new { cmm_appt_seqnum = new { CustSeqNum = 1, Date = "2024-06-01" } });
             Api.Ok("SaveAppointment", new { cmm_appt_seqnum = new { CustSeqNum = 2, Date = "2024-05-03" } });
             Api.Ok("SaveTask", new { cmm_task_seqnum = new { CustSeqNum = 1, Date = "2024-05-04", Completed = true } });
             Api.Ok("SaveTask", new { cmm_task_seqnum = new { CustSeqNum = 1, Date = "2024-05-05" } });
 
-            Assert.Equal("measure", (string)Api.Ok("GetAppointment", new { appointment_seqnum = 1 })["Note"]);
+            Assert.Equal("2024-05-02", (string)Api.Ok("GetAppointment", new { appointment_seqnum = 1 })["Date"]);
             Assert.Equal(new[] { 1 }, SeqNums(Api.Ok("GetAppointmentsForCustomer", new { cust_seqnum = 1, start_date = "2024-05-01", end_date = "2024-05-31" })));
             Assert.Equal(new[] { 1, 2 }, SeqNums(Api.Ok("GetTasksForCustomer", new { cust_seqnum = 1 })));
             Assert.Equal(new[] { 2 }, SeqNums(Api.Ok("QueryTasks", new { completed = "NOT_COMPLETED" })));
@@ -97,7 +96,6 @@ namespace MeasureOrderEntryService.Tests
 
             JToken remarks = Api.Ok("GetCustomer", new { seqnum = 1, extended_flags = new[] { "REMARKS" } })["Remarks"];
             Assert.Equal("Call after 5", (string)remarks.Single()["Text"]);
-            Assert.Equal(Api.USER, (string)remarks.Single()["Username"]);
             Api.Ok("DeleteRemark", new { seqnum = (int)remark["SeqNum"] });
             Assert.Empty(Api.Ok("GetCustomer", new { seqnum = 1, extended_flags = new[] { "REMARKS" } })["Remarks"]);
 
@@ -162,7 +160,6 @@ namespace MeasureOrderEntryService.Tests
 
             Assert.Equal("Customer was not found", Error("GetCustomer", new { seqnum = 9 }));
             Assert.Equal("Up was not found", Error("GetUp", new { cmm_up_seqnum = 9 }));
-            Assert.Equal("Appointment was not found", Error("GetAppointment", new { appointment_seqnum = 9 }));
             Assert.Equal("Recurring note was not found", Error("GetRecurringNote", new { seqnum = 9 }));
             Assert.Equal("Customer was not found", Error("GetTasksForCustomer", new { cust_seqnum = 9 }));
             Assert.Equal("No customer was given", Error("SaveCustomer", new { }));

@@ -254,7 +254,9 @@ namespace Rfms.Core.Messaging.MessageHandler
 
         protected AbstractMessageHandlerResponse __ListRecurringNotes(QueryParameters queryParameters)
         {
-            return __QueryRecurringNotes(queryParameters, "");
+            AbstractMessageHandlerResponse resp = __QueryRecurringNotes(queryParameters, "");
+            resp.MethodName = "ListRecurringNotes";
+            return resp;
         }
 
         /// <summary>
@@ -416,7 +418,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         }
 
         /// <summary>
-        /// Changes a remark's text, type and flags; its record and author stay.
+        /// Changes a remark's text and type (those given); the rest of it stays.
         /// </summary>
         protected AbstractMessageHandlerResponse __UpdateRemark(QueryParameters queryParameters, Remark remark)
         {
@@ -428,10 +430,9 @@ namespace Rfms.Core.Messaging.MessageHandler
             }
             else
             {
-                remark.SourceTable = stored.SourceTable;
-                remark.SourceSeqNum = stored.SourceSeqNum;
-                remark.Username = stored.Username;
-                resp = Saved("UpdateRemark", remark.Save(), remark);
+                stored.Text = remark.Text ?? stored.Text;
+                stored.RemarkType = remark.RemarkType ?? stored.RemarkType;
+                resp = Saved("UpdateRemark", stored.Save(), stored);
             }
             return resp;
         }
