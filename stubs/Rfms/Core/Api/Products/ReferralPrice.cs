@@ -3,5 +3,7 @@ namespace Rfms.Core.Api.Products
 {
     public partial class ReferralPrice
     {
+        public int ProductSeqNum { get; set; }
+        public double UnitPrice { get; set; }
     }
 }
