@@ -2,6 +2,7 @@
 // user's session at a time; the stand-in database keeps the locks in its Lock table.
 using Rfms.Database;
 using Rfms.Model;
+using Rfms.Model.Composite;
 using Rfms.Model.Flags;
 using System;
 using System.ComponentModel.DataAnnotations;
@@ -56,6 +57,27 @@ namespace Rfms.Locking
         public string Username { get; set; }
         public string SessionId { get; set; }
         public DateTime? LockedAt { get; set; }
+
+        /// <summary>
+        /// What a lock names: an estimate by its BidPro number and batch, an order or quote by its full number (batch 0).
+        /// </summary>
+        public static LockEntry For(OrderTypeFlag orderType, string number, byte batchSeqNum)
+        {
+            if (orderType == OrderTypeFlag.ESTIMATE)
+            {
+                return new LockEntry(LockType.Estimate, null, null, 0, null, "", true, (number ?? "").Trim(), batchSeqNum, "");
+            }
+            string full = Order.GetNumber(orderType, number);
+            return new LockEntry(Order.IsInvoice(full) ? LockType.Order : LockType.Quote, null, null, 0, null, "", true, full, 0, "");
+        }
+
+        /// <summary>
+        /// "Order O000001", "Quote Q000001" or "Estimate 1".
+        /// </summary>
+        public string Describe()
+        {
+            return LockType + " " + Number;
+        }
 
         /// <summary>
         /// The lock now held on what this entry names; null when it is free.

@@ -26,9 +26,15 @@ namespace Rfms.JsonModel.Legacy
         public string SessionId { get; set; }
         public string Username { get; set; }
 
+        /// <summary>
+        /// The lock this names, with the order or quote number in full (see LockEntry.For).
+        /// </summary>
         public LockEntry ToLockEntry()
         {
-            return new LockEntry(OrderTypeFlagHelper.GetLockType(OrderType), Username, null, 0, SessionId, "", true, OrderNumber, BatchSeqNum, "");
+            LockEntry entry = LockEntry.For(OrderType, OrderNumber, BatchSeqNum);
+            entry.Username = Username;
+            entry.SessionId = SessionId;
+            return entry;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for the RFMS library (Rfms.Model.Composite): order and quote numbers. An order (invoice) number is
 // "O" and six digits, a quote number "Q" and six digits; a client may leave off the letter and the zeros.
+using Rfms.Model.Flags;
 using System.Globalization;
 using System.Linq;
 
@@ -23,6 +24,16 @@ namespace Rfms.Model.Composite
         public static string GetQuoteNumber(string number)
         {
             return Format(QUOTE_PREFIX, Sequence(number));
+        }
+
+        /// <summary>
+        /// The full number: a number given with its letter keeps it, else a quote's gets "Q" and any other "O".
+        /// </summary>
+        public static string GetNumber(OrderTypeFlag orderType, string number)
+        {
+            string text = (number ?? "").Trim().ToUpperInvariant();
+            string prefix = (text.StartsWith(QUOTE_PREFIX) || (orderType == OrderTypeFlag.QUOTE && !text.StartsWith(ORDER_PREFIX))) ? QUOTE_PREFIX : ORDER_PREFIX;
+            return Format(prefix, Sequence(text));
         }
 
         public static string Format(string prefix, int sequence)

@@ -4,11 +4,14 @@ namespace Rfms.Model.Flags
     public enum Exported
     {
         BOTH,
-        UNEXPORTED
+        UNEXPORTED,
+        EXPORTED
     }
 
     public enum Billed
     {
-        BOTH
+        BOTH,
+        UNBILLED,
+        BILLED
     }
 }
