@@ -23,5 +23,6 @@ namespace Rfms.JsonModel.Legacy
         public bool Prospect { get; set; }
         public bool OnHold { get; set; }
         public int MainCustSeqNum { get; set; }
+        public string CustomerType { get; set; }
     }
 }

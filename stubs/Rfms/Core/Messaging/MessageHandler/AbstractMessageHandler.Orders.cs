@@ -175,12 +175,12 @@ namespace Rfms.Core.Messaging.MessageHandler
         /// </summary>
         protected AbstractMessageHandlerResponse __GetLightweightOrders(QueryParameters queryParameters, List<string> orderNumberList)
         {
-            return Reply("GetLightweightOrders", null, Lightweight(OrderTypeFlag.ORDER, orderNumberList), queryParameters);
+            return new AbstractMessageHandlerResponse("GetLightweightOrders", false, Lightweight(OrderTypeFlag.ORDER, orderNumberList), queryParameters);
         }
 
         protected AbstractMessageHandlerResponse __GetLightweightQuotes(QueryParameters queryParameters, List<string> quoteNumberList)
         {
-            return Reply("GetLightweightQuotes", null, Lightweight(OrderTypeFlag.QUOTE, quoteNumberList), queryParameters);
+            return new AbstractMessageHandlerResponse("GetLightweightQuotes", false, Lightweight(OrderTypeFlag.QUOTE, quoteNumberList), queryParameters);
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         {
             string custType = queryParameters.GetParameter<string>(ParameterNames.PARAMETERNAMES_CUST_TYPE, "");
             List<LegacyLightweightOrder> orders = Orders(OrderTypeFlag.ORDER).Where(o => !o.Billed && IsCustomerType(o.CustSeqNum, custType)).Select(o => new LegacyLightweightOrder(o)).ToList();
-            return Reply("GetOpenLightweightOrdersByCustomerType", null, orders, queryParameters);
+            return new AbstractMessageHandlerResponse("GetOpenLightweightOrdersByCustomerType", false, orders, queryParameters);
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         protected AbstractMessageHandlerResponse __GetOpenLightweightOrdersBySalesman(QueryParameters queryParameters)
         {
             List<LegacyLightweightOrder> orders = Orders(OrderTypeFlag.ORDER).Where(o => !o.Billed && IsCaller(o.Salesperson)).Select(o => new LegacyLightweightOrder(o)).ToList();
-            return Reply("GetOpenLightweightOrdersBySalesman", null, orders, queryParameters);
+            return new AbstractMessageHandlerResponse("GetOpenLightweightOrdersBySalesman", false, orders, queryParameters);
         }
 
         /// <summary>
@@ -235,7 +235,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         protected AbstractMessageHandlerResponse __GetOrderTemplate(QueryParameters queryParameters, OrderTypeFlag orderType)
         {
             LegacyOrder order = new LegacyOrder { OrderType = (orderType == OrderTypeFlag.QUOTE) ? OrderTypeFlag.QUOTE : OrderTypeFlag.ORDER, OrderDate = Date.Now, Salesperson = DbLogon.Username };
-            return Reply("GetOrderTemplate", null, order, queryParameters);
+            return new AbstractMessageHandlerResponse("GetOrderTemplate", false, order, queryParameters);
         }
 
         /// <summary>
@@ -337,13 +337,13 @@ namespace Rfms.Core.Messaging.MessageHandler
 
         protected AbstractMessageHandlerResponse __QueryBidProEstimates(QueryParameters queryParameters)
         {
-            return Reply("QueryBidProEstimates", null, Estimates(queryParameters), queryParameters);
+            return new AbstractMessageHandlerResponse("QueryBidProEstimates", false, Estimates(queryParameters), queryParameters);
         }
 
         protected AbstractMessageHandlerResponse __QueryLightweightBidProEsitmates(QueryParameters queryParameters)
         {
             object estimates = Estimates(queryParameters).Select(e => new { e.BpNumber, e.BatchSeqNum, CustomerName = e.Name(), e.EstimateDate, Total = Math.Round(e.Lines.Sum(l => l.Quantity * l.UnitPrice), 2), e.Exported, e.OrderNumber }).ToList();
-            return Reply("QueryLightweightBidProEsitmates", null, estimates, queryParameters);
+            return new AbstractMessageHandlerResponse("QueryLightweightBidProEsitmates", false, estimates, queryParameters);
         }
 
         /// <summary>
@@ -361,7 +361,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             List<LegacyLightweightOrder> orders = Orders(queryParameters.GetParameter<OrderTypeFlag>(ParameterNames.PARAMETERNAMES_ORDER_TYPE, OrderTypeFlag.ORDER))
                 .Where(o => Matches(exportedFilter, exported.Contains(o.OrderNumber)) && (billed == Billed.BOTH || (billed == Billed.BILLED) == o.Billed) && InRange(queryParameters, o) && IsCustomerType(o.CustSeqNum, custType))
                 .Select(o => new LegacyLightweightOrder(o)).Where(o => o.Total >= min && o.Total <= max).ToList();
-            return Reply("QueryLightweightOrders", null, orders, queryParameters);
+            return new AbstractMessageHandlerResponse("QueryLightweightOrders", false, orders, queryParameters);
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         {
             HashSet<string> exported = ExportedQuotes();
             List<LegacyOrder> quotes = Orders(OrderTypeFlag.QUOTE).Where(q => !exported.Contains(q.OrderNumber) && InRange(queryParameters, q)).ToList();
-            return Reply("QueryOpenQuotes", null, quotes, queryParameters);
+            return new AbstractMessageHandlerResponse("QueryOpenQuotes", false, quotes, queryParameters);
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         {
             List<string> words = (queryParameters.QueryStringTokens.Count > 0) ? queryParameters.QueryStringTokens : (queryParameters.QueryString ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries).ToList();
             List<LegacyOrder> orders = Orders(OrderTypeFlag.ORDER).Where(o => words.All(w => Contains(string.Join(" ", o.OrderNumber, LegacyOrder.CustomerName(o.CustSeqNum), o.Salesperson, o.Notes), w))).ToList();
-            return Reply("QueryOrders", null, orders, queryParameters);
+            return new AbstractMessageHandlerResponse("QueryOrders", false, orders, queryParameters);
         }
 
         /// <summary>
@@ -500,18 +500,6 @@ namespace Rfms.Core.Messaging.MessageHandler
             return resp;
         }
 
-        /// <summary>
-        /// The error reply when there is a refusal, else the result (a list paged as the call asks).
-        /// </summary>
-        private static AbstractMessageHandlerResponse Reply(string methodName, string refusal, object result, QueryParameters queryParameters)
-        {
-            return (refusal != null) ? Error(methodName, refusal) : new AbstractMessageHandlerResponse(methodName, false, result, queryParameters);
-        }
-
-        private static AbstractMessageHandlerResponse Error(string methodName, string message)
-        {
-            return new AbstractMessageHandlerResponse(methodName, new OperationResponseListJsonModel(true, message));
-        }
 
         private static string NotFound(OrderTypeFlag orderType, string number)
         {
@@ -587,12 +575,12 @@ namespace Rfms.Core.Messaging.MessageHandler
         }
 
         /// <summary>
-        /// True when the type is blank or is the customer's CustomerType field, as the client stored it with the customer.
+        /// True when the type is blank or is the customer's CustomerType.
         /// </summary>
         private static bool IsCustomerType(int custSeqNum, string custType)
         {
             LegacyCustomer customer = string.IsNullOrWhiteSpace(custType) ? null : LegacyCustomer.Get(custSeqNum);
-            return string.IsNullOrWhiteSpace(custType) || (customer != null && string.Equals((string)JObject.FromObject(customer)["CustomerType"], custType.Trim(), StringComparison.OrdinalIgnoreCase));
+            return string.IsNullOrWhiteSpace(custType) || (customer != null && string.Equals(customer.CustomerType, custType.Trim(), StringComparison.OrdinalIgnoreCase));
         }
 
         private static bool Matches(Exported filter, bool exported)
