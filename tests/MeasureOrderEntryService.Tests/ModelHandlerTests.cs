@@ -86,5 +86,22 @@ namespace MeasureOrderEntryService.Tests
             Api.Ok("SchedulePro.XTRACK2DeleteRecord", new { xTRACK2_ID = 3, IgnoreUsage = true }, false);
             Assert.Contains("was not found", Api.Json(Api.Call("SchedulePro.XTRACK2DeleteRecord", new { xTRACK2_ID = 3 }, false)).ToString());
         }
+
+        [Fact]
+        public void ReceivablesLessPaymentsAndLastYearsPurchases()
+        {
+            string invoiced = Rfms.Model.Types.Date.Now.AddDays(-30).ToString();
+            Api.Database(@"{ ""Customer"": [ { ""SeqNum"": 1, ""LastName"": ""Lee"" } ],
+                ""Order"": [ { ""OrderNumber"": ""O000001"", ""OrderType"": ""ORDER"", ""CustSeqNum"": 1, ""OrderDate"": ""2026-01-02"", ""Lines"": [ { ""LineNumber"": 1, ""Quantity"": 2, ""UnitPrice"": 50 } ] },
+                             { ""OrderNumber"": ""Q000001"", ""OrderType"": ""QUOTE"", ""CustSeqNum"": 1, ""OrderDate"": ""2026-01-02"", ""Lines"": [ { ""LineNumber"": 1, ""Quantity"": 9, ""UnitPrice"": 50 } ] } ],
+                ""Payment"": [ { ""SeqNum"": 1, ""OrderNumber"": ""O000001"", ""Amount"": 30, ""Date"": ""2026-01-03"" } ],
+                ""Payable"": [ { ""SeqNum"": 1, ""SupplierNumber"": 7, ""InvoiceDate"": """ + invoiced + @""", ""Amount"": 100 }, { ""SeqNum"": 2, ""SupplierNumber"": 7, ""InvoiceDate"": ""2020-01-01"", ""Amount"": 5 } ] }");
+            JToken receivables = Api.Ok("Accounting.AccountsReceivableARTotalsQuery", new { findModel = new { CustSeqNum = 1 } }, false);
+            Assert.Equal(100, (double)receivables.Single()["Invoiced"]);
+            Assert.Equal(70, (double)receivables.Single()["Balance"]);
+            Assert.Empty(Api.Ok("Accounting.AccountsReceivableARTotalsQuery", new { findModel = new { AsOfDate = "2025-12-31" } }, false));
+
+            Assert.Equal(100, (double)Api.Ok("Accounting.APPurchasesForLastYear", null, false).Single()["Amount"]);
+        }
     }
 }
