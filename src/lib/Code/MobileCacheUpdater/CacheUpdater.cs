@@ -222,7 +222,7 @@ namespace MobileCacheUpdater
             await Execute();
         }
 
-        private async void SendDataPacket(string method, string data)
+        private void SendDataPacket(string method, string data)
         {
             try
             {
@@ -240,7 +240,7 @@ namespace MobileCacheUpdater
                         message.ApplicationProperties.Add("ApiTime", "");
                         message.ApplicationProperties.Add("IsError", false);
 
-                        await _cacheUpdateSend.SendMessageAsync(message);
+                        _cacheUpdateSend.SendMessageAsync(message).Wait();
                         LOG.Info("Data packet sent for {method}", method);
                     }
                     else
