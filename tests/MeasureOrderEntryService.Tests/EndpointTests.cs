@@ -83,6 +83,7 @@ namespace MeasureOrderEntryService.Tests
         {
             Process.Start("kill", _service.Id.ToString()).WaitForExit();
             Assert.True(_service.WaitForExit(30000));
+            Directory.Delete(Path.GetDirectoryName(DataFile), true);
         }
     }
 
