@@ -21,7 +21,7 @@ namespace Rfms.Model.GridDataSources
         /// </summary>
         public static bool InRange(Date date, Date start, Date end)
         {
-            return date != null && !date.IsBlank && (start == null || start.IsBlank || date.CompareTo(start) >= 0) && (end == null || end.IsBlank || date.CompareTo(end) <= 0);
+            return date != null && !date.IsBlank && Date.InRange(date, start, end);
         }
 
         public static double Balance(Payable payable)

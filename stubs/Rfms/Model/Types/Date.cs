@@ -59,6 +59,17 @@ namespace Rfms.Model.Types
             return (value == null) ? null : new Date(value.Value);
         }
 
+        /// <summary>
+        /// True when the date is within the range: a bound not given (or blank) does not limit it, and a missing date is
+        /// within only a range that nothing limits.
+        /// </summary>
+        public static bool InRange(Date date, Date start, Date end)
+        {
+            bool after = start == null || start.IsBlank || (date != null && date.CompareTo(start) >= 0);
+            bool before = end == null || end.IsBlank || (date != null && date.CompareTo(end) <= 0);
+            return after && before;
+        }
+
         public Date AddDays(double days)
         {
             return new Date(Value.AddDays(days));

@@ -27,7 +27,7 @@ namespace Rfms.Core.Api.Products
         {
             ProductPrice price = List()
                 .Where(p => p.ProductSeqNum == product.SeqNum && (p.CustSeqNum == 0 || p.CustSeqNum == custSeqNum))
-                .Where(p => (p.StartDate == null || p.StartDate.IsBlank || p.StartDate.CompareTo(date) <= 0) && (p.EndDate == null || p.EndDate.IsBlank || p.EndDate.CompareTo(date) >= 0))
+                .Where(p => Date.InRange(date, p.StartDate, p.EndDate))
                 .OrderByDescending(p => p.CustSeqNum)
                 .FirstOrDefault();
             return price ?? new ProductPrice { ProductSeqNum = product.SeqNum, CustSeqNum = custSeqNum, UnitPrice = product.UnitPrice };

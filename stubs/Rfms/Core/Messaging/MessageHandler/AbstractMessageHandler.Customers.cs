@@ -54,7 +54,7 @@ namespace Rfms.Core.Messaging.MessageHandler
                 attachment.ShortFileName = string.IsNullOrWhiteSpace(shortFileName) ? Path.GetFileName(fileName) : shortFileName;
                 attachment.DocumentType = documentType;
                 attachment.Link(attachmentParameters);
-                resp = Saved("AddAttachment", attachment.Save(), new LegacyAttachmentDescriptor(attachment));
+                resp = Reply("AddAttachment", attachment.Save(), new LegacyAttachmentDescriptor(attachment), null);
             }
             return resp;
         }
@@ -111,7 +111,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             else
             {
                 Remark record = new Remark { SourceTable = sourceFlag, SourceSeqNum = custSeqnum, Text = remark, RemarkType = typeCustRemark, OneTime = onetime, Permanent = permanent, ViewingRights = viewingRights, Username = DbLogon.Username };
-                resp = Saved("CreateRemark", record.Save(), record);
+                resp = Reply("CreateRemark", record.Save(), record, null);
             }
             return resp;
         }
@@ -284,7 +284,7 @@ namespace Rfms.Core.Messaging.MessageHandler
                 reply.SeqNum = 0;
                 reply.ReplyToSeqNum = original.SeqNum;
                 reply.CustSeqNum = original.CustSeqNum;
-                resp = Saved("ProccessSMSResponse", reply.Save(), reply);
+                resp = Reply("ProccessSMSResponse", reply.Save(), reply, null);
             }
             return resp;
         }
@@ -346,7 +346,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         protected AbstractMessageHandlerResponse __SaveAppointment(QueryParameters queryParameters, Appointment appt)
         {
             string refusal = Refusal("Appointment", appt, (appt != null) ? appt.SeqNum : 0, (appt != null) ? appt.CustSeqNum : 0);
-            return (refusal != null) ? Error("SaveAppointment", refusal) : Saved("SaveAppointment", appt.Save(), appt);
+            return (refusal != null) ? Error("SaveAppointment", refusal) : Reply("SaveAppointment", appt.Save(), appt, null);
         }
 
         /// <summary>
@@ -355,13 +355,13 @@ namespace Rfms.Core.Messaging.MessageHandler
         protected AbstractMessageHandlerResponse __SaveCustomer(QueryParameters queryParameters, LegacyCustomer legacyCustomer)
         {
             string refusal = Refusal("Customer", legacyCustomer, (legacyCustomer != null) ? legacyCustomer.SeqNum : 0, (legacyCustomer != null) ? legacyCustomer.MainCustSeqNum : 0);
-            return (refusal != null) ? Error("SaveCustomer", refusal) : Saved("SaveCustomer", legacyCustomer.Save(), legacyCustomer);
+            return (refusal != null) ? Error("SaveCustomer", refusal) : Reply("SaveCustomer", legacyCustomer.Save(), legacyCustomer, null);
         }
 
         protected AbstractMessageHandlerResponse __SaveTask(QueryParameters queryParameters, Rfms.Core.Api.CMM.Task task)
         {
             string refusal = Refusal("Task", task, (task != null) ? task.SeqNum : 0, (task != null) ? task.CustSeqNum : 0);
-            return (refusal != null) ? Error("SaveTask", refusal) : Saved("SaveTask", task.Save(), task);
+            return (refusal != null) ? Error("SaveTask", refusal) : Reply("SaveTask", task.Save(), task, null);
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace Rfms.Core.Messaging.MessageHandler
                     result.Responses.AddRange(legacyOrder.Save().Responses);
                     up.OrderNumber = legacyOrder.OrderNumber;
                 }
-                resp = result.IsError ? new AbstractMessageHandlerResponse("SaveUp", new OperationResponseListJsonModel(result)) : Saved("SaveUp", up.Save(), up);
+                resp = result.IsError ? new AbstractMessageHandlerResponse("SaveUp", new OperationResponseListJsonModel(result)) : Reply("SaveUp", up.Save(), up, null);
             }
             return resp;
         }
@@ -412,7 +412,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             else
             {
                 attachment.Link(attachmentParameters);
-                resp = Saved("UpdatePaperlessAttachmentLinking", attachment.Save(), new LegacyAttachmentDescriptor(attachment));
+                resp = Reply("UpdatePaperlessAttachmentLinking", attachment.Save(), new LegacyAttachmentDescriptor(attachment), null);
             }
             return resp;
         }
@@ -432,7 +432,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             {
                 stored.Text = remark.Text ?? stored.Text;
                 stored.RemarkType = remark.RemarkType ?? stored.RemarkType;
-                resp = Saved("UpdateRemark", stored.Save(), stored);
+                resp = Reply("UpdateRemark", stored.Save(), stored, null);
             }
             return resp;
         }
@@ -469,14 +469,6 @@ namespace Rfms.Core.Messaging.MessageHandler
         private static AbstractMessageHandlerResponse Error(string method, string message)
         {
             return new AbstractMessageHandlerResponse(method, new OperationResponseListJsonModel(true, message));
-        }
-
-        /// <summary>
-        /// The saved record, or the errors of its saving.
-        /// </summary>
-        private static AbstractMessageHandlerResponse Saved(string method, OperationResponseList result, object record)
-        {
-            return result.IsError ? new AbstractMessageHandlerResponse(method, new OperationResponseListJsonModel(result)) : new AbstractMessageHandlerResponse(method, false, record);
         }
 
         /// <summary>
@@ -543,7 +535,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             }
             else
             {
-                List<object> list = records.Where(r => r.CustSeqNum == custSeqNum && InRange(r.Date, startDate, endDate)).OrderBy(r => (r.Date != null) ? r.Date.Value : DateTime.MinValue).Select(r => Extended(r, table, r.SeqNum, r.CustSeqNum, extendedDataFlags)).ToList();
+                List<object> list = records.Where(r => r.CustSeqNum == custSeqNum && Date.InRange(r.Date, startDate, endDate)).OrderBy(r => (r.Date != null) ? r.Date.Value : DateTime.MinValue).Select(r => Extended(r, table, r.SeqNum, r.CustSeqNum, extendedDataFlags)).ToList();
                 resp = new AbstractMessageHandlerResponse(method, false, list, queryParameters);
             }
             return resp;
@@ -562,20 +554,10 @@ namespace Rfms.Core.Messaging.MessageHandler
                 .Where(r => string.IsNullOrWhiteSpace(branch) || string.Equals(r.Branch, branch, StringComparison.OrdinalIgnoreCase))
                 .Where(r => status == Status.ALL || r.Cancelled == (status == Status.CANCELLED))
                 .Where(r => completed == null || r.Completed == completed.Value)
-                .Where(r => InRange(r.Date, startDate, endDate))
+                .Where(r => Date.InRange(r.Date, startDate, endDate))
                 .OrderBy(r => (r.Date != null) ? r.Date.Value : DateTime.MinValue)
                 .Select(r => Extended(r, table, r.SeqNum, r.CustSeqNum, extendedDataFlags)).ToList();
             return new AbstractMessageHandlerResponse(method, false, list, queryParameters);
-        }
-
-        /// <summary>
-        /// True when the date is within the range; a bound not given (or blank) does not limit.
-        /// </summary>
-        private static bool InRange(Date date, Date startDate, Date endDate)
-        {
-            bool after = startDate == null || startDate.IsBlank || (date != null && date.CompareTo(startDate) >= 0);
-            bool before = endDate == null || endDate.IsBlank || (date != null && date.CompareTo(endDate) <= 0);
-            return after && before;
         }
 
         /// <summary>

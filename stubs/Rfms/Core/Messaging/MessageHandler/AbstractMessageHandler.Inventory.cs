@@ -491,8 +491,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         {
             return PurchaseOrder.List().Where(p => p.IsOpen() && (string.IsNullOrWhiteSpace(branch) || Same(p.Branch, branch))
                 && (supplierNumbers == null || supplierNumbers.Count == 0 || supplierNumbers.Contains(p.SupplierNumber))
-                && (startDate == null || startDate.IsBlank || startDate.CompareTo(p.OrderDate) <= 0)
-                && (endDate == null || endDate.IsBlank || (p.OrderDate != null && endDate.CompareTo(p.OrderDate) >= 0))).ToList();
+                && Date.InRange(p.OrderDate, startDate, endDate)).ToList();
         }
 
         /// <summary>

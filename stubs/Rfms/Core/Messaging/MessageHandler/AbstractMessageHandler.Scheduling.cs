@@ -27,7 +27,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             string error = CrewError(job, crewName);
             if (error != null)
             {
-                resp = JobError("DeclineJob", error);
+                resp = Error("DeclineJob", error);
             }
             else
             {
@@ -44,7 +44,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             string error = (job == null) ? "Installer time was not found" : CrewError(job, crewName);
             if (error != null)
             {
-                resp = JobError("DeleteInstallerTime", error);
+                resp = Error("DeleteInstallerTime", error);
             }
             else
             {
@@ -110,7 +110,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             XJob job = XJob.Get(jobSeqnum);
             if (job == null)
             {
-                resp = JobError("GetScheduleProJob", "Job was not found");
+                resp = Error("GetScheduleProJob", "Job was not found");
             }
             else
             {
@@ -146,7 +146,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             }
             if (error != null)
             {
-                resp = JobError("PostInstallerReconciledWorkTime", error);
+                resp = Error("PostInstallerReconciledWorkTime", error);
             }
             else
             {
@@ -167,7 +167,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             string error = (hours == null) ? "No hours were given" : CrewError(job, crewName);
             if (error != null)
             {
-                resp = JobError("PostInstallerTime", error);
+                resp = Error("PostInstallerTime", error);
             }
             else
             {
@@ -190,7 +190,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             string error = CrewError(job, crewName);
             if (error != null)
             {
-                resp = JobError("PostInstallerWorkTime", error);
+                resp = Error("PostInstallerWorkTime", error);
             }
             else
             {
@@ -210,15 +210,15 @@ namespace Rfms.Core.Messaging.MessageHandler
             List<int> unknown = (job == null || jobLineHourslist == null) ? new List<int>() : jobLineHourslist.Keys.Where(k => !job.Lines.Any(l => l.JobLineNum == k)).ToList();
             if (job == null)
             {
-                resp = JobError("PostJobLineHourList", "Job was not found");
+                resp = Error("PostJobLineHourList", "Job was not found");
             }
             else if (jobLineHourslist == null)
             {
-                resp = JobError("PostJobLineHourList", "No line hours were given");
+                resp = Error("PostJobLineHourList", "No line hours were given");
             }
             else if (unknown.Count > 0)
             {
-                resp = JobError("PostJobLineHourList", "Job line " + unknown[0] + " was not found");
+                resp = Error("PostJobLineHourList", "Job line " + unknown[0] + " was not found");
             }
             else
             {
@@ -240,11 +240,11 @@ namespace Rfms.Core.Messaging.MessageHandler
             XJob job = XJob.List().FirstOrDefault(j => j.Lines.Any(l => l.JobLineNum == jobLinenum && (datacolorNum == 0 || l.LineNumber == datacolorNum)));
             if (job == null)
             {
-                resp = JobError("PostJobLineNote", "Job line was not found");
+                resp = Error("PostJobLineNote", "Job line was not found");
             }
             else if (string.IsNullOrWhiteSpace(message))
             {
-                resp = JobError("PostJobLineNote", "The note is blank");
+                resp = Error("PostJobLineNote", "The note is blank");
             }
             else
             {
@@ -260,11 +260,11 @@ namespace Rfms.Core.Messaging.MessageHandler
             XJob job = XJob.Get(jobSeqnum);
             if (job == null)
             {
-                resp = JobError("PostJobNote", "Job was not found");
+                resp = Error("PostJobNote", "Job was not found");
             }
             else if (string.IsNullOrWhiteSpace(message))
             {
-                resp = JobError("PostJobNote", "The note is blank");
+                resp = Error("PostJobNote", "The note is blank");
             }
             else
             {
@@ -282,7 +282,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             AbstractMessageHandlerResponse resp = null;
             if (xBCOE == null)
             {
-                resp = JobError("SaveScheduleProAlert", "No alert was given");
+                resp = Error("SaveScheduleProAlert", "No alert was given");
             }
             else
             {
@@ -299,7 +299,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             AbstractMessageHandlerResponse resp = null;
             if (xJob == null)
             {
-                resp = JobError("SaveScheduleProJob", "No job was given");
+                resp = Error("SaveScheduleProJob", "No job was given");
             }
             else
             {
@@ -319,11 +319,11 @@ namespace Rfms.Core.Messaging.MessageHandler
             List<LegacyOrderLine> lines = (order == null) ? new List<LegacyOrderLine>() : order.Lines.Where(l => string.IsNullOrWhiteSpace(productNumber) || string.Equals(l.ItemNumber, productNumber.Trim(), StringComparison.OrdinalIgnoreCase)).ToList();
             if (order == null)
             {
-                resp = JobError("ScheduleJob", "Order was not found");
+                resp = Error("ScheduleJob", "Order was not found");
             }
             else if (lines.Count == 0)
             {
-                resp = JobError("ScheduleJob", "Order line was not found");
+                resp = Error("ScheduleJob", "Order line was not found");
             }
             else
             {
@@ -352,11 +352,11 @@ namespace Rfms.Core.Messaging.MessageHandler
             XJobStatus status = XJobStatus.Get((jobStatus ?? "").Trim());
             if (job == null)
             {
-                resp = JobError("SetJobStatus", "Job was not found");
+                resp = Error("SetJobStatus", "Job was not found");
             }
             else if (status == null)
             {
-                resp = JobError("SetJobStatus", "Job status was not found");
+                resp = Error("SetJobStatus", "Job status was not found");
             }
             else
             {
@@ -375,7 +375,7 @@ namespace Rfms.Core.Messaging.MessageHandler
             XJob job = (hours == null) ? null : XJob.List().FirstOrDefault(j => j.InstallerTimes.Any(h => h.SeqNum == hours.SeqNum));
             if (job == null)
             {
-                resp = JobError("UpdateInstallerTime", (hours == null) ? "No hours were given" : "Installer time was not found");
+                resp = Error("UpdateInstallerTime", (hours == null) ? "No hours were given" : "Installer time was not found");
             }
             else
             {
@@ -386,11 +386,6 @@ namespace Rfms.Core.Messaging.MessageHandler
                 resp = SaveJob("UpdateInstallerTime", job, InstallerNotes.ALL, true);
             }
             return resp;
-        }
-
-        private static AbstractMessageHandlerResponse JobError(string methodName, string message)
-        {
-            return new AbstractMessageHandlerResponse(methodName, new OperationResponseListJsonModel(true, message));
         }
 
         /// <summary>
