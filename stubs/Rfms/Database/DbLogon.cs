@@ -72,6 +72,13 @@ namespace Rfms.Database
             }
         }
 
+        /// <summary>
+        /// The record locking of the logon: Rfms.Locking.RecordLocking under the name its callers give.
+        /// </summary>
+        public class RecordLocking : Rfms.Locking.RecordLocking
+        {
+        }
+
         public static Dictionary<string, object> GetServiceInformation()
         {
             Dictionary<string, object> info = new Dictionary<string, object>();

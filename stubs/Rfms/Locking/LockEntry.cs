@@ -16,7 +16,14 @@ namespace Rfms.Locking
         Order = 1,
         Quote = 2,
         Estimate = 3,
-        CheckingAccountCheckRegister = 9
+        CheckingAccountCheckRegister = 9,
+        CheckRegister,
+        CheckTable,
+        SetCheckNumberLock,
+        Accounting_CheckingCheckRunPostData,
+        Payable,
+        Department,
+        UNKNOWN
     }
 
     [Table("Lock")]

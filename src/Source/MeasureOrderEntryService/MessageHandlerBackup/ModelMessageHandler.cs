@@ -13,7 +13,6 @@ using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Query;
-using Rfms.Model.Util;
 using Rfms.Model;
 using Rfms.Core.Messaging.MessageHandler;
 using Rfms.Utility;
@@ -480,7 +479,7 @@ namespace MeasureOrderEntryService.Model
 			}
 			return ret;
 		}
-		protected T GetParameter<T>(ParameterNames paramName, JObject jObject, T defaultValue)
+		protected T GetParameter<T>(ParameterNames paramName, JObject jObject, T defaultValue = default(T))
 		{
 			try
 			{

@@ -14,7 +14,7 @@ namespace Rfms.Model.Common
         /// <summary>
         /// Deletes the value; while a job still uses it, only when ignoreUsage is set.
         /// </summary>
-        public OperationResponseList Delete(bool ignoreUsage)
+        public override OperationResponseList Delete(bool ignoreUsage)
         {
             OperationResponseList result = new OperationResponseList();
             if (!ignoreUsage && DbLogon.IsUsed("XJob", "Tracking2", ID))

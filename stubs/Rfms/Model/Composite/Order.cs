@@ -1,15 +1,30 @@
 // Stand-in for the RFMS library (Rfms.Model.Composite): order and quote numbers. An order (invoice) number is
-// "O" and six digits, a quote number "Q" and six digits; a client may leave off the letter and the zeros.
+// "O" and six digits, a quote number "Q" and six digits; a client may leave off the letter and the zeros. An Order is
+// the order or quote of a header; its lock is its header's.
+using Rfms.Locking;
+using Rfms.Model.Common;
 using Rfms.Model.Flags;
 using System.Globalization;
 using System.Linq;
 
 namespace Rfms.Model.Composite
 {
-    public static class Order
+    public partial class Order : ILockable
     {
         public const string ORDER_PREFIX = "O";
         public const string QUOTE_PREFIX = "Q";
+
+        public Order(Header header, bool calculate, bool copy)
+        {
+            Header = header;
+        }
+
+        public Header Header { get; set; }
+
+        public LockEntry ToLockEntry()
+        {
+            return Header.ToLockEntry();
+        }
 
         public static bool IsInvoice(string number)
         {

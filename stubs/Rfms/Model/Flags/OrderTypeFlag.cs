@@ -15,4 +15,17 @@ namespace Rfms.Model.Flags
         INVENTORY,
         SERVICE
     }
+
+    /// <summary>
+    /// The kind of order an order header is looked up as.
+    /// </summary>
+    public enum InvoiceType
+    {
+        NONE,
+        NonSpecified,
+        Order,
+        WebOrder,
+        Claim,
+        OTS
+    }
 }

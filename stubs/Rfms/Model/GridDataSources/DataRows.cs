@@ -7,7 +7,7 @@ using Rfms.Model.Common;
 using Rfms.Model.Flags;
 using Rfms.Model.Find;
 using Rfms.Model.Types;
-using Rfms.Model.Util;
+using Rfms.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
