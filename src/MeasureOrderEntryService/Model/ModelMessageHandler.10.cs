@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Azure.Messaging.ServiceBus;
-using MeasureOrderEntryService.Application;
-using MeasureOrderEntryService.Database;
-using NLog;
 using Rfms.Core.Api;
 using Rfms.Database;
 using Rfms.JsonModel;
@@ -11,8 +7,6 @@ using Rfms.JsonModel.Find;
 using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Common;
 using Rfms.JsonModel.GridDataSources;
-using Rfms.JsonModel.Records;
-using Rfms.JsonModel.SoftwareStore;
 using Rfms.Locking;
 using Rfms.Model;
 using Rfms.Model.BusinessLogic.SchedulePro;
@@ -22,14 +16,7 @@ using Rfms.Model.Find;
 using Rfms.Model.Flags;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Query;
-using Rfms.Model.Records;
-using Rfms.Model.SoftwareStore;
 using Rfms.Model.Types;
-using Rfms.Project;
-using Rfms.Reporting;
-using Rfms.Reporting.History;
-using Rfms.Tools;
-using Utils = Rfms.Model.Utils;
 
 namespace MeasureOrderEntryService.Model
 {

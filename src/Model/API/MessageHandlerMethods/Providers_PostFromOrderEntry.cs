@@ -31,7 +31,7 @@ namespace MeasureOrderEntryService.Model
             Double hlimit = this.GetParameter(ParameterNames.HealthClinicsLimit, jObject, 0.0);
             Double rlimit = this.GetParameter(ParameterNames.RetirementLimit, jObject, 0.0);
             Double cblimit = this.GetParameter(ParameterNames.ChangeOrdersLimit, jObject, 0.0);
-            Tuple<Rfms.Model.OperationResponseList, Rfms.Model.Common.Installer> providerResults = Installer.CreateProviderRecord(provEmail, userId, completedOn, liabilityLimit, provSkillsId, forceEmail, hlimit, rlimit, cblimit);
+            Tuple<Rfms.Model.OperationResponseList, Rfms.Model.Common.Installer> providerResults = Rfms.Model.Common.Installer.CreateProviderRecord(provEmail, userId, completedOn, liabilityLimit, provSkillsId, forceEmail, hlimit, rlimit, cblimit);
             Rfms.Core.Api.AbstractMessageHandlerResponse response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Providers_PostFromOrderEntry", new Rfms.JsonModel.OperationResponseListJsonModel(providerResults.Item1));
             return response;
         }

@@ -17,17 +17,17 @@ namespace Rfms.Core.Api
         /// A list of results is paged when the call asked for ItemsPerPage: Results then holds the CurrentPage (from 1).
         /// Every reply adds an entry to the API log.
         /// </summary>
-        public AbstractMessageHandlerResponse(string methodName, bool isError, object results, QueryParameters queryParameters)
+        public AbstractMessageHandlerResponse(string action, bool isError, object data, QueryParameters queryParameters)
         {
-            new ApiLogEntry() { Method = methodName, Username = DbLogon.Username, Time = DateTime.Now, IsError = isError }.Save();
-            MethodName = methodName;
+            new ApiLogEntry() { Method = action, Username = DbLogon.Username, Time = DateTime.Now, IsError = isError }.Save();
+            MethodName = action;
             IsError = isError;
-            Results = results;
+            Results = data;
             if (queryParameters != null)
             {
                 Zip = queryParameters.Zip;
                 LightWeight = queryParameters.LightWeight;
-                IList list = results as IList;
+                IList list = data as IList;
                 if (list != null && queryParameters.ItemsPerPage > 0)
                 {
                     Paged = true;
@@ -40,18 +40,18 @@ namespace Rfms.Core.Api
             }
         }
 
-        public AbstractMessageHandlerResponse(string methodName, bool isError, object results)
-            : this(methodName, isError, results, null)
+        public AbstractMessageHandlerResponse(string action, bool isError, object data)
+            : this(action, isError, data, null)
         {
         }
 
-        public AbstractMessageHandlerResponse(string methodName, OperationResponseListJsonModel result)
-            : this(methodName, result.IsError, result, null)
+        public AbstractMessageHandlerResponse(string action, OperationResponseListJsonModel result)
+            : this(action, result.IsError, result, null)
         {
         }
 
-        public AbstractMessageHandlerResponse(string methodName, Exception e)
-            : this(methodName, true, e.Message, null)
+        public AbstractMessageHandlerResponse(string action, Exception e)
+            : this(action, true, e.Message, null)
         {
         }
 
