@@ -222,7 +222,7 @@ namespace MeasureOrderEntryService.Model
                 else
                 {
 
-                    byte[] base64DecodedBytes = DownloadBase64Blob(base64FileData);
+                    byte[] base64DecodedBytes = Convert.FromBase64String(DownloadBase64Blob(base64FileData));
 
                     attachmentResult = Attachment.Add(base64DecodedBytes, fileName, tags, docType, attachemntParam, relatedRecordId, false);
                 }

@@ -40,7 +40,7 @@ namespace Rfms.Locking
 
         public static LockResults Lock(LockType lockType, object param1, object param2 = null, object param3 = null, bool loginSuccessful = true, SqlCommand sqlCommand = null, bool desktopClient = false)
         {
-            return Lock(Entry(lockType, param1, param2, param3));
+            return (lockType == LockType.UNKNOWN) ? new LockResults { ErrorMessage = "No lock type was given" } : Lock(Entry(lockType, param1, param2, param3));
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
-// Stand-in for the RFMS library (Rfms.Model.Flags): what an attachment belongs to.
-namespace Rfms.Model.Flags
+// Stand-in for the RFMS library (Rfms.Model.Common.Attachments): what an attachment belongs to.
+namespace Rfms.Model.Common.Attachments
 {
     public enum PictureGroups
     {
@@ -9,6 +9,7 @@ namespace Rfms.Model.Flags
         COMPLETED_INVOICE,
         CUSTOMER,
         ESTIMATE,
-        JOB
+        JOB,
+        UNKNOWN
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the RFMS library (Rfms.Model.Lookups): the type lists (remark, appointment, task, service, contract and
 // user order types, time slots, job statuses, estimate print groups, paperless document types).
 using Rfms.Model.Common;
-using Rfms.Model.Flags;
+using Rfms.Model.Common.Attachments;
 using System.ComponentModel.DataAnnotations;
 
 namespace Rfms.Model.Lookups

@@ -5,6 +5,7 @@ using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
 using Rfms.JsonModel.Legacy;
 using Rfms.Model.Common;
+using Rfms.Model.Common.Attachments;
 using Rfms.Model.Flags;
 using Rfms.Model.Listings;
 using Rfms.Model.Lookups;
