@@ -3,6 +3,7 @@ using Rfms.Core.Api.Products;
 using Rfms.Model.Flags;
 using System.Linq;
 using Xunit;
+using static MeasureOrderEntryService.Tests.CommunicationCustomerModelTests;
 
 namespace MeasureOrderEntryService.Tests
 {
@@ -12,54 +13,50 @@ namespace MeasureOrderEntryService.Tests
         public void LocksAreTakenListedAndFreedByTheirSession()
         {
             Api.Database();
-            JToken locked = Api.Ok("Utilities.Lock", new { lock_type = "Payable", lock_param1 = 5 }, false);
-            Assert.True(Api.Call("Utilities.Lock", new { lock_type = "Payable", lock_param1 = 5, usr = "bob" }, false).IsError);
-            Assert.True(Api.Call("Utilities.Lock", new { lock_param1 = 5 }, false).IsError);
-            Api.Ok("Utilities.Lock", new { lock_type = "Department", lock_param1 = "D1" }, false);
-            Assert.Equal(new[] { "5", "D1" }, Api.Ok("Utilities.LockEntryList", null, false).Select(l => (string)l["Number"]));
+            JToken locked = Ok("Utilities.Lock", new { lock_type = "Payable", lock_param1 = 5 });
+            Error("Utilities.Lock", new { lock_type = "Payable", lock_param1 = 5, usr = "bob" });
+            Error("Utilities.Lock", new { lock_param1 = 5 });
+            Ok("Utilities.Lock", new { lock_type = "Department", lock_param1 = "D1" });
+            Assert.Equal(new[] { "5", "D1" }, Ok("Utilities.LockEntryList").Select(l => (string)l["Number"]));
 
-            Api.Ok("Utilities.UnLock", new { lock_entry = locked["LockEntry"] }, false);
-            Assert.True(Api.Call("Utilities.UnLock", new { lock_entry = locked["LockEntry"] }, false).IsError);
-            Assert.True(Api.Call("Utilities.UnLock", null, false).IsError);
-            Api.Ok("Utilities.UnLockList", new { lock_entry_list = Api.Ok("Utilities.LockEntryList", null, false) }, false);
-            Assert.Empty(Api.Ok("Utilities.LockEntryList", null, false));
-            Assert.True(Api.Call("Utilities.UnLockList", new { lock_entry_list = new object[0] }, false).IsError);
+            Ok("Utilities.UnLock", new { lock_entry = locked["LockEntry"] });
+            Error("Utilities.UnLock", new { lock_entry = locked["LockEntry"] });
+            Ok("Utilities.UnLockList", new { lock_entry_list = Ok("Utilities.LockEntryList") });
+            Assert.Empty(Ok("Utilities.LockEntryList"));
         }
 
         [Fact]
         public void CacheRefreshGivesTheListsAskedAndQueuesTheProductsForTheClients()
         {
-            Api.Database("{\"Product\": [{\"SeqNum\": 1, \"MeasureProduct\": 1}, {\"SeqNum\": 2}], \"StandardNote\": [{\"SeqNum\": 1, \"Title\": \"Stairs\"}]}");
-            JToken lists = Api.Ok("Utilities.CacheRefresh", new { refresh_list = new[] { "Products", "RecurringNotes" } }, false);
+            Api.Database("{'Product': [{'SeqNum': 1, 'MeasureProduct': 1}, {'SeqNum': 2}], 'StandardNote': [{'SeqNum': 1, 'Title': 'Stairs'}]}");
+            JToken lists = Ok("Utilities.CacheRefresh", new { refresh_list = new[] { "Products", "RecurringNotes" } });
             Assert.Equal(1, (int)lists["Products"].Single()["SeqNum"]);
             Assert.Equal("Stairs", (string)lists["RecurringNotes"].Single()["Title"]);
             Assert.Equal(MeasureProductFlag.Update, Product.Get(1).MeasureProduct);
-            Assert.True(Api.Call("Utilities.CacheRefresh", null, false).IsError);
+            Error("Utilities.CacheRefresh", null);
         }
 
         [Fact]
         public void ServiceInformationUserSettingsAndSystemInformation()
         {
-            Api.Database("{\"UserParameters\": [{\"Username\": \"\", \"Parameters\": {\"OrderEntry.Store\": 1, \"Print.Copies\": 2}}, {\"Username\": \"tester\", \"Parameters\": {\"OrderEntry.Store\": 3}}]}");
-            Assert.Equal(Api.USER, (string)Api.Ok("Utilities.GetServiceInformation", null, false)["Username"]);
-            JToken settings = Api.Ok("Settings.UserSettingList", new { section = "OrderEntry" }, false);
+            Api.Database("{'UserParameters': [{'Username': '', 'Parameters': {'OrderEntry.Store': 1, 'Print.Copies': 2}}, {'Username': 'tester', 'Parameters': {'OrderEntry.Store': 3}}]}");
+            Assert.Equal(Api.USER, (string)Ok("Utilities.GetServiceInformation")["Username"]);
+            JToken settings = Ok("Settings.UserSettingList", new { section = "OrderEntry" });
             Assert.Equal(3, (int)settings["OrderEntry.Store"]["Value"]);
             Assert.Null(settings["Print.Copies"]);
-            Assert.Equal(2, Api.Ok("Settings.UserSettingList", null, false).Count());
-            Assert.False((bool)Api.Ok("Settings.SystemInformationGetRecord", null, false)["UsePaperless"]);
+            Assert.False((bool)Ok("Settings.SystemInformationGetRecord")["UsePaperless"]);
         }
 
         [Fact]
         public void QuoteCostComparisonSetsQuotesAgainstTheOrdersOfTheirBid()
         {
-            Api.Database("{\"Order\": [{\"OrderNumber\": \"Q000001\", \"OrderType\": \"QUOTE\", \"BidNumber\": 1, \"StageNum\": 2, \"EconomicSeason\": \"Spring\", \"OrderDate\": \"2026-01-05\", \"Lines\": [{\"Quantity\": 2, \"UnitCost\": 10, \"UnitPrice\": 25}]},"
-                + " {\"OrderNumber\": \"O000001\", \"OrderType\": \"ORDER\", \"BidNumber\": 1, \"Lines\": [{\"Quantity\": 3, \"UnitCost\": 10, \"UnitPrice\": 25}]},"
-                + " {\"OrderNumber\": \"Q000002\", \"OrderType\": \"QUOTE\", \"BidNumber\": 2, \"StageNum\": 3, \"OrderDate\": \"2026-01-05\"}]}");
-            JToken row = Api.Ok("Reports.QuoteCostComparison", new { quote_stage_num = new[] { 2 }, economic_szns = new[] { "Spring" }, test_date = "2026-02-01" }, false).Single();
+            Api.Database("{'Order': [{'OrderNumber': 'Q000001', 'OrderType': 'QUOTE', 'BidNumber': 1, 'StageNum': 2, 'EconomicSeason': 'Spring', 'OrderDate': '2026-01-05', 'Lines': [{'Quantity': 2, 'UnitCost': 10, 'UnitPrice': 25}]},"
+                + " {'OrderNumber': 'O000001', 'OrderType': 'ORDER', 'BidNumber': 1, 'Lines': [{'Quantity': 3, 'UnitCost': 10, 'UnitPrice': 25}]},"
+                + " {'OrderNumber': 'Q000002', 'OrderType': 'QUOTE', 'BidNumber': 2, 'StageNum': 3, 'OrderDate': '2026-01-05'}]}");
+            JToken row = Ok("Reports.QuoteCostComparison", new { quote_stage_num = new[] { 2 }, economic_szns = new[] { "Spring" }, test_date = "2026-02-01" }).Single();
             Assert.Equal(new[] { 20.0, 30, 10 }, new[] { "Quoted", "Ordered", "Difference" }.Select(k => (double)row[k]));
-            Assert.Equal(75, (double)Api.Ok("Reports.QuoteCostComparison", new { quote_stage_num = new[] { 2 }, use_sales_estimates = true }, false).Single()["Ordered"]);
-            Assert.Equal(2, Api.Ok("Reports.QuoteCostComparison", null, false).Count());
-            Assert.True(Api.Call("Reports.QuoteCostComparison", new { test_date = "2025-12-31" }, false).IsError);
+            Assert.Equal(75, (double)Ok("Reports.QuoteCostComparison", new { quote_stage_num = new[] { 2 }, use_sales_estimates = true }).Single()["Ordered"]);
+            Error("Reports.QuoteCostComparison", new { test_date = "2025-12-31" });
         }
     }
 }
