@@ -47,7 +47,7 @@ namespace Rfms.Model.Common
 
         public static OperationResponseList Delete(int pdfNum)
         {
-            return new PDFHistory { PdfNum = pdfNum }.Delete();
+            return Found.Delete(Get(pdfNum), "PDF history");
         }
     }
 
@@ -83,7 +83,7 @@ namespace Rfms.Model.Common
 
         public static OperationResponseList Delete(int seqNum)
         {
-            return new RFMSMAIL { SeqNum = seqNum }.Delete();
+            return Found.Delete(Get(seqNum), "Mail message");
         }
     }
 
@@ -145,13 +145,7 @@ namespace Rfms.Model.Common
 
         public static OperationResponseList Delete(int seqNum)
         {
-            CMNOTES remark = Get(seqNum);
-            OperationResponseList result = (remark != null) ? remark.Delete() : new OperationResponseList();
-            if (remark == null)
-            {
-                result.Add(true, "Remark was not found");
-            }
-            return result;
+            return Found.Delete(Get(seqNum), "Remark");
         }
     }
 
@@ -175,7 +169,23 @@ namespace Rfms.Model.Common
 
         public static OperationResponseList Delete(int seqNum)
         {
-            return new CMRMTYPE { SeqNum = seqNum }.Delete();
+            return Found.Delete(Get(seqNum), "Remark type");
+        }
+    }
+
+    /// <summary>
+    /// Deletes a record that was found; names what was not.
+    /// </summary>
+    internal static class Found
+    {
+        public static OperationResponseList Delete<T>(T record, string name) where T : Record<T>
+        {
+            OperationResponseList result = (record != null) ? record.Delete() : new OperationResponseList();
+            if (record == null)
+            {
+                result.Add(true, name + " was not found");
+            }
+            return result;
         }
     }
 }

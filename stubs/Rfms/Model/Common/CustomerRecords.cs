@@ -36,7 +36,7 @@ namespace Rfms.Model.Common
 
         public static OperationResponseList Delete(int seqNum)
         {
-            return new CMCNTCTS { SeqNum = seqNum }.Delete();
+            return Found.Delete(Get(seqNum), "Contact");
         }
 
         /// <summary>
