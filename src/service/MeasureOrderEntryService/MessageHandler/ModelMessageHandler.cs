@@ -6,7 +6,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using Azure.Messaging.ServiceBus.Administration;
-using MeasureOrderEntryService.Messaging;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using Quartz.Util;
@@ -21,7 +20,6 @@ using Rfms.DataDump;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
 using Rfms.JsonModel.Composite;
-using Rfms.JsonModel.Employee;
 using Rfms.JsonModel.Find;
 using Rfms.JsonModel.Payroll;
 using Rfms.Model;
@@ -36,9 +34,6 @@ using Rfms.Model.QueryEngine;
 using Rfms.Model.Types;
 using Rfms.Utility;
 using DateRange = Rfms.Model.Types.DateRange;
-using JournalRecord = Rfms.Model.Accounting.JournalRecord;
-using LOGContext = Rfms.TelemetryImplementation.LOGContext;
-using SmtpClient = Rfms.Utility.SmtpClient;
 
 namespace MeasureOrderEntryService.Model
 {

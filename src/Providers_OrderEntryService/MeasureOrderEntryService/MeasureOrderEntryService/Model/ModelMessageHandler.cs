@@ -553,7 +553,7 @@ namespace MeasureOrderEntryService.Model
 
                 if (scheduleProLine != null)
                 {
-                    var records = Installer.CreateProviderRecord(scheduleProLine);
+                    var records = Rfms.Model.Common.Installer.CreateProviderRecord(scheduleProLine);
                     var responseList = records.Item1;
                     var installer = records.Item2;
                     output = new AbstractMessageHandlerResponse("Providers_PostFromSchedulePro", new OperationResponseListJsonModel(responseList));

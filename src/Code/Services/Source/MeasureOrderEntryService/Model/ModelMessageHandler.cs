@@ -2,75 +2,25 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
 using Rfms.Core.Api;
-using Rfms.Database.DbLogon;
+using Rfms.Database;
 using Rfms.Model;
-using Rfms.Model.Fin;
 using Rfms.Model.Query;
-using Rfms.Model.Query.Find;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
-using Rfms.JsonModel.Composite;
-using Rfms.JsonModel.Datasource;
 using Rfms.Model.Common;
 using Rfms.JsonModel.Find;
-using Rfms.JsonModel.Osn;
-using Rfms.Model.Employee;
-using Rfms.Model.Fin.Receivable;
-using Rfms.Types;
 using System.Threading;
-using Rfms.Common.Logging;
-using Rfms.Core.Setup;
 using Rfms.JsonModel.GridDataSources;
 using Rfms.Locking;
-using Rfms.Model.Common.PayrollManagement;
-using Rfms.Model.Comp;
-using Rfms.Model.Reporting;
-using Rfms.Model.Routable;
 using Rfms.Model.Types;
-using Rfms.Model.Routable.Named;
 using Rfms.BusinessLogic;
-using Rfms.Model.Net;
-using Rfms.Model.Reporting.Routable;
-using Rfms.Model.Vehicle;
-using Rfms.JsonModel.Common.Manufacturing;
-using Rfms.Manufacturing.BusinessLogic.Password;
-using Rfms.Model.Communication.Validators;
-using Rfms.Model.Shop;
-using Rfms.Model.Shop.Reporting;
-using Rfms.Model.Wizard;
-using Rfms.Model.Work;
-using Rfms.Model.Work.Shop;
-using Rfms.Manufacturing.BusinessLogic.MountModel;
-using Rfms.PcPortal.BusinessLogic.Credit;
-using Rfms.SolidEdge;
-using RFMSCommunicationManager;
-using Rfms.Model.Common.EOM;
-using Rfms.Model.Common.SpecPrice;
-using Rfms.Model.Common.UserMgt;
-using Rfms.JsonModel.Common.QOM;
-using Rfms.Model.Order;
-using Rfms.JsonModel.Common.EOM;
-using Rfms.JsonModel.Common.Folder;
-using Rfms.Model.Communication;
-using Rfms.Model.Common.FolderManagement;
-using Rfms.Model.Common.ReportCampaign;
 using Rfms.Core;
-using Rfms.Model.Employee.Constants;
-using Rfms.Model.Net.UQMQ;
 using Rfms.Contexts.Payroll;
-using Rfms.BusinessLogic.Payroll.Persistence;
-using Rfms.Model.Common.Comp;
 using Rfms.BusinessLogic.Payroll.APTaxForm;
 using Rfms.BusinessLogic.Payroll.TaxFormGeneration;
 using Rfms.JsonModel.BusinessLogic.Payroll.TaxFormGeneration;
-using Rfms.Model.Reporting.Commissions;
-using Rfms.Database.Access;
-using Rfms.Model.Accounting;
-using Rfms.Model.Accounting.Types;
 using Rfms.Model.Common.Payroll;
-using Rfms.Model.Common.Payroll.Union;
 using Rfms.Model.Common.PersonnelManagement;
-using Rfms.Model.Employee.CalendarEvents;
 using Rfms.BusinessLogic.Payroll.PreparePay;
 using Rfms.BusinessLogic.Payroll.JsonModel;
 using Rfms.Contexts.Payroll.Repositories;
@@ -360,7 +310,7 @@ namespace MeasureOrderEntryService.Model
             {
                 if (!string.IsNullOrWhiteSpace(lsUserName))
                 {
-                    Personnel.DoesWorkerHaveMatchingPayDate(loPayDate, lsUserName);
+                    foMessageHandlerResponse = new AbstractMessageHandlerResponse("DoRecordsWithPayDateExist", false, Personnel.DoesWorkerHaveMatchingPayDate(loPayDate, lsUserName));
                 }
                 else
                 {
