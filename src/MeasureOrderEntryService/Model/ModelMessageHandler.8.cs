@@ -535,7 +535,7 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Product_TagProductRecord(JObject jObject)
         {
-            List<int> prodSeqNumList = GetParameter(parameterName: ParameterNames.parameters, jsonObject: jObject, defaultValue: new List<int>());
+            List<int> prodSeqNumList = GetParameter(paramName: ParameterNames.parameters, jObject: jObject, defaultValue: new List<int>());
 
             PriceTag.TagType tagType = GetParameter(ParameterNames.type, jObject, defaultValue: PriceTag.TagType.undefined);
 

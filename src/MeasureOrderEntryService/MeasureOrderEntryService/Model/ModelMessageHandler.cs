@@ -30,7 +30,7 @@ namespace MeasureOrderEntryService.Model
         {
             ManufacturerComposite results = new ManufacturerComposite(Rfms.Model.Common.Manufacturer.Get(GetParameter<int>(ParameterNames.ManufacturerCompSeqNum, jObject, 0)));
 
-            if (results != null) return new AbstractMessageHandlerResponse("Product_ManufacturerGetRecord", false, new ManufacturerCompositeJsonModel(results));
+            if (results.Manufacturer != null) return new AbstractMessageHandlerResponse("Product_ManufacturerGetRecord", false, new ManufacturerCompositeJsonModel(results));
             return new AbstractMessageHandlerResponse("Product_ManufacturerGetRecord", new OperationResponseListJsonModel(true, "Manufacturer record was not found"));
         }
 

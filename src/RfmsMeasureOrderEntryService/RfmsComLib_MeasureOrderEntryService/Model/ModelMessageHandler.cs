@@ -8,7 +8,6 @@ using Rfms.JsonModel.GridDataSources;
 using Rfms.Model;
 using Rfms.Model.Common;
 using Rfms.Model.Composite;
-using Rfms.Model.Enumeration;
 using Rfms.Model.Find;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Query;

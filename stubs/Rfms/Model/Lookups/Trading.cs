@@ -1,4 +1,5 @@
-// Stand-in for the RFMS library (Rfms.Model.Lookups): the trading lists (accounts, GST codes, promotions, suppliers, personnel).
+// Stand-in for the RFMS library (Rfms.Model.Lookups): the trading lists (accounts, GST codes, promotions, personnel);
+// the suppliers are Rfms.Model.Common.Supplier.
 using Rfms.Model.Common;
 using Rfms.Model.Types;
 using System;
@@ -34,14 +35,6 @@ namespace Rfms.Model.Lookups
             return (StartDate == null || StartDate.IsBlank || StartDate.Value <= day.Date)
                 && (EndDate == null || EndDate.IsBlank || EndDate.Value >= day.Date);
         }
-    }
-
-    public class Supplier : Record<Supplier>, ISecured
-    {
-        [Key]
-        public int SeqNum { get; set; }
-        public string Name { get; set; }
-        public string Security { get; set; }
     }
 
     public class Personnel : Record<Personnel>, ISecured

@@ -2,7 +2,7 @@
 using Newtonsoft.Json.Linq;
 using Rfms.Core.Api;
 using Rfms.Core.Api.CMM;
-using Rfms.Core.Api.Products;
+using Rfms.Model.Composite;
 using Rfms.Database;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Legacy;
