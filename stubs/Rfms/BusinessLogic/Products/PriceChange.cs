@@ -149,7 +149,7 @@ namespace Rfms.BusinessLogic.Products
                     edit.Updated++;
                 }
             }
-            edit.Message = "Set the price of " + edit.Updated + " product(s) from " + parameters.StartDate + " to " + parameters.EndDate;
+            edit.Message = "Set the price of " + edit.Updated + " product(s) from " + (parameters.StartDate ?? (object)"the first day") + " to " + (parameters.EndDate ?? (object)"the last");
             return edit;
         }
 

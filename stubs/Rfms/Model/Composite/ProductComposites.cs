@@ -99,8 +99,12 @@ namespace Rfms.Model.Composite
             }
             else
             {
-                result.AddResults(Supplier.Delete());
-                result.Add(false, "Deleted supplier " + seqNum);
+                OperationResponseList deleted = Supplier.Delete();
+                result.AddResults(deleted);
+                if (!deleted.IsError)
+                {
+                    result.Add(false, "Deleted supplier " + seqNum);
+                }
             }
             return result;
         }
