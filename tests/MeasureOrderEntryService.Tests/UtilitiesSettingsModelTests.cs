@@ -1,5 +1,5 @@
 using Newtonsoft.Json.Linq;
-using Rfms.Core.Api.Products;
+using Rfms.Model.Composite;
 using Rfms.Model.Flags;
 using System.Linq;
 using Xunit;

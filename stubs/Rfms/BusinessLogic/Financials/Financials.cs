@@ -2,16 +2,16 @@
 // payables (Payable), orders with their lines (the Order table), payments (Payment), customers, products, stock and
 // purchase orders. Sales are the order lines' quantity x unit price, costs their quantity x unit cost.
 using Rfms.Core.Api;
-using Rfms.Core.Api.Products;
 using Rfms.JsonModel.Legacy;
 using Rfms.Model.Common;
+using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.Flags;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Types;
-using System;
 using System.Collections.Generic;
 using System.Linq;
+using System;
 
 namespace Rfms.BusinessLogic.Financials
 {

@@ -1,18 +1,18 @@
 // Stand-in for the RFMS library (Rfms.Model.Settings): the system information and the lookup lists a client refreshes
 // its cache from (the lists the service sends with configdataupdate, and the measure products of the cache update).
-using Rfms.Core.Api.Products;
 using Rfms.Core.Api.SchedulePro;
 using Rfms.Database;
 using Rfms.JsonModel.Common;
-using Rfms.JsonModel.Legacy;
 using Rfms.JsonModel.Legacy.Measure;
+using Rfms.JsonModel.Legacy;
 using Rfms.Model.Common;
+using Rfms.Model.Composite;
 using Rfms.Model.Flags;
 using Rfms.Model.Modules.Config;
 using Rfms.Model.Modules.OrderEntry;
-using System;
 using System.Collections.Generic;
 using System.Linq;
+using System;
 
 namespace Rfms.Model.Settings
 {
