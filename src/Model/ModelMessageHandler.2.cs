@@ -5,12 +5,11 @@ using Rfms.Model;
 using Rfms.Model.Find;
 using Rfms.Model.Query;
 using Rfms.Model.Validation;
-using Rfms.Reconciliation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Rfms.Database;
-using Rfms.Database.DbLogon;
+using static Rfms.Database.DbLogon;
 using Rfms.JsonModel.Common;
 
 namespace MeasureOrderEntryService.Model

@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using Rfms.Core.Api;
 using Rfms.Core.Api.Products;
+using Rfms.Model.Composite;
 using System;
 using System.IO;
 using System.Linq;

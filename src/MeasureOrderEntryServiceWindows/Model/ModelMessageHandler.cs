@@ -6,7 +6,6 @@ using Rfms.Core.Api;
 using Rfms.JsonModel;
 using Rfms.JsonModel.BusinessLogic.Inventory;
 using Rfms.JsonModel.BusinessLogic.Inventory.Consolidate;
-using Rfms.JsonModel.BusinessLogic.Label.Shelf;
 using Rfms.JsonModel.Common;
 using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Find;

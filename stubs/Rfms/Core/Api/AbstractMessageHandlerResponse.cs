@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace Rfms.Core.Api
 {
-    public class AbstractMessageHandlerResponse
+    public partial class AbstractMessageHandlerResponse
     {
         /// <summary>
         /// A list of results is paged when the call asked for ItemsPerPage: Results then holds the CurrentPage (from 1).

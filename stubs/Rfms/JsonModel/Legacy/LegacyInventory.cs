@@ -2,6 +2,7 @@
 // inventory adds to an order line.
 using Rfms.Core.Api.Products;
 using Rfms.Model;
+using Rfms.Model.Composite;
 using Rfms.Model.Inventory;
 using Rfms.Model.Types;
 using System.Collections.Generic;

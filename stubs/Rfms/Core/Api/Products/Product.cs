@@ -1,11 +1,11 @@
-// Stand-in for the RFMS library (Rfms.Core.Api.Products): a product or service of the price list, as the legacy
+// Stand-in for the RFMS library (Rfms.Model.Composite): a product or service of the price list, as the legacy
 // API takes and gives it. The stand-in database keeps them in its Product table.
 using Rfms.Model;
 using Rfms.Model.Flags;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace Rfms.Core.Api.Products
+namespace Rfms.Model.Composite
 {
     [Table("Product")]
     public partial class Product : Record<Product>

@@ -1,6 +1,7 @@
 // Stand-in for the RFMS library (Rfms.Core.Api.Products): a product's price for a time, for every customer or for
 // one. The stand-in database keeps them in its Price table.
 using Rfms.Model;
+using Rfms.Model.Composite;
 using Rfms.Model.Types;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

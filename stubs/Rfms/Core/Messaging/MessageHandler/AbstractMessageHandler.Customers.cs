@@ -8,6 +8,7 @@ using Rfms.JsonModel;
 using Rfms.JsonModel.Legacy;
 using Rfms.Model;
 using Rfms.Model.Common.Attachments;
+using Rfms.Model.Composite;
 using Rfms.Model.Flags;
 using Rfms.Model.Listings;
 using Rfms.Model.Modules.Config;

@@ -1,6 +1,7 @@
 // Stand-in for the RFMS library (Rfms.JsonModel.Legacy.Measure): a product with its colors, as Measure Mobile's product cache takes it.
 using Newtonsoft.Json.Linq;
 using Rfms.Core.Api.Products;
+using Rfms.Model.Composite;
 using Rfms.Model.Flags;
 using System.Collections.Generic;
 using System.Linq;
