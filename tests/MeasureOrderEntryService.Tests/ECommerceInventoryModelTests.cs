@@ -134,7 +134,7 @@ namespace MeasureOrderEntryService.Tests
         {
             Api.Database(STOCK);
             Assert.Equal(new[] { "DMG" }, Ok("Inventory.InventoryAdjustmentTypes").Select(t => (string)t["Code"]));
-            Assert.Contains("less than its reserved", Error("Inventory.InventoryAdjustments", Adjust("DMG", 1, -45)));
+            Assert.Contains("less than the 10 reserved", Error("Inventory.InventoryAdjustments", Adjust("DMG", 1, -45)));
             Assert.Contains("was not found", Error("Inventory.InventoryAdjustments", Adjust("X", 1, 1)));
             Rfms.Database.DbLogon.SystemConfiguration.AccountingSettings.JournalDate = new Rfms.Model.Types.Date("2026-01-31");
             Assert.Contains("closed GL period", Error("Inventory.InventoryAdjustments", new { AdjustmentSelectedParams = new { AdjustmentDate = "2026-01-15", AdjustmentType = "DMG" } }));

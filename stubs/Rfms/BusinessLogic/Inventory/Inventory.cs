@@ -104,7 +104,7 @@ namespace Rfms.BusinessLogic.Inventory.Adjustments
                 InventoryItem item = InventoryItem.Get(line.InventorySeqNum);
                 if (item == null || line.Quantity == 0 || item.Quantity + line.Quantity < item.Reserved)
                 {
-                    result.Add(true, "Inventory " + line.InventorySeqNum + ((item == null) ? " was not found" : (line.Quantity == 0) ? ": no change was given" : " would have less than its reserved " + item.Reserved));
+                    result.Add(true, "Inventory " + line.InventorySeqNum + ((item == null) ? " was not found" : (line.Quantity == 0) ? ": no change was given" : " would be left with " + (item.Quantity + line.Quantity) + ", less than the " + item.Reserved + " reserved"));
                 }
                 items.Add(item);
             }

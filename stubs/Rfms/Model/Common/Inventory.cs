@@ -280,5 +280,10 @@ namespace Rfms.Model.Common
         /// The purchase order the supplier's invoice is for.
         /// </summary>
         public string PONumber { get; set; }
+
+        /// <summary>
+        /// True once a costing has costed stock with it.
+        /// </summary>
+        public bool Costed { get; set; }
     }
 }

@@ -113,8 +113,8 @@ namespace Rfms.BusinessLogic.ECommerce.Costing
         }
 
         /// <summary>
-        /// Sets each line's stock to its new unit cost (costed) and posts the costing's payable when it is not posted yet;
-        /// gives what it did, a line each. Nothing changes when a line's stock is not found or a cost is negative.
+        /// Sets each line's stock to its new unit cost (costed) and marks the costing's payable costed (posting it when it
+        /// is not posted yet); gives what it did, a line each. Nothing changes when a line's stock is not found or a cost is negative.
         /// </summary>
         public static Tuple<List<string>, OperationResponseList> ProcessCosting(InventoryCostingParameters parameters)
         {
@@ -129,9 +129,11 @@ namespace Rfms.BusinessLogic.ECommerce.Costing
             {
                 result.Add(true, "No inventory to cost was given");
             }
-            if (!result.IsError && parameters.Payable != null && !parameters.Payable.ExistsInDatabase)
+            Payable payable = (parameters.Payable == null) ? null : Payable.Get(parameters.Payable.SeqNum) ?? parameters.Payable;
+            if (!result.IsError && payable != null)
             {
-                result.AddResults(PostPayable(parameters.Payable, done));
+                payable.Costed = true;
+                result.AddResults(PostPayable(payable, done));
             }
             foreach (Tuple<InventoryItem, double, double> line in result.IsError ? new List<Tuple<InventoryItem, double, double>>() : lines)
             {
@@ -188,8 +190,9 @@ namespace Rfms.BusinessLogic.ECommerce.Costing
             OperationResponseList result = CheckPayable(payable.SupplierNumber, payable.InvoiceNumber, payable.SeqNum);
             if (!result.IsError)
             {
+                bool posted = payable.ExistsInDatabase;
                 payable.Save();
-                done.Add("Posted payable " + payable.SeqNum + " of " + payable.Amount);
+                done.Add((posted ? "Costed with payable " : "Posted payable ") + payable.SeqNum + " of " + payable.Amount);
             }
             return result;
         }
@@ -216,7 +219,7 @@ namespace Rfms.BusinessLogic.ECommerce.Costing
         /// </summary>
         public static List<CostingAutoMatchEligible> FindValidAutoMatch(List<int> apSeqNums)
         {
-            return apSeqNums.Select(s => Payable.Get(s)).Where(p => p != null && Uncosted(p).Count > 0).Select(p => new CostingAutoMatchEligible
+            return apSeqNums.Select(s => Payable.Get(s)).Where(p => p != null && !p.Costed && Uncosted(p).Count > 0).Select(p => new CostingAutoMatchEligible
             {
                 APSeqNum = p.SeqNum,
                 SupplierNumber = p.SupplierNumber,
@@ -236,10 +239,10 @@ namespace Rfms.BusinessLogic.ECommerce.Costing
         {
             OperationResponseList result = new OperationResponseList(ModelOperation.View, true, "Costing");
             Payable payable = Payable.Get(apSeqNum);
-            List<InventoryItem> items = (payable == null) ? new List<InventoryItem>() : Uncosted(payable);
+            List<InventoryItem> items = (payable == null || payable.Costed) ? new List<InventoryItem>() : Uncosted(payable);
             if (items.Count == 0)
             {
-                result.Add(true, (payable == null) ? "Payable " + apSeqNum + " was not found" : "No uncosted inventory was received on purchase order " + payable.PONumber);
+                result.Add(true, (payable == null) ? "Payable " + apSeqNum + " was not found" : payable.Costed ? "Payable " + apSeqNum + " has costed its stock already" : "No uncosted inventory was received on purchase order " + payable.PONumber);
                 return new Tuple<InventoryCostingParameters, OperationResponseList>(null, result);
             }
             double cost = items.Sum(i => i.Quantity * i.UnitCost);
