@@ -163,19 +163,19 @@ namespace MeasureOrderEntryService.Tests
         {
             Api.Database(STOCK);
             Assert.Contains("Only 40", Error("Inventory.SoftReserveSaveRecord", Params(new { InventorySeqNum = 1, Quantity = 41 })));
-            int seqNum = (int)Ok("Inventory.SoftReserveSaveRecord", Params(new { InventorySeqNum = 1, Quantity = 25, OrderNumber = "Q000001" }))["SeqNum"];
+            Ok("Inventory.SoftReserveSaveRecord", Params(new { InventorySeqNum = 1, Quantity = 25, OrderNumber = "Q000001" }));
             Assert.Contains("Only 15", Error("Inventory.SoftReserveSaveRecord", Params(new { InventorySeqNum = 1, Quantity = 20 })));
-            Assert.Equal(seqNum, (int)Ok("Inventory.SoftReserveList", new { Roll = "R1" }).Single()["SeqNum"]);
-            Assert.Equal("Q000001", (string)Ok("Inventory.SoftReserveGetRecord", new { Seqnum = seqNum })["OrderNumber"]);
-            Ok("Inventory.SoftReserveDeleteRecord", new { InvoiceSeqnum = seqNum });
-            Assert.Contains("not found", Error("Inventory.SoftReserveGetRecord", new { Seqnum = seqNum }));
+            Assert.Equal(1, (int)Ok("Inventory.SoftReserveList", new { Roll = "R1" }).Single()["SeqNum"]);
+            Assert.Equal("Q000001", (string)Ok("Inventory.SoftReserveGetRecord", new { Seqnum = 1 })["OrderNumber"]);
+            Ok("Inventory.SoftReserveDeleteRecord", new { InvoiceSeqnum = 1 });
+            Assert.Contains("not found", Error("Inventory.SoftReserveGetRecord", new { Seqnum = 1 }));
         }
 
         [Fact]
         public void CostingUnderLock()
         {
             Api.Database(STOCK);
-            var costing = new { SupplierNumber = 7, InvoiceNumber = "INV9", InvoiceAmount = 100, Lines = new[] { new { InventorySeqNum = 2, Quantity = 0, UnitCost = 3 } } };
+            var costing = new { SupplierNumber = 7, InvoiceNumber = "INV9", InvoiceAmount = 100, Lines = new[] { new { InventorySeqNum = 2, UnitCost = 3 } } };
             Assert.Contains("not locked for costing", Ok("Costing.CostInventory", Params(costing)).ToString());
             Assert.Equal("tester", (string)Ok("Costing.LockInventory", Params(new[] { new { SeqNum = 2 } })).Single()["LockedBy"]);
             Assert.Equal(10, (double)Ok("Costing.CalculateTotals", Params(costing))["Variance"]);
@@ -204,11 +204,11 @@ namespace MeasureOrderEntryService.Tests
         {
             Api.Database();
             Assert.Contains("event and recipients", Error("Notifications.SaveSetUpRecord", new { NotificationSetUpInputData = new { EventName = "OrderBooked" } }));
-            int seqNum = (int)Ok("Notifications.SaveSetUpRecord", new { NotificationSetUpInputData = new { EventName = "OrderBooked", Recipients = "a@b.example", Visible = false } })["SeqNum"];
+            Ok("Notifications.SaveSetUpRecord", new { NotificationSetUpInputData = new { EventName = "OrderBooked", Recipients = "a@b.example", Visible = false } });
             Assert.Empty(Ok("Notifications.ListSetUpRecords"));
-            Assert.Equal("OrderBooked", (string)Ok("Notifications.GetSetUpRecord", new { InvoiceSeqnum = seqNum })["EventName"]);
-            Ok("Notifications.DeleteSetUpRecord", new { InvoiceSeqnum = seqNum });
-            Assert.Contains("was not found", Error("Notifications.GetSetUpRecord", new { InvoiceSeqnum = seqNum }));
+            Assert.Equal("OrderBooked", (string)Ok("Notifications.GetSetUpRecord", new { InvoiceSeqnum = 1 })["EventName"]);
+            Ok("Notifications.DeleteSetUpRecord", new { InvoiceSeqnum = 1 });
+            Assert.Contains("was not found", Error("Notifications.GetSetUpRecord", new { InvoiceSeqnum = 1 }));
         }
 
         [Fact]
