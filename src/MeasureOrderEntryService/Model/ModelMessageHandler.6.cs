@@ -4,7 +4,6 @@ using Rfms.JsonModel.BusinessLogic.OrderEntry;
 using Rfms.JsonModel.Common;
 using Rfms.JsonModel.Composite;
 using Rfms.Core.Api;
-using Rfms.Common;
 using Rfms.Model.Query;
 using Rfms.JsonModel;
 using System;

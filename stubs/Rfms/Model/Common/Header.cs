@@ -35,7 +35,7 @@ namespace Rfms.Model.Common
 
         public override LockEntry ToLockEntry()
         {
-            return LockEntry.For(OrderTypeFlag.NONE, OrderNumber, 0);
+            return LockEntry.For(OrderTypeFlag.NONE, Inv_Num, 0);
         }
     }
 }

@@ -6,7 +6,11 @@ namespace Rfms.Model.Flags
         NONE,
         ORDER,
         QUOTE,
-        ESTIMATE
+        ESTIMATE,
+        Overage,
+        CSQuote,
+        Customer,
+        Measure
     }
 
     public enum ProductType

@@ -1,4 +1,4 @@
-// Stand-in for the RFMS library (Rfms.Model.Modules.OrderEntry): order-entry setup tables (customer/job types, up types, ad sources).
+// Stand-in for the RFMS library (Rfms.Model.Modules.OrderEntry): order-entry setup tables (up types, ad sources; the customer/job types are Rfms.Model.Common.JobType).
 using Rfms.Model;
 using Rfms.Model.Common;
 using System.Collections.Generic;
@@ -6,18 +6,6 @@ using System.ComponentModel.DataAnnotations;
 
 namespace Rfms.Model.Modules.OrderEntry
 {
-    public partial class JobType : Record<JobType>, ISecured
-    {
-        [Key]
-        public string Code { get; set; }
-        public string Security { get; set; }
-
-        public static List<JobType> List(bool requireSecurity)
-        {
-            return User.Secure(List(), requireSecurity);
-        }
-    }
-
     /// <summary>
     /// An up (lead) type; one with a Salesperson is that salesperson's own code.
     /// </summary>

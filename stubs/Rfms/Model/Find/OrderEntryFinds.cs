@@ -1,0 +1,54 @@
+// Stand-in for the RFMS library (Rfms.Model.Find): the criteria of the order-entry queries. A criterion left empty
+// (0, blank, a missing date) does not limit.
+using Rfms.Model.Flags;
+using Rfms.Model.Types;
+
+namespace Rfms.Model.Find
+{
+    /// <summary>
+    /// Cities whose name and zip code start with these.
+    /// </summary>
+    public partial class CountyFind
+    {
+        public string Name { get; set; }
+        public string ZipCode { get; set; }
+    }
+
+    /// <summary>
+    /// Billing groups whose name holds Name, that hold the order OrderNumber.
+    /// </summary>
+    public partial class BillingGroupFind
+    {
+        public string Name { get; set; }
+        public string OrderNumber { get; set; }
+    }
+
+    public partial class ProviderRateFind
+    {
+        public int ProviderSeqNum { get; set; }
+        public string ItemNumber { get; set; }
+    }
+}
+
+namespace Rfms.Model.Find.Order
+{
+    /// <summary>
+    /// Orders (ORDER), quotes (QUOTE) or both (NONE) of a customer and salesperson, dated from StartDate to EndDate.
+    /// </summary>
+    public partial class OrderFind
+    {
+        public OrderTypeFlag OrderType { get; set; }
+        public int CustSeqNum { get; set; }
+        public string Salesperson { get; set; }
+        public Date StartDate { get; set; }
+        public Date EndDate { get; set; }
+    }
+
+    public partial class OrderFindJsonModel : OrderFind
+    {
+        public OrderFind GetModel()
+        {
+            return Utility.Utilities.ConvertType<OrderFind>(this, null);
+        }
+    }
+}
