@@ -1,6 +1,5 @@
 // Stand-in for the RFMS library (Rfms.Payments): the ways an order's balance can be paid.
 using Rfms.Core.Api;
-using Rfms.JsonModel.Legacy;
 using Rfms.Model.Common;
 using Rfms.Model.Composite;
 using Rfms.Model.Flags;
@@ -20,23 +19,24 @@ namespace Rfms.Payments
 
         /// <summary>
         /// Cash, check and each card on file of the customer (else the order's customer), for the order's balance (its
-        /// total with tax less its payments); none when the order is not stored. The stand-in has one receivables queue
-        /// and no partial-payment links, so arQueue, allowCards and linkPartialPayment change nothing.
+        /// total with tax and change orders, less its payments); none when the order is not stored. The stand-in has one
+        /// receivables queue and no partial-payment links, so arQueue, allowCards and linkPartialPayment change nothing.
         /// </summary>
         public static List<PaymentOption> GetPaymentOptions(string orderNumber, int customerSeqNum, bool arQueue, bool allowCards, bool linkPartialPayment)
         {
             List<PaymentOption> options = new List<PaymentOption>();
-            LegacyOrder order = LegacyOrder.Get(Order.GetNumber(OrderTypeFlag.NONE, orderNumber));
-            if (order != null)
+            Header header = Header.Get(Order.GetNumber(OrderTypeFlag.NONE, orderNumber));
+            if (header != null)
             {
-                order.ApplyTaxes();
-                double due = Math.Round(new LegacyOrderTotal(order).Total - Payment.List().Where(p => p.OrderNumber == order.OrderNumber).Sum(p => p.Amount), 2);
-                options.Add(new PaymentOption { Type = "Cash", Description = "Cash", OrderNumber = order.OrderNumber, AmountDue = due });
-                options.Add(new PaymentOption { Type = "Check", Description = "Check", OrderNumber = order.OrderNumber, AmountDue = due });
-                int customer = (customerSeqNum != 0) ? customerSeqNum : order.CustSeqNum;
+                Order order = new Order(header);
+                order.TotalOrder();
+                double due = Math.Round(order.Total - Payment.List().Where(p => p.OrderNumber == header.OrderNumber).Sum(p => p.Amount), 2);
+                options.Add(new PaymentOption { Type = "Cash", Description = "Cash", OrderNumber = header.OrderNumber, AmountDue = due });
+                options.Add(new PaymentOption { Type = "Check", Description = "Check", OrderNumber = header.OrderNumber, AmountDue = due });
+                int customer = (customerSeqNum != 0) ? customerSeqNum : order.ToLegacyOrder().CustSeqNum;
                 foreach (TokenInfo token in (customer == 0) ? new List<TokenInfo>() : TokenInfo.List(customer, false, false))
                 {
-                    options.Add(new PaymentOption { Type = "Card", Description = (token.CardType + " ending " + token.LastFour).Trim(), TokenSeqNum = token.SeqNum, OrderNumber = order.OrderNumber, AmountDue = due });
+                    options.Add(new PaymentOption { Type = "Card", Description = (token.CardType + " ending " + token.LastFour).Trim(), TokenSeqNum = token.SeqNum, OrderNumber = header.OrderNumber, AmountDue = due });
                 }
             }
             return options;

@@ -8,6 +8,7 @@ using Rfms.Model.Composite;
 using Rfms.Model.Flags;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace Rfms.Model.Common
 {
@@ -56,6 +57,18 @@ namespace Rfms.Model.Common
             get
             {
                 return Order.Sequence(OrderNumber);
+            }
+        }
+
+        /// <summary>
+        /// A header read from the database or a client tells its lines their order's number.
+        /// </summary>
+        [OnDeserialized]
+        internal void OnDeserialized(StreamingContext context)
+        {
+            foreach (OrderLine line in Lines ?? new List<OrderLine>())
+            {
+                line.Inv_Num = OrderNumber;
             }
         }
 
