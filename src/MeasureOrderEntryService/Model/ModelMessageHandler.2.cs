@@ -4,14 +4,7 @@ using NLog;
 using Rfms.BusinessLogic;
 using Rfms.BusinessLogic.Accounting;
 using Rfms.BusinessLogic.Accounting.Checking;
-using Rfms.BusinessLogic.Accounting.Deposits;
 using Rfms.BusinessLogic.Accounting.Payables;
-using Rfms.BusinessLogic.Accounting.PayrollPostSave;
-using Rfms.BusinessLogic.Accounting.PayrollPostSave.Transactions;
-using Rfms.BusinessLogic.Accounting.PayrollPostSave.Transactions.EndOfYear;
-using Rfms.BusinessLogic.Accounting.PayrollPostSave.Transactions.Normal;
-using Rfms.BusinessLogic.Accounting.PayrollPostSave.Transactions.Reversal;
-using Rfms.BusinessLogic.Accounting.Ledger;
 using Rfms.Core.Api;
 using Rfms.Database;
 using Rfms.JsonModel;
@@ -30,7 +23,6 @@ using Rfms.Model.Validation;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using ChartOfAccounts = Rfms.Core.Api.ChartOfAccounts;
 using Date = Rfms.Model.Types.Date;
 
 namespace MeasureOrderEntryService.Model

@@ -5,24 +5,18 @@ using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.BusinessLogic.Accounting.Payables;
 using Rfms.Database;
 using Rfms.JsonModel;
-using Rfms.JsonModel.Builders;
+using Rfms.JsonModel.Util;
 using Rfms.JsonModel.Common;
 using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Find;
 using Rfms.JsonModel.GridDataSources;
 using Rfms.Locking;
 using Rfms.Model;
-using Rfms.Model.Builders;
 using Rfms.Model.Common;
 using Rfms.Model.Composite;
-using Rfms.Model.Finders;
 using Rfms.Model.Flags;
 using Rfms.Model.GridDataSources;
-using Rfms.Model.JSON;
-using Rfms.Model.Json302;
-using Rfms.Model.Methods;
 using Rfms.Model.Query;
-using Rfms.Model.Queue;
 using Rfms.Model.Types;
 using Rfms.Resolvers;
 using System;
@@ -33,7 +27,6 @@ namespace MeasureOrderEntryService.Model
 {
 	public partial class ModelMessageHandler : IMessageHandler
 	{
-		private static readonly Logger LOG;
 
 		[MessageHandlerMethod]
 		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableGetRecord(JObject jObject)

@@ -67,8 +67,32 @@ namespace Rfms.Database
                 {
                     _transactions.Remove(command);
                     _data = snapshot;
+                    SystemConfiguration = (_data["SystemConfiguration"] ?? new JObject()).ToObject<SystemConfiguration>();
                     Write();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Ends the transaction the command began, keeping its changes.
+        /// </summary>
+        public static void Commit(SqlCommand command)
+        {
+            lock (_lock)
+            {
+                _transactions.Remove(command);
+            }
+        }
+
+        /// <summary>
+        /// Writes the system configuration, as changed in memory, back to the database.
+        /// </summary>
+        public static void SaveSystemConfiguration()
+        {
+            lock (_lock)
+            {
+                _data["SystemConfiguration"] = JObject.FromObject(SystemConfiguration, Serializer);
+                Write();
             }
         }
 

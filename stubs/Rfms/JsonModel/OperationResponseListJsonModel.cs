@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Rfms.JsonModel
 {
-    public class OperationResponseListJsonModel
+    public partial class OperationResponseListJsonModel
     {
         public OperationResponseListJsonModel()
         {

@@ -1,4 +1,4 @@
-// Stand-in for the RFMS library (Rfms.Model.Modules.Config): setup tables (receipts, credit card configurations, line groups).
+// Stand-in for the RFMS library (Rfms.Model.Modules.Config): setup tables (credit card configurations, line groups).
 using Rfms.Model;
 using Rfms.Model.Common;
 using System.Collections.Generic;
@@ -6,18 +6,6 @@ using System.ComponentModel.DataAnnotations;
 
 namespace Rfms.Model.Modules.Config
 {
-    public partial class ReceiptConfig : Record<ReceiptConfig>, ISecured
-    {
-        [Key]
-        public int SeqNum { get; set; }
-        public string Security { get; set; }
-
-        public static List<ReceiptConfig> List(bool requireSecurity)
-        {
-            return User.Secure(List(), requireSecurity);
-        }
-    }
-
     public partial class CreditCardConf : Record<CreditCardConf>
     {
         [Key]

@@ -1,0 +1,68 @@
+// Stand-in for the RFMS library (Rfms.Model.Common): a finance charge posted to a customer on a statement date: the
+// past-due balance it was charged on, and the receipt (a negative payment on the customer's oldest open order) that
+// adds it to what the customer owes. The stand-in database keeps them in its FinanceChargeHeader table.
+using Rfms.BusinessLogic.Accounting.AR;
+using Rfms.BusinessLogic.FinanceCharge;
+using Rfms.Core.Api;
+using Rfms.Database;
+using Rfms.JsonModel.Legacy;
+using Rfms.Model.Types;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+
+namespace Rfms.Model.Common
+{
+    public partial class FinanceChargeHeader : Record<FinanceChargeHeader>
+    {
+        public const string RECEIPT_TYPE = "FinanceCharge";
+
+        [Key]
+        public int SeqNum { get; set; }
+        public int CustSeqNum { get; set; }
+        public string CustomerName { get; set; }
+        public Date StatementDate { get; set; }
+        public double PastDueBalance { get; set; }
+        public double Rate { get; set; }
+        public double Amount { get; set; }
+        public string OrderNumber { get; set; }
+        public int ReceiptSeqNum { get; set; }
+
+        /// <summary>
+        /// Charges the rate (percent) on each customer's balance of orders more than 30 days old on the date, for the
+        /// customers of the A/R account codes (none: all). Gives true when nothing could be posted. The stand-in has no
+        /// printer: no statements are printed.
+        /// </summary>
+        public static Tuple<bool, List<FinanceChargeResult>> PostCharges(List<string> accountCodes, Date date, bool printFinanceChargeStatements, double rateInPercent)
+        {
+            List<FinanceChargeResult> results = new List<FinanceChargeResult>();
+            string error = (date == null || date.IsBlank || rateInPercent <= 0) ? "A finance charge date and a rate above 0 are needed"
+                : List().Any(h => date.Equals(h.StatementDate)) ? "Finance charges were already posted on " + date : null;
+            if (error != null)
+            {
+                results.Add(new FinanceChargeResult { Message = error });
+                return Tuple.Create(true, results);
+            }
+            Dictionary<int, LegacyCustomer> customers = LegacyCustomer.List().ToDictionary(c => c.SeqNum);
+            foreach (IGrouping<int, ArItem> items in Receivables.Items(date).Where(i => i.DaysOld > 30 && i.Balance > 0).GroupBy(i => i.CustSeqNum))
+            {
+                LegacyCustomer customer;
+                customers.TryGetValue(items.Key, out customer);
+                double balance = Math.Round(items.Sum(i => i.Balance), 2);
+                double amount = Math.Round(balance * rateInPercent / 100, 2);
+                if (amount <= 0 || (accountCodes != null && accountCodes.Count > 0 && (customer == null || !accountCodes.Contains(customer.ARAccountCode))))
+                {
+                    continue;
+                }
+                string orderNumber = items.OrderBy(i => i.OrderDate).First().OrderNumber;
+                Payment receipt = new Payment { OrderNumber = orderNumber, Amount = -amount, Date = date, Type = RECEIPT_TYPE, Username = DbLogon.Username };
+                receipt.Save();
+                FinanceChargeHeader header = new FinanceChargeHeader { CustSeqNum = items.Key, CustomerName = items.First().CustomerName, StatementDate = date, PastDueBalance = balance, Rate = rateInPercent, Amount = amount, OrderNumber = orderNumber, ReceiptSeqNum = receipt.SeqNum };
+                header.Save();
+                results.Add(new FinanceChargeResult { FinanceChargeSeqNum = header.SeqNum, CustSeqNum = header.CustSeqNum, CustomerName = header.CustomerName, PastDueBalance = balance, Amount = amount, Message = "Posted" });
+            }
+            return Tuple.Create(false, results);
+        }
+    }
+}

@@ -1,0 +1,116 @@
+// Stand-in for the RFMS library (Rfms.Model.Find): the criteria of the payables, receivables, receipts, finance
+// charges and month-end queries. A missing date leaves that end of a range open; an empty store list is every store.
+using Rfms.JsonModel.Find;
+using Rfms.Model.Types;
+using Rfms.Utility;
+using System.Collections.Generic;
+
+namespace Rfms.Model.Find
+{
+    public enum PayableFindType
+    {
+        SupplierOrDueDate,
+        Supplier,
+        Flag
+    }
+
+    public enum PayableFlagType
+    {
+        All,
+        Flagged,
+        NotFlagged
+    }
+
+    /// <summary>
+    /// Open payables of a supplier (number or name; blank: all), due in the range, of the stores, flagged or not.
+    /// </summary>
+    public partial class PayableFind
+    {
+        public string Supplier { get; set; }
+        public ValueRange<Date> DueDate { get; set; } = new ValueRange<Date>();
+        public List<int> Stores { get; set; }
+        public PayableFindType PayableFindType { get; set; }
+        public PayableFlagType FlagType { get; set; }
+    }
+
+    /// <summary>
+    /// Finance charges of a customer (0: all) posted in the statement date range.
+    /// </summary>
+    public partial class FinanceChargeFind
+    {
+        public int CustSeqNum { get; set; }
+        public ValueRange<Date> StatementDate { get; set; }
+    }
+
+    public enum MiniumnAgeToIncludeType
+    {
+        All,
+        Over30,
+        Over60,
+        Over90
+    }
+
+    /// <summary>
+    /// Open receivables on a day (today when not given) of a customer (0: all) and stores: a customer is in when one of
+    /// its orders is at least the minimum age. Orders not yet billed (job costed) and customers on hold are left out
+    /// unless asked for; the stand-in keeps no retainage to show.
+    /// </summary>
+    public partial class ARStatementFind
+    {
+        public int CustSeqNum { get; set; }
+        public Date AsOfDate { get; set; }
+        public List<int> Stores { get; set; }
+        public MiniumnAgeToIncludeType MinimumAgeToInclude { get; set; }
+        public bool IncludeInvoicesOnHold { get; set; }
+        public bool IncludeNotJobCosted { get; set; }
+        public bool ShowRetainage { get; set; }
+        public bool DoingStatements { get; set; }
+        public bool DoingAging { get; set; }
+    }
+
+    /// <summary>
+    /// The orders and receipts of a customer (0: all) dated in the range.
+    /// </summary>
+    public partial class ARDetailFindParameters
+    {
+        public int CustSeqNum { get; set; }
+        public ValueRange<Date> DateRange { get; set; }
+    }
+
+    /// <summary>
+    /// One management company (a main account; 0: every main account with branches).
+    /// </summary>
+    public partial class ManagementCompanyCreditStatusReportFind
+    {
+        public int MainCustSeqNum { get; set; }
+    }
+
+    /// <summary>
+    /// Receipts dated in the range, of a customer (0: all), an order and a payment type (blank: all).
+    /// </summary>
+    public partial class ReceiptFind
+    {
+        public ValueRange<Date> DateRange { get; set; }
+        public int CustSeqNum { get; set; }
+        public string OrderNumber { get; set; }
+        public string Type { get; set; }
+    }
+
+    /// <summary>
+    /// Orders of the stores dated up to the day (today when not given).
+    /// </summary>
+    public partial class BookedNotJobCostedFind
+    {
+        public BookedNotJobCostedFind()
+        {
+        }
+
+        public BookedNotJobCostedFind(BookedNotJobCostedFindJsonModel json)
+        {
+            Utilities.Populate(json, this);
+        }
+
+        public Date AsOfDate { get; set; }
+        public List<int> Stores { get; set; }
+    }
+}
