@@ -5,11 +5,11 @@ using Rfms.BusinessLogic.Accounting.AR;
 using Rfms.BusinessLogic.FinanceCharge;
 using Rfms.Core.Api;
 using Rfms.Database;
-using Rfms.JsonModel.Legacy;
 using Rfms.Model.Types;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 
 namespace Rfms.Model.Common
@@ -44,14 +44,14 @@ namespace Rfms.Model.Common
                 results.Add(new FinanceChargeResult { Message = error });
                 return Tuple.Create(true, results);
             }
-            Dictionary<int, LegacyCustomer> customers = LegacyCustomer.List().ToDictionary(c => c.SeqNum);
+            Dictionary<int, string> codes = CustomerAccountCode.List().ToDictionary(c => c.SeqNum, c => c.ARAccountCode);
             foreach (IGrouping<int, ArItem> items in Receivables.Items(date).Where(i => i.DaysOld > 30 && i.Balance > 0).GroupBy(i => i.CustSeqNum))
             {
-                LegacyCustomer customer;
-                customers.TryGetValue(items.Key, out customer);
+                string code;
+                codes.TryGetValue(items.Key, out code);
                 double balance = Math.Round(items.Sum(i => i.Balance), 2);
                 double amount = Math.Round(balance * rateInPercent / 100, 2);
-                if (amount <= 0 || (accountCodes != null && accountCodes.Count > 0 && (customer == null || !accountCodes.Contains(customer.ARAccountCode))))
+                if (amount <= 0 || (accountCodes != null && accountCodes.Count > 0 && !accountCodes.Contains(code)))
                 {
                     continue;
                 }
@@ -64,5 +64,17 @@ namespace Rfms.Model.Common
             }
             return Tuple.Create(false, results);
         }
+    }
+
+    /// <summary>
+    /// A customer's A/R account code: a field of the customer records (Customer table) that the legacy API keeps as a
+    /// client sent it.
+    /// </summary>
+    [Table("Customer")]
+    internal class CustomerAccountCode : Record<CustomerAccountCode>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public string ARAccountCode { get; set; }
     }
 }

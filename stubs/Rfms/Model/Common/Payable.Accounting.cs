@@ -63,16 +63,22 @@ namespace Rfms.Model.Common
         public string NumberRemaining { get; set; }
         public List<PayableDetail> PayableDetails { get; set; } = new List<PayableDetail>();
 
+        /// <summary>
+        /// What is left to pay; what a client sends for this and the amounts below is ignored.
+        /// </summary>
         public double Balance
         {
             get
             {
                 return Math.Round(Amount - AmountPaid, 2);
             }
+            set
+            {
+            }
         }
 
         /// <summary>
-        /// Its lines' total, else its Amount; what a client sends for this and the amounts below is ignored.
+        /// Its lines' total, else its Amount.
         /// </summary>
         public double InvoiceTotal
         {

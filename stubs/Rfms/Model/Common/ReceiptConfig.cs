@@ -1,6 +1,8 @@
 // Stand-in for the RFMS library (Rfms.Model.Common): a way of taking a receipt (a payment type and the account it goes
 // to) that one store (0: all) offers; the legacy API lists them by the user's security. The stand-in database keeps
-// them in its ReceiptConfig table.
+// them in its ReceiptConfig table. A store and inactive flag left at their defaults are not written, so the legacy
+// API's list shows a record as it was stored.
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
@@ -12,10 +14,11 @@ namespace Rfms.Model.Common
         [Key]
         public int SeqNum { get; set; }
         public string Security { get; set; }
-        public string Description { get; set; }
-        public string PaymentType { get; set; }
-        public string AccountCode { get; set; }
+
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
         public int StoreCode { get; set; }
+
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
         public bool Inactive { get; set; }
 
         public static List<ReceiptConfig> List(bool requireSecurity)
