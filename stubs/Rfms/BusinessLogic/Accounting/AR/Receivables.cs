@@ -3,7 +3,6 @@
 // store is the number its Branch gives; an order is job costed once it is billed.
 using Rfms.Core.Api;
 using Rfms.JsonModel.Legacy;
-using Rfms.Model.Find;
 using Rfms.Model.Flags;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Types;

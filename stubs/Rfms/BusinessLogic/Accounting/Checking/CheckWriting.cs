@@ -30,7 +30,6 @@ namespace Rfms.BusinessLogic.Accounting.Checking
     {
         public int PaymentCount { get; set; }
         public double Total { get; set; }
-        public Date EffectiveDate { get; set; }
     }
 
     public partial class PopulateCheckNumbersReturnData
@@ -67,7 +66,7 @@ namespace Rfms.BusinessLogic.Accounting.Checking
             EFTInformation eft = null;
             if (parameters.CheckRunType == BankAccountType.EFT)
             {
-                eft = new EFTInformation { PaymentCount = checks.Count, Total = Math.Round(checks.Sum(c => c.Amount), 2), EffectiveDate = parameters.CheckDate ?? Date.Now };
+                eft = new EFTInformation { PaymentCount = checks.Count, Total = Math.Round(checks.Sum(c => c.Amount), 2) };
             }
             return Tuple.Create(numbered, result, eft);
         }

@@ -3,7 +3,6 @@
 // receipts on a booked order are the customer's deposits. A discount is an order line of a negative amount; the
 // stand-in keeps no claims apart from orders.
 using Rfms.BusinessLogic.Accounting.AR;
-using Rfms.JsonModel.Legacy;
 using Rfms.Model.Common;
 using Rfms.Model.Find;
 using Rfms.Model.Types;

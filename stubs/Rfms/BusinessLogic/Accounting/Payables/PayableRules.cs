@@ -39,23 +39,12 @@ namespace Rfms.BusinessLogic.Accounting.Payables
             }
             else
             {
-                split = new Payable();
-                Rfms.Utility.Utilities.Populate(_payable, split);
                 int n = 1;
                 while (Payable.List().Any(p => p.SupplierNumber == _payable.SupplierNumber && p.InvoiceNumber == _payable.InvoiceNumber + "-" + n))
                 {
                     n++;
                 }
-                split.SeqNum = 0;
-                split.InvoiceNumber = _payable.InvoiceNumber + "-" + n;
-                split.InvoiceDate = _newInvoiceDate;
-                split.Amount = _splitFee;
-                split.AmountPaid = 0;
-                split.DiscountTaken = 0;
-                split.PaidDate = null;
-                split.CheckNumber = null;
-                split.PaidOnline = false;
-                split.PayableDetails = new List<PayableDetail>();
+                split = new Payable { SupplierNumber = _payable.SupplierNumber, SupplierName = _payable.SupplierName, InvoiceNumber = _payable.InvoiceNumber + "-" + n, InvoiceDate = _newInvoiceDate, DueDate = _payable.DueDate, Amount = _splitFee, AccountCode = _payable.AccountCode, Store = _payable.Store };
                 _payable.Amount = Math.Round(_payable.Amount - _splitFee, 2);
                 result.AddResults(split.Save());
                 if (!result.IsError)
