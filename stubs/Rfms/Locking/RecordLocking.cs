@@ -52,11 +52,11 @@ namespace Rfms.Locking
         }
 
         /// <summary>
-        /// Who holds the lock; null when it is free.
+        /// Who holds the lock; null when it is free. With no parameters, who holds any lock of the type.
         /// </summary>
         public static LockOwner IsLocked(LockType lockType, object param1 = null, object param2 = null, object param3 = null)
         {
-            LockEntry holder = Entry(lockType, param1, param2, param3).Holder();
+            LockEntry holder = (param1 == null && param2 == null && param3 == null) ? Record<LockEntry>.List().FirstOrDefault(e => e.LockType == lockType) : Entry(lockType, param1, param2, param3).Holder();
             return (holder == null) ? null : new LockOwner { Username = holder.Username, LockedAt = holder.LockedAt };
         }
 

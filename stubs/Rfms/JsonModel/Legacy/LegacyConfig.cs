@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using Rfms.Model;
 using Rfms.Model.Common;
 using Rfms.Model.Flags;
-using Rfms.Model.Modules.Config;
 using Rfms.Model.Modules.OrderEntry;
 using System;
 using System.Collections.Generic;
