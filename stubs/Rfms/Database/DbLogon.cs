@@ -12,7 +12,7 @@ using System.Linq;
 
 namespace Rfms.Database
 {
-    public static class DbLogon
+    public static partial class DbLogon
     {
         public const string DATA_FILE = "RfmsData.json";
 

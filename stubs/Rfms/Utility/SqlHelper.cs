@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 
 namespace Rfms.Utility
 {
-    public static class SqlHelper
+    public static partial class SqlHelper
     {
         /// <summary>
         /// Appends "(column [NOT] IN (@S0, @S1, ...) [OR column IS NULL])" to the command's text, with a parameter

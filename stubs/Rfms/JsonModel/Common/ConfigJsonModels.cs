@@ -1,6 +1,7 @@
 // Stand-in for the RFMS library (Rfms.JsonModel.Common): setup records as the client takes them (every field of the record).
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Rfms.Model.Common;
 using Rfms.Model.Modules.Config;
 using System.Collections.Generic;
 

@@ -4,6 +4,7 @@ namespace Rfms.Model.Flags
     public enum BundleTemplateTypeFlag
     {
         Product,
-        GenericTemplate
+        GenericTemplate,
+        Template = GenericTemplate
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the RFMS library (Rfms.Model.Modules.Config): setup tables (receipts, credit card configurations, line groups).
+// Stand-in for the RFMS library (Rfms.Model.Modules.Config): setup tables (receipts, line groups).
 using Rfms.Model;
 using Rfms.Model.Common;
 using System.Collections.Generic;
@@ -16,12 +16,6 @@ namespace Rfms.Model.Modules.Config
         {
             return User.Secure(List(), requireSecurity);
         }
-    }
-
-    public partial class CreditCardConf : Record<CreditCardConf>
-    {
-        [Key]
-        public int SeqNum { get; set; }
     }
 
     public partial class LineGroup : Record<LineGroup>, ISecured

@@ -6,14 +6,10 @@ using Quartz.Impl;
 using Azure.Messaging.ServiceBus;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Rfms.Core.Utility;
 using Rfms.Model;
 using Rfms.Model.Query;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
-using Rfms.Model.Company;
-using Rfms.Model.Address;
-using Rfms.Model.Product;
 using Rfms.Model.Common;
 using Rfms.Core.Api;
 
