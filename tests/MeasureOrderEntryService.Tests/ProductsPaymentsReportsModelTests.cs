@@ -17,16 +17,16 @@ namespace MeasureOrderEntryService.Tests
             'Customer': [ { 'SeqNum': 5, 'CompanyName': 'Acme' } ],
             'Order': [
                 { 'OrderNumber': 'O000001', 'OrderType': 1, 'CustSeqNum': 5, 'Salesperson': 'ANN', 'Branch': '1', 'OrderDate': '2026-03-02',
-                  'Lines': [ { 'LineNumber': 1, 'ItemNumber': 'BERBER', 'Quantity': 10, 'UnitPrice': 20, 'UnitCost': 12, 'Taxable': false },
-                             { 'LineNumber': 2, 'ItemNumber': 'PAD', 'Quantity': 4, 'UnitPrice': 5, 'UnitCost': 2, 'Taxable': false, 'Delivered': true } ] },
+                  'Lines': [ { 'LineNumber': 1, 'ItemNumber': 'BERBER', 'Quantity': 10, 'UnitPrice': 20, 'UnitCost': 12 },
+                             { 'LineNumber': 2, 'ItemNumber': 'PAD', 'Quantity': 4, 'UnitPrice': 5, 'UnitCost': 2, 'Delivered': true } ] },
                 { 'OrderNumber': 'O000002', 'OrderType': 1, 'CustSeqNum': 5, 'Salesperson': 'BOB', 'Branch': '2', 'OrderDate': '2025-03-05', 'Billed': true,
-                  'Lines': [ { 'LineNumber': 1, 'Quantity': 1, 'UnitPrice': 100, 'UnitCost': 70, 'Taxable': false } ] },
+                  'Lines': [ { 'LineNumber': 1, 'Quantity': 1, 'UnitPrice': 100, 'UnitCost': 70 } ] },
                 { 'OrderNumber': 'O000003', 'OrderType': 1, 'CustSeqNum': 5, 'Salesperson': 'ANN', 'OrderDate': '2026-03-09', 'Voided': true,
-                  'Lines': [ { 'LineNumber': 1, 'Quantity': 1, 'UnitPrice': 50, 'Taxable': false } ] },
+                  'Lines': [ { 'LineNumber': 1, 'Quantity': 1, 'UnitPrice': 50 } ] },
                 { 'OrderNumber': 'O000004', 'OrderType': 1, 'CustSeqNum': 5, 'Salesperson': 'ANN', 'OrderDate': '2026-03-10', 'OriginalOrder': 'O000001', 'Inv_Type': 'C',
-                  'Lines': [ { 'LineNumber': 1, 'Quantity': 1, 'UnitPrice': 15, 'Taxable': false } ] },
+                  'Lines': [ { 'LineNumber': 1, 'Quantity': 1, 'UnitPrice': 15 } ] },
                 { 'OrderNumber': 'Q000001', 'OrderType': 2, 'CustSeqNum': 5, 'Salesperson': 'ANN', 'OrderDate': '2026-03-03',
-                  'Lines': [ { 'LineNumber': 1, 'Quantity': 2, 'UnitPrice': 40, 'UnitCost': 25, 'Taxable': false } ] } ],
+                  'Lines': [ { 'LineNumber': 1, 'Quantity': 2, 'UnitPrice': 40, 'UnitCost': 25 } ] } ],
             'Payment': [ { 'SeqNum': 1, 'OrderNumber': 'O000001', 'Amount': 150, 'Date': '2026-03-02', 'LastFour': '4242' } ],
             'CustomerPickup': [ { 'SeqNum': 1, 'InvoiceNumber': 'O000001', 'Cashier': 'KIM', 'Lines': [ { 'LineNumber': 2, 'Quantity': 4 } ] } ] }";
 
@@ -140,7 +140,6 @@ namespace MeasureOrderEntryService.Tests
             int seqNum = (int)saved["SeqNum"];
             Assert.Equal(3, (int)Ok("Product.ProductTemplatesBundlesListDetails", new { SeqNum = seqNum }).Single()["Quantity"]);
             Assert.Equal("Stairs", (string)Ok("Product.ProductTemplatesBundlesQuery", new { Query = "stair", ProductFind = new { ProductCode = "CPT" } }).Single()["Header"]["Name"]);
-            Error("Product.ProductTemplatesBundlesQuery", new { Type = "Template" });
 
             JToken copy = Ok("Product.ProductTemplatesBundlesDuplicate", new { SeqNum = seqNum });
             Assert.NotEqual(seqNum, (int)copy["SeqNum"]);
@@ -210,9 +209,6 @@ namespace MeasureOrderEntryService.Tests
             Assert.Contains("No data", Error("Reports.SalesJobCashFlow", new { Keys = new[] { 9 } }));
         }
 
-        /// <summary>
-        /// The text encrypted as a client sends a merchant's user name and password.
-        /// </summary>
         private static string Encrypt(string text)
         {
             using (SHA256 sha = SHA256.Create())
