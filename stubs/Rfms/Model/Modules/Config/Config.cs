@@ -1,4 +1,4 @@
-// Stand-in for the RFMS library (Rfms.Model.Modules.Config): setup tables (credit card configurations, line groups).
+// Stand-in for the RFMS library (Rfms.Model.Modules.Config): setup tables (line groups).
 using Rfms.Model;
 using Rfms.Model.Common;
 using System.Collections.Generic;
@@ -6,12 +6,6 @@ using System.ComponentModel.DataAnnotations;
 
 namespace Rfms.Model.Modules.Config
 {
-    public partial class CreditCardConf : Record<CreditCardConf>
-    {
-        [Key]
-        public int SeqNum { get; set; }
-    }
-
     public partial class LineGroup : Record<LineGroup>, ISecured
     {
         [Key]
