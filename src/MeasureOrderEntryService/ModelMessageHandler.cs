@@ -1,19 +1,11 @@
-using Azure.Messaging.ServiceBus;
 using Newtonsoft.Json.Linq;
 using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.Core.Api;
-using Rfms.Core.Api.HelperClasses;
-using Rfms.Core.Api.Interface;
-using Rfms.Core.BSL;
-using Rfms.Core.Bus;
 using Rfms.Database;
-using Rfms.Database.GridDataSources;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
-using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Find;
 using Rfms.JsonModel.GridDataSources;
-using Rfms.JsonModel.Update;
 using Rfms.Locking;
 using Rfms.Model;
 using Rfms.Model.Common;
@@ -26,7 +18,6 @@ using Rfms.Model.Types;
 using Rfms.Utility;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace MeasureOrderEntryService.Model
 {
@@ -347,6 +338,10 @@ namespace MeasureOrderEntryService.Model
                         }
 
                         _Response = new AbstractMessageHandlerResponse("Accounting_PayableGetCheckRecord", false, new CheckJsonModel(_check));
+                    }
+                    else
+                    {
+                        _Response = new AbstractMessageHandlerResponse("Accounting_PayableGetCheckRecord", new OperationResponseListJsonModel(true, "Check was not found"));
                     }
                 }
                 else

@@ -11,12 +11,9 @@ using Rfms.Resolvers;
 using Rfms.Utility;
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using Rfms.JsonModel.Common;
-using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Find;
 using Rfms.JsonModel.GridDataSources;
-using Rfms.Model.Composite;
 
 namespace MeasureOrderEntryService.Model
 {

@@ -1,36 +1,19 @@
 using Newtonsoft.Json.Linq;
-using Rfms.BusinessLogic;
 using Rfms.BusinessLogic.Accounting.Journal;
 using Rfms.BusinessLogic.Accounting.Reports;
 using Rfms.Core.Api;
-using Rfms.Database.DbLogon;
+using static Rfms.Database.DbLogon;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
 using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Find;
 using Rfms.Model.Common;
 using Rfms.Model.Composite;
-using Rfms.Model.Transaction.Adhoc;
 using Rfms.Model.Types;
-using Rfms.Model.Validators;
 using Rfms.Utility;
 using System.Collections.Generic;
-using System.Linq;
 using Rfms.Model.Query;
-using Rfms.Model;
-using Rfms.FileExchange.ExportXML;
-using Rfms.BusinessLogic.FinanceCharge;
-using System.Xml.Serialization;
-using Rfms.BusinessLogic.Accounting;
 using Rfms.BusinessLogic.Accounting.GeneralLedger;
-using Rfms.Model.Database.BatchTransactions;
-using Rfms.BusinessLogic.OrderEntry;
-using Rfms.BusinessLogic.OrderEntry.DeliveryTicket;
-using Rfms.BusinessLogic.Comparer;
-using Rfms.BusinessLogic.Payroll;
-using System.Security.Cryptography;
-using Rfms.BusinessLogic.ValidatorCompareClasses;
-using Rfms.BI.Handlers;
 using MeasureOrderEntryService.BusinessLogic;
 
 namespace MeasureOrderEntryService.Model
@@ -241,7 +224,7 @@ namespace MeasureOrderEntryService.Model
             var filterForGLHeaderSeqNums = GetParameter(ParameterNames.FilterForGLHeaderSeqNums, jObject, (List<int>)null);
 
             Date trialBalanceDate = GetParameter(ParameterNames.TrialBalanceDate, jObject, Date.LastDayOfMonth(Date.Now));
-            var includeCombineStores = GetParameter(ParameterNames.IgnoreZeroBalance, jObject, false);
+            var includeCombineStores = GetParameter(ParameterNames.IncludeCombineStore, jObject, false);
             var csv = GetParameter(ParameterNames.PrintCSV, jObject, false);
 
             if (Date.LastDayOfMonth(trialBalanceDate) <= SystemConfiguration.AccountingSettings.JournalDate)

@@ -1,0 +1,212 @@
+// Stand-in for the RFMS library (Rfms.Model.Common): the general ledger's setup (parameters, report configurations
+// with their headers and accounts, recurring journal entries), the sales taxes posted to the journal, the finance
+// charges of statements, and direct deposit's business accounts and setup; each in the table of its type's name.
+using Rfms.Database;
+using Rfms.Model.Composite;
+using Rfms.Model.Types;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+
+namespace Rfms.Model.Common
+{
+    /// <summary>
+    /// The general ledger's parameters (one record, SeqNum 1; its fields as the client sends them).
+    /// </summary>
+    public partial class GLParams : Record<GLParams>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+    }
+
+    /// <summary>
+    /// A configuration of the general ledger reports: its headers (GLHead) group accounts (GLHAct).
+    /// </summary>
+    public partial class GLConfig : Record<GLConfig>
+    {
+        [Key]
+        public int SEQNUM { get; set; }
+        public string ConfigurationName { get; set; }
+        public string Description { get; set; }
+
+        public static List<GLConfig> GetAllGLConfigs()
+        {
+            return List().OrderBy(c => c.SEQNUM).ToList();
+        }
+    }
+
+    public partial class GLHead : Record<GLHead>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public int GLConfigFileSeqNum { get; set; }
+        public string Title { get; set; }
+        public int LineOrder { get; set; }
+
+        public static List<GLHead> ListForGLConfig(List<int> configSeqNums)
+        {
+            return List().Where(h => configSeqNums.Contains(h.GLConfigFileSeqNum)).OrderBy(h => h.LineOrder).ThenBy(h => h.SeqNum).ToList();
+        }
+    }
+
+    public partial class GLHAct : Record<GLHAct>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public int GLHeaderSeqNum { get; set; }
+        public string AccountCode { get; set; }
+
+        public static List<GLHAct> ListForGLConfig(List<int> configSeqNums)
+        {
+            HashSet<int> heads = new HashSet<int>(GLHead.ListForGLConfig(configSeqNums).Select(h => h.SeqNum));
+            return List().Where(a => heads.Contains(a.GLHeaderSeqNum)).OrderBy(a => a.AccountCode).ToList();
+        }
+
+        /// <summary>
+        /// The account codes under the headers; null (every account) when no header is given.
+        /// </summary>
+        public static List<string> AccountCodesOf(List<int> headerSeqNums)
+        {
+            return (headerSeqNums == null || headerSeqNums.Count == 0) ? null : List().Where(a => headerSeqNums.Contains(a.GLHeaderSeqNum)).Select(a => a.AccountCode).Distinct().ToList();
+        }
+    }
+
+    /// <summary>
+    /// A journal batch posted again and again (e.g. each month): its entries must balance, on stored accounts.
+    /// </summary>
+    public partial class JournalRecurringEntry : Record<JournalRecurringEntry>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public List<JournalBatchEntries> Entries { get; set; } = new List<JournalBatchEntries>();
+
+        public override OperationResponseList Save()
+        {
+            OperationResponseList result = new OperationResponseList(ModelOperation.Save, false, this);
+            foreach (string code in Entries.Select(e => e.AccountCode).Distinct().Where(c => AccountCode.Get(c ?? "") == null))
+            {
+                result.AddResult("AccountCode", "Account code " + code + " was not found");
+            }
+            if (Math.Round(Entries.Sum(e => e.Debit), 2) != Math.Round(Entries.Sum(e => e.Credit), 2))
+            {
+                result.AddResult("Entries", "The entries are out of balance");
+            }
+            if (!result.IsError)
+            {
+                result.AddResults(base.Save());
+            }
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// The sales taxes of a month (Date, its last day) posted to the journal as a batch.
+    /// </summary>
+    public partial class TaxPosting : Record<TaxPosting>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public Date Date { get; set; }
+        public double Amount { get; set; }
+        public int BatchNumber { get; set; }
+    }
+
+    public static class JobCost
+    {
+        /// <summary>
+        /// The last month-end whose taxes are posted; null when none are.
+        /// </summary>
+        public static Date LastDateTaxesPosted()
+        {
+            return TaxPosting.List().Select(t => t.Date).OrderBy(d => d).LastOrDefault();
+        }
+
+        /// <summary>
+        /// Takes back the tax postings of the date's month and later, with their journal entries. False when no date is
+        /// given, its period is closed or nothing is posted from then on.
+        /// </summary>
+        public static bool UnpostTaxes(Date date)
+        {
+            List<TaxPosting> postings = (date == null) ? new List<TaxPosting>() : TaxPosting.List().Where(t => t.Date >= Date.LastDayOfMonth(date)).ToList();
+            if (postings.Count == 0 || DbLogon.SystemConfiguration.AccountingSettings.PeriodClosed(date))
+            {
+                return false;
+            }
+            foreach (TaxPosting posting in postings)
+            {
+                JournalEntry.List().Where(e => e.BatchNumber == posting.BatchNumber && posting.BatchNumber != 0).ToList().ForEach(e => e.Delete());
+                posting.Delete();
+            }
+            return true;
+        }
+    }
+
+    public partial class FinanceChargeHeader
+    {
+        /// <summary>
+        /// The charges of the statements (SeqNums) or, when none are given, of the statement date; of the customers
+        /// given (none: all); not those under the limit when asked.
+        /// </summary>
+        public static List<FinanceChargeHeader> Query(List<int> statementSeqNums, List<int> customerSeqNums, Date statementDate, bool excludeBelowLimit, double limitAmount)
+        {
+            return List().Where(h => (statementSeqNums.Count > 0 ? statementSeqNums.Contains(h.SeqNum) : statementDate.Equals(h.StatementDate))
+                && (customerSeqNums.Count == 0 || customerSeqNums.Contains(h.CustSeqNum)) && (!excludeBelowLimit || h.Amount >= limitAmount))
+                .OrderBy(h => h.CustomerName).ThenBy(h => h.SeqNum).ToList();
+        }
+    }
+
+    /// <summary>
+    /// A business's bank account that direct deposits are paid from.
+    /// </summary>
+    public partial class EBUSI : Record<EBUSI>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public string BusinessName { get; set; }
+        public string AccountNumber { get; set; }
+
+        public override OperationResponseList Save()
+        {
+            OperationResponseList result = new OperationResponseList(ModelOperation.Save, false, this);
+            if (string.IsNullOrWhiteSpace(BusinessName) || string.IsNullOrWhiteSpace(AccountNumber))
+            {
+                result.AddResult("BusinessName", "A business name and account number are needed");
+                return result;
+            }
+            result.AddResults(base.Save());
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// Direct deposit's system setup (one record, SeqNum 1): the business account it pays from, and so on.
+    /// </summary>
+    public partial class ESetup : Record<ESetup>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public int BusinessSeqNum { get; set; }
+
+        /// <summary>
+        /// The stored setup, else a new one.
+        /// </summary>
+        public static ESetup Get()
+        {
+            return Get(1) ?? new ESetup { SeqNum = 1 };
+        }
+
+        public override OperationResponseList Save()
+        {
+            OperationResponseList result = new OperationResponseList(ModelOperation.Save, false, this);
+            SeqNum = 1;
+            if (BusinessSeqNum != 0 && EBUSI.Get(BusinessSeqNum) == null)
+            {
+                result.AddResult("BusinessSeqNum", "Business account " + BusinessSeqNum + " was not found");
+                return result;
+            }
+            result.AddResults(base.Save());
+            return result;
+        }
+    }
+}

@@ -1,0 +1,112 @@
+// Stand-in for the RFMS library (Rfms.Model.Find): the criteria of the checking register and of the month-end
+// reports of accounting II, and the journal find's period as those reports read it.
+using Newtonsoft.Json;
+using Rfms.Model.Flags;
+using Rfms.Model.Types;
+using System.Collections.Generic;
+
+namespace Rfms.Model.Find
+{
+    public enum BankingFindType
+    {
+        /// <summary>
+        /// The whole register.
+        /// </summary>
+        All,
+
+        /// <summary>
+        /// What is not reconciled, dated up to the statement ending date (none: any).
+        /// </summary>
+        Outstanding,
+
+        /// <summary>
+        /// The rows in the date range whose payee holds the text.
+        /// </summary>
+        Search
+    }
+
+    public partial class BankingFind
+    {
+        public BankingFindType FindType { get; set; }
+        public Date StatementEndingDate { get; set; }
+        public ValueRange<Date> DateRange { get; set; }
+        public string Payee { get; set; }
+    }
+
+    /// <summary>
+    /// A month-end report's day and stores (none: all), combined into one (store 0) or not.
+    /// </summary>
+    public abstract class MonthEndFind
+    {
+        public Date Date { get; set; }
+        public List<int> Stores { get; set; }
+        public bool CombineStores { get; set; }
+    }
+
+    public partial class MonthEndAccruedInventoryFind : MonthEndFind
+    {
+    }
+
+    public partial class MonthEndAccruedLaborFind : MonthEndFind
+    {
+    }
+
+    public partial class MonthEndWIPReportFind : MonthEndFind
+    {
+        public WIPReportType ReportType { get; set; }
+    }
+
+    public partial class ARMonthEndUnbookedFind : MonthEndFind
+    {
+    }
+
+    /// <summary>
+    /// The taxes of the orders dated in the history range, else in the report date's month.
+    /// </summary>
+    public partial class MonthEndTaxReportFind : MonthEndFind
+    {
+        [JsonIgnore]
+        public Date ReportDate
+        {
+            get
+            {
+                return Date;
+            }
+            set
+            {
+                Date = value;
+            }
+        }
+
+        public ValueRange<Date> HistoryDateRange { get; set; }
+        public MonthEndTaxReportType ReportType { get; set; }
+    }
+
+    public partial class MonthEndInventoryBalanceReportFind : MonthEndFind
+    {
+        [JsonIgnore]
+        public Date ReportDate
+        {
+            get
+            {
+                return Date;
+            }
+            set
+            {
+                Date = value;
+            }
+        }
+    }
+
+    public partial class JournalFind
+    {
+        [JsonIgnore]
+        public ValueRange<Date> TransDate
+        {
+            get
+            {
+                return TransactionDate;
+            }
+        }
+    }
+}

@@ -1,0 +1,87 @@
+// Stand-in for the RFMS library (Rfms.Model.GridDataSources): the journal query's rows (every journal entry the find
+// chooses) and the month-end accounts receivable, aged from the stored orders and receipts (see Receivables).
+using Rfms.BusinessLogic.Accounting.AR;
+using Rfms.Model.Common;
+using Rfms.Model.Find;
+using Rfms.Model.Types;
+using Rfms.Resolvers;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Rfms.Model.GridDataSources
+{
+    public partial class JournalDataRow
+    {
+        public int SeqNum { get; set; }
+        public Date TransactionDate { get; set; }
+        public string AccountCode { get; set; }
+        public string AccountDescription { get; set; }
+        public string SubAccount { get; set; }
+        public int Store { get; set; }
+        public double Debit { get; set; }
+        public double Credit { get; set; }
+        public string Description { get; set; }
+        public int BatchNumber { get; set; }
+        public bool Imported { get; set; }
+        public string OperatorId { get; set; }
+
+        /// <summary>
+        /// The entries (open and closed) of the find's stores, account codes, dates and import, by date.
+        /// </summary>
+        public static List<JournalDataRow> List(JournalFind find)
+        {
+            Dictionary<string, string> descriptions = AccountCodeResolver.GetAccountCodesDct(null);
+            return JournalEntry.List().Where(e => Receivables.InStores(e.Store, find.Stores)
+                    && (find.AccountCodes == null || find.AccountCodes.Count == 0 || find.AccountCodes.Contains(e.AccountCode))
+                    && (find.TransactionDate == null || Date.InRange(e.TransactionDate, find.TransactionDate.From, find.TransactionDate.To))
+                    && (find.Imported == null || e.Imported == find.Imported.Value))
+                .OrderBy(e => e.TransactionDate).ThenBy(e => e.SeqNum)
+                .Select(e =>
+                {
+                    string description;
+                    descriptions.TryGetValue(e.AccountCode ?? "", out description);
+                    return new JournalDataRow { SeqNum = e.SeqNum, TransactionDate = e.TransactionDate, AccountCode = e.AccountCode, AccountDescription = description, SubAccount = e.SubAccount, Store = e.Store, Debit = e.Debit, Credit = e.Credit, Description = e.Description, BatchNumber = e.BatchNumber, Imported = e.Imported, OperatorId = e.OperatorId };
+                }).ToList();
+        }
+    }
+
+    /// <summary>
+    /// An order's balance on the ending date, aged in periods of IntoDays (Current, then Over30, Over60, Over90 for the
+    /// second, third and later periods).
+    /// </summary>
+    public partial class MonthEndAccountsReceivableDataRow : StatementDataRow
+    {
+        public int Store { get; set; }
+
+        /// <summary>
+        /// The orders owing on the ending date (today when not given) of the customers (accounts; none: all), aged from
+        /// the order date (agingDateOptions 1: from the end of its month) in periods of intoDays (30), at least
+        /// fromDays (0) and at most maxDays old; only the billed orders when validInvoicesOnly; with the customers'
+        /// names when addCustomer.
+        /// </summary>
+        public static List<MonthEndAccountsReceivableDataRow> List(Date endingDate, List<int> accounts, int? agingDateOptions, int? intoDays, int? fromDays, int? maxDays, bool validInvoicesOnly, bool addCustomer)
+        {
+            int period = Math.Max(intoDays ?? 30, 1);
+            Date day = (endingDate == null || endingDate.IsBlank) ? Date.Now : endingDate;
+            List<MonthEndAccountsReceivableDataRow> rows = new List<MonthEndAccountsReceivableDataRow>();
+            foreach (ArItem item in Receivables.Items(day).Where(i => i.Balance != 0 && (!validInvoicesOnly || i.Order.Billed) && (accounts.Count == 0 || accounts.Contains(i.CustSeqNum))))
+            {
+                Date from = (agingDateOptions == 1) ? Date.LastDayOfMonth(item.OrderDate) : item.OrderDate;
+                int days = (int)(day.Value - from.Value).TotalDays;
+                if (days < (fromDays ?? 0) || (maxDays != null && days > maxDays.Value))
+                {
+                    continue;
+                }
+                int age = Math.Max(days, 0) / period;
+                rows.Add(new MonthEndAccountsReceivableDataRow
+                {
+                    CustSeqNum = item.CustSeqNum, CustomerName = addCustomer ? item.CustomerName : null, OrderNumber = item.OrderNumber, OrderDate = item.OrderDate, Store = item.Store,
+                    DaysOld = days, Total = item.Total, Paid = item.Paid, Balance = item.Balance,
+                    Current = (age == 0) ? item.Balance : 0, Over30 = (age == 1) ? item.Balance : 0, Over60 = (age == 2) ? item.Balance : 0, Over90 = (age >= 3) ? item.Balance : 0
+                });
+            }
+            return rows;
+        }
+    }
+}

@@ -1,0 +1,171 @@
+// Stand-in for the RFMS library (Rfms.Model.GridDataSources): the rows of a checking account's register, computed
+// from its checks (Check table) and its other bank transactions (BankTransaction table) with the running balance, and
+// the register rows of the month-end banking report.
+using Newtonsoft.Json;
+using Rfms.Model.Common;
+using Rfms.Model.Find;
+using Rfms.Model.Types;
+using Rfms.Utility;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Rfms.Model.GridDataSources
+{
+    public partial class BankingDataRow : ICSVWriter
+    {
+        public const string CHECK = "Check";
+        public const string ONLINE = "Online";
+
+        /// <summary>
+        /// The SeqNum of the row's check (Type Check or Online) or bank transaction.
+        /// </summary>
+        public int GridId { get; set; }
+        public string Type { get; set; }
+        public Date Date { get; set; }
+        public string Payee { get; set; }
+        public string AccountCode { get; set; }
+        public string Reference { get; set; }
+        public double Payment { get; set; }
+        public double Deposit { get; set; }
+        public double Balance { get; set; }
+        public bool Cleared { get; set; }
+        public Date ReconciledDate { get; set; }
+        public bool Voided { get; set; }
+
+        [JsonIgnore]
+        public bool IsCheck
+        {
+            get
+            {
+                return Type == CHECK || Type == ONLINE;
+            }
+        }
+
+        [JsonIgnore]
+        public bool IsReconciled
+        {
+            get
+            {
+                return ReconciledDate != null && !ReconciledDate.IsBlank;
+            }
+        }
+
+        /// <summary>
+        /// What the row adds to the balance (nothing when void).
+        /// </summary>
+        [JsonIgnore]
+        public double Net
+        {
+            get
+            {
+                return Voided ? 0 : Math.Round(Deposit - Payment, 2);
+            }
+        }
+
+        /// <summary>
+        /// The account's register (by its account number) by date, deposits before payments, with the balance after
+        /// each row.
+        /// </summary>
+        public static List<BankingDataRow> Register(string checkingAccount)
+        {
+            List<BankingDataRow> rows = Check.List().Where(c => c.CheckingAccount == checkingAccount).Select(c => new BankingDataRow
+            {
+                GridId = c.SeqNum, Type = c.Online ? ONLINE : CHECK, CheckNumber = c.Online ? "" : c.CheckNumber.ToString(), Date = c.CheckDate, Payee = c.PayeeName, AccountCode = c.AccountCode,
+                Payment = c.Amount, Cleared = c.Cleared, ReconciledDate = c.ReconciledDate, Voided = c.Voided
+            }).ToList();
+            rows.AddRange(BankTransaction.List().Where(t => t.CheckingAccount == checkingAccount).Select(t => new BankingDataRow
+            {
+                GridId = t.SeqNum, Type = t.Type, CheckNumber = "", Date = t.Date, Payee = t.Payee, AccountCode = t.AccountCode, Reference = t.Reference,
+                Payment = Math.Max(-t.Amount, 0), Deposit = Math.Max(t.Amount, 0), Cleared = t.Cleared, ReconciledDate = t.ReconciledDate
+            }));
+            rows = rows.OrderBy(r => r.Date).ThenBy(r => r.Deposit > 0 ? 0 : 1).ThenBy(r => r.IsCheck ? 1 : 0).ThenBy(r => r.GridId).ToList();
+            double balance = 0;
+            foreach (BankingDataRow row in rows)
+            {
+                balance = Math.Round(balance + row.Net, 2);
+                row.Balance = balance;
+            }
+            return rows;
+        }
+
+        public static double EndingBalance(string checkingAccount)
+        {
+            return Math.Round(Register(checkingAccount).Sum(r => r.Net), 2);
+        }
+
+        /// <summary>
+        /// The register rows the find chooses (see BankingFindType).
+        /// </summary>
+        public static List<BankingDataRow> List(CheckingAccount checkingAccount, BankingFind find)
+        {
+            return Register(checkingAccount.AccountNumber).Where(r => find.FindType == BankingFindType.All
+                || (find.FindType == BankingFindType.Outstanding && !r.IsReconciled && !r.Voided && (find.StatementEndingDate == null || r.Date <= find.StatementEndingDate))
+                || (find.FindType == BankingFindType.Search && (find.DateRange == null || Date.InRange(r.Date, find.DateRange.From, find.DateRange.To))
+                    && (r.Payee ?? "").IndexOf(find.Payee ?? "", StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
+        }
+
+        /// <summary>
+        /// Marks the row's check or transaction cleared (or not) and reconciled on the date (null: not yet).
+        /// </summary>
+        public OperationResponseList SetCleared(string checkingAccount, bool cleared, Date reconciledDate)
+        {
+            OperationResponseList result = new OperationResponseList(ModelOperation.Edit, false, this);
+            Check check = IsCheck ? Check.Get(checkingAccount, GridId) : null;
+            BankTransaction transaction = IsCheck ? null : BankTransaction.Get(GridId);
+            if (check != null)
+            {
+                check.Cleared = cleared;
+                check.ReconciledDate = reconciledDate;
+                result.AddResults(check.Save());
+            }
+            else if (transaction != null && transaction.CheckingAccount == checkingAccount)
+            {
+                transaction.Cleared = cleared;
+                transaction.ReconciledDate = reconciledDate;
+                result.AddResults(transaction.Save());
+            }
+            else
+            {
+                result.AddResult("GridId", Type + " " + GridId + " was not found in the register of " + checkingAccount);
+            }
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// A register row of the month-end banking report, with its account.
+    /// </summary>
+    public partial class BankingMonthEndReportDataRow : BankingDataRow
+    {
+        public string CheckingAccount { get; set; }
+
+        /// <summary>
+        /// The rows the find chooses in each account's register.
+        /// </summary>
+        public static List<BankingMonthEndReportDataRow> List(BankingFind find, List<CheckingAccount> checkingAccounts)
+        {
+            List<BankingMonthEndReportDataRow> rows = new List<BankingMonthEndReportDataRow>();
+            foreach (CheckingAccount account in checkingAccounts)
+            {
+                foreach (BankingDataRow row in List(account, find))
+                {
+                    BankingMonthEndReportDataRow reportRow = new BankingMonthEndReportDataRow { CheckingAccount = account.AccountNumber };
+                    Utilities.Populate(row, reportRow);
+                    rows.Add(reportRow);
+                }
+            }
+            return rows;
+        }
+    }
+}
+
+namespace Rfms.Utility
+{
+    /// <summary>
+    /// A report row that writes itself as CSV (see CSVOutputExtensions.WriteRecord).
+    /// </summary>
+    public interface ICSVWriter
+    {
+    }
+}
