@@ -25,7 +25,6 @@ namespace Rfms.Model.GridDataSources
         public Date Date { get; set; }
         public string Payee { get; set; }
         public string AccountCode { get; set; }
-        public string Reference { get; set; }
         public double Payment { get; set; }
         public double Deposit { get; set; }
         public double Balance { get; set; }
@@ -76,7 +75,7 @@ namespace Rfms.Model.GridDataSources
             }).ToList();
             rows.AddRange(BankTransaction.List().Where(t => t.CheckingAccount == checkingAccount).Select(t => new BankingDataRow
             {
-                GridId = t.SeqNum, Type = t.Type, CheckNumber = "", Date = t.Date, Payee = t.Payee, AccountCode = t.AccountCode, Reference = t.Reference,
+                GridId = t.SeqNum, Type = t.Type, CheckNumber = "", Date = t.Date, Payee = t.Payee, AccountCode = t.AccountCode,
                 Payment = Math.Max(-t.Amount, 0), Deposit = Math.Max(t.Amount, 0), Cleared = t.Cleared, ReconciledDate = t.ReconciledDate
             }));
             rows = rows.OrderBy(r => r.Date).ThenBy(r => r.Deposit > 0 ? 0 : 1).ThenBy(r => r.IsCheck ? 1 : 0).ThenBy(r => r.GridId).ToList();

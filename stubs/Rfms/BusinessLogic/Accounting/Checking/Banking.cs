@@ -184,15 +184,13 @@ namespace Rfms.BusinessLogic.Accounting.Checking
     public partial class BankingTransfer
     {
         private readonly BankingTransferParameters _parameters;
-        private readonly SqlCommand _command;
 
         /// <summary>
-        /// A transfer posted in the command's transaction (null: in its own, undone when it fails).
+        /// A transfer (the stand-in database has no server transaction to post it in).
         /// </summary>
         public BankingTransfer(BankingTransferParameters parameters, SqlCommand command)
         {
             _parameters = parameters;
-            _command = command;
         }
 
         /// <summary>
@@ -205,15 +203,14 @@ namespace Rfms.BusinessLogic.Accounting.Checking
             OperationResponseList result = data.OperationResponseList;
             Date day;
             CheckingAccount source = Register.Account(_parameters.SourceCheckingAccount, _parameters.Date, _parameters.Amount, result, out day);
-            CheckingAccount destination = Register.Account(_parameters.DestinationCheckingAccount, day, 1, result, out day);
+            CheckingAccount destination = CheckingAccount.Find(_parameters.DestinationCheckingAccount);
+            if (destination == null)
+            {
+                result.AddResult("DestinationCheckingAccount", "The destination checking account was not found");
+            }
             if (result.IsError || test)
             {
                 return data;
-            }
-            SqlCommand command = _command ?? DbLogon.SqlCommand;
-            if (_command == null)
-            {
-                DbLogon.BeginTransation(command);
             }
             data.Reference = "T" + (BankTransaction.List().Count(t => t.Type == BankTransaction.TRANSFER) / 2 + 1);
             string description = _parameters.Description ?? ("Transfer " + source.AccountNumber + " to " + destination.AccountNumber);
@@ -226,14 +223,6 @@ namespace Rfms.BusinessLogic.Accounting.Checking
                 result.AddResults(to.Save());
                 data.Source = Register.Return(source.AccountNumber, false, from.SeqNum, data.BatchNumber).Transaction;
                 data.Destination = Register.Return(destination.AccountNumber, false, to.SeqNum, data.BatchNumber).Transaction;
-            }
-            if (_command == null && result.IsError)
-            {
-                DbLogon.RollBack(command);
-            }
-            else if (_command == null)
-            {
-                DbLogon.Commit(command);
             }
             return data;
         }
