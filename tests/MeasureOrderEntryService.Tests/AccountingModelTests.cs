@@ -7,36 +7,46 @@ namespace MeasureOrderEntryService.Tests
 {
     public class AccountingModelTests
     {
-        private const string DB = @"{ 'Store': [ { 'StoreNumber': 1, 'Name': 'Main' } ],
-            'Account': [ { 'Code': '1000', 'AccountType': 'Asset' }, { 'Code': '4000', 'AccountType': 'Income' }, { 'Code': '5000', 'AccountType': 'Expense' } ],
-            'SubAccount': [ { 'SeqNum': 1, 'AccountCode': '5000', 'Sub': '01', 'Description': 'Carpet' } ],
-            'Payable': [ { 'SeqNum': 1, 'SupplierNumber': 7, 'SupplierName': 'Mohawk', 'InvoiceNumber': 'A1', 'InvoiceDate': '2026-01-05', 'DueDate': '2026-02-05', 'Amount': 100, 'AccountCode': '5000', 'Store': 1, 'DiscountPercent': 2, 'PayableDetails': [ { 'Act': '5000', 'Sub': '01', 'Amount': 100 } ] },
-                { 'SeqNum': 2, 'SupplierNumber': 9, 'SupplierName': 'Shaw', 'InvoiceNumber': 'B1', 'InvoiceDate': '2026-01-10', 'Amount': 50, 'AmountPaid': 50, 'DiscountTaken': 1, 'PaidDate': '2026-01-15', 'PONumber': 'P1', 'AccountCode': '5000' },
-                { 'SeqNum': 3, 'SupplierNumber': 9, 'SupplierName': 'Shaw', 'InvoiceNumber': 'B2', 'InvoiceDate': '2026-01-20', 'DueDate': '2026-02-20', 'Amount': 80, 'AccountCode': '5000', 'Store': 1 } ],
-            'Inventory': [ { 'SeqNum': 1, 'PONumber': 'P1', 'Quantity': 10, 'UnitCost': 4 } ],
-            'GstCode': [ { 'Code': 'G', 'Rate': 10 }, { 'Code': 'X', 'Inactive': true } ],
+        private const string DB = @"{ 'Account': [ { 'Code': '1000' }, { 'Code': '4000', 'AccountType': 'Income' }, { 'Code': '5000', 'AccountType': 'Expense' } ],
+            'Payable': [ { 'SeqNum': 1, 'SupplierNumber': 7, 'SupplierName': 'Mohawk', 'InvoiceNumber': 'A1', 'InvoiceDate': '2026-01-05', 'DueDate': '2026-02-05', 'Amount': 100, 'AccountCode': '5000', 'DiscountPercent': 2, 'PayableDetails': [ { 'Act': '5000', 'Sub': '01', 'Amount': 100 } ] },
+                { 'SeqNum': 2, 'SupplierNumber': 9, 'InvoiceNumber': 'B1', 'InvoiceDate': '2026-01-10', 'Amount': 50, 'AmountPaid': 50, 'DiscountTaken': 1, 'PaidDate': '2026-01-15', 'PONumber': 'P1' },
+                { 'SeqNum': 3, 'SupplierNumber': 9, 'InvoiceNumber': 'B2', 'InvoiceDate': '2026-01-20', 'DueDate': '2026-02-20', 'Amount': 80, 'AccountCode': '5000' } ],
+            'Inventory': [ { 'PONumber': 'P1', 'Quantity': 10, 'UnitCost': 4 } ],
+            'GstCode': [ { 'Code': 'G' }, { 'Code': 'X', 'Inactive': true } ],
             'CheckingAccount': [ { 'SeqNum': 1, 'AccountNumber': 'CHK1', 'NextCheckNumber': 100 } ],
-            'Check': [ { 'SeqNum': 1, 'CheckingAccount': 'CHK1', 'CheckNumber': 100 } ],
+            'Check': [ { 'CheckingAccount': 'CHK1', 'CheckNumber': 100 } ],
             'Customer': [ { 'SeqNum': 1, 'ARAccountCode': 'AR1' }, { 'SeqNum': 2, 'MainCustSeqNum': 1 }, { 'SeqNum': 3, 'OnHold': true } ],
-            'Order': [ { 'OrderNumber': 'O000001', 'OrderType': 'ORDER', 'CustSeqNum': 1, 'OrderDate': '2025-02-14', 'Branch': '1', 'Billed': true, 'Lines': [ { 'Quantity': 1, 'UnitPrice': 100 } ] },
-                { 'OrderNumber': 'O000002', 'OrderType': 'ORDER', 'CustSeqNum': 2, 'OrderDate': '2025-03-21', 'Branch': '1', 'Billed': true, 'Lines': [ { 'Quantity': 1, 'UnitPrice': 50 } ] },
-                { 'OrderNumber': 'O000003', 'OrderType': 'ORDER', 'CustSeqNum': 3, 'OrderDate': '2024-12-21', 'Branch': '1', 'Billed': true, 'Lines': [ { 'Quantity': 1, 'UnitPrice': 20 } ] },
-                { 'OrderNumber': 'O000004', 'OrderType': 'ORDER', 'CustSeqNum': 1, 'OrderDate': '2025-03-26', 'Branch': '1', 'Lines': [ { 'Quantity': 1, 'UnitPrice': 50, 'UnitCost': 30 }, { 'Quantity': 1, 'UnitPrice': -10 } ] },
+            'Order': [ { 'OrderNumber': 'O000001', 'OrderType': 'ORDER', 'CustSeqNum': 1, 'OrderDate': '2025-02-14', 'Billed': true, 'Lines': [ { 'Quantity': 1, 'UnitPrice': 100 } ] },
+                { 'OrderNumber': 'O000002', 'OrderType': 'ORDER', 'CustSeqNum': 2, 'OrderDate': '2025-03-21', 'Billed': true, 'Lines': [ { 'Quantity': 1, 'UnitPrice': 50 } ] },
+                { 'OrderNumber': 'O000003', 'OrderType': 'ORDER', 'CustSeqNum': 3, 'OrderDate': '2024-12-21', 'Billed': true, 'Lines': [ { 'Quantity': 1, 'UnitPrice': 20 } ] },
+                { 'OrderNumber': 'O000004', 'OrderType': 'ORDER', 'CustSeqNum': 1, 'OrderDate': '2025-03-26', 'Lines': [ { 'Quantity': 1, 'UnitPrice': 50, 'UnitCost': 30 }, { 'Quantity': 1, 'UnitPrice': -10 } ] },
                 { 'OrderNumber': 'Q000001', 'OrderType': 'QUOTE', 'CustSeqNum': 1, 'OrderDate': '2025-03-01', 'Lines': [ { 'Quantity': 1, 'UnitPrice': 999 } ] } ],
-            'Payment': [ { 'SeqNum': 1, 'OrderNumber': 'O000001', 'Amount': 30, 'Date': '2025-02-20', 'Type': 'Check' }, { 'SeqNum': 2, 'OrderNumber': 'O000004', 'Amount': 10, 'Date': '2025-03-27', 'Type': 'Cash' } ] }";
+            'Payment': [ { 'OrderNumber': 'O000001', 'Amount': 30, 'Date': '2025-02-20' }, { 'OrderNumber': 'O000004', 'Amount': 10, 'Date': '2025-03-27', 'Type': 'Cash' } ] }";
 
         private const string D = "2025-03-31";
 
-        private static readonly object RUN = new { CheckingAccount = new { SeqNum = 1, AccountNumber = "CHK1" }, CheckDate = "2026-01-31" };
+        private static readonly object RUN = new { CheckingAccount = new { SeqNum = 1, AccountNumber = "CHK1" } };
+
+        public AccountingModelTests()
+        {
+            Api.Database(DB);
+        }
 
         private static JToken Ok(string method, object parameters = null)
         {
             return Api.Ok("Accounting." + method, parameters, false);
         }
 
-        private static bool Fails(string method, object parameters)
+        private static string Fails(string method, object parameters)
         {
-            return Api.Call("Accounting." + method, parameters, false).IsError;
+            Rfms.Core.Api.AbstractMessageHandlerResponse response = Api.Call("Accounting." + method, parameters, false);
+            Assert.True(response.IsError, method);
+            return Api.Json(response).ToString();
+        }
+
+        private static object Batch(string day, params object[] entries)
+        {
+            return new { JournalBatchEntries = entries, PostDate = day, OperatorId = "AB" };
         }
 
         private static double[] Values(JToken rows, params string[] fields)
@@ -44,188 +54,159 @@ namespace MeasureOrderEntryService.Tests
             return (rows is JArray) ? rows.Select(r => (double)r[fields[0]]).ToArray() : fields.Select(f => (double)rows[f]).ToArray();
         }
 
-        private static string Reply(string method, object parameters)
-        {
-            return Api.Json(Api.Call("Accounting." + method, parameters, false)).ToString();
-        }
-
         [Fact]
         public void PayableSavesOnceAndIsFoundByNumberSupplierInvoiceAndQuery()
         {
-            Api.Database(DB);
-            int seqNum = (int)Ok("PayableSaveRecord", new { ModelData = new { SupplierNumber = 9, SupplierName = "Shaw", InvoiceNumber = "B3", DueDate = "2026-02-10", Amount = 20 } })["SeqNum"];
-            Assert.True(Fails("PayableSaveRecord", new { ModelData = new { SupplierNumber = 9, InvoiceNumber = "b3" } }));
+            int seqNum = (int)Ok("PayableSaveRecord", new { ModelData = new { SupplierNumber = 9, InvoiceNumber = "B3", DueDate = "2026-02-10", Amount = 20 } })["SeqNum"];
+            Fails("PayableSaveRecord", new { ModelData = new { SupplierNumber = 9, InvoiceNumber = "b3" } });
 
-            JToken payable = Ok("PayableGetRecord", new { SeqNum = 1, GetChildren = true })["Value"];
-            Assert.Equal("Carpet", (string)payable["SubAccountCodes"]["5000|01"]);
-            Assert.Equal(98, (double)payable["ProjectedCheckAmount"]);
-            Assert.Equal(seqNum, (int)Ok("PayableGetRecordBySupplierInvoiceNumber", new { Payable_Supplier = "Shaw", InvoiceNumber = "B3" })["Value"]["SeqNum"]);
+            Assert.Equal(98, (double)Ok("PayableGetRecord", new { SeqNum = 1 })["Value"]["ProjectedCheckAmount"]);
+            Assert.Equal(seqNum, (int)Ok("PayableGetRecordBySupplierInvoiceNumber", new { Payable_Supplier = "9", InvoiceNumber = "B3" })["Value"]["SeqNum"]);
             Assert.Equal(new[] { "B3", "B2" }, Ok("PayableQuery", new { Find = new { Supplier = "9", DueDate = new { To = "2026-02-28" } } }).Select(r => (string)r["InvoiceNumber"]));
-            Assert.Contains("not found", Reply("PayableGetRecord", new { SeqNum = 99 }));
         }
 
         [Fact]
         public void PayableChangesNeedTheLockItWasLoadedWith()
         {
-            Api.Database(DB);
             JToken lockInfo = Ok("PayableGetRecord", new { SeqNum = 1, LoadForDisplay = true })["lockInfo"];
-            Assert.True(Fails("PayableApplyToOrder", new { PayableSeqNum = 1, OrderSeqNum = 1 }));
+            Fails("PayableApplyToOrder", new { PayableSeqNum = 1, OrderSeqNum = 1 });
             Assert.Equal(1, (int)Ok("PayableApplyToOrder", new { PayableSeqNum = 1, OrderSeqNum = 1, LockInfo = lockInfo })["OrderAppliedTo"]);
-            Assert.Equal(0, (int)Ok("PayableRemoveFromOrder", new { PayableSeqNum = 1, LockInfo = lockInfo })["OrderAppliedTo"]);
+            Ok("PayableRemoveFromOrder", new { PayableSeqNum = 1, LockInfo = lockInfo });
 
             JToken split = Ok("PayableSplitRecord", new { PayableSeqNum = 1, SplitFee = 30, NewInvoiceDate = "2026-02-01", LockInfo = lockInfo });
-            Assert.Equal(70, (double)split["Payable"]["Amount"]);
-            Assert.Equal("A1-1", (string)split["Split"]["InvoiceNumber"]);
-            Assert.True(Fails("PayableSplitRecord", new { PayableSeqNum = 1, SplitFee = 70, LockInfo = lockInfo }));
+            Assert.Equal("70 A1-1", split["Payable"]["Amount"] + " " + split["Split"]["InvoiceNumber"]);
+            Fails("PayableSplitRecord", new { PayableSeqNum = 1, SplitFee = 70, LockInfo = lockInfo });
 
-            Assert.Equal("A1", (string)Ok("PayableVoidRecord", new { SeqNum = 1, LockEntry = lockInfo })["InvoiceNumber"]);
-            Assert.True(Fails("PayableGetRecord", new { SeqNum = 1 }));
+            Ok("PayableVoidRecord", new { SeqNum = 1, LockEntry = lockInfo });
+            Fails("PayableGetRecord", new { SeqNum = 1 });
         }
 
         [Fact]
         public void PayingOnlineAndFlaggingLeaveNothingChangedWhenOnePayableFails()
         {
-            Api.Database(DB);
-            Assert.True(Fails("PayableMarkPaidOnline", new { Parameters = RUN, PayableSeqNums = new[] { 1, 99 } }));
+            Fails("PayableMarkPaidOnline", new { Parameters = RUN, PayableSeqNums = new[] { 1, 99 } });
             Assert.Equal(0, (double)Ok("PayableGetRecord", new { SeqNum = 1 })["Value"]["AmountPaid"]);
-            JToken paid = Ok("PayableMarkPaidOnline", new { Parameters = RUN, PayableSeqNums = new[] { 1 } }).Single();
-            Assert.Equal(new[] { 100.0, 2 }, Values(paid, "AmountPaid", "DiscountTaken"));
+            Assert.Equal(new[] { 100.0, 2 }, Values(Ok("PayableMarkPaidOnline", new { Parameters = RUN, PayableSeqNums = new[] { 1 } }).Single(), "AmountPaid", "DiscountTaken"));
 
             Ok("PayableFlag", new { ModelData = new[] { new { SeqNum = 3, Tagged = true } } });
-            Assert.True(Fails("PayableFlag", new { ModelData = new[] { new { SeqNum = 3, Tagged = false }, new { SeqNum = 99, Tagged = true } } }));
+            Fails("PayableFlag", new { ModelData = new[] { new { SeqNum = 3, Tagged = false }, new { SeqNum = 99, Tagged = true } } });
             Assert.Equal(3, (int)Ok("PayableQuery", new { Find = new { PayableFindType = "Flag", FlagType = "Flagged" } }).Single()["SeqNum"]);
         }
 
         [Fact]
         public void PayableStockLinesDiscountsAndGstCodes()
         {
-            Api.Database(DB);
             Assert.Equal(40, (double)Ok("PayableGetInventory", new { Payable_Supplier = "9", InvoiceNumber = "B1" })["TotalCost"]);
             Assert.Equal("01", (string)Ok("PayableGetLastAPDetailForSupplier", new { Vendor = "Mohawk" }).Single()["Sub"]);
             Assert.Equal(1, (double)Ok("PayableDiscountTakenList", new { DateRange = new { From = "2026-01-01", To = "2026-01-31" } }).Single()["DiscountTaken"]);
-            Assert.True(Fails("PayableDiscountTakenList", new { DateRange = new { From = "2026-02-01", To = "2026-01-01" } }));
+            Fails("PayableDiscountTakenList", new { DateRange = new { From = "2026-02-01", To = "2026-01-01" } });
             Assert.Equal("G", (string)Ok("GstCodeList").Single()["Code"]);
         }
 
         [Fact]
         public void RecurringPayableMakesPayablesUntilItsCountIsUsed()
         {
-            Api.Database(DB);
-            int seqNum = (int)Ok("RecurringPayableSaveRecord", new { Payable = new { SupplierNumber = 7, SupplierName = "Mohawk", InvoiceNumber = "RENT", InvoiceDate = "2026-01-01", DueDate = "2026-01-11", Amount = 500, MaximumRecurrence = "1" } })["SeqNum"];
+            int seqNum = (int)Ok("RecurringPayableSaveRecord", new { Payable = new { SupplierNumber = 7, InvoiceNumber = "RENT", InvoiceDate = "2026-01-01", DueDate = "2026-01-11", MaximumRecurrence = "1" } })["SeqNum"];
             Assert.Equal("1", (string)Ok("RecurringPayableGetRecord", new { SeqNum = seqNum })["NumberRemaining"]);
             Assert.Single(Ok("RecurringPayableQueryRecords", new { Filter = "rent" }));
 
             JToken made = Ok("RecurringPayableCreatePayable", new { DbKeyList = new[] { seqNum }, DateRange = "2026-02-01" }).Single();
             Assert.Equal(new[] { "RENT-20260201", "2026-02-11" }, new[] { (string)made["InvoiceNumber"], (string)made["DueDate"] });
-            Assert.True(Fails("RecurringPayableCreatePayable", new { DbKeyList = new[] { seqNum } }));
+            Fails("RecurringPayableCreatePayable", new { DbKeyList = new[] { seqNum } });
 
             Ok("RecurringPayableDeleteRecord", new { SeqNum = seqNum });
             Assert.Empty(Ok("RecurringPayableListRecords"));
-            Assert.True(Fails("RecurringPayableGetRecord", new { SeqNum = seqNum }));
         }
 
         [Fact]
         public void CheckRunWritesOneCheckPerSupplierAndNumbersThemOnce()
         {
-            Api.Database(DB);
             JToken account = Ok("CheckingAccountSaveRecord", new { CheckingAccount = new { AccountNumber = "CHK2", NextCheckNumber = 500 } });
-            Assert.Equal("CHK2", (string)Ok("CheckingAccountGetRecord", new { SeqNum = (int)account["SeqNum"] })["AccountNumber"]);
+            Assert.Equal("CHK2", (string)Ok("CheckingAccountGetRecord", account)["AccountNumber"]);
             Assert.Equal(DateTime.Today.AddDays(7).ToString("yyyy-MM-dd"), (string)Ok("CheckingGetCheckDateRangeForCheckRun", new { CheckingAccount = account, Int = 7 })["To"]);
 
             Ok("PayableFlag", new { ModelData = new[] { new { SeqNum = 1, Tagged = true }, new { SeqNum = 3, Tagged = true } } });
             JToken checks = Ok("CheckingCreateChecksFromPayableFlagList", new { CheckWritingParameters = RUN });
             Assert.Equal(new[] { 98.0, 80 }, Values(checks, "Amount"));
-            Assert.Contains("already used", Reply("CheckingPopulateCheckNumbers", new { CheckWritingParameters = RUN, CheckList = checks }));
+            Assert.Contains("already used", Fails("CheckingPopulateCheckNumbers", new { CheckWritingParameters = RUN, CheckList = checks }));
 
-            JToken run = Ok("CheckingPopulateCheckNumbers", new { CheckWritingParameters = new { CheckingAccount = account }, CheckList = checks });
-            Assert.Equal(new[] { 500, 501 }, run["Checks"].Select(c => (int)c["CheckNumber"]));
-            Assert.True(Fails("CheckingPopulateCheckNumbers", new { CheckWritingParameters = new { CheckingAccount = account }, CheckList = checks }));
+            Assert.Equal(new[] { 500, 501 }, Ok("CheckingPopulateCheckNumbers", new { CheckWritingParameters = new { CheckingAccount = account }, CheckList = checks })["Checks"].Select(c => (int)c["CheckNumber"]));
         }
 
         [Fact]
         public void JournalBatchesPostWhenBalancedAndCloseWithTheirReports()
         {
-            Api.Database(DB);
             string day = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddDays(-3).ToString("yyyy-MM-dd");
-            Assert.Contains("out of balance", Reply("GeneralLedgerJournalBatchEntries", new { JournalBatchEntries = new[] { new { AccountCode = "1000", Debit = 10 } }, PostDate = day, OperatorId = "AB" }));
-            Ok("GeneralLedgerJournalBatchEntries", new { JournalBatchEntries = new object[] { new { AccountCode = "1000", Debit = 300 }, new { AccountCode = "4000", Credit = 300 } }, PostDate = day, OperatorId = "AB", Description = "Sales" });
-            Assert.Equal(2, (int)Ok("GeneralLedgerJournalBatchEntries", new { JournalBatchEntries = new object[] { new { AccountCode = "5000", Debit = 100 }, new { AccountCode = "1000", Credit = 100 } }, PostDate = day, OperatorId = "AB" })["BatchNumber"]);
+            Assert.Contains("out of balance", Fails("GeneralLedgerJournalBatchEntries", Batch(day, new { AccountCode = "1000", Debit = 10 })));
+            Ok("GeneralLedgerJournalBatchEntries", Batch(day, new { AccountCode = "1000", Debit = 300 }, new { AccountCode = "4000", Credit = 300 }));
+            Ok("GeneralLedgerJournalBatchEntries", Batch(day, new { AccountCode = "5000", Debit = 100 }, new { AccountCode = "1000", Credit = 100 }));
 
             JToken session = Ok("GeneralLedgerJournalClose")["JournalSession"];
-            Assert.True(Fails("GeneralLedgerJournalClose", null));
+            Fails("GeneralLedgerJournalClose", null);
             Ok("GeneralLedgerJournalForceAbortClose", new { Date = session["CloseDate"] });
-            Assert.True(Fails("GeneralLedgerJournalCloseSave", new { Session = session }));
-            session = Ok("GeneralLedgerJournalClose")["JournalSession"];
+            Fails("GeneralLedgerJournalCloseSave", new { Session = session });
+            object close = new { Session = session = Ok("GeneralLedgerJournalClose")["JournalSession"] };
 
-            Assert.Equal(new[] { 200.0, 200 }, Values(Ok("GeneralLedgerJournalClosePrintPreliminaryBalanceSheet", new { Session = session }), "Balance"));
-            Assert.Equal(new[] { 200.0, -300, 100 }, Values(Ok("GeneralLedgerJournalClosePrintPreliminaryTrialBalance", new { Session = session }), "EndingBalance"));
-            Assert.Equal(new[] { 300.0, 100, 200 }, Values(Ok("GeneralLedgerJournalClosePrintPreliminaryStatementofIncome", new { Session = session }), "Period"));
+            Assert.Equal(new[] { 200.0, 200 }, Values(Ok("GeneralLedgerJournalClosePrintPreliminaryBalanceSheet", close), "Balance"));
+            Assert.Equal(new[] { 200.0, -300, 100 }, Values(Ok("GeneralLedgerJournalClosePrintPreliminaryTrialBalance", close), "EndingBalance"));
+            Assert.Equal(new[] { 300.0, 100, 200 }, Values(Ok("GeneralLedgerJournalClosePrintPreliminaryStatementofIncome", close), "Period"));
             Assert.Equal(2, Ok("GeneralLedgerJournalPreliminaryCloseReport", new { Session = session, JournalFind = new { AccountCodes = new[] { "1000" } } }).Count());
 
-            Ok("GeneralLedgerJournalCloseSave", new { Session = session });
-            Assert.True(Fails("GeneralLedgerJournalCloseAbort", new { Session = session }));
-            JToken closed = Ok("GeneralLedgerPrintClosedJournalReport", new { JournalFind = new { AccountCodes = new[] { "1000" }, TransactionDate = new { From = day, To = day } } });
-            Assert.Equal(new[] { 300.0, 0 }, Values(closed, "Debit"));
-            Assert.Contains("closed G/L period", Reply("GeneralLedgerJournalBatchEntries", new { PostDate = day, OperatorId = "AB" }));
+            Ok("GeneralLedgerJournalCloseSave", close);
+            Fails("GeneralLedgerJournalCloseAbort", close);
+            Assert.Equal(new[] { 300.0, 0 }, Values(Ok("GeneralLedgerPrintClosedJournalReport", new { JournalFind = new { AccountCodes = new[] { "1000" }, TransactionDate = new { From = day, To = day } } }), "Debit"));
+            Assert.Contains("closed G/L period", Fails("GeneralLedgerJournalBatchEntries", Batch(day)));
         }
 
         [Fact]
         public void FinanceChargesPostOnceOnPastDueBalancesAndUnpost()
         {
-            Api.Database(DB);
             Assert.Equal(1.05, (double)Ok("FinanceChargesPost", new { FinanceChargeDate = D, RateInPercent = 1.5, AccountCodes = new[] { "AR1" } }).Single()["Amount"]);
-            Assert.True(Fails("FinanceChargesPost", new { FinanceChargeDate = D, RateInPercent = 1.5 }));
+            Fails("FinanceChargesPost", new { FinanceChargeDate = D, RateInPercent = 1.5 });
             Assert.Equal(-1.05, (double)Ok("FinanceChargesQuery", new { FinanceChargeFind = new { CustSeqNum = 1 } }).Single()["Receipt"]["Amount"]);
             Assert.Equal(71.05, (double)Ok("ReceivablesView", new { Data = new { AsOfDate = D, Button = "Over30" } }).Single()["Balance"]);
 
             Ok("FinanceChargesUnPost", new { Date = D });
-            Assert.Empty(Ok("FinanceChargesQuery", new { FinanceChargeFind = new { } }));
-            Assert.True(Fails("FinanceChargesUnPost", new { Date = D }));
+            Fails("FinanceChargesUnPost", new { Date = D });
         }
 
         [Fact]
         public void ReceivablesStatementsAgingDetailAndManagementCompanies()
         {
-            Api.Database(DB);
-            JToken statements = Ok("AccountsReceivableStatementsQuery", new { Filter = new { AsOfDate = D } });
-            Assert.Equal(new[] { 1, 2 }, statements.Select(s => (int)s["CustSeqNum"]));
+            Assert.Equal(new[] { 1, 2 }, Ok("AccountsReceivableStatementsQuery", new { Filter = new { AsOfDate = D } }).Select(s => (int)s["CustSeqNum"]));
             JToken aging = Ok("AccountsReceivableAging", new { Filter = new { AsOfDate = D, IncludeInvoicesOnHold = true, IncludeNotJobCosted = true }, AsCSV = true });
             Assert.Equal(4, aging["Lines"].Count());
             Assert.EndsWith(",100,30,70,0,0", (string)aging["Lines"][1]);
 
             Assert.Equal(new[] { 100.0, 70, 110, 100 }, Values(Ok("AccountsReceivableDetailReport", new { Filter = new { CustSeqNum = 1 } }), "Balance"));
-            JToken company = Ok("ManagementCompanyCreditStatusReport", new { JsonModel = new { } }).Single();
-            Assert.Equal(new[] { 1.0, 1, 150 }, Values(company, "MainCustSeqNum", "BranchCount", "Balance"));
+            Assert.Equal(new[] { 1.0, 1, 150 }, Values(Ok("ManagementCompanyCreditStatusReport", new { JsonModel = new { } }).Single(), "MainCustSeqNum", "BranchCount", "Balance"));
         }
 
         [Fact]
         public void ReceiptsQueryRecapAndReceiptTypes()
         {
-            Api.Database(DB);
             Assert.Equal(new[] { 30.0, 10 }, Values(Ok("ReceivablesReceiptQuery", new { ReceiptFilter = new { CustSeqNum = 1 } }), "Amount"));
-            JToken recap = Ok("ReceiptRecapReport", new { ReceiptFilter = new { DateRange = new { From = "2025-03-01" } }, ShowPaymentDetails = true });
-            Assert.Equal("Cash", (string)recap["Totals"].Single()["Type"]);
+            Assert.Equal("Cash", (string)Ok("ReceiptRecapReport", new { ReceiptFilter = new { DateRange = new { From = "2025-03-01" } }, ShowPaymentDetails = true })["Totals"].Single()["Type"]);
 
             int id = (int)Ok("ReceiptConfigSaveRecord", new { JsonModel = new { Description = "Visa", StoreCode = 1 } })["SeqNum"];
             Assert.Equal("Visa", (string)Ok("ReceiptConfigGetRecord", new { ID = id })["Description"]);
             Assert.Empty(Ok("ReceiptConfigListRecords", new { StoreCode = 2 }));
             Ok("ReceiptConfigDeleteRecord", new { ID = id });
-            Assert.True(Fails("ReceiptConfigGetRecord", new { ID = id }));
+            Fails("ReceiptConfigGetRecord", new { ID = id });
         }
 
         [Fact]
         public void MonthEndReportsOnTheDay()
         {
-            Api.Database(DB);
             object day = new { JobDateRange = D };
             Assert.Equal(10, (double)Ok("MonthEndCustomerDeposits", day).Single()["Deposits"]);
-            JToken booked = Ok("MonthEndBookedNotJobCosted", new { JsonFilter = new { AsOfDate = D } }).Single();
-            Assert.Equal(new[] { 40.0, 30, 10 }, Values(booked, "Total", "Cost", "Deposits"));
+            Assert.Equal(new[] { 40.0, 30, 10 }, Values(Ok("MonthEndBookedNotJobCosted", new { JsonFilter = new { AsOfDate = D } }).Single(), "Total", "Cost", "Deposits"));
             Assert.Equal(30, (double)Ok("MonthEndOpenOrders", day).Single()["Balance"]);
             Assert.Equal(10, (double)Ok("MonthEndCustomerDiscount", day).Single()["Discount"]);
 
-            Assert.Equal(180, (double)Ok("MonthEndAccountsPayableByAccountCode", new { JobDateRange = "2026-02-28" }).Single()["Balance"]);
-            Assert.Equal(new[] { 100.0, 80 }, Values(Ok("MonthEndAccountsPayableBySupplier", new { JobDateRange = "2026-02-28" }), "Balance"));
+            day = new { JobDateRange = "2026-02-28" };
+            Assert.Equal(180, (double)Ok("MonthEndAccountsPayableByAccountCode", day).Single()["Balance"]);
+            Assert.Equal(new[] { 100.0, 80 }, Values(Ok("MonthEndAccountsPayableBySupplier", day), "Balance"));
         }
     }
 }

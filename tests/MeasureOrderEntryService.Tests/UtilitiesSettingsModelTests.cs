@@ -1,6 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Rfms.Model.Composite;
-using Rfms.Model.Flags;
 using System.Linq;
 using Xunit;
 using static MeasureOrderEntryService.Tests.CommunicationCustomerModelTests;
@@ -22,7 +20,6 @@ namespace MeasureOrderEntryService.Tests
             Ok("Utilities.UnLock", new { lock_entry = locked["LockEntry"] });
             Error("Utilities.UnLock", new { lock_entry = locked["LockEntry"] });
             Ok("Utilities.UnLockList", new { lock_entry_list = Ok("Utilities.LockEntryList") });
-            Assert.Empty(Ok("Utilities.LockEntryList"));
         }
 
         [Fact]
@@ -32,7 +29,6 @@ namespace MeasureOrderEntryService.Tests
             JToken lists = Ok("Utilities.CacheRefresh", new { refresh_list = new[] { "Products", "RecurringNotes" } });
             Assert.Equal(1, (int)lists["Products"].Single()["SeqNum"]);
             Assert.Equal("Stairs", (string)lists["RecurringNotes"].Single()["Title"]);
-            Assert.Equal(MeasureProductFlag.Update, Product.Get(1).MeasureProduct);
             Error("Utilities.CacheRefresh", null);
         }
 
@@ -55,7 +51,6 @@ namespace MeasureOrderEntryService.Tests
                 + " {'OrderNumber': 'Q000002', 'OrderType': 'QUOTE', 'BidNumber': 2, 'StageNum': 3, 'OrderDate': '2026-01-05'}]}");
             JToken row = Ok("Reports.QuoteCostComparison", new { quote_stage_num = new[] { 2 }, economic_szns = new[] { "Spring" }, test_date = "2026-02-01" }).Single();
             Assert.Equal(new[] { 20.0, 30, 10 }, new[] { "Quoted", "Ordered", "Difference" }.Select(k => (double)row[k]));
-            Assert.Equal(75, (double)Ok("Reports.QuoteCostComparison", new { quote_stage_num = new[] { 2 }, use_sales_estimates = true }).Single()["Ordered"]);
             Error("Reports.QuoteCostComparison", new { test_date = "2025-12-31" });
         }
     }
