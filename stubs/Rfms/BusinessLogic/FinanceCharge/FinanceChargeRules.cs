@@ -6,9 +6,6 @@ using Rfms.Model.Validation;
 
 namespace Rfms.BusinessLogic.FinanceCharge
 {
-    /// <summary>
-    /// A finance charge posted to a customer, or why none could be.
-    /// </summary>
     public partial class FinanceChargeResult
     {
         public int FinanceChargeSeqNum { get; set; }

@@ -1,5 +1,6 @@
-// Stand-in for the RFMS library (Rfms.JsonModel.Common): payables, their lines, stock and splits, voided payables and
-// receipt types as the client takes and sends them.
+// Stand-in for the RFMS library (Rfms.JsonModel.Common): payables, checks, checking accounts, check runs and receipt
+// types as the client takes and sends them.
+using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.Model.Common;
 using Rfms.Resolvers;
 using Rfms.Utility;
@@ -58,9 +59,6 @@ namespace Rfms.JsonModel.Common
         }
     }
 
-    /// <summary>
-    /// A split payable and the payable split off it.
-    /// </summary>
     public partial class SplitPayableJsonModel
     {
         public SplitPayableJsonModel(Payable payable, Payable split)
@@ -97,6 +95,52 @@ namespace Rfms.JsonModel.Common
             ReceiptConfig config = new ReceiptConfig();
             Utilities.Populate(this, config);
             return config;
+        }
+    }
+
+    public partial class CheckJsonModel : Check
+    {
+        public CheckJsonModel()
+        {
+        }
+
+        public CheckJsonModel(Check check)
+        {
+            Utilities.Populate(check, this);
+        }
+
+        public Check GetModel()
+        {
+            Check check = new Check();
+            Utilities.Populate(this, check);
+            return check;
+        }
+    }
+
+    public partial class CheckingAccountJsonModel : CheckingAccount
+    {
+        public CheckingAccountJsonModel()
+        {
+        }
+
+        public CheckingAccountJsonModel(CheckingAccount account)
+        {
+            Utilities.Populate(account, this);
+        }
+
+        public CheckingAccount GenerateModel()
+        {
+            CheckingAccount account = new CheckingAccount();
+            Utilities.Populate(this, account);
+            return account;
+        }
+    }
+
+    public partial class CheckWritingParametersJsonModel : CheckWritingParameters
+    {
+        public CheckWritingParameters GetModel()
+        {
+            return Utilities.ConvertType<CheckWritingParameters>(this, null);
         }
     }
 }

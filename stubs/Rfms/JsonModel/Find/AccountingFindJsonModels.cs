@@ -1,5 +1,5 @@
-// Stand-in for the RFMS library (Rfms.JsonModel.Find): the payables, receivables, receipts and month-end criteria as
-// the client sends them.
+// Stand-in for the RFMS library (Rfms.JsonModel.Find): the payables, receivables, receipts, month-end and journal
+// criteria as the client sends them.
 using Rfms.Model.Find;
 using Rfms.Utility;
 
@@ -39,5 +39,13 @@ namespace Rfms.JsonModel.Find
 
     public partial class BookedNotJobCostedFindJsonModel : BookedNotJobCostedFind
     {
+    }
+
+    public partial class JournalFindJsonModel : JournalFind
+    {
+        public JournalFind GetModel()
+        {
+            return Utilities.ConvertType<JournalFind>(this, null);
+        }
     }
 }

@@ -1,6 +1,9 @@
 // Stand-in for the RFMS library (Rfms.Model.Common): a check (or online payment) written on a checking account to a
-// supplier, with a stub line for each payable it pays. The stand-in database keeps them in its Check table.
+// supplier, with a stub line for each payable it pays (Check table); the bank accounts that checks are written on,
+// with their general ledger account code and next check number (CheckingAccount table).
+using Newtonsoft.Json;
 using Rfms.BusinessLogic.Accounting.Checking;
+using Rfms.Model.Find;
 using Rfms.Model.Flags;
 using Rfms.Model.Types;
 using System;
@@ -27,9 +30,6 @@ namespace Rfms.Model.Common
         public double Discount { get; set; }
         public bool Online { get; set; }
 
-        /// <summary>
-        /// The payable an online payment paid.
-        /// </summary>
         public int OnlineAPSeqNum { get; set; }
         public List<CheckStub> Stubs { get; set; } = new List<CheckStub>();
 
@@ -87,5 +87,46 @@ namespace Rfms.Model.Common
         public string InvoiceNumber { get; set; }
         public double Amount { get; set; }
         public double Discount { get; set; }
+    }
+
+    public partial class CheckingAccount : Record<CheckingAccount>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public string AccountNumber { get; set; }
+        public string AccountCode { get; set; }
+        public int NextCheckNumber { get; set; }
+
+        /// <summary>
+        /// The register its checks are written in (locked during a run): its account number.
+        /// </summary>
+        [JsonIgnore]
+        public string CheckRegister
+        {
+            get
+            {
+                return AccountNumber;
+            }
+        }
+
+        [JsonIgnore]
+        public string CheckTableName
+        {
+            get
+            {
+                return "Check" + AccountNumber;
+            }
+        }
+
+        /// <summary>
+        /// The check dates a run may use: from today, or from the account's last check when that is later, for the
+        /// number of days.
+        /// </summary>
+        public ValueRange<Date> GetCheckDateRangeForCheckRun(int numberOfDays)
+        {
+            Date last = Check.List().Where(c => c.CheckingAccount == AccountNumber).Select(c => c.CheckDate).Max();
+            Date from = (last != null && last > Date.Now) ? last : Date.Now;
+            return new ValueRange<Date>(from, from.AddDays(numberOfDays));
+        }
     }
 }

@@ -1,6 +1,10 @@
 // Stand-in for the RFMS library (Rfms.Model.Common): a finance charge posted to a customer on a statement date: the
 // past-due balance it was charged on, and the receipt (a negative payment on the customer's oldest open order) that
-// adds it to what the customer owes. The stand-in database keeps them in its FinanceChargeHeader table.
+// adds it to what the customer owes (FinanceChargeHeader table). And the receipt types (ReceiptConfig table): a way of
+// taking a receipt (a payment type and the account it goes to) that one store (0: all) offers; the legacy API lists
+// them by the user's security. A store and inactive flag left at their defaults are not written, so the legacy API's
+// list shows a record as it was stored.
+using Newtonsoft.Json;
 using Rfms.BusinessLogic.Accounting.AR;
 using Rfms.BusinessLogic.FinanceCharge;
 using Rfms.Core.Api;
@@ -76,5 +80,61 @@ namespace Rfms.Model.Common
         [Key]
         public int SeqNum { get; set; }
         public string ARAccountCode { get; set; }
+    }
+
+    public partial class Receipt
+    {
+        /// <summary>
+        /// Takes back the finance charges posted on the date, with their receipts.
+        /// </summary>
+        public static OperationResponseList FinanceChargesUnpost(Date date)
+        {
+            OperationResponseList result = new OperationResponseList(ModelOperation.Delete, false, "FinanceCharge");
+            List<FinanceChargeHeader> headers = FinanceChargeHeader.List().Where(h => date.Equals(h.StatementDate)).ToList();
+            if (headers.Count == 0)
+            {
+                result.AddResult("Date", "No finance charges were posted on " + date);
+            }
+            foreach (FinanceChargeHeader header in headers)
+            {
+                Payment receipt = Payment.Get(header.ReceiptSeqNum);
+                if (receipt != null)
+                {
+                    result.AddResults(receipt.Delete());
+                }
+                result.AddResults(header.Delete());
+            }
+            if (!result.IsError)
+            {
+                result.Add(false, headers.Count + " finance charges of " + date + " were taken back");
+            }
+            return result;
+        }
+    }
+
+    public partial class ReceiptConfig : Record<ReceiptConfig>, ISecured
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public string Security { get; set; }
+
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+        public int StoreCode { get; set; }
+
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+        public bool Inactive { get; set; }
+
+        public static List<ReceiptConfig> List(bool requireSecurity)
+        {
+            return User.Secure(List(), requireSecurity);
+        }
+
+        /// <summary>
+        /// The store's receipt types (storeCode 0: every store's), the inactive ones only when asked.
+        /// </summary>
+        public static List<ReceiptConfig> List(bool showInactive, int storeCode)
+        {
+            return List().Where(r => (showInactive || !r.Inactive) && (storeCode == 0 || r.StoreCode == 0 || r.StoreCode == storeCode)).OrderBy(r => r.SeqNum).ToList();
+        }
     }
 }

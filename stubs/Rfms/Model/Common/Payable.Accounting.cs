@@ -1,6 +1,7 @@
-// Stand-in for the RFMS library (Rfms.Model.Common): more of a payable for the model API: its store, distribution
-// lines, terms, order and recurrence, what a check would pay now, and the rules of saving, flagging and listing one.
-// A recurring payable (IsRecurring) is kept in the RecurAP table instead.
+// Stand-in for the RFMS library (Rfms.Model.Common): more of a payable for the model API, and the payables' other
+// records: the rows of the Payable table as ActsPay (the same records as Payable), recurring payables (RecurAP table;
+// a payable with IsRecurring is kept there instead), voided payables (VoidedPayable table) and the GST codes (the
+// GstCode table of the lookups).
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Rfms.Model.Inventory;
@@ -8,6 +9,8 @@ using Rfms.Model.Types;
 using Rfms.Utility;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 using System.Globalization;
 using System.Linq;
 
@@ -200,9 +203,6 @@ namespace Rfms.Model.Common
             return List().Where(p => seqNums.Contains(p.SeqNum)).ToList();
         }
 
-        /// <summary>
-        /// Flags the payables for the next check run, or takes the flag off.
-        /// </summary>
         public static OperationResponseList FlagPayables(List<int> seqNums, bool flag)
         {
             OperationResponseList result = new OperationResponseList(ModelOperation.SetRecord, false, "Payable");
@@ -258,9 +258,7 @@ namespace Rfms.Model.Common
     {
         public string Act { get; set; }
         public string Sub { get; set; }
-        public int Store { get; set; }
         public double Amount { get; set; }
-        public string Description { get; set; }
 
         [JsonExtensionData]
         private IDictionary<string, JToken> _detailFields = new Dictionary<string, JToken>();
@@ -273,5 +271,67 @@ namespace Rfms.Model.Common
         public string PONumber { get; set; }
         public List<InventoryItem> Items { get; set; }
         public double TotalCost { get; set; }
+    }
+
+    [Table("Payable")]
+    public partial class ActsPay : Record<ActsPay>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+
+        /// <summary>
+        /// The supplier's (number or name) invoice of that number.
+        /// </summary>
+        public static ActsPay Get(string supplier, string invoiceNumber)
+        {
+            Payable payable = Payable.List().FirstOrDefault(p => p.IsSupplier(supplier) && string.Equals(p.InvoiceNumber, invoiceNumber, StringComparison.OrdinalIgnoreCase));
+            return (payable == null) ? null : Get(payable.SeqNum);
+        }
+    }
+
+    /// <summary>
+    /// A payable that is made again and again (see Payable, whose fields it keeps).
+    /// </summary>
+    public partial class RecurAP : Record<RecurAP>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public int SupplierNumber { get; set; }
+        public string SupplierName { get; set; }
+        public string InvoiceNumber { get; set; }
+        public double Amount { get; set; }
+        public string MaximumRecurrence { get; set; }
+    }
+
+    /// <summary>
+    /// A payable taken back before anything was paid on it, under its own number.
+    /// </summary>
+    public partial class VoidedPayable : Record<VoidedPayable>
+    {
+        [Key]
+        public int SeqNum { get; set; }
+        public Date VoidDate { get; set; }
+        public string VoidedBy { get; set; }
+    }
+
+    [Table("GstCode")]
+    public partial class GSTCodes : Record<GSTCodes>
+    {
+        [Key]
+        public string Code { get; set; }
+
+        /// <summary>
+        /// Percent.
+        /// </summary>
+        public double Rate { get; set; }
+        public bool Inactive { get; set; }
+
+        /// <summary>
+        /// The active codes, by code.
+        /// </summary>
+        public static List<GSTCodes> ListFiltered()
+        {
+            return List().Where(c => !c.Inactive).OrderBy(c => c.Code).ToList();
+        }
     }
 }

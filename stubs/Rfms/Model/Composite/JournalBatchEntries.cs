@@ -1,6 +1,8 @@
 // Stand-in for the RFMS library (Rfms.Model.Composite): an entry of a journal batch, and posting a batch to the
-// journal (Rfms.Model.Common.JournalEntry).
+// journal (Rfms.Model.Common.JournalEntry); a posted finance charge with the receipt that charged it.
+using Rfms.Core.Api;
 using Rfms.Model.Common;
+using Rfms.Model.Find;
 using Rfms.Model.Types;
 using System;
 using System.Collections.Generic;
@@ -58,6 +60,30 @@ namespace Rfms.Model.Composite
         {
             JournalEntry journal = new JournalEntry { TransactionDate = date, AccountCode = entry.AccountCode, SubAccount = entry.SubAccount, Store = entry.Store, Debit = debit, Credit = credit, Description = description, BatchNumber = batchNumber, OperatorId = operatorId };
             result.AddResults(journal.Save());
+        }
+    }
+
+    public partial class FinanceCharge
+    {
+        public FinanceCharge()
+        {
+        }
+
+        public FinanceCharge(FinanceChargeHeader header)
+        {
+            Header = header;
+            Receipt = Payment.Get(header.ReceiptSeqNum);
+        }
+
+        public FinanceChargeHeader Header { get; set; }
+        public Payment Receipt { get; set; }
+
+        public static List<FinanceCharge> List(FinanceChargeFind find)
+        {
+            return FinanceChargeHeader.List()
+                .Where(h => (find.CustSeqNum == 0 || h.CustSeqNum == find.CustSeqNum) && (find.StatementDate == null || Date.InRange(h.StatementDate, find.StatementDate.From, find.StatementDate.To)))
+                .OrderBy(h => h.StatementDate).ThenBy(h => h.CustSeqNum)
+                .Select(h => new FinanceCharge(h)).ToList();
         }
     }
 }

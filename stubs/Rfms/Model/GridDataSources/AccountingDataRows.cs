@@ -210,9 +210,6 @@ namespace Rfms.Model.GridDataSources
         }
     }
 
-    /// <summary>
-    /// A receipt on an order.
-    /// </summary>
     public partial class ReceiptFindDataRow
     {
         public int SeqNum { get; set; }

@@ -86,9 +86,6 @@ namespace Rfms.BusinessLogic.Accounting.AR
         public Date AsOfDate { get; set; }
         public ArDueButtonType Button { get; set; }
 
-        /// <summary>
-        /// The open orders of the button's age.
-        /// </summary>
         public static List<StatementDataRow> Query(ArDueButton filter)
         {
             return Receivables.Items(filter.AsOfDate).Where(i => i.Balance != 0 && (filter.CustSeqNum == 0 || i.CustSeqNum == filter.CustSeqNum))
@@ -98,9 +95,6 @@ namespace Rfms.BusinessLogic.Accounting.AR
         }
     }
 
-    /// <summary>
-    /// A customer's statement: its open orders, aged, and what it owes.
-    /// </summary>
     public partial class StatementReportData
     {
         public int CustSeqNum { get; set; }

@@ -23,9 +23,6 @@ namespace Rfms.BusinessLogic.Accounting.Checking
         public int StartingCheckNumber { get; set; }
     }
 
-    /// <summary>
-    /// The total of an EFT run, for the bank's file.
-    /// </summary>
     public partial class EFTInformation
     {
         public int PaymentCount { get; set; }

@@ -31,13 +31,6 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
             return find.CombineStores ? 0 : store;
         }
 
-        public static CSVOutputClass Csv<T>(List<T> rows)
-        {
-            CSVOutputClass csv = new CSVOutputClass();
-            rows.ForEach(r => csv.WriteRow(r));
-            return csv;
-        }
-
         /// <summary>
         /// The billed orders dated in the range, of the stores.
         /// </summary>
@@ -49,31 +42,6 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
         public static string TaxCode(ArItem item)
         {
             return (item.Customer == null || string.IsNullOrWhiteSpace(item.Customer.TaxCode)) ? "" : item.Customer.TaxCode.Trim();
-        }
-    }
-
-    /// <summary>
-    /// A month-end report's row of an order.
-    /// </summary>
-    public abstract class MonthEndOrderRow : MonthEndOrder
-    {
-        /// <summary>
-        /// A row (made by make) for each order that keep takes.
-        /// </summary>
-        internal static List<T> Rows<T>(IEnumerable<ArItem> items, MonthEndFind find, Func<ArItem, T> make, Func<T, bool> keep) where T : MonthEndOrderRow
-        {
-            List<T> rows = new List<T>();
-            foreach (ArItem item in items)
-            {
-                T row = make(item);
-                row.SetOrder(item);
-                row.Store = Lines.Store(item.Store, find);
-                if (keep(row))
-                {
-                    rows.Add(row);
-                }
-            }
-            return rows;
         }
     }
 
@@ -99,14 +67,14 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
 
         public static CSVOutputClass GetCSVOutput(List<MonthEndAccruedInventory> rows)
         {
-            return Lines.Csv(rows);
+            return MonthEndOrder.Csv(rows);
         }
     }
 
     /// <summary>
     /// A billed order's labor cost less the payables applied to it (invoiced by the day), when above 0.
     /// </summary>
-    public partial class MonthEndAccruedLabor : MonthEndOrderRow
+    public partial class MonthEndAccruedLabor : MonthEndOrder
     {
         public double LaborCost { get; set; }
         public double Paid { get; set; }
@@ -115,17 +83,17 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
         public static List<MonthEndAccruedLabor> Query(MonthEndAccruedLaborFind find)
         {
             List<Payable> payables = Payable.List().Where(p => p.OrderAppliedTo != 0 && p.InvoiceDate <= (find.Date ?? Date.Now)).ToList();
-            return Rows(Receivables.Items(find.Date).Where(i => i.Order.Billed && Receivables.InStores(i.Store, find.Stores)), find, i =>
+            return Rows(Receivables.Items(find.Date).Where(i => i.Order.Billed && Receivables.InStores(i.Store, find.Stores)), i =>
             {
                 MonthEndAccruedLabor row = new MonthEndAccruedLabor { LaborCost = Lines.Cost(i.Order.Lines, true), Paid = Math.Round(payables.Where(p => p.OrderAppliedTo == Order.Sequence(i.OrderNumber)).Sum(p => p.Amount), 2) };
                 row.Accrued = Math.Round(row.LaborCost - row.Paid, 2);
                 return row;
-            }, r => r.Accrued > 0);
+            }, r => r.Accrued > 0, find.CombineStores);
         }
 
         public static CSVOutputClass GetCSVOutput(List<MonthEndAccruedLabor> rows)
         {
-            return Lines.Csv(rows);
+            return Csv(rows);
         }
     }
 
@@ -133,7 +101,7 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
     /// A booked order's work in progress: the cost of its delivered material (or labor) lines; for the percent billed
     /// reports, the part of it billed by the receipts on the order (as a share of its total).
     /// </summary>
-    public partial class MonthEndWIPReport : MonthEndOrderRow
+    public partial class MonthEndWIPReport : MonthEndOrder
     {
         public double Cost { get; set; }
         public double PercentBilled { get; set; }
@@ -143,13 +111,13 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
         {
             bool labor = find.ReportType == WIPReportType.Labor || find.ReportType == WIPReportType.LaborPercentBilled;
             bool percent = find.ReportType == WIPReportType.MaterialPercentBilled || find.ReportType == WIPReportType.LaborPercentBilled;
-            return Rows(Booked(find.Date, find.Stores), find, i =>
+            return Rows(Booked(find.Date, find.Stores), i =>
             {
                 MonthEndWIPReport row = new MonthEndWIPReport { Cost = Lines.Cost(i.Order.Lines.Where(l => l.Delivered), labor) };
                 row.PercentBilled = percent ? Math.Round(Math.Min(Math.Max((i.Total == 0) ? 0 : i.Paid / i.Total * 100, 0), 100), 2) : 100;
                 row.Amount = Math.Round(row.Cost * row.PercentBilled / 100, 2);
                 return row;
-            }, r => r.Cost != 0);
+            }, r => r.Cost != 0, find.CombineStores);
         }
     }
 
@@ -253,7 +221,7 @@ namespace Rfms.BusinessLogic.Accounting.AR
     /// <summary>
     /// A booked (not yet billed) order with a balance on the day: receivable not yet in the books.
     /// </summary>
-    public partial class ARMonthEndUnbookedRow : MonthEndOrderRow
+    public partial class ARMonthEndUnbookedRow : MonthEndOrder
     {
         public double Total { get; set; }
         public double Paid { get; set; }
@@ -261,12 +229,12 @@ namespace Rfms.BusinessLogic.Accounting.AR
 
         public static List<ARMonthEndUnbookedRow> Query(ARMonthEndUnbookedFind find)
         {
-            return Rows(Booked(find.Date, find.Stores), find, i => new ARMonthEndUnbookedRow { Total = i.Total, Paid = i.Paid, Balance = i.Balance }, r => r.Balance != 0);
+            return Rows(Booked(find.Date, find.Stores), i => new ARMonthEndUnbookedRow { Total = i.Total, Paid = i.Paid, Balance = i.Balance }, r => r.Balance != 0, find.CombineStores);
         }
 
         public static CSVOutputClass GetCSVOutput(List<ARMonthEndUnbookedRow> rows)
         {
-            return Lines.Csv(rows);
+            return Csv(rows);
         }
     }
 }

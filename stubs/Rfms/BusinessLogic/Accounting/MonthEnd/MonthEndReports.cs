@@ -20,9 +20,6 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
         NoClaims
     }
 
-    /// <summary>
-    /// An order's heading in the month-end reports.
-    /// </summary>
     public abstract class MonthEndOrder
     {
         public string OrderNumber { get; set; }
@@ -40,12 +37,35 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
             Store = item.Store;
         }
 
-        /// <summary>
-        /// The booked orders of the stores on the day.
-        /// </summary>
         internal static IEnumerable<ArItem> Booked(Date day, List<int> stores)
         {
             return Receivables.Items(day).Where(i => !i.Order.Billed && Receivables.InStores(i.Store, stores));
+        }
+
+        /// <summary>
+        /// A row (made by make) for each order that keep takes; with combineStores every row is of store 0.
+        /// </summary>
+        internal static List<T> Rows<T>(IEnumerable<ArItem> items, Func<ArItem, T> make, Func<T, bool> keep, bool combineStores = false) where T : MonthEndOrder
+        {
+            List<T> rows = new List<T>();
+            foreach (ArItem item in items)
+            {
+                T row = make(item);
+                row.SetOrder(item);
+                row.Store = combineStores ? 0 : item.Store;
+                if (keep(row))
+                {
+                    rows.Add(row);
+                }
+            }
+            return rows;
+        }
+
+        internal static CSVOutputClass Csv<T>(List<T> rows)
+        {
+            CSVOutputClass csv = new CSVOutputClass();
+            rows.ForEach(r => csv.WriteRow(r));
+            return csv;
         }
     }
 
@@ -58,14 +78,7 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
         /// </summary>
         public static List<MonthEndCustomerDeposit> Query(Date day, List<int> stores, bool showOnlyNegativeDeposits, bool includeZeroBalance)
         {
-            List<MonthEndCustomerDeposit> rows = new List<MonthEndCustomerDeposit>();
-            foreach (ArItem item in Booked(day, stores).Where(i => (includeZeroBalance || i.Paid != 0) && (!showOnlyNegativeDeposits || i.Paid < 0)))
-            {
-                MonthEndCustomerDeposit row = new MonthEndCustomerDeposit { Deposits = item.Paid };
-                row.SetOrder(item);
-                rows.Add(row);
-            }
-            return rows;
+            return Rows(Booked(day, stores), i => new MonthEndCustomerDeposit { Deposits = i.Paid }, r => (includeZeroBalance || r.Deposits != 0) && (!showOnlyNegativeDeposits || r.Deposits < 0));
         }
     }
 
@@ -77,14 +90,7 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
 
         public static List<BookedNotJobCosted> List(BookedNotJobCostedFind find)
         {
-            List<BookedNotJobCosted> rows = new List<BookedNotJobCosted>();
-            foreach (ArItem item in Booked(find.AsOfDate, find.Stores))
-            {
-                BookedNotJobCosted row = new BookedNotJobCosted { Total = item.Total, Cost = Math.Round(item.Order.Lines.Sum(l => l.Quantity * l.UnitCost), 2), Deposits = item.Paid };
-                row.SetOrder(item);
-                rows.Add(row);
-            }
-            return rows;
+            return Rows(Booked(find.AsOfDate, find.Stores), i => new BookedNotJobCosted { Total = i.Total, Cost = Math.Round(i.Order.Lines.Sum(l => l.Quantity * l.UnitCost), 2), Deposits = i.Paid }, r => true);
         }
     }
 
@@ -99,14 +105,7 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
         /// </summary>
         public static List<MonthEndOpenOrders> Get(Date day, List<int> stores, bool includeZeroBalance, bool showOnlyNegativeBalance)
         {
-            List<MonthEndOpenOrders> rows = new List<MonthEndOpenOrders>();
-            foreach (ArItem item in Booked(day, stores).Where(i => (includeZeroBalance || i.Balance != 0) && (!showOnlyNegativeBalance || i.Balance < 0)))
-            {
-                MonthEndOpenOrders row = new MonthEndOpenOrders { Total = item.Total, Deposits = item.Paid, Balance = item.Balance };
-                row.SetOrder(item);
-                rows.Add(row);
-            }
-            return rows;
+            return Rows(Booked(day, stores), i => new MonthEndOpenOrders { Total = i.Total, Deposits = i.Paid, Balance = i.Balance }, r => (includeZeroBalance || r.Balance != 0) && (!showOnlyNegativeBalance || r.Balance < 0));
         }
     }
 
@@ -120,26 +119,14 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
         /// </summary>
         public static List<MonthEndCustomerDiscount> Get(Date day, List<int> stores, ClaimsOnly claims, bool showDetails)
         {
-            List<MonthEndCustomerDiscount> rows = new List<MonthEndCustomerDiscount>();
-            Date end = new Date(new DateTime(day.Value.Year, day.Value.Month, 1).AddMonths(1).AddDays(-1));
-            foreach (ArItem item in Receivables.Items(end).Where(i => claims != ClaimsOnly.OnlyClaims && i.OrderDate.Value.Month == day.Value.Month && i.OrderDate.Value.Year == day.Value.Year && Receivables.InStores(i.Store, stores)))
-            {
-                double discount = -item.Order.Lines.Where(l => l.Quantity * l.UnitPrice < 0).Sum(l => l.Quantity * l.UnitPrice);
-                if (discount != 0)
-                {
-                    MonthEndCustomerDiscount row = new MonthEndCustomerDiscount { Sales = Math.Round(item.Order.Lines.Where(l => l.Quantity * l.UnitPrice > 0).Sum(l => l.Quantity * l.UnitPrice), 2), Discount = Math.Round(discount, 2) };
-                    row.SetOrder(item);
-                    rows.Add(row);
-                }
-            }
+            IEnumerable<ArItem> items = Receivables.Items(Date.LastDayOfMonth(day)).Where(i => claims != ClaimsOnly.OnlyClaims && i.OrderDate.Value.Month == day.Value.Month && i.OrderDate.Value.Year == day.Value.Year && Receivables.InStores(i.Store, stores));
+            List<MonthEndCustomerDiscount> rows = Rows(items, i => new MonthEndCustomerDiscount { Sales = Math.Round(i.Order.Lines.Where(l => l.Quantity * l.UnitPrice > 0).Sum(l => l.Quantity * l.UnitPrice), 2), Discount = Math.Round(-i.Order.Lines.Where(l => l.Quantity * l.UnitPrice < 0).Sum(l => l.Quantity * l.UnitPrice), 2) }, r => r.Discount != 0);
             return showDetails ? rows : rows.GroupBy(r => r.CustSeqNum).Select(g => new MonthEndCustomerDiscount { CustSeqNum = g.Key, CustomerName = g.First().CustomerName, Sales = Math.Round(g.Sum(r => r.Sales), 2), Discount = Math.Round(g.Sum(r => r.Discount), 2) }).ToList();
         }
 
         public static CSVOutputClass GetCSVOutput(List<MonthEndCustomerDiscount> rows)
         {
-            CSVOutputClass csv = new CSVOutputClass();
-            rows.ForEach(r => csv.WriteRow(r));
-            return csv;
+            return Csv(rows);
         }
     }
 

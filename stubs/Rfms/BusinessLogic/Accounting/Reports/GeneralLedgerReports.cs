@@ -5,7 +5,6 @@ using Rfms.Model.Common;
 using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.Types;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -31,15 +30,7 @@ namespace Rfms.BusinessLogic.Accounting.Reports
         public static List<TrialBalanceDataRow> GetTrialBalance(List<int> filterForGLHeaderSeqNums, Date trialBalanceDate, bool combineStores, bool ignoreZeroBalance)
         {
             Date first = Date.LastDayOfMonth_LastMonth(trialBalanceDate).AddDays(1);
-            return Ledger.ByAccount(LedgerPeriod.Through(Date.LastDayOfMonth(trialBalanceDate), GLHAct.AccountCodesOf(filterForGLHeaderSeqNums)), null, combineStores).Select(g =>
-            {
-                TrialBalanceDataRow row = new TrialBalanceDataRow { AccountCode = g.Key.Item1, Description = Ledger.Account(g.Key.Item1).Description, Store = g.Key.Item2 };
-                row.BeginningBalance = Ledger.Net(g.Where(e => e.TransactionDate < first));
-                row.Debits = Math.Round(g.Where(e => e.TransactionDate >= first).Sum(e => e.Debit), 2);
-                row.Credits = Math.Round(g.Where(e => e.TransactionDate >= first).Sum(e => e.Credit), 2);
-                row.EndingBalance = Math.Round(row.BeginningBalance + row.Debits - row.Credits, 2);
-                return row;
-            }).Where(r => !ignoreZeroBalance || r.EndingBalance != 0).ToList();
+            return Rows(LedgerPeriod.Through(Date.LastDayOfMonth(trialBalanceDate), GLHAct.AccountCodesOf(filterForGLHeaderSeqNums)), null, combineStores, e => e.TransactionDate >= first).Where(r => !ignoreZeroBalance || r.EndingBalance != 0).ToList();
         }
     }
 
@@ -50,25 +41,7 @@ namespace Rfms.BusinessLogic.Accounting.Reports
         /// </summary>
         public static List<BalanceSheetRow> GetBalanceSheet(List<int> filterForGLHeaderSeqNums, Date trialBalanceDate, bool combineStores)
         {
-            List<BalanceSheetRow> rows = new List<BalanceSheetRow>();
-            foreach (IGrouping<int, IGrouping<Tuple<string, int>, JournalEntry>> store in Ledger.ByAccount(LedgerPeriod.Through(Date.LastDayOfMonth(trialBalanceDate), GLHAct.AccountCodesOf(filterForGLHeaderSeqNums)), null, combineStores).GroupBy(g => g.Key.Item2))
-            {
-                double netIncome = 0;
-                foreach (IGrouping<Tuple<string, int>, JournalEntry> entries in store)
-                {
-                    AccountCode account = Ledger.Account(entries.Key.Item1);
-                    if (account.AccountType == GLAccountType.Income || account.AccountType == GLAccountType.Expense)
-                    {
-                        netIncome -= Ledger.Net(entries);
-                    }
-                    else
-                    {
-                        rows.Add(new BalanceSheetRow { AccountCode = account.Code, Description = account.Description, AccountType = account.AccountType, Store = store.Key, Balance = Rfms.Model.Common.AccountCode.Sign(account.AccountType) * Ledger.Net(entries) });
-                    }
-                }
-                rows.Add(new BalanceSheetRow { Description = "Net Income", AccountType = GLAccountType.Equity, Store = store.Key, Balance = Math.Round(netIncome, 2) });
-            }
-            return rows;
+            return Rows(LedgerPeriod.Through(Date.LastDayOfMonth(trialBalanceDate), GLHAct.AccountCodesOf(filterForGLHeaderSeqNums)), null, combineStores);
         }
     }
 
