@@ -26,9 +26,6 @@ namespace Rfms.JsonModel.GridDataSources
         }
     }
 
-    /// <summary>
-    /// A month-end register row with the description of its account code.
-    /// </summary>
     public partial class BankingMonthEndReportDataRowJsonModel : BankingMonthEndReportDataRow
     {
         public string AccountDescription { get; set; }

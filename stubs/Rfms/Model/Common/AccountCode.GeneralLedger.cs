@@ -29,6 +29,17 @@ namespace Rfms.Model.Common
         }
 
         /// <summary>
+        /// Adds an error for each of the codes that is not stored.
+        /// </summary>
+        public static void CheckStored(IEnumerable<string> codes, OperationResponseList result)
+        {
+            foreach (string code in codes.Distinct().Where(c => Get(c ?? "") == null))
+            {
+                result.AddResult("AccountCode", "Account code " + code + " was not found");
+            }
+        }
+
+        /// <summary>
         /// The codes by code, not the inactive ones unless asked.
         /// </summary>
         public static List<AccountCode> GetAccountCodes(bool includeInactive, bool withSubAccounts)

@@ -84,10 +84,7 @@ namespace Rfms.Model.Common
         public override OperationResponseList Save()
         {
             OperationResponseList result = new OperationResponseList(ModelOperation.Save, false, this);
-            foreach (string code in Entries.Select(e => e.AccountCode).Distinct().Where(c => AccountCode.Get(c ?? "") == null))
-            {
-                result.AddResult("AccountCode", "Account code " + code + " was not found");
-            }
+            AccountCode.CheckStored(Entries.Select(e => e.AccountCode), result);
             if (Math.Round(Entries.Sum(e => e.Debit), 2) != Math.Round(Entries.Sum(e => e.Credit), 2))
             {
                 result.AddResult("Entries", "The entries are out of balance");
@@ -108,7 +105,6 @@ namespace Rfms.Model.Common
         [Key]
         public int SeqNum { get; set; }
         public Date Date { get; set; }
-        public double Amount { get; set; }
         public int BatchNumber { get; set; }
     }
 

@@ -244,8 +244,8 @@ namespace Rfms.Model.Common
         /// </summary>
         public static PayableInventory InventoryOnPayable(string supplier, string invoiceNumber)
         {
-            Payable payable = List().FirstOrDefault(p => p.IsSupplier(supplier) && string.Equals(p.InvoiceNumber, invoiceNumber, StringComparison.OrdinalIgnoreCase));
-            string poNumber = (payable == null) ? null : payable.PONumber;
+            ActsPay payable = ActsPay.Get(supplier, invoiceNumber);
+            string poNumber = (payable == null) ? null : Get(payable.SeqNum).PONumber;
             List<InventoryItem> items = string.IsNullOrWhiteSpace(poNumber) ? new List<InventoryItem>() : InventoryItem.List().Where(i => string.Equals(i.PONumber, poNumber, StringComparison.OrdinalIgnoreCase)).ToList();
             return new PayableInventory { Supplier = supplier, InvoiceNumber = invoiceNumber, PONumber = poNumber, Items = items, TotalCost = Math.Round(items.Sum(i => i.Quantity * i.UnitCost), 2) };
         }

@@ -44,9 +44,6 @@ namespace Rfms.Model.Composite
         public string Description { get; set; }
         public List<GeneralLedgerHeadComposite> GeneralLedgerHeaders { get; set; } = new List<GeneralLedgerHeadComposite>();
 
-        /// <summary>
-        /// The accounts under its headers.
-        /// </summary>
         [JsonIgnore]
         public List<string> AccountCodes
         {
@@ -67,10 +64,7 @@ namespace Rfms.Model.Composite
             {
                 result.AddResult("ConfigurationName", "A configuration name is needed");
             }
-            foreach (string code in AccountCodes.Where(c => AccountCode.Get(c ?? "") == null))
-            {
-                result.AddResult("AccountCode", "Account code " + code + " was not found");
-            }
+            AccountCode.CheckStored(AccountCodes, result);
             if (result.IsError)
             {
                 return result;
@@ -156,9 +150,6 @@ namespace Rfms.Model.Composite
         public string AccountCode { get; set; }
     }
 
-    /// <summary>
-    /// The journal batch a posting made: its number and entries.
-    /// </summary>
     public partial class JournalBatchPostings
     {
         public int BatchNumber { get; set; }

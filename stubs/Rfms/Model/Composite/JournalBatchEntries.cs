@@ -30,10 +30,7 @@ namespace Rfms.Model.Composite
             {
                 result.AddResult("JournalBatchEntries", "No journal entries were given");
             }
-            foreach (string code in entries.Select(e => e.AccountCode).Distinct().Where(c => Rfms.Model.Common.AccountCode.Get(c) == null))
-            {
-                result.AddResult("AccountCode", "Account code " + code + " was not found");
-            }
+            Rfms.Model.Common.AccountCode.CheckStored(entries.Select(e => e.AccountCode), result);
             double debits = Math.Round(entries.Sum(e => e.Debit), 2);
             double credits = Math.Round(entries.Sum(e => e.Credit), 2);
             if (debits != credits)

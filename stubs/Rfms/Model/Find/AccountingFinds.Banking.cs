@@ -9,9 +9,6 @@ namespace Rfms.Model.Find
 {
     public enum BankingFindType
     {
-        /// <summary>
-        /// The whole register.
-        /// </summary>
         All,
 
         /// <summary>
@@ -34,13 +31,26 @@ namespace Rfms.Model.Find
     }
 
     /// <summary>
-    /// A month-end report's day and stores (none: all), combined into one (store 0) or not.
+    /// A month-end report's day (ReportDate) and stores (none: all), combined into one (store 0) or not.
     /// </summary>
     public abstract class MonthEndFind
     {
         public Date Date { get; set; }
         public List<int> Stores { get; set; }
         public bool CombineStores { get; set; }
+
+        [JsonIgnore]
+        public Date ReportDate
+        {
+            get
+            {
+                return Date;
+            }
+            set
+            {
+                Date = value;
+            }
+        }
     }
 
     public partial class MonthEndAccruedInventoryFind : MonthEndFind
@@ -65,37 +75,12 @@ namespace Rfms.Model.Find
     /// </summary>
     public partial class MonthEndTaxReportFind : MonthEndFind
     {
-        [JsonIgnore]
-        public Date ReportDate
-        {
-            get
-            {
-                return Date;
-            }
-            set
-            {
-                Date = value;
-            }
-        }
-
         public ValueRange<Date> HistoryDateRange { get; set; }
         public MonthEndTaxReportType ReportType { get; set; }
     }
 
     public partial class MonthEndInventoryBalanceReportFind : MonthEndFind
     {
-        [JsonIgnore]
-        public Date ReportDate
-        {
-            get
-            {
-                return Date;
-            }
-            set
-            {
-                Date = value;
-            }
-        }
     }
 
     public partial class JournalFind

@@ -157,7 +157,7 @@ namespace Rfms.Model.Find
             return rows;
         }
 
-        private static List<JournalEntry> Filter(List<JournalEntry> entries, List<int> stores, List<string> accountCodes, ValueRange<Date> range, bool? imported)
+        internal static List<JournalEntry> Filter(List<JournalEntry> entries, List<int> stores, List<string> accountCodes, ValueRange<Date> range, bool? imported)
         {
             return entries.Where(e => (stores == null || stores.Count == 0 || stores.Contains(e.Store))
                 && (accountCodes == null || accountCodes.Count == 0 || accountCodes.Contains(e.AccountCode))

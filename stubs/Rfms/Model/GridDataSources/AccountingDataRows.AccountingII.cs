@@ -5,6 +5,7 @@ using Rfms.Model.Common;
 using Rfms.Model.Find;
 using Rfms.Model.Types;
 using Rfms.Resolvers;
+using Rfms.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,10 +33,7 @@ namespace Rfms.Model.GridDataSources
         public static List<JournalDataRow> List(JournalFind find)
         {
             Dictionary<string, string> descriptions = AccountCodeResolver.GetAccountCodesDct(null);
-            return JournalEntry.List().Where(e => Receivables.InStores(e.Store, find.Stores)
-                    && (find.AccountCodes == null || find.AccountCodes.Count == 0 || find.AccountCodes.Contains(e.AccountCode))
-                    && (find.TransactionDate == null || Date.InRange(e.TransactionDate, find.TransactionDate.From, find.TransactionDate.To))
-                    && (find.Imported == null || e.Imported == find.Imported.Value))
+            return JournalInformationFind.Filter(JournalEntry.List(), find.Stores, find.AccountCodes, find.TransactionDate, find.Imported)
                 .OrderBy(e => e.TransactionDate).ThenBy(e => e.SeqNum)
                 .Select(e =>
                 {
@@ -47,8 +45,7 @@ namespace Rfms.Model.GridDataSources
     }
 
     /// <summary>
-    /// An order's balance on the ending date, aged in periods of IntoDays (Current, then Over30, Over60, Over90 for the
-    /// second, third and later periods).
+    /// An order's balance on the ending date, aged in periods of IntoDays.
     /// </summary>
     public partial class MonthEndAccountsReceivableDataRow : StatementDataRow
     {
@@ -73,13 +70,11 @@ namespace Rfms.Model.GridDataSources
                 {
                     continue;
                 }
-                int age = Math.Max(days, 0) / period;
-                rows.Add(new MonthEndAccountsReceivableDataRow
-                {
-                    CustSeqNum = item.CustSeqNum, CustomerName = addCustomer ? item.CustomerName : null, OrderNumber = item.OrderNumber, OrderDate = item.OrderDate, Store = item.Store,
-                    DaysOld = days, Total = item.Total, Paid = item.Paid, Balance = item.Balance,
-                    Current = (age == 0) ? item.Balance : 0, Over30 = (age == 1) ? item.Balance : 0, Over60 = (age == 2) ? item.Balance : 0, Over90 = (age >= 3) ? item.Balance : 0
-                });
+                MonthEndAccountsReceivableDataRow row = new MonthEndAccountsReceivableDataRow();
+                Utilities.Populate(item, row);
+                row.CustomerName = addCustomer ? item.CustomerName : null;
+                row.Age(days, period);
+                rows.Add(row);
             }
             return rows;
         }

@@ -6,6 +6,7 @@ using Rfms.JsonModel.Legacy;
 using Rfms.Model.Common;
 using Rfms.Model.Find;
 using Rfms.Model.Types;
+using Rfms.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,7 +37,13 @@ namespace Rfms.Model.GridDataSources
                     && Receivables.InStores(p.Store, find.Stores)
                     && (find.FlagType == PayableFlagType.All || p.Flagged == (find.FlagType == PayableFlagType.Flagged)))
                 .OrderBy(p => p.DueDate).ThenBy(p => p.SeqNum)
-                .Select(p => new PayableDataRow { SeqNum = p.SeqNum, SupplierNumber = p.SupplierNumber, SupplierName = p.SupplierName, InvoiceNumber = p.InvoiceNumber, InvoiceDate = p.InvoiceDate, DueDate = p.DueDate, Store = p.Store, Amount = p.Amount, Balance = p.Balance, Tagged = p.Flagged })
+                .Select(p =>
+                {
+                    PayableDataRow row = new PayableDataRow();
+                    Utilities.Populate(p, row);
+                    row.Tagged = p.Flagged;
+                    return row;
+                })
                 .ToList();
         }
     }
@@ -62,7 +69,7 @@ namespace Rfms.Model.GridDataSources
         {
             return RecurAP.List().Where(r => (r.SupplierNumber + " " + r.SupplierName + " " + r.InvoiceNumber).ToUpperInvariant().Contains(filter.ToUpperInvariant()))
                 .OrderBy(r => r.SeqNum)
-                .Select(r => new RecurringPayableDataRow { SeqNum = r.SeqNum, SupplierNumber = r.SupplierNumber, SupplierName = r.SupplierName, InvoiceNumber = r.InvoiceNumber, Amount = r.Amount, MaximumRecurrence = r.MaximumRecurrence })
+                .Select(r => Utilities.ConvertType<RecurringPayableDataRow>(r, null))
                 .ToList();
         }
     }
@@ -79,18 +86,8 @@ namespace Rfms.Model.GridDataSources
 
         public StatementDataRow(ArItem item)
         {
-            CustSeqNum = item.CustSeqNum;
-            CustomerName = item.CustomerName;
-            OrderNumber = item.OrderNumber;
-            OrderDate = item.OrderDate;
-            DaysOld = item.DaysOld;
-            Total = item.Total;
-            Paid = item.Paid;
-            Balance = item.Balance;
-            Current = (item.DaysOld < 30) ? item.Balance : 0;
-            Over30 = (item.DaysOld >= 30 && item.DaysOld < 60) ? item.Balance : 0;
-            Over60 = (item.DaysOld >= 60 && item.DaysOld < 90) ? item.Balance : 0;
-            Over90 = (item.DaysOld >= 90) ? item.Balance : 0;
+            Utilities.Populate(item, this);
+            Age(item.DaysOld, 30);
         }
 
         public int CustSeqNum { get; set; }
@@ -105,6 +102,19 @@ namespace Rfms.Model.GridDataSources
         public double Over30 { get; set; }
         public double Over60 { get; set; }
         public double Over90 { get; set; }
+
+        /// <summary>
+        /// Ages the balance in periods of the days: Current, Over30, Over60, then Over90.
+        /// </summary>
+        internal void Age(int days, int period)
+        {
+            int age = Math.Max(days, 0) / period;
+            DaysOld = days;
+            Current = (age == 0) ? Balance : 0;
+            Over30 = (age == 1) ? Balance : 0;
+            Over60 = (age == 2) ? Balance : 0;
+            Over90 = (age >= 3) ? Balance : 0;
+        }
 
         public static List<StatementReportData> GetStatementReportData(ARStatementFind find)
         {

@@ -132,16 +132,10 @@ namespace Rfms.Model.GridDataSources
         }
     }
 
-    /// <summary>
-    /// A register row of the month-end banking report, with its account.
-    /// </summary>
     public partial class BankingMonthEndReportDataRow : BankingDataRow
     {
         public string CheckingAccount { get; set; }
 
-        /// <summary>
-        /// The rows the find chooses in each account's register.
-        /// </summary>
         public static List<BankingMonthEndReportDataRow> List(BankingFind find, List<CheckingAccount> checkingAccounts)
         {
             List<BankingMonthEndReportDataRow> rows = new List<BankingMonthEndReportDataRow>();

@@ -70,10 +70,7 @@ namespace Rfms.BusinessLogic.Accounting.Checking
         /// </summary>
         internal static int Post(List<JournalBatchEntries> entries, Date date, string description, bool test, OperationResponseList result)
         {
-            foreach (string code in entries.Select(e => e.AccountCode).Distinct().Where(c => AccountCode.Get(c ?? "") == null))
-            {
-                result.AddResult("AccountCode", "Account code " + code + " was not found");
-            }
+            AccountCode.CheckStored(entries.Select(e => e.AccountCode), result);
             if (test || result.IsError)
             {
                 return 0;

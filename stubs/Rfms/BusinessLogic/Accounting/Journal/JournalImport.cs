@@ -18,11 +18,9 @@ namespace Rfms.BusinessLogic.Accounting.Journal
     /// </summary>
     public partial class JournalImportParameters
     {
-        public int Store { get; set; }
         public string AccountCode { get; set; }
         public string SubAccountCode { get; set; }
         public Date TransactionDate { get; set; }
-        public string Description { get; set; }
         public double Debit { get; set; }
         public double Credit { get; set; }
 

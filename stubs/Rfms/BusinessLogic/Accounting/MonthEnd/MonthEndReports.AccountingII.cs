@@ -121,9 +121,6 @@ namespace Rfms.BusinessLogic.Accounting.MonthEnd
         }
     }
 
-    /// <summary>
-    /// The labor work in progress: Query with the find's ReportType Labor.
-    /// </summary>
     public partial class MonthEndWIPLaborReport : MonthEndWIPReport
     {
     }

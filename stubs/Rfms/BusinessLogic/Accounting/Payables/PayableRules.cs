@@ -5,6 +5,7 @@ using Rfms.Model.Common;
 using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.Types;
+using Rfms.Utility;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -113,14 +114,14 @@ namespace Rfms.BusinessLogic.Accounting.Payables
             {
                 OperationResponseList result = new OperationResponseList(ModelOperation.Create, false, "Payable");
                 RecurAP recurAP = RecurAP.Get(seqNum);
-                int remaining;
+                int remaining = 0;
                 bool counted = recurAP != null && int.TryParse(recurAP.MaximumRecurrence, out remaining);
                 Payable payable = new Payable(recurAP);
                 if (recurAP == null)
                 {
                     result.AddResult("SeqNum", "Recurring payable " + seqNum + " was not found");
                 }
-                else if (counted && int.Parse(recurAP.MaximumRecurrence) <= 0)
+                else if (counted && remaining <= 0)
                 {
                     result.AddResult("MaximumRecurrence", "Recurring payable " + seqNum + " has no payables left to make");
                 }
@@ -136,7 +137,7 @@ namespace Rfms.BusinessLogic.Accounting.Payables
                     result.AddResults(payable.Save());
                     if (!result.IsError && counted)
                     {
-                        recurAP.MaximumRecurrence = (int.Parse(recurAP.MaximumRecurrence) - 1).ToString(CultureInfo.InvariantCulture);
+                        recurAP.MaximumRecurrence = (remaining - 1).ToString(CultureInfo.InvariantCulture);
                         result.AddResults(recurAP.Save());
                     }
                 }
@@ -163,7 +164,7 @@ namespace Rfms.BusinessLogic.Accounting.Payables
         {
             return Payable.List().Where(p => p.DiscountTaken != 0 && p.PaidDate != null && Date.InRange(p.PaidDate, dateRange.From, dateRange.To))
                 .OrderBy(p => p.PaidDate).ThenBy(p => p.SeqNum)
-                .Select(p => new PayableDiscountTakenReport { SeqNum = p.SeqNum, SupplierNumber = p.SupplierNumber, SupplierName = p.SupplierName, InvoiceNumber = p.InvoiceNumber, PaidDate = p.PaidDate, AmountPaid = p.AmountPaid, DiscountTaken = p.DiscountTaken })
+                .Select(p => Utilities.ConvertType<PayableDiscountTakenReport>(p, null))
                 .ToList();
         }
     }
