@@ -1,6 +1,6 @@
-// Stand-in for the RFMS library (Rfms.JsonModel and below): the accounting records, rows, reports and criteria as the
-// client takes and sends them (payables, checks, checking accounts, check runs, receipt types, finance charges, journal
-// batches, receivables), and an operation's outcome made from an error that stopped it.
+// Stand-in for the RFMS library (Rfms.JsonModel and below, Rfms.Resolvers): the accounting records, rows, reports and
+// criteria as the client takes and sends them, an operation's outcome made from an error that stopped it, and the
+// descriptions of account codes and sub-accounts and the stores by number, for display.
 using Rfms.BusinessLogic.Accounting.AR;
 using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.BusinessLogic.Accounting.MonthEnd;
@@ -14,6 +14,7 @@ using Rfms.Resolvers;
 using Rfms.Utility;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Rfms.JsonModel
 {
@@ -345,6 +346,42 @@ namespace Rfms.JsonModel.GridDataSources
         public ReceiptFindDataRowJsonModel(ReceiptFindDataRow row)
         {
             Utilities.Populate(row, this);
+        }
+    }
+}
+
+namespace Rfms.Resolvers
+{
+    public static partial class AccountCodeResolver
+    {
+        /// <summary>
+        /// The description of each stored account code of the list (null: of every account code).
+        /// </summary>
+        public static Dictionary<string, string> GetAccountCodesDct(List<string> accountCodes)
+        {
+            return AccountCode.List().Where(a => accountCodes == null || accountCodes.Contains(a.Code)).ToDictionary(a => a.Code, a => a.Description);
+        }
+
+        /// <summary>
+        /// The description of each stored sub-account of the list, named "account|sub".
+        /// </summary>
+        public static Dictionary<string, string> GetSubAccountCodesDct(List<string> subAccountCodes)
+        {
+            return SubAccount.List().GroupBy(s => s.AccountCode + "|" + s.Sub).Where(g => subAccountCodes == null || subAccountCodes.Contains(g.Key)).ToDictionary(g => g.Key, g => g.First().Description);
+        }
+    }
+
+    public partial class StoreDisplay
+    {
+        public int StoreNumber { get; set; }
+        public string Name { get; set; }
+    }
+
+    public static partial class StoreResolver
+    {
+        public static Dictionary<int, StoreDisplay> GetStoresDct()
+        {
+            return Store.AllStores.ToDictionary(s => s.StoreNumber, s => new StoreDisplay { StoreNumber = s.StoreNumber, Name = s.Name });
         }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for the RFMS library (Rfms.Model.Common): a finance charge posted to a customer on a statement date: the
-// past-due balance it was charged on, and the receipt (a negative payment on the customer's oldest open order) that
-// adds it to what the customer owes (FinanceChargeHeader table). And the receipt types (ReceiptConfig table): a way of
-// taking a receipt (a payment type and the account it goes to) that one store (0: all) offers; the legacy API lists
+// Stand-in for the RFMS library (Rfms.Model.Common, Rfms.BusinessLogic.FinanceCharge): a finance charge posted to a
+// customer on a statement date: the past-due balance it was charged on, and the receipt (a negative payment on the
+// customer's oldest open order) that adds it to what the customer owes (FinanceChargeHeader table); what posting one
+// gave, and the parameters and validation of a finance charge query. And the receipt types (ReceiptConfig table): a way
+// of taking a receipt (a payment type and the account it goes to) that one store (0: all) offers; the legacy API lists
 // them by the user's security. A store and inactive flag left at their defaults are not written, so the legacy API's
 // list shows a record as it was stored.
 using Newtonsoft.Json;
@@ -9,7 +10,10 @@ using Rfms.BusinessLogic.Accounting.AR;
 using Rfms.BusinessLogic.FinanceCharge;
 using Rfms.Core.Api;
 using Rfms.Database;
+using Rfms.Model;
+using Rfms.Model.Find;
 using Rfms.Model.Types;
+using Rfms.Model.Validation;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -135,6 +139,53 @@ namespace Rfms.Model.Common
         public static List<ReceiptConfig> List(bool showInactive, int storeCode)
         {
             return List().Where(r => (showInactive || !r.Inactive) && (storeCode == 0 || r.StoreCode == 0 || r.StoreCode == storeCode)).OrderBy(r => r.SeqNum).ToList();
+        }
+    }
+}
+
+namespace Rfms.BusinessLogic.FinanceCharge
+{
+    public partial class FinanceChargeResult
+    {
+        public int FinanceChargeSeqNum { get; set; }
+        public int CustSeqNum { get; set; }
+        public string CustomerName { get; set; }
+        public double PastDueBalance { get; set; }
+        public double Amount { get; set; }
+        public string Message { get; set; }
+    }
+
+    public partial class FinanceChargeParameters
+    {
+        public FinanceChargeParameters(FinanceChargeFind find)
+        {
+            Find = find;
+        }
+
+        public FinanceChargeFind Find { get; set; }
+    }
+
+    public partial class FinanceChargeValidator
+    {
+        private readonly FinanceChargeParameters _parameters;
+
+        public FinanceChargeValidator(FinanceChargeParameters parameters)
+        {
+            _parameters = parameters;
+        }
+
+        /// <summary>
+        /// A statement date range must not start after it ends.
+        /// </summary>
+        public ValidationResultList Validate(ModelOperation operation)
+        {
+            ValidationResultList result = new ValidationResultList();
+            ValueRange<Rfms.Model.Types.Date> range = (_parameters.Find == null) ? null : _parameters.Find.StatementDate;
+            if (range != null && range.From != null && range.To != null && range.From > range.To)
+            {
+                result.Add("The statement date range starts after it ends");
+            }
+            return result;
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for the RFMS library (Rfms.Model.Find): the criteria of the checking register and of the month-end
-// reports of accounting II, and the journal find's period as those reports read it.
+// Stand-in for the RFMS library (Rfms.Model.Find, .Flags): the criteria of the checking register and of the month-end
+// reports of accounting II, the journal find's period as those reports read it, the kinds of those reports and what a
+// check's remittance shows.
 using Newtonsoft.Json;
 using Rfms.Model.Flags;
 using Rfms.Model.Types;
@@ -93,5 +94,42 @@ namespace Rfms.Model.Find
                 return TransactionDate;
             }
         }
+    }
+}
+
+namespace Rfms.Model.Flags
+{
+    public enum WIPReportType
+    {
+        Material,
+        MaterialPercentBilled,
+        LaborPercentBilled,
+        Labor
+    }
+
+    public enum MonthEndTaxReportType
+    {
+        /// <summary>
+        /// By tax code and store.
+        /// </summary>
+        Summary,
+
+        /// <summary>
+        /// Order by order.
+        /// </summary>
+        Detail
+    }
+
+    public enum RemittancePaidSelectorFlag
+    {
+        /// <summary>
+        /// What was paid on the payables.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// What is left to pay on them now (less the discount they still get).
+        /// </summary>
+        Main
     }
 }

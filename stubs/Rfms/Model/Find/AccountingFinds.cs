@@ -1,12 +1,13 @@
-// Stand-in for the RFMS library (Rfms.Model.Find): the criteria of the payables, receivables, receipts, finance
-// charges, month-end and journal queries, and the journal report that lists the entries they choose. A missing date
-// leaves that end of a range open; an empty store list is every store.
+// Stand-in for the RFMS library (Rfms.Model.Find, .Types): the criteria of the accounting queries, the journal report
+// that lists the entries they choose, and the first and last dates RFMS keeps. A missing date leaves that end of a
+// range open; an empty store list is every store.
 using Rfms.BusinessLogic.Accounting.Journal;
 using Rfms.BusinessLogic.Accounting.Reports;
 using Rfms.JsonModel.Find;
 using Rfms.Model.Common;
 using Rfms.Model.Types;
 using Rfms.Utility;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -163,6 +164,31 @@ namespace Rfms.Model.Find
                 && (accountCodes == null || accountCodes.Count == 0 || accountCodes.Contains(e.AccountCode))
                 && (range == null || Date.InRange(e.TransactionDate, range.From, range.To))
                 && (imported == null || e.Imported == imported.Value)).ToList();
+        }
+    }
+}
+
+namespace Rfms.Model.Types
+{
+    public partial class Date
+    {
+        /// <summary>
+        /// The blank date, which leaves a range open at its start.
+        /// </summary>
+        public static Date MinRfmsDate
+        {
+            get
+            {
+                return new Date(BLANK);
+            }
+        }
+
+        public static Date MaxRfmsDate
+        {
+            get
+            {
+                return new Date(DateTime.MaxValue);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Checking): writing checks for payables: a run's
-// parameters, numbering a run's checks and paying a payable online.
+// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Checking, Rfms.Model.Flags, Rfms.Locking): writing
+// checks for payables; how a bank account pays (a check run's kind); who holds a lock, as the accounting rules ask it.
+using Newtonsoft.Json;
 using Rfms.JsonModel.Common;
 using Rfms.Model;
 using Rfms.Model.Common;
@@ -98,6 +99,31 @@ namespace Rfms.BusinessLogic.Accounting.Checking
                 result.AddResults(payable.Save());
             }
             return result;
+        }
+    }
+}
+
+namespace Rfms.Model.Flags
+{
+    public enum BankAccountType
+    {
+        Checking,
+        EFT,
+        OnlinePayment
+    }
+}
+
+namespace Rfms.Locking
+{
+    public partial class LockEntry
+    {
+        [JsonIgnore]
+        public string Owner
+        {
+            get
+            {
+                return Username;
+            }
         }
     }
 }

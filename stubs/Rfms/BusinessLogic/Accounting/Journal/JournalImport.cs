@@ -1,7 +1,9 @@
-// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Journal): importing journal entries (the lines of a
-// journal import file) as one batch, and reopening the journal.
+// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Journal, .GeneralLedger): importing journal entries
+// (the lines of a journal import file) as one batch, reopening the journal, and the dates through which the general
+// ledger and the journal are closed (the system configuration's AccountingSettings).
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Rfms.BusinessLogic.Accounting.Journal;
 using Rfms.Database;
 using Rfms.Model;
 using Rfms.Model.Common;
@@ -117,6 +119,49 @@ namespace Rfms.BusinessLogic.Accounting.Journal
             DbLogon.SaveSystemConfiguration();
             result.Add(false, "The journal is open after " + settings.JournalDate);
             return result;
+        }
+    }
+}
+
+namespace Rfms.BusinessLogic.Accounting.GeneralLedger
+{
+    public partial class GeneralLedgerDates
+    {
+        public Date GeneralLedgerDate { get; set; }
+        public Date JournalDate { get; set; }
+
+        /// <summary>
+        /// The dates; null when neither is set.
+        /// </summary>
+        public static GeneralLedgerDates GetGLDates()
+        {
+            AccountingSettings settings = DbLogon.SystemConfiguration.AccountingSettings;
+            return (settings.GeneralLedgerDate == null && settings.JournalDate == null) ? null : new GeneralLedgerDates { GeneralLedgerDate = settings.GeneralLedgerDate, JournalDate = settings.JournalDate };
+        }
+
+        /// <summary>
+        /// Sets the dates when the journal is not closed before the general ledger and, unless the caller says the
+        /// ledger is not locked, no journal close is in progress.
+        /// </summary>
+        public static bool SaveGLDates(Date glDate, Date journalDate, bool isNotLocked)
+        {
+            if (journalDate < glDate || (!isNotLocked && JournalSession.List().Any()))
+            {
+                return false;
+            }
+            DbLogon.SystemConfiguration.AccountingSettings.GeneralLedgerDate = glDate;
+            DbLogon.SystemConfiguration.AccountingSettings.JournalDate = journalDate;
+            DbLogon.SaveSystemConfiguration();
+            return true;
+        }
+    }
+
+    public partial class GeneralLedgerDatesJson : GeneralLedgerDates
+    {
+        public GeneralLedgerDatesJson(GeneralLedgerDates dates)
+        {
+            GeneralLedgerDate = dates.GeneralLedgerDate;
+            JournalDate = dates.JournalDate;
         }
     }
 }

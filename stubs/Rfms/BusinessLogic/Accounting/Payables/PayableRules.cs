@@ -1,5 +1,6 @@
-// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Payables): the rules that change payables: splitting
-// one, applying one to an order's job cost, making payables from recurring ones, and the discounts taken.
+// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Payables, .Accounting): the rules that change payables,
+// the discounts taken, and voiding a payable that nothing was paid on.
+using Rfms.Database;
 using Rfms.Model;
 using Rfms.Model.Common;
 using Rfms.Model.Composite;
@@ -8,6 +9,7 @@ using Rfms.Model.Types;
 using Rfms.Utility;
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 
@@ -166,6 +168,36 @@ namespace Rfms.BusinessLogic.Accounting.Payables
                 .OrderBy(p => p.PaidDate).ThenBy(p => p.SeqNum)
                 .Select(p => Utilities.ConvertType<PayableDiscountTakenReport>(p, null))
                 .ToList();
+        }
+    }
+}
+
+namespace Rfms.BusinessLogic.Accounting
+{
+    public static partial class VoidPayable
+    {
+        /// <summary>
+        /// Moves the payable to the voided payables; one with payments is refused. The stand-in keeps no postings to
+        /// show and has no warnings to ignore.
+        /// </summary>
+        public static Tuple<VoidedPayable, OperationResponseList> Void(Payable payable, bool ignoreWarnings, bool showPosting, SqlCommand command)
+        {
+            OperationResponseList result = new OperationResponseList(ModelOperation.Delete, false, payable);
+            VoidedPayable voided = null;
+            if (payable.AmountPaid != 0)
+            {
+                result.AddResult("AmountPaid", "Payable " + payable.SeqNum + " has payments and cannot be voided");
+            }
+            else
+            {
+                voided = new VoidedPayable();
+                Rfms.Utility.Utilities.Populate(payable, voided);
+                voided.VoidDate = Date.Now;
+                voided.VoidedBy = DbLogon.Username;
+                result.AddResults(voided.Save());
+                result.AddResults(payable.Delete());
+            }
+            return Tuple.Create(voided, result);
         }
     }
 }

@@ -1,7 +1,6 @@
-// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Reports): the general ledger reports from the journal
-// entries (their rows of entries, the trial balance, the balance sheet, the statement of income), made from the sums by
-// account code and store (0 when the stores are combined); and the receipt recap: the receipts a find chooses,
-// totalled by payment type (and store).
+// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Reports): the general ledger reports, made from the
+// journal entries' sums by account code and store (0 when the stores are combined); and the receipt recap: the
+// receipts a find chooses, totalled by payment type (and store).
 using Rfms.BusinessLogic.Accounting.AR;
 using Rfms.BusinessLogic.Accounting.Journal;
 using Rfms.BusinessLogic.Accounting.MonthEnd;
@@ -17,9 +16,6 @@ namespace Rfms.BusinessLogic.Accounting.Reports
 {
     internal static class Ledger
     {
-        /// <summary>
-        /// The entries of the stores by account code and store, store by store.
-        /// </summary>
         public static List<IGrouping<Tuple<string, int>, JournalEntry>> ByAccount(IEnumerable<JournalEntry> entries, List<int> stores, bool combineStores)
         {
             return entries.Where(e => Receivables.InStores(e.Store, stores)).GroupBy(e => Tuple.Create(e.AccountCode ?? "", combineStores ? 0 : e.Store))
