@@ -1,6 +1,7 @@
 // Stand-in for the RFMS library (Rfms.JsonModel and below, Rfms.Resolvers): the accounting records, rows, reports and
 // criteria as the client takes and sends them, an operation's outcome made from an error that stopped it, and the
 // descriptions of account codes and sub-accounts and the stores by number, for display.
+using Newtonsoft.Json.Linq;
 using Rfms.BusinessLogic.Accounting.AR;
 using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.BusinessLogic.Accounting.MonthEnd;
@@ -63,9 +64,7 @@ namespace Rfms.JsonModel.Common
 
         public Payable GenerateModel()
         {
-            Payable payable = new Payable();
-            Utilities.Populate(this, payable);
-            return payable;
+            return Utilities.ConvertType<Payable>(JObject.FromObject(this), null);
         }
     }
 
@@ -118,9 +117,7 @@ namespace Rfms.JsonModel.Common
 
         public ReceiptConfig GenerateModel()
         {
-            ReceiptConfig config = new ReceiptConfig();
-            Utilities.Populate(this, config);
-            return config;
+            return Utilities.ConvertType<ReceiptConfig>(JObject.FromObject(this), null);
         }
     }
 
@@ -137,9 +134,7 @@ namespace Rfms.JsonModel.Common
 
         public Check GetModel()
         {
-            Check check = new Check();
-            Utilities.Populate(this, check);
-            return check;
+            return Utilities.ConvertType<Check>(JObject.FromObject(this), null);
         }
     }
 
@@ -156,9 +151,7 @@ namespace Rfms.JsonModel.Common
 
         public CheckingAccount GenerateModel()
         {
-            CheckingAccount account = new CheckingAccount();
-            Utilities.Populate(this, account);
-            return account;
+            return Utilities.ConvertType<CheckingAccount>(JObject.FromObject(this), null);
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the RFMS library (Rfms.JsonModel and below): the general ledger's and the checking register's records,
 // rows and criteria (account codes, parameters, report configurations, recurring journal entries, finance charges,
 // direct deposit's records, register, month-end and journal rows, a check's void) as the client takes and sends them.
+using Newtonsoft.Json.Linq;
 using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.Model.Common;
 using Rfms.Model.Composite;
@@ -45,9 +46,7 @@ namespace Rfms.JsonModel.Common
 
         public AccountCode GenerateModel()
         {
-            AccountCode accountCode = new AccountCode();
-            Utilities.Populate(this, accountCode);
-            return accountCode;
+            return Utilities.ConvertType<AccountCode>(JObject.FromObject(this), null);
         }
     }
 
@@ -72,9 +71,7 @@ namespace Rfms.JsonModel.Common
 
         public GLParams GenerateModel()
         {
-            GLParams glParams = new GLParams();
-            Utilities.Populate(this, glParams);
-            return glParams;
+            return Utilities.ConvertType<GLParams>(JObject.FromObject(this), null);
         }
     }
 
@@ -91,9 +88,7 @@ namespace Rfms.JsonModel.Common
 
         public JournalRecurringEntry GenerateModel()
         {
-            JournalRecurringEntry entry = new JournalRecurringEntry();
-            Utilities.Populate(this, entry);
-            return entry;
+            return Utilities.ConvertType<JournalRecurringEntry>(JObject.FromObject(this), null);
         }
     }
 
@@ -118,9 +113,7 @@ namespace Rfms.JsonModel.Common
 
         public EBUSI GenerateModel()
         {
-            EBUSI business = new EBUSI();
-            Utilities.Populate(this, business);
-            return business;
+            return Utilities.ConvertType<EBUSI>(JObject.FromObject(this), null);
         }
     }
 
@@ -137,9 +130,7 @@ namespace Rfms.JsonModel.Common
 
         public ESetup GenerateModel()
         {
-            ESetup setup = new ESetup();
-            Utilities.Populate(this, setup);
-            return setup;
+            return Utilities.ConvertType<ESetup>(JObject.FromObject(this), null);
         }
     }
 }
@@ -159,9 +150,7 @@ namespace Rfms.JsonModel.Composite
 
         public GeneralLedgerConfigurationComposite GenerateModel()
         {
-            GeneralLedgerConfigurationComposite composite = new GeneralLedgerConfigurationComposite();
-            Utilities.Populate(this, composite);
-            return composite;
+            return Utilities.ConvertType<GeneralLedgerConfigurationComposite>(JObject.FromObject(this), null);
         }
     }
 }
@@ -192,9 +181,7 @@ namespace Rfms.JsonModel.GridDataSources
 
         public BankingDataRow GetModel()
         {
-            BankingDataRow row = new BankingDataRow();
-            Utilities.Populate(this, row);
-            return row;
+            return Utilities.ConvertType<BankingDataRow>(JObject.FromObject(this), null);
         }
     }
 

@@ -121,8 +121,10 @@ namespace Rfms.Model.GridDataSources
             Date day = (find.AsOfDate == null || find.AsOfDate.IsBlank) ? Date.Now : find.AsOfDate;
             return ByCustomer(find).Select(g =>
             {
-                StatementDataRow total = Sum(g);
-                return new StatementReportData { CustSeqNum = g.Key, CustomerName = total.CustomerName, StatementDate = day, Lines = g.ToList(), Current = total.Current, Over30 = total.Over30, Over60 = total.Over60, Over90 = total.Over90, Balance = total.Balance };
+                StatementReportData data = Utilities.ConvertType<StatementReportData>(Sum(g), null);
+                data.StatementDate = day;
+                data.Lines = g.ToList();
+                return data;
             }).ToList();
         }
 

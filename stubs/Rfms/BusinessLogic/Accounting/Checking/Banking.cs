@@ -89,14 +89,14 @@ namespace Rfms.BusinessLogic.Accounting.Checking
         /// <summary>
         /// Saves a deposit to the account or a payment from it, posted against the parameters' account code.
         /// </summary>
-        internal static Tuple<BankingTransactionReturnData, OperationResponseList> Transaction(string type, BankingDepositParameters parameters, bool payment, bool test)
+        internal static Tuple<BankingTransactionReturnData, OperationResponseList> Transaction(string type, BankingDepositParameters parameters, bool payment)
         {
             OperationResponseList result = new OperationResponseList(ModelOperation.Create, false, type);
             Date day;
             CheckingAccount account = Account(parameters.CheckingAccount, parameters.Date, parameters.Amount, result, out day);
             string description = parameters.Description ?? type;
-            int batch = result.IsError ? 0 : Post(payment ? Entries(parameters.AccountCode, account.AccountCode, parameters.Amount, parameters.Store, description) : Entries(account.AccountCode, parameters.AccountCode, parameters.Amount, parameters.Store, description), day, type, test, result);
-            if (test || result.IsError)
+            int batch = result.IsError ? 0 : Post(payment ? Entries(parameters.AccountCode, account.AccountCode, parameters.Amount, parameters.Store, description) : Entries(account.AccountCode, parameters.AccountCode, parameters.Amount, parameters.Store, description), day, type, false, result);
+            if (result.IsError)
             {
                 return Tuple.Create((BankingTransactionReturnData)null, result);
             }
@@ -136,11 +136,11 @@ namespace Rfms.BusinessLogic.Accounting.Checking
         }
 
         /// <summary>
-        /// Debits the cash account, credits the deposit's account. A test only checks.
+        /// Debits the cash account, credits the deposit's account.
         /// </summary>
         public Tuple<BankingTransactionReturnData, OperationResponseList> PostBankingDeposit(bool test)
         {
-            return Register.Transaction(BankTransaction.DEPOSIT, _parameters, false, test);
+            return Register.Transaction(BankTransaction.DEPOSIT, _parameters, false);
         }
     }
 
@@ -155,7 +155,7 @@ namespace Rfms.BusinessLogic.Accounting.Checking
 
         public Tuple<BankingTransactionReturnData, OperationResponseList> PostBankCharge()
         {
-            return Register.Transaction(BankTransaction.BANK_CHARGE, _parameters, true, false);
+            return Register.Transaction(BankTransaction.BANK_CHARGE, _parameters, true);
         }
     }
 
@@ -192,7 +192,7 @@ namespace Rfms.BusinessLogic.Accounting.Checking
 
         /// <summary>
         /// A payment from the source and a deposit to the destination sharing a reference, with one batch debiting the
-        /// destination's cash account and crediting the source's. A test only checks.
+        /// destination's cash account and crediting the source's.
         /// </summary>
         public BankingTransferReturnData PostTransfer(bool test)
         {
@@ -205,7 +205,7 @@ namespace Rfms.BusinessLogic.Accounting.Checking
             {
                 result.AddResult("DestinationCheckingAccount", "The destination checking account was not found");
             }
-            if (result.IsError || test)
+            if (result.IsError)
             {
                 return data;
             }
@@ -261,8 +261,8 @@ namespace Rfms.BusinessLogic.Accounting.Checking
             {
                 result.AddResult("CheckNumber", "Check number " + number + " is already used in account " + account.AccountNumber);
             }
-            int batch = result.IsError ? 0 : Register.Post(Register.Entries(_parameters.AccountCode, account.AccountCode, _parameters.Amount, _parameters.Store, "Check " + number + " " + _parameters.Payee), day, "Check " + number, test, result);
-            if (test || result.IsError)
+            int batch = result.IsError ? 0 : Register.Post(Register.Entries(_parameters.AccountCode, account.AccountCode, _parameters.Amount, _parameters.Store, "Check " + number + " " + _parameters.Payee), day, "Check " + number, false, result);
+            if (result.IsError)
             {
                 return Tuple.Create((BankingTransactionReturnData)null, result);
             }
