@@ -299,7 +299,6 @@ namespace Rfms.Model.Common
         public int SupplierNumber { get; set; }
         public string SupplierName { get; set; }
         public string InvoiceNumber { get; set; }
-        public double Amount { get; set; }
         public string MaximumRecurrence { get; set; }
     }
 
