@@ -1,5 +1,6 @@
-// Stand-in for the RFMS library (Rfms.Model.Find): the criteria of the checking register and of the month-end
-// reports of accounting II, and the journal find's period as those reports read it.
+// Stand-in for the RFMS library (Rfms.Model.Find, .Flags): the criteria of the checking register and of the month-end
+// reports of accounting II, the journal find's period as those reports read it, the kinds of those reports and what a
+// check's remittance shows.
 using Newtonsoft.Json;
 using Rfms.Model.Flags;
 using Rfms.Model.Types;
@@ -9,9 +10,6 @@ namespace Rfms.Model.Find
 {
     public enum BankingFindType
     {
-        /// <summary>
-        /// The whole register.
-        /// </summary>
         All,
 
         /// <summary>
@@ -34,13 +32,26 @@ namespace Rfms.Model.Find
     }
 
     /// <summary>
-    /// A month-end report's day and stores (none: all), combined into one (store 0) or not.
+    /// A month-end report's day (ReportDate) and stores (none: all), combined into one (store 0) or not.
     /// </summary>
     public abstract class MonthEndFind
     {
         public Date Date { get; set; }
         public List<int> Stores { get; set; }
         public bool CombineStores { get; set; }
+
+        [JsonIgnore]
+        public Date ReportDate
+        {
+            get
+            {
+                return Date;
+            }
+            set
+            {
+                Date = value;
+            }
+        }
     }
 
     public partial class MonthEndAccruedInventoryFind : MonthEndFind
@@ -65,37 +76,12 @@ namespace Rfms.Model.Find
     /// </summary>
     public partial class MonthEndTaxReportFind : MonthEndFind
     {
-        [JsonIgnore]
-        public Date ReportDate
-        {
-            get
-            {
-                return Date;
-            }
-            set
-            {
-                Date = value;
-            }
-        }
-
         public ValueRange<Date> HistoryDateRange { get; set; }
         public MonthEndTaxReportType ReportType { get; set; }
     }
 
     public partial class MonthEndInventoryBalanceReportFind : MonthEndFind
     {
-        [JsonIgnore]
-        public Date ReportDate
-        {
-            get
-            {
-                return Date;
-            }
-            set
-            {
-                Date = value;
-            }
-        }
     }
 
     public partial class JournalFind
@@ -108,5 +94,42 @@ namespace Rfms.Model.Find
                 return TransactionDate;
             }
         }
+    }
+}
+
+namespace Rfms.Model.Flags
+{
+    public enum WIPReportType
+    {
+        Material,
+        MaterialPercentBilled,
+        LaborPercentBilled,
+        Labor
+    }
+
+    public enum MonthEndTaxReportType
+    {
+        /// <summary>
+        /// By tax code and store.
+        /// </summary>
+        Summary,
+
+        /// <summary>
+        /// Order by order.
+        /// </summary>
+        Detail
+    }
+
+    public enum RemittancePaidSelectorFlag
+    {
+        /// <summary>
+        /// What was paid on the payables.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// What is left to pay on them now (less the discount they still get).
+        /// </summary>
+        Main
     }
 }

@@ -1,12 +1,15 @@
-// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Payables): the rules that change payables: splitting
-// one, applying one to an order's job cost, making payables from recurring ones, and the discounts taken.
+// Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.Payables, .Accounting): the rules that change payables,
+// the discounts taken, and voiding a payable that nothing was paid on.
+using Rfms.Database;
 using Rfms.Model;
 using Rfms.Model.Common;
 using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.Types;
+using Rfms.Utility;
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 
@@ -113,14 +116,14 @@ namespace Rfms.BusinessLogic.Accounting.Payables
             {
                 OperationResponseList result = new OperationResponseList(ModelOperation.Create, false, "Payable");
                 RecurAP recurAP = RecurAP.Get(seqNum);
-                int remaining;
+                int remaining = 0;
                 bool counted = recurAP != null && int.TryParse(recurAP.MaximumRecurrence, out remaining);
                 Payable payable = new Payable(recurAP);
                 if (recurAP == null)
                 {
                     result.AddResult("SeqNum", "Recurring payable " + seqNum + " was not found");
                 }
-                else if (counted && int.Parse(recurAP.MaximumRecurrence) <= 0)
+                else if (counted && remaining <= 0)
                 {
                     result.AddResult("MaximumRecurrence", "Recurring payable " + seqNum + " has no payables left to make");
                 }
@@ -136,7 +139,7 @@ namespace Rfms.BusinessLogic.Accounting.Payables
                     result.AddResults(payable.Save());
                     if (!result.IsError && counted)
                     {
-                        recurAP.MaximumRecurrence = (int.Parse(recurAP.MaximumRecurrence) - 1).ToString(CultureInfo.InvariantCulture);
+                        recurAP.MaximumRecurrence = (remaining - 1).ToString(CultureInfo.InvariantCulture);
                         result.AddResults(recurAP.Save());
                     }
                 }
@@ -163,8 +166,38 @@ namespace Rfms.BusinessLogic.Accounting.Payables
         {
             return Payable.List().Where(p => p.DiscountTaken != 0 && p.PaidDate != null && Date.InRange(p.PaidDate, dateRange.From, dateRange.To))
                 .OrderBy(p => p.PaidDate).ThenBy(p => p.SeqNum)
-                .Select(p => new PayableDiscountTakenReport { SeqNum = p.SeqNum, SupplierNumber = p.SupplierNumber, SupplierName = p.SupplierName, InvoiceNumber = p.InvoiceNumber, PaidDate = p.PaidDate, AmountPaid = p.AmountPaid, DiscountTaken = p.DiscountTaken })
+                .Select(p => Utilities.ConvertType<PayableDiscountTakenReport>(p, null))
                 .ToList();
+        }
+    }
+}
+
+namespace Rfms.BusinessLogic.Accounting
+{
+    public static partial class VoidPayable
+    {
+        /// <summary>
+        /// Moves the payable to the voided payables; one with payments is refused. The stand-in keeps no postings to
+        /// show and has no warnings to ignore.
+        /// </summary>
+        public static Tuple<VoidedPayable, OperationResponseList> Void(Payable payable, bool ignoreWarnings, bool showPosting, SqlCommand command)
+        {
+            OperationResponseList result = new OperationResponseList(ModelOperation.Delete, false, payable);
+            VoidedPayable voided = null;
+            if (payable.AmountPaid != 0)
+            {
+                result.AddResult("AmountPaid", "Payable " + payable.SeqNum + " has payments and cannot be voided");
+            }
+            else
+            {
+                voided = new VoidedPayable();
+                Rfms.Utility.Utilities.Populate(payable, voided);
+                voided.VoidDate = Date.Now;
+                voided.VoidedBy = DbLogon.Username;
+                result.AddResults(voided.Save());
+                result.AddResults(payable.Delete());
+            }
+            return Tuple.Create(voided, result);
         }
     }
 }
