@@ -33,13 +33,13 @@ namespace Rfms.Model
         }
 
         /// <summary>
-        /// Stores the record; a new record (zero key) is given the next number.
+        /// Stores the record; a new record (zero key) is given the next number. The outcome's Model is the record.
         /// </summary>
         public virtual OperationResponseList Save()
         {
             object key = DbLogon.Store(TABLE, KEY.Name, this);
             KEY.SetValue(this, new JValue(key).ToObject(KEY.PropertyType));
-            return new OperationResponseList();
+            return new OperationResponseList { Model = this };
         }
 
         /// <summary>

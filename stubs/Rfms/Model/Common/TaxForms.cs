@@ -35,16 +35,6 @@ namespace Rfms.Model.Common
         public string SupplierName { get; set; }
         public double Amount { get; set; }
         public bool Transferred { get; set; }
-
-        /// <summary>
-        /// Stores the form; the outcome's Model is the form.
-        /// </summary>
-        public override OperationResponseList Save()
-        {
-            OperationResponseList result = base.Save();
-            result.Model = this;
-            return result;
-        }
     }
 
     /// <summary>
@@ -85,16 +75,6 @@ namespace Rfms.Model.Common
         public static List<TaxForms> List(TaxFormsFind find)
         {
             return List().Where(f => find == null || ((find.TaxYear == 0 || f.TaxYear == find.TaxYear) && (string.IsNullOrEmpty(find.FormType) || f.FormType == find.FormType))).ToList();
-        }
-
-        /// <summary>
-        /// Stores the form; the outcome's Model is the form.
-        /// </summary>
-        public override OperationResponseList Save()
-        {
-            OperationResponseList result = base.Save();
-            result.Model = this;
-            return result;
         }
     }
 

@@ -19,16 +19,6 @@ namespace Rfms.Model.Composite
         public bool Inactive { get; set; }
 
         /// <summary>
-        /// Stores the worker; the outcome's Model is the worker.
-        /// </summary>
-        public override OperationResponseList Save()
-        {
-            OperationResponseList result = base.Save();
-            result.Model = this;
-            return result;
-        }
-
-        /// <summary>
         /// A worker with pay history is kept unless usage is ignored.
         /// </summary>
         public override OperationResponseList Delete(bool ignoreUsage)
