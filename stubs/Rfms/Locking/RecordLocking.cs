@@ -108,7 +108,10 @@ namespace Rfms.Locking
             return lockEntries.Select(e => UnLock(e)).ToList().All(u => u);
         }
 
-        private static LockResults Lock(LockEntry entry)
+        /// <summary>
+        /// Locks what the entry names, for the caller (the legacy API's locks too).
+        /// </summary>
+        internal static LockResults Lock(LockEntry entry)
         {
             LockEntry holder = entry.Holder();
             if (holder != null && !IsCaller(holder.Username))
@@ -151,7 +154,7 @@ namespace Rfms.Locking
             return new LockEntry(lockType, null, null, 0, null, "", true, string.Join(" ", numbers), 0, "");
         }
 
-        private static bool IsCaller(string username)
+        internal static bool IsCaller(string username)
         {
             return string.Equals(username, DbLogon.Username, StringComparison.OrdinalIgnoreCase);
         }

@@ -198,7 +198,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         /// </summary>
         protected AbstractMessageHandlerResponse __GetOpenLightweightOrdersBySalesman(QueryParameters queryParameters)
         {
-            List<LegacyLightweightOrder> orders = Orders(OrderTypeFlag.ORDER).Where(o => !o.Billed && IsCaller(o.Salesperson)).Select(o => new LegacyLightweightOrder(o)).ToList();
+            List<LegacyLightweightOrder> orders = Orders(OrderTypeFlag.ORDER).Where(o => !o.Billed && RecordLocking.IsCaller(o.Salesperson)).Select(o => new LegacyLightweightOrder(o)).ToList();
             return new AbstractMessageHandlerResponse("GetOpenLightweightOrdersBySalesman", false, orders, queryParameters);
         }
 
@@ -278,17 +278,8 @@ namespace Rfms.Core.Messaging.MessageHandler
         protected AbstractMessageHandlerResponse __LockOrderQuoteEstimate(QueryParameters queryParameters, OrderTypeFlag orderType, string orderNumber, byte batchSeqNum)
         {
             LockEntry entry = LockEntry.For(orderType, orderNumber, batchSeqNum);
-            LockEntry holder = entry.Holder();
-            string refusal = Exists(entry) ? LockedByOther(entry) : entry.LockType + " was not found";
-            if (refusal == null && holder == null)
-            {
-                holder = entry;
-                holder.Username = DbLogon.Username;
-                holder.SessionId = Guid.NewGuid().ToString("N");
-                holder.LockedAt = DateTime.Now;
-                holder.Save();
-            }
-            return Reply("LockOrderQuoteEstimate", refusal, (refusal == null) ? new LegacyLockInfo(holder) : null, queryParameters);
+            LockResults locked = Exists(entry) ? RecordLocking.Lock(entry) : new LockResults { ErrorMessage = entry.LockType + " was not found" };
+            return Reply("LockOrderQuoteEstimate", locked.ErrorMessage, locked.Locked ? new LegacyLockInfo(locked.LockEntry) : null, queryParameters);
         }
 
         protected AbstractMessageHandlerResponse __OwnLock(QueryParameters queryParameters, LegacyLockInfo legacyLockInfo)
@@ -523,8 +514,8 @@ namespace Rfms.Core.Messaging.MessageHandler
             {
                 return entry.Describe() + " is not locked";
             }
-            bool held = IsCaller(holder.Username) && lockInfo != null && lockInfo.ToLockEntry().Name == entry.Name && lockInfo.SessionId == holder.SessionId;
-            return held ? null : entry.Describe() + " is locked by " + holder.Username + (IsCaller(holder.Username) ? " in another session" : "");
+            bool held = RecordLocking.IsCaller(holder.Username) && lockInfo != null && lockInfo.ToLockEntry().Name == entry.Name && lockInfo.SessionId == holder.SessionId;
+            return held ? null : entry.Describe() + " is locked by " + holder.Username + (RecordLocking.IsCaller(holder.Username) ? " in another session" : "");
         }
 
         /// <summary>
@@ -533,12 +524,7 @@ namespace Rfms.Core.Messaging.MessageHandler
         private static string LockedByOther(LockEntry entry)
         {
             LockEntry holder = entry.Holder();
-            return (holder != null && !IsCaller(holder.Username)) ? holder.Describe() + " is locked by " + holder.Username : null;
-        }
-
-        private static bool IsCaller(string username)
-        {
-            return string.Equals(username, DbLogon.Username, StringComparison.OrdinalIgnoreCase);
+            return (holder != null && !RecordLocking.IsCaller(holder.Username)) ? holder.Describe() + " is locked by " + holder.Username : null;
         }
 
         private static bool Exists(LockEntry entry)
