@@ -66,6 +66,21 @@ namespace MeasureOrderEntryService.Tests
         }
 
         [Fact]
+        public void SavedCheckingAccountsAreListedAndCheckedUntilDeleted()
+        {
+            object range = new { From = "2026-01-01", To = "2099-01-01" };
+            Ok("CheckingAccountSaveRecord", new { CheckingAccount = new { AccountNumber = "CHK-1", AccountCode = "1000" } });
+            int seqNum = (int)Ok("CheckingAccountSaveRecord", new { CheckingAccount = new { AccountNumber = "CHK-2" } })["SeqNum"];
+            Assert.Equal(4, Ok("CheckingAccountList").Count());
+            Ok("BankingPostSingleCheck", new { PostCheckParameters = new { CheckingAccount = new { AccountNumber = "CHK-1" }, CheckNumber = 1, Amount = 5, AccountCode = "5000" } });
+            Ok("BankingPostSingleCheck", new { PostCheckParameters = new { CheckingAccount = new { AccountNumber = "CHK-1" }, CheckNumber = 3, Amount = 5, AccountCode = "5000" } });
+            Assert.Equal(new[] { 2 }, Ok("CheckingMissingCheckNumbers", P(ACCOUNT, "CHK-1", "Accounting_CheckingMissingCheckNumbers_DateRange", range)).Select(n => (int)n));
+
+            Ok("CheckingAccountDeleteRecord", new { GridId = seqNum });
+            Assert.Contains("Invalid checking account", Fails("CheckingMissingCheckNumbers", P(ACCOUNT, "CHK-2", "Accounting_CheckingMissingCheckNumbers_DateRange", range)));
+        }
+
+        [Fact]
         public void JournalImportsABalancedBatchIntoAnOpenPeriodAndTheJournalIsClosedAndReopened()
         {
             object debit = new { AccountCode = "1000", TransactionDate = "2026-01-15", Debit = 80 };

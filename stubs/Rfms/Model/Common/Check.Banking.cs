@@ -2,6 +2,7 @@
 // them, the other bank transactions (BankTransaction table: deposits, bank charges, transfers), what a check pays.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Rfms.Database;
 using Rfms.Model.Find;
 using Rfms.Model.Flags;
 using Rfms.Model.Types;
@@ -155,7 +156,7 @@ namespace Rfms.Model.Common
         }
 
         /// <summary>
-        /// An account with a register (checks or transactions) is kept.
+        /// An account with a register (checks or transactions) is kept; a deleted one leaves the visible accounts.
         /// </summary>
         public override OperationResponseList Delete()
         {
@@ -166,7 +167,32 @@ namespace Rfms.Model.Common
                 return result;
             }
             result.AddResults(base.Delete());
+            if (!result.IsError)
+            {
+                SetVisible(false);
+            }
             return result;
+        }
+
+        /// <summary>
+        /// A saved account is one of the system configuration's visible accounts.
+        /// </summary>
+        public override OperationResponseList Save()
+        {
+            OperationResponseList result = base.Save();
+            SetVisible(true);
+            return result;
+        }
+
+        private void SetVisible(bool visible)
+        {
+            List<string> accounts = DbLogon.SystemConfiguration.AccountingSettings.CheckingAccountsVisable;
+            accounts.Remove(ActCode);
+            if (visible)
+            {
+                accounts.Add(ActCode);
+            }
+            DbLogon.SaveSystemConfiguration();
         }
     }
 
