@@ -108,6 +108,13 @@ namespace MeasureOrderEntryService.Tests
         }
 
         [Fact]
+        public void OrdersReadyToScheduleFollowTheFind()
+        {
+            Api.Database(DATA);
+            Assert.Equal("O000001", (string)Model("SchedulePro.OrdersReadyToSchedule", new { OrderFindModel = new { CustSeqNum = 5 } }).Single()["OrderNumber"]);
+        }
+
+        [Fact]
         public void JobQueryAndDetailedSummaryFollowTheFind()
         {
             Api.Database(DATA);

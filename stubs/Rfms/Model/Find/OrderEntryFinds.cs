@@ -1,7 +1,9 @@
 // Stand-in for the RFMS library (Rfms.Model.Find): the criteria of the order-entry queries. A criterion left empty
 // (0, blank, a missing date) does not limit.
+using Rfms.JsonModel.Legacy;
 using Rfms.Model.Flags;
 using Rfms.Model.Types;
+using System;
 
 namespace Rfms.Model.Find
 {
@@ -52,6 +54,15 @@ namespace Rfms.Model.Find.Order
         public string Salesperson { get; set; }
         public Date StartDate { get; set; }
         public Date EndDate { get; set; }
+
+        /// <summary>
+        /// True when the order is the customer's and the salesperson's, dated in the range.
+        /// </summary>
+        public bool Matches(LegacyOrder order)
+        {
+            return (CustSeqNum == 0 || order.CustSeqNum == CustSeqNum) && (string.IsNullOrWhiteSpace(Salesperson) || string.Equals(order.Salesperson, Salesperson, StringComparison.OrdinalIgnoreCase))
+                && Date.InRange(order.OrderDate, StartDate, EndDate);
+        }
     }
 
     public partial class OrderFindJsonModel : OrderFind

@@ -26,9 +26,7 @@ namespace Rfms.Model.GridDataSources
         public static List<OrderDataRow> Query(Find.Order.OrderFind find)
         {
             return Header.List().Select(h => new Composite.Order(h)).Select(o => new { Order = o, Record = o.ToLegacyOrder() })
-                .Where(o => (find.OrderType == OrderTypeFlag.NONE || (find.OrderType == OrderTypeFlag.QUOTE) != Composite.Order.IsInvoice(o.Record.OrderNumber))
-                    && (find.CustSeqNum == 0 || o.Record.CustSeqNum == find.CustSeqNum) && (string.IsNullOrWhiteSpace(find.Salesperson) || string.Equals(o.Record.Salesperson, find.Salesperson, StringComparison.OrdinalIgnoreCase))
-                    && Date.InRange(o.Record.OrderDate, find.StartDate, find.EndDate))
+                .Where(o => (find.OrderType == OrderTypeFlag.NONE || (find.OrderType == OrderTypeFlag.QUOTE) != Composite.Order.IsInvoice(o.Record.OrderNumber)) && find.Matches(o.Record))
                 .OrderBy(o => o.Record.OrderNumber)
                 .Select(o => new OrderDataRow { OrderNumber = o.Record.OrderNumber, CustSeqNum = o.Record.CustSeqNum, CustomerName = LegacyOrder.CustomerName(o.Record.CustSeqNum), Salesperson = o.Record.Salesperson, OrderDate = o.Record.OrderDate, Inv_Type = o.Order.Header.Inv_Type, Voided = o.Order.Header.Voided, Total = o.Order.Total }).ToList();
         }

@@ -92,7 +92,7 @@ namespace Rfms.Model.GridDataSources
         public static List<OrderToScheduleDataRow> Query(OrderFind find)
         {
             List<OrderToScheduleDataRow> rows = new List<OrderToScheduleDataRow>();
-            foreach (LegacyOrder order in LegacyOrder.List().Where(o => o.OrderType != OrderTypeFlag.QUOTE && Composite.Order.IsInvoice(o.OrderNumber)).OrderBy(o => o.OrderNumber))
+            foreach (LegacyOrder order in LegacyOrder.List().Where(o => o.OrderType != OrderTypeFlag.QUOTE && Composite.Order.IsInvoice(o.OrderNumber) && find.Matches(o)).OrderBy(o => o.OrderNumber))
             {
                 List<int> scheduled = ScheduleProJob.ScheduledLines(order.OrderNumber, 0);
                 List<LegacyOrderLine> lines = order.Lines.Where(l => !scheduled.Contains(l.LineNumber)).ToList();
