@@ -59,6 +59,14 @@ namespace MeasureOrderEntryService.Tests
         }
 
         [Fact]
+        public void AVoidedOrderLeavesTheReceivables()
+        {
+            Api.Database(DATA);
+            Ok(OE + "VoidOrder", new { InvoiceNumber = "O000001" });
+            Assert.Equal(30, (double)Ok("Accounting.AccountsReceivableARTotalsQuery", new { findModel = new { } }).Single()["Balance"]);
+        }
+
+        [Fact]
         public void ErrmOrdersStageCutsUnlessExpress()
         {
             Api.Database(DATA.Replace(@"""CustSeqNum"": 1, ""OrderDate"": ""2026-01-02""", @"""CustSeqNum"": 1, ""ERRM"": true, ""OrderDate"": ""2026-01-02"""));

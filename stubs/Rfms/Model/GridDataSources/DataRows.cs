@@ -1,10 +1,9 @@
 // Stand-in for the RFMS library (Rfms.Model.GridDataSources): the rows of the accounting reports, computed from the
 // stored payables (Rfms.Model.Common.Payable) and orders.
+using Rfms.BusinessLogic.Accounting.AR;
 using Rfms.BusinessLogic.Accounting.Payables;
-using Rfms.Core.Api;
 using Rfms.JsonModel.Legacy;
 using Rfms.Model.Common;
-using Rfms.Model.Flags;
 using Rfms.Model.Find;
 using Rfms.Model.Types;
 using Rfms.Utility;
@@ -148,7 +147,8 @@ namespace Rfms.Model.GridDataSources
     }
 
     /// <summary>
-    /// A customer's receivables: the totals (with tax) of its orders dated up to the day, less their payments.
+    /// A customer's receivables (Receivables.Items): the totals (with tax) of its orders dated up to the day, less their
+    /// payments.
     /// </summary>
     public partial class AccountsReceivableARTotalsQueryDataRow
     {
@@ -161,18 +161,16 @@ namespace Rfms.Model.GridDataSources
 
         public static List<AccountsReceivableARTotalsQueryDataRow> List(AccountsReceivableARTotalsQueryFind find)
         {
-            Date asOf = (find.AsOfDate == null || find.AsOfDate.IsBlank) ? Date.Now : find.AsOfDate;
-            List<Payment> payments = Payment.List().Where(p => Rows.InRange(p.Date, null, asOf)).ToList();
-            return LegacyOrder.List()
-                .Where(o => o.OrderType == OrderTypeFlag.ORDER && (find.CustSeqNum == 0 || o.CustSeqNum == find.CustSeqNum) && Rows.InRange(o.OrderDate, null, asOf))
-                .GroupBy(o => o.CustSeqNum)
+            return Receivables.Items(find.AsOfDate)
+                .Where(i => find.CustSeqNum == 0 || i.CustSeqNum == find.CustSeqNum)
+                .GroupBy(i => i.CustSeqNum)
                 .Select(g => new AccountsReceivableARTotalsQueryDataRow
                 {
                     CustSeqNum = g.Key,
                     CustomerName = LegacyOrder.CustomerName(g.Key),
                     OrderCount = g.Count(),
-                    Invoiced = g.Sum(o => { o.ApplyTaxes(); return new LegacyOrderTotal(o).Total; }),
-                    Paid = payments.Where(p => g.Any(o => o.OrderNumber == p.OrderNumber)).Sum(p => p.Amount)
+                    Invoiced = g.Sum(i => i.Total),
+                    Paid = g.Sum(i => i.Paid)
                 })
                 .Select(r => { r.Balance = Math.Round(r.Invoiced - r.Paid, 2); return r; })
                 .OrderBy(r => r.CustSeqNum).ToList();

@@ -3,6 +3,7 @@
 // store is the number its Branch gives; an order is job costed once it is billed.
 using Rfms.Core.Api;
 using Rfms.JsonModel.Legacy;
+using Rfms.Model.Common;
 using Rfms.Model.Flags;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Types;
@@ -34,15 +35,17 @@ namespace Rfms.BusinessLogic.Accounting.AR
     public static class Receivables
     {
         /// <summary>
-        /// The orders dated up to the day (today when not given), with their receipts dated up to it.
+        /// The orders dated up to the day (today when not given), with their receipts dated up to it; a voided order
+        /// is not receivable.
         /// </summary>
         public static List<ArItem> Items(Date asOf)
         {
             Date day = (asOf == null || asOf.IsBlank) ? Date.Now : asOf;
             List<Payment> receipts = Payment.List().Where(p => p.Date != null && p.Date <= day).ToList();
+            HashSet<string> voided = new HashSet<string>(Header.List().Where(h => h.Voided).Select(h => h.OrderNumber));
             Dictionary<int, LegacyCustomer> customers = LegacyCustomer.List().ToDictionary(c => c.SeqNum);
             List<ArItem> items = new List<ArItem>();
-            foreach (LegacyOrder order in LegacyOrder.List().Where(o => o.OrderType == OrderTypeFlag.ORDER && o.OrderDate != null && o.OrderDate <= day))
+            foreach (LegacyOrder order in LegacyOrder.List().Where(o => o.OrderType == OrderTypeFlag.ORDER && o.OrderDate != null && o.OrderDate <= day && !voided.Contains(o.OrderNumber)))
             {
                 int store;
                 LegacyCustomer customer;
