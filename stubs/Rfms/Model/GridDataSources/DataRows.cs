@@ -2,7 +2,6 @@
 // stored payables (Rfms.Model.Common.Payable) and orders.
 using Rfms.BusinessLogic.Accounting.AR;
 using Rfms.BusinessLogic.Accounting.Payables;
-using Rfms.JsonModel.Legacy;
 using Rfms.Model.Common;
 using Rfms.Model.Find;
 using Rfms.Model.Types;
@@ -167,7 +166,7 @@ namespace Rfms.Model.GridDataSources
                 .Select(g => new AccountsReceivableARTotalsQueryDataRow
                 {
                     CustSeqNum = g.Key,
-                    CustomerName = LegacyOrder.CustomerName(g.Key),
+                    CustomerName = g.First().CustomerName,
                     OrderCount = g.Count(),
                     Invoiced = g.Sum(i => i.Total),
                     Paid = g.Sum(i => i.Paid)
