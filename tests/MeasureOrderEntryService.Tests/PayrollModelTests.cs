@@ -1,4 +1,5 @@
 using Newtonsoft.Json.Linq;
+using Rfms.Database;
 using Rfms.Model.Types;
 using System.Linq;
 using Xunit;
@@ -28,6 +29,7 @@ namespace MeasureOrderEntryService.Tests
             Assert.Equal(3, Ok("Payroll.DepartmentList").Count());
             Ok("Payroll.DepartmentReassign", new { seqnum = 1, deptSeqNum = seqNum });
             Assert.Contains("Invalid department", Reply("Payroll.DepartmentReassign", new { seqnum = 1, deptSeqNum = 9 }));
+            Assert.Contains("Invalid personnel", Reply("Payroll.DepartmentReassign", new { seqnum = 9, deptSeqNum = seqNum }));
             Fails("Payroll.DepartmentDelete", new { seqnum = seqNum });
             Ok("Payroll.DepartmentDelete", new { seqnum = 2 });
         }
@@ -39,6 +41,7 @@ namespace MeasureOrderEntryService.Tests
             Assert.Contains("Could not lock", Reply("Payroll.DepartmentLock", new { seqnum = 2, usr = "other" }));
             Fails("Payroll.DepartmentUnlock", new { seqnum = 2, usr = "other" });
             Ok("Payroll.DepartmentUnlock", new { seqnum = 2 });
+            Fails("Payroll.DepartmentLock", new { seqnum = 9 });
         }
 
         [Fact]
@@ -59,6 +62,10 @@ namespace MeasureOrderEntryService.Tests
             Assert.Equal(new[] { "Lee", "Ng" }, Ok("Payroll.WorkerList").Select(w => (string)w["LastName"]));
             Assert.Contains("pay history", Reply("Payroll.WorkerDelete", new { seqnum = 1 }));
             Ok("Payroll.WorkerDelete", new { seqnum = seqNum });
+
+            JToken worker = Ok("Payroll.WorkerGet", new { seqnum = 1 });
+            Ok("Utilities.Lock", new { lock_type = "None", lock_param1 = "Personnel 1", usr = "other" });
+            Fails("Payroll.WorkerSave", new { ModelJson = worker });
         }
 
         [Fact]
@@ -79,6 +86,10 @@ namespace MeasureOrderEntryService.Tests
             Assert.Equal(1000, (double)Ok("Payroll.PreparePayroll", new { model = new { PaidEndDate = "2026-01-15" } }).Single()["Gross"]);
             Fails("Payroll.PreparePayroll", new { model = new { PaidEndDate = "2026-01-15", IsOkToResetExistingPayDate = true } });
             Assert.Equal(1200, (double)Ok("Payroll.PreparePayroll", new { model = new { PeriodEndDate = "2026-01-01", PaidEndDate = "2026-01-15", IsOkToResetExistingPayDate = true } }).Single()["Gross"]);
+            Fails("Payroll.PreparePayroll", new { model = new { } });
+
+            DbLogon.SystemConfiguration.PayrollSettings.IsPreparePayLocked = true;
+            Assert.Contains("locked", Reply("Payroll.PreparePayroll", new { model = new { PaidEndDate = "2026-01-15" } }));
         }
 
         [Fact]
@@ -94,7 +105,7 @@ namespace MeasureOrderEntryService.Tests
             Api.Database(@"{ Payable: [ { SupplierNumber: 7, SupplierName: 'Mohawk', AmountPaid: 400, PaidDate: '2025-02-01' },
                 { SupplierNumber: 7, AmountPaid: 300, PaidDate: '2025-06-01' }, { SupplierNumber: 9, AmountPaid: 100, PaidDate: '2025-06-01' } ] }");
             Assert.Equal(Date.Now.Value.Year - 1, (int)Ok("Payroll.TaxFormAPGenerateParametersGet")["TaxYear"]);
-            Assert.Contains("1 AP tax forms were generated for 2025", Reply("Payroll.APTaxFormGeneration", new { ModelJson = new { TaxYear = 2025, MinimumAmount = 600 } }));
+            Assert.Contains("1 AP tax forms were generated for 2025", Ok("Payroll.APTaxFormGeneration", new { ModelJson = new { TaxYear = 2025, MinimumAmount = 600 } }).ToString());
             JToken form = Ok("Payroll.APTaxFormList", new { ModelJson = new { TaxYear = 2025 } }).Single();
             Assert.Equal(700, (double)form["Amount"]);
             form["Amount"] = 750;
@@ -110,12 +121,15 @@ namespace MeasureOrderEntryService.Tests
         public void TaxFormsAreGeneratedFromTheYearsPay()
         {
             Assert.Equal(0, (int)Ok("Payroll.TaxFormGenerateParametersGet")["FormsGenerated"]);
-            Reply("Payroll.TaxFormGeneration", new { ModelJson = new { TaxYear = 2025 } });
+            Ok("Payroll.TaxFormGeneration", new { ModelJson = new { TaxYear = 2025 } });
             JToken form = Ok("Payroll.TaxFormList", new { ModelJson = new { TaxYear = 2025 } }).Single();
             Assert.Equal("W-2 Ann Lee 2000 60", string.Join(" ", new[] { "FormType", "Name", "Amount", "StateTax" }.Select(f => form[f])));
             int seqNum = (int)Ok("Payroll.TaxFormSave", new { ModelJson = form })["SeqNum"];
             Ok("Payroll.TaxFormDelete", new { seqnum = seqNum });
             Fails("Payroll.TaxFormDelete", new { seqnum = seqNum });
+
+            Ok("Payroll.TaxFormSave", new { ModelJson = new { TaxYear = 2025, Name = "Cy Ng" } });
+            Ok("Payroll.TaxFormSave", new { ModelJson = new { TaxYear = 2025, Name = "Di Fox" }, usr = "other" });
         }
     }
 

@@ -240,10 +240,12 @@ namespace MeasureOrderEntryService.Model
             //get Inventory
             Tuple<double, double> f = Rfms.Model.Composite.Inventory.GetInventoryMoneyTotals();
             JObject record = new JObject();
-            record.Add("Value", f.Item1);
-            record.Add("OnOrder", f.Item2);
+            record.Add("Value", f?.Item1);
+            record.Add("OnOrder", f?.Item2);
             if (f != null)
                 response = new AbstractMessageHandlerResponse("Financials_SummaryInventory", false, (object) record);
+            else
+                response = new AbstractMessageHandlerResponse("Financials_SummaryInventory", new OperationResponseListJsonModel(true, "error generating report"));
             return response;
         }
 
@@ -339,7 +341,8 @@ namespace MeasureOrderEntryService.Model
             AbstractMessageHandlerResponse response = null;
             int seqNum = GetParameter(ParameterNames.SeqNum, jObject, 0);
             IPayrollDBContext context = new PayrollDbContext();
-            TaxRatesJsonModel taxRateJson = new TaxRatesJsonModel(context.TaxRatesRepository.GetBySeqNum(seqNum));
+            TaxRates taxRate = context.TaxRatesRepository.GetBySeqNum(seqNum);
+            TaxRatesJsonModel taxRateJson = (taxRate != null) ? new TaxRatesJsonModel(taxRate) : null;
             if (taxRateJson != null)
                 response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesGet", false, (object) taxRateJson);
             else

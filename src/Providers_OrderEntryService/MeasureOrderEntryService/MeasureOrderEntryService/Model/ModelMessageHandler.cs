@@ -27,7 +27,7 @@ namespace MeasureOrderEntryService.Model
             if (_jsonModel != null)
             {
                 TaxFormAP _taxFormAP = _jsonModel.GenerateModel();
-                if (_jsonModel != null)
+                if (_taxFormAP != null)
                 {
                     bool _existingEmployee = _taxFormAP.ExistsInDatabase;
                     OperationResponseList _responseList = null;
@@ -49,7 +49,7 @@ namespace MeasureOrderEntryService.Model
                                 }
                                 else
                                 {
-                                    output = new AbstractMessageHandlerResponse("Payroll_APTaxFormSave", _lock.IsError, "do not own lock");
+                                    output = new AbstractMessageHandlerResponse("Payroll_APTaxFormSave", true, "do not own lock");
                                 }
                             }
                             else
@@ -72,7 +72,7 @@ namespace MeasureOrderEntryService.Model
                     {
                         output = new AbstractMessageHandlerResponse("Payroll_APTaxFormSave", false, new TaxFormAP((TaxFormAP)_responseList.Model, true));
                     }
-                    else
+                    else if (output == null)
                     {
                         OperationResults<TaxFormAP> _results = new OperationResults<TaxFormAP>(_responseList, _taxFormAP);
                         output = new AbstractMessageHandlerResponse("Payroll_APTaxFormSave", new OperationResponseListJsonModel(_results.ResponseList));
@@ -175,7 +175,7 @@ namespace MeasureOrderEntryService.Model
                             }
                             else
                             {
-                                output = new AbstractMessageHandlerResponse("Payroll_APTaxFormTransfer", _lock.IsError, "do not own lock");
+                                output = new AbstractMessageHandlerResponse("Payroll_APTaxFormTransfer", true, "do not own lock");
                             }
                         }
                         else
@@ -197,7 +197,7 @@ namespace MeasureOrderEntryService.Model
                 {
                     output = new AbstractMessageHandlerResponse("Payroll_APTaxFormTransfer", false, new TaxForms((TaxForms)_responseList.Model, true));
                 }
-                else
+                else if (output == null)
                 {
                     OperationResults<TaxFormAP> _results = new OperationResults<TaxFormAP>(_responseList, _taxForm);
                     output = new AbstractMessageHandlerResponse("Payroll_APTaxFormTransfer", new OperationResponseListJsonModel(_results.ResponseList));
@@ -205,7 +205,7 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                output = new AbstractMessageHandlerResponse("Payroll_APTaxFormSave", new OperationResponseListJsonModel(true, "Could not retrieve taxform"));
+                output = new AbstractMessageHandlerResponse("Payroll_APTaxFormTransfer", new OperationResponseListJsonModel(true, "Could not retrieve taxform"));
             }
             return output;
         }
@@ -224,7 +224,7 @@ namespace MeasureOrderEntryService.Model
 
                 if (_responseList != null)
                 {
-                    output = new AbstractMessageHandlerResponse("Payroll_APTaxFormGeneration", true, new OperationResponseListJsonModel(_responseList));
+                    output = new AbstractMessageHandlerResponse("Payroll_APTaxFormGeneration", new OperationResponseListJsonModel(_responseList));
                 }
                 else
                 {
@@ -253,7 +253,7 @@ namespace MeasureOrderEntryService.Model
 
                 if (_responseList != null)
                 {
-                    output = new AbstractMessageHandlerResponse("Payroll_TaxFormGeneration", true, new OperationResponseListJsonModel(_responseList));
+                    output = new AbstractMessageHandlerResponse("Payroll_TaxFormGeneration", new OperationResponseListJsonModel(_responseList));
                 }
                 else
                 {
@@ -305,7 +305,7 @@ namespace MeasureOrderEntryService.Model
             if (_jsonModel != null)
             {
                 TaxForms _taxformW2 = _jsonModel.GenerateModel();
-                if (_jsonModel != null)
+                if (_taxformW2 != null)
                 {
                     bool _existingEmployee = _taxformW2.ExistsInDatabase;
 
@@ -331,15 +331,16 @@ namespace MeasureOrderEntryService.Model
                                     output = new AbstractMessageHandlerResponse("Payroll_TaxFormSave", new OperationResponseListJsonModel(_results.ResponseList));
                                 }
 
-                                if (_existingEmployee)
-                                {
-                                    Rfms.Database.DbLogon.RecordLocking.UnLock(_lock.LockEntry, null /*sqlCommand*/);
-                                }
+                                Rfms.Database.DbLogon.RecordLocking.UnLock(_lock.LockEntry, null /*sqlCommand*/);
                             }
                             else
                             {
-                                output = new AbstractMessageHandlerResponse("Payroll_TaxFormSave", _lock.IsError, "error retrieving lock results");
+                                output = new AbstractMessageHandlerResponse("Payroll_TaxFormSave", true, "do not own lock");
                             }
+                        }
+                        else
+                        {
+                            output = new AbstractMessageHandlerResponse("Payroll_TaxFormSave", true, "error retrieving lock results");
                         }
                     }
                     else
@@ -470,7 +471,7 @@ namespace MeasureOrderEntryService.Model
                     // Lock record to prevent multiple users saving
                     LockResults _lock = _employee.ExistsInDatabase ? Rfms.Database.DbLogon.RecordLocking.Lock(_employee, true /*loginSuccessful*/, null /*sqlCommand*/, false /*desktopClient */) : null;
 
-                    if (_lock == null || _lock.OwnLock)
+                    if (!_existingEmployee || (_lock != null && _lock.OwnLock))
                     {
                         OperationResponseList _responseList = _employee.Save(false);
 
@@ -487,6 +488,10 @@ namespace MeasureOrderEntryService.Model
                         {
                             Rfms.Database.DbLogon.RecordLocking.UnLock(_lock.LockEntry, null /*sqlCommand*/);
                         }
+                    }
+                    else
+                    {
+                        output = new AbstractMessageHandlerResponse("Payroll_WorkerSave", new OperationResponseListJsonModel(true, "could not lock employee"));
                     }
                 }
                 else

@@ -105,11 +105,19 @@ namespace MeasureOrderEntryService.Model
                 if (loPersonnelDept != null && !loPersonnelDept.Inactive)
                 {
                     PersonnelMulti loPersonnelMulti = PersonnelMulti.GetByPersonnelSeqNum(liPersonnelSeqNum);
-                    loPersonnelMulti.DeptSeqNum = loPersonnelDept.SeqNum;
-                    OperationResponseList loOperationResponseList = loPersonnelMulti.Save();
+                    OperationResponseList loOperationResponseList = null;
+                    if (loPersonnelMulti != null)
+                    {
+                        loPersonnelMulti.DeptSeqNum = loPersonnelDept.SeqNum;
+                        loOperationResponseList = loPersonnelMulti.Save();
+                    }
 
                     #region Response Handling
-                    if (loOperationResponseList != null)
+                    if (loPersonnelMulti == null)
+                    {
+                        foMessageHandlerResponse = new AbstractMessageHandlerResponse("Payroll_DepartmentList", true, "Invalid personnel");
+                    }
+                    else if (loOperationResponseList != null)
                     {
                         if (!loOperationResponseList.IsError)
                         {
@@ -167,6 +175,10 @@ namespace MeasureOrderEntryService.Model
                     {
                         foMessageHandlerResponse = new AbstractMessageHandlerResponse("Payroll_DepartmentList", true, "Error while attempting to lock record");
                     }
+                }
+                else
+                {
+                    foMessageHandlerResponse = new AbstractMessageHandlerResponse("Payroll_DepartmentList", true, "could not find department");
                 }
             }
             else
@@ -250,10 +262,10 @@ namespace MeasureOrderEntryService.Model
                 PreparePayParameters loParameters = loPreparePayParam.GenerateModel();
                 if (loParameters != null)
                 {
-                    DbLogon.SystemConfiguration.PayrollSettings.IsPreparePayLocked = true;
-
-                    if (DbLogon.SystemConfiguration.PayrollSettings.IsPreparePayLocked == true)
+                    if (DbLogon.SystemConfiguration.PayrollSettings.IsPreparePayLocked == false)
                     {
+                        DbLogon.SystemConfiguration.PayrollSettings.IsPreparePayLocked = true;
+
                         OperationResponseList foOpResponse = null;
                         if (loParameters.IsOkToResetExistingPayDate == true)
                         {
@@ -272,15 +284,20 @@ namespace MeasureOrderEntryService.Model
                         {
                             foOpResponse = Rfms.BusinessLogic.Payroll.PreparePay.PreparePayroll.Get(loParameters);
                         }
-                        if (foMessageHandlerResponse == null)
+                        if (foMessageHandlerResponse == null && foOpResponse.IsError)
+                        {
+                            foMessageHandlerResponse = new AbstractMessageHandlerResponse("Payroll_PreparePayroll", new OperationResponseListJsonModel(foOpResponse));
+                        }
+                        else if (foMessageHandlerResponse == null)
                         {
                             List<PreparePayrollJsonModel> loPrepPaylistOfPayrolls = PreparePayrollJsonModel.ToJsonModel(foOpResponse.Model as List<PreparePayroll>);
                             foMessageHandlerResponse = new AbstractMessageHandlerResponse("Payroll_PreparePayroll", false, loPrepPaylistOfPayrolls);
                         }
+                        DbLogon.SystemConfiguration.PayrollSettings.IsPreparePayLocked = false;
                     }
                     else
                     {
-                        foMessageHandlerResponse = new AbstractMessageHandlerResponse("Payroll_PreparePayroll", true, "prepare pay was not locked");
+                        foMessageHandlerResponse = new AbstractMessageHandlerResponse("Payroll_PreparePayroll", true, "prepare pay is locked by another run");
                     }
                 }
                 else
@@ -294,7 +311,6 @@ namespace MeasureOrderEntryService.Model
                 foMessageHandlerResponse = new AbstractMessageHandlerResponse("Payroll_PreparePayroll", true, "PreparePayrollParameters was null");
             }
 
-            DbLogon.SystemConfiguration.PayrollSettings.IsPreparePayLocked = false;
             return foMessageHandlerResponse;
         }
 
