@@ -163,7 +163,7 @@ namespace MeasureOrderEntryService.Model
                     {
                         
                         Rfms.Model.OperationResponseList saveResponse = webSetup.Save(true);
-                        rt = new AbstractMessageHandlerResponse("ECommerce_WebServiceSetupSave", false, new OperationResponseListJsonModel(saveResponse));
+                        rt = new AbstractMessageHandlerResponse("ECommerce_WebServiceSetupSave", new OperationResponseListJsonModel(saveResponse));
                     }
                     else
                     {
@@ -196,7 +196,7 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Ecommerce_AccountNumberListRecords(JObject jObject)
         {
             Rfms.JsonModel.BusinessLogic.ECommerce.Setup.EcommerceAccountNumberListJsonModel accountList = new Rfms.JsonModel.BusinessLogic.ECommerce.Setup.EcommerceAccountNumberListJsonModel(Rfms.Model.Common.EComm.GetAccountNumbers(true));
-            return new AbstractMessageHandlerResponse("Ecommerce_VendorListRecords", false, accountList);
+            return new AbstractMessageHandlerResponse("Ecommerce_AccountNumberListRecords", false, accountList);
         }
 
         [MessageHandlerMethod]

@@ -301,7 +301,7 @@ namespace MeasureOrderEntryService.Model
             string prodUid = GetParameter(ParameterNames.ProdUid, jObject, "");
             string custUid = GetParameter(ParameterNames.CustUid, jObject, "");
             List<CommunicationJsonModel> notes = CommunicationJsonModel.ToJsonModel(CommunicationsCenter.GetAllNotesAndRemarks(allNotesType, prodUid, custUid));
-            return new AbstractMessageHandlerResponse("Communication_CommunicationsGet", false, notes);
+            return new AbstractMessageHandlerResponse("Communication_CommunicationsGetAllNotes", false, notes);
         }
         #endregion
 
@@ -539,17 +539,17 @@ namespace MeasureOrderEntryService.Model
 
                     if (opList.IsError)
                     {
-                        response = new AbstractMessageHandlerResponse("Customer_Save", new OperationResponseListJsonModel(opList));
+                        response = new AbstractMessageHandlerResponse("Customer_Delete", new OperationResponseListJsonModel(opList));
                     }
                     else
                     {
-                        response = new AbstractMessageHandlerResponse("Customer_Save", new OperationResponseListJsonModel(false, $"Customer deleted"));
+                        response = new AbstractMessageHandlerResponse("Customer_Delete", new OperationResponseListJsonModel(false, $"Customer deleted"));
                     }
 
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse("Customer_Save", new OperationResponseListJsonModel(true, "Customer was not found"));
+                    response = new AbstractMessageHandlerResponse("Customer_Delete", new OperationResponseListJsonModel(true, "Customer was not found"));
                 }
             }
             else { response = new AbstractMessageHandlerResponse("Customer_Delete", new OperationResponseListJsonModel(true, "Customer seqnum not provided")); }

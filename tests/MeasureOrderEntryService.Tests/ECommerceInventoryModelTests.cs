@@ -176,7 +176,7 @@ namespace MeasureOrderEntryService.Tests
         {
             Api.Database(STOCK);
             var costing = new { SupplierNumber = 7, InvoiceNumber = "INV9", InvoiceAmount = 100, Lines = new[] { new { InventorySeqNum = 2, UnitCost = 3 } } };
-            Assert.Contains("not locked for costing", Ok("Costing.CostInventory", Params(costing)).ToString());
+            Assert.Contains("not locked for costing", Error("Costing.CostInventory", Params(costing)));
             Assert.Equal("tester", (string)Ok("Costing.LockInventory", Params(new[] { new { SeqNum = 2 } })).Single()["LockedBy"]);
             Assert.Equal(10, (double)Ok("Costing.CalculateTotals", Params(costing))["Variance"]);
             JToken withPayable = Ok("Costing.GeneratePayableForCosting", Params(costing));

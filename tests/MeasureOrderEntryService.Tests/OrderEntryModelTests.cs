@@ -138,10 +138,11 @@ namespace MeasureOrderEntryService.Tests
             JToken quote = Ok(OE + "CopyQuote", new { Invoice_Type = "Order", Seqnum = 1, CopyLinesToNewQuote = true, Seqnum_List = new[] { 1002 } });
             Assert.Equal(20, (double)quote["Total"]);
 
-            JToken split = Ok(OE + "LineSplitRecord", new { Seqnum = 1001, Oe_Length = 5 });
+            JToken split = Ok(OE + "LineSplitRecord", new { Seqnum = 1001, Oe_Length = 5, IsCustomer = true });
             Assert.Equal(1003, (int)split["SeqNum"]);
             Assert.Contains("at the same time", Error(OE + "LineSplitRecord", new { Seqnum = 1001, Oe_Length = 5, Oe_Qty = 1 }));
-            JToken combined = Ok(OE + "LineCombineRecord", new { Oe_Seqnum_List = new[] { 1001, 1002, 1003 } });
+            Assert.Equal("OrderEntry_LineCombineRecord", Api.Call(OE + "LineCombineRecord", new { Oe_Seqnum_List = new[] { 1001, 1009 }, IsCustomer = true }, false).MethodName);
+            JToken combined = Ok(OE + "LineCombineRecord", new { Oe_Seqnum_List = new[] { 1001, 1002, 1003 }, IsCustomer = true });
             Assert.Equal(14, (double)combined["Quantity"]);
             Assert.Single(Api.Ok("GetOrder", new { order_number = "1" })["Lines"]);
         }
@@ -156,7 +157,7 @@ namespace MeasureOrderEntryService.Tests
             Assert.Contains("already exists", Error(OE + "CreateBaseline", parameters));
             Assert.Contains("no discrepancies", Ok(OE + "BaselineDiscrepancies", new { HeaderSeqnum = 1 }).ToString());
 
-            Ok(OE + "LineSplitRecord", new { Seqnum = 1001, Oe_Qty = 4 });
+            Ok(OE + "LineSplitRecord", new { Seqnum = 1001, Oe_Qty = 4, IsCustomer = true });
             JToken rows = Ok(OE + "BaselineDiscrepancies", new { HeaderSeqnum = 1 })["BaselineDiscrepanciesDataRows"];
             Assert.Equal(new[] { -20.0, 20.0 }, rows.Select(r => (double)r["Difference"]));
             Assert.Equal(0, (double)Ok(OE + "BaselineProgress", parameters)["Variance"]);
@@ -211,6 +212,7 @@ namespace MeasureOrderEntryService.Tests
             Api.Database(DATA.Replace(@"""Order"":", @"""Inventory"": [ { ""SeqNum"": 1, ""ItemNumber"": ""BER"", ""Location"": ""A1"", ""Quantity"": 50, ""Reserved"": 45 }, { ""SeqNum"": 2, ""ItemNumber"": ""BER"", ""Quantity"": 8, ""Reserved"": 8 } ], ""Order"":"));
             Assert.Equal(5, (double)Ok(OE + "AvailableInventoryForOrderLine", new { item_code = "BER", inv_num = "1", inv_line = 1 })["Available"]);
 
+            Assert.Equal("OrderEntry_SetWarehouseReadyToPick", Api.Call(OE + "SetWarehouseReadyToPick", new { inv_num = "1" }, false).MethodName);
             Ok(OE + "SetWarehouseReadyToPick", new { inv_num = "1", SkippedOrderLines = new[] { 2 }, lockEntry = Lock("O000001") });
             Assert.Equal("O000001", (string)Ok(OE + "GetOrdersReadyToPick", null).Single()["OrderNumber"]);
             Assert.Contains("No Orders", Error(OE + "GetOrdersReadyToPick", new { FilterOutStates = new[] { 1 } }));

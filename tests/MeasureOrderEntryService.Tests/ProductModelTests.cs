@@ -132,6 +132,7 @@ namespace MeasureOrderEntryService.Tests
             Api.Database(DATA);
             JToken rows = Ok("RangeEdit", new { rangeEditJsonModel = new { SeqNums = new[] { 1, 2 }, Values = new { SupplierNumber = 9, SeqNum = 5 } } });
             Assert.Equal(new[] { 9, 9 }, rows.Select(r => (int)r["SupplierNumber"]));
+            Assert.Contains("Product 99 was not found", Error("RangeEdit", new { rangeEditJsonModel = new { SeqNums = new[] { 99 }, Values = new { SupplierNumber = 9 } } }));
 
             Ok("TagProductRecord", new { parameters = new[] { 3 }, type = "Sample" });
             Assert.Equal(2, (int)Ok("ProductGetRecord", new { seqnum = 3 })["Tag"]);
@@ -173,6 +174,8 @@ namespace MeasureOrderEntryService.Tests
             Error("CalculateProductPrices", new { PriceCalculationParams = new { Prices = new { None = new { } } } });
             Assert.Equal(new[] { 1, 2 }, Ok("PriceUpdate", new { PriceUpdateParameters = calculated }).Select(s => (int)s));
             Assert.Contains("No Records Changed", Error("PriceUpdate", new { PriceUpdateParameters = new { } }));
+            Error("PriceUpdate");
+            Error("PriceRangeEdit");
 
             string today = DateTime.Today.ToString("yyyy-MM-dd");
             Assert.Equal(1, (int)Ok("PriceRangeEdit", new { PriceRangeEditParameters = new { ProductSeqNums = new[] { 1 }, StartDate = today, EndDate = today, Percent = -10 } })["Updated"]);

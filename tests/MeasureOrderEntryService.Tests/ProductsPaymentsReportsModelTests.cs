@@ -140,6 +140,7 @@ namespace MeasureOrderEntryService.Tests
             int seqNum = (int)saved["SeqNum"];
             Assert.Equal(3, (int)Ok("Product.ProductTemplatesBundlesListDetails", new { SeqNum = seqNum }).Single()["Quantity"]);
             Assert.Equal("Stairs", (string)Ok("Product.ProductTemplatesBundlesQuery", new { Query = "stair", ProductFind = new { ProductCode = "CPT" } }).Single()["Header"]["Name"]);
+            Assert.Equal("Stairs", (string)Ok("Product.ProductTemplatesBundlesListHeaders").Single()["Header"]["Name"]);
 
             JToken copy = Ok("Product.ProductTemplatesBundlesDuplicate", new { SeqNum = seqNum });
             Assert.NotEqual(seqNum, (int)copy["SeqNum"]);

@@ -490,7 +490,7 @@ namespace MeasureOrderEntryService.Model
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_RangeEdit), false, modelUpdateResponse.Item1);
+                    response = new AbstractMessageHandlerResponse(nameof(Product_RangeEdit), true, modelUpdateResponse.Item1);
                 }
             }
             else//error json conversion

@@ -191,7 +191,7 @@ namespace MeasureOrderEntryService.Model
                 OperationResponseList lockCheckResponse = InventoryCosting.CheckLocks(invParams);
                 if (lockCheckResponse.IsError)
                 {
-                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", false, (object)new OperationResponseListJsonModel(lockCheckResponse));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", true, (object)new OperationResponseListJsonModel(lockCheckResponse));
                     return messageHandlerResponse;
                 }
                 Tuple<List<string>, OperationResponseList> checkCostingOutput = InventoryCosting.ProcessCosting(invParams);
@@ -259,7 +259,7 @@ namespace MeasureOrderEntryService.Model
                 if (!outParams.Item2.IsError)
                 {
                     InventoryCostingParametersJsonModel outParamsJM = new InventoryCostingParametersJsonModel(outParams.Item1);
-                    authResponse = new AbstractMessageHandlerResponse("Costing_CalculateTotals", false, outParamsJM);
+                    authResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", false, outParamsJM);
                 }
                 else
                 {
@@ -287,21 +287,21 @@ namespace MeasureOrderEntryService.Model
                     if (outAM.Count > 0)
                     {
                         List<CostingAutoMatchEligibleJsonModel> outAMM = CostingAutoMatchEligibleJsonModel.ListToJson(outAM);
-                        authResponse = new AbstractMessageHandlerResponse("Costing_CalculateTotals", false, outAMM);
+                        authResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", false, outAMM);
                     }
                     else
                     {
-                        authResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", true, "Message: Costing.IsAutoMatchValid - No matched returned");
+                        authResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", true, "Message: Costing.IsAutoMatchValid - No matched returned");
                     }
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", true, "Error: Costing.IsAutoMatchValid - Invoice Seqnum list count is 0");
+                    authResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", true, "Error: Costing.IsAutoMatchValid - Invoice Seqnum list count is 0");
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", true, "Error: Costing.IsAutoMatchValid - Invoice Seqnum list is null");
+                authResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", true, "Error: Costing.IsAutoMatchValid - Invoice Seqnum list is null");
             }
             return authResponse;
         }

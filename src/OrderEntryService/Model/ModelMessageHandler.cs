@@ -439,7 +439,7 @@ namespace MeasureOrderEntryService.Model
 
             SetReadyToPickResults response = PickingTicket.SetWarehouseReadyToPick(lockEntry?.GetModel(), orderNumber, skippedOrderLines, pickingTicketNumber);
 
-            return new AbstractMessageHandlerResponse("OrderEntry_GetOrdersReadyToPick", response.IsError, response);
+            return new AbstractMessageHandlerResponse("OrderEntry_SetWarehouseReadyToPick", response.IsError, response);
         }
 
 
@@ -545,7 +545,7 @@ namespace MeasureOrderEntryService.Model
                 }
                 else
                 {
-                    response = new AbstractMessageHandlerResponse("OrderEntry_GetLinesReadyToPickForOrder", new OperationResponseListJsonModel(true, "Could not gain ownership of lock"));
+                    response = new AbstractMessageHandlerResponse("OrderEntry_GetPickingTicketForOrder", new OperationResponseListJsonModel(true, "Could not gain ownership of lock"));
                 }
 
             }

@@ -397,6 +397,7 @@ namespace MeasureOrderEntryService.Model
                     }
                 }
             }
+            else { response = new AbstractMessageHandlerResponse("Product_PriceUpdate", new OperationResponseListJsonModel(true, "The provided Json could not be parsed.")); }
 
             return response;
         }
@@ -423,6 +424,7 @@ namespace MeasureOrderEntryService.Model
                     // Return Good Status and Summary Message
                 }
             }
+            else { response = new AbstractMessageHandlerResponse("Product_PriceRangeEdit", new OperationResponseListJsonModel(true, "The provided Json could not be parsed.")); }
             return response;
         }
 
@@ -491,6 +493,7 @@ namespace MeasureOrderEntryService.Model
             return response;
         }
 
+        [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Product_ProductTemplatesBundlesListHeaders(JObject jObject)
         {
             AbstractMessageHandlerResponse response = null;

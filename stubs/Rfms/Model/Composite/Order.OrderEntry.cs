@@ -307,13 +307,13 @@ namespace Rfms.Model.Composite
         }
 
         /// <summary>
-        /// Adds the quantities and lengths of the lines into the first and deletes the others: the lines (quote lines
-        /// for Customer, else order lines) must be of one order, of one product, color and price, and not delivered.
+        /// Adds the quantities and lengths of the lines into the first and deletes the others: the lines (order lines
+        /// for Customer, else quote lines) must be of one order, of one product, color and price, and not delivered.
         /// </summary>
         public static System.Tuple<OperationResponseList, OrderLine> Combine(List<int> seqNums, OrderTypeFlag orderType)
         {
             OperationResponseList result = new OperationResponseList(ModelOperation.Update, true, "OrderLine");
-            List<OrderLine> lines = seqNums.Select(s => Find(orderType == OrderTypeFlag.Customer ? Order.QUOTE_PREFIX : Order.ORDER_PREFIX, s)).ToList();
+            List<OrderLine> lines = seqNums.Select(s => Find(orderType == OrderTypeFlag.Customer ? Order.ORDER_PREFIX : Order.QUOTE_PREFIX, s)).ToList();
             OrderLine first = null;
             if (lines.Contains(null))
             {

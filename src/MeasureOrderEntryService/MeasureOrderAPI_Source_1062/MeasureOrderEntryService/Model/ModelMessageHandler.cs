@@ -196,9 +196,13 @@ namespace MeasureOrderEntryService.Model
                     {
                         response = new AbstractMessageHandlerResponse("OrderEntry_VoidOrder", false, new OrderJsonModel(operationResults.ResultObject));
                     }
-                    else
+                    else if (operationResults != null)
                     {
                         response = new AbstractMessageHandlerResponse("OrderEntry_VoidOrder", new OperationResponseListJsonModel(operationResults.ResponseList));
+                    }
+                    else
+                    {
+                        response = new AbstractMessageHandlerResponse("OrderEntry_VoidOrder", new OperationResponseListJsonModel(true, "Could not void order"));
                     }
                     Rfms.Database.DbLogon.RecordLocking.UnLock(lockResults.LockEntry);
                 }

@@ -128,18 +128,18 @@ namespace MeasureOrderEntryService.Model
                 if (!list.IsError)
                 {
                     Rfms.Model.Composite.OrderLine oel = t.Item2;
-                    resp = new AbstractMessageHandlerResponse("OrderEntry_CopyQuote",
+                    resp = new AbstractMessageHandlerResponse("OrderEntry_LineCombineRecord",
                         false, new OrderLineJsonModel(oel));
                 }
                 else
                 {
-                    resp = new AbstractMessageHandlerResponse("OrderEntry_CopyQuote",
+                    resp = new AbstractMessageHandlerResponse("OrderEntry_LineCombineRecord",
                         new OperationResponseListJsonModel(list));
                 }
             }
             else
             {
-                resp = new AbstractMessageHandlerResponse("OrderEntry_CopyQuote",
+                resp = new AbstractMessageHandlerResponse("OrderEntry_LineCombineRecord",
                     new OperationResponseListJsonModel(true, "No Order Entry Line Seqnums provided"));
             }
             return resp;
@@ -157,7 +157,7 @@ namespace MeasureOrderEntryService.Model
             {
                 dynamic oel = null;
                 dynamic ord = null;
-                if (isCustOrder)
+                if (!isCustOrder)
                 {
                     oel = Rfms.Model.Common.EstLine.Get(oelSeqNum);
                     if (oel != null)
