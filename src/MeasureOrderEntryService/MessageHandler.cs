@@ -29,7 +29,7 @@ using System.Web;
 
 namespace MeasureOrderEntryService {
     public class MessageHandler : AbstractMessageHandler, IMessageHandler {
-        private static readonly NLog.Logger LOG = NLog.LogManager.GetCurrentClassLogger(typeof(MessageHandler));
+        private static readonly NLog.Logger LOG = NLog.LogManager.GetCurrentClassLogger();
         private static readonly SortedDictionary<string, Tuple<MethodInfo, MessageHandlerMethod>> _apiMethods = new SortedDictionary<string, Tuple<MethodInfo, MessageHandlerMethod>>();
         public static SortedDictionary<string, Tuple<MethodInfo, MessageHandlerMethod>> ApiMethods => _apiMethods;
 
@@ -125,7 +125,7 @@ namespace MeasureOrderEntryService {
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse QueryApiLogEntries(QueryParameters queryParameters, Newtonsoft.Json.Linq.JObject jObject) {
             DateTime? startDate = GetParameter<DateTime?>(ParameterNames.PARAMETERNAMES_DATE, jObject, queryParameters, null);
-            DateTime? endDate = GetParameter<DateTime?>(ParameterNames.PARAMETERNAMES_DATE, jObject, queryParameters, null);
+            DateTime? endDate = GetParameter<DateTime?>(ParameterNames.PARAMETERNAMES_END_DATE, jObject, queryParameters, startDate);
 
             return __QueryApiLogEntries(queryParameters, startDate, endDate);
         }
@@ -147,7 +147,7 @@ namespace MeasureOrderEntryService {
 
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse GetParameters(QueryParameters queryParameters, Newtonsoft.Json.Linq.JObject jObject) {
-            String parameterNames = GetParameter(ParameterNames.RFMSAPI_OPTIONS_USERNAME, jObject, queryParameters, (String)null);
+            String parameterNames = GetParameter(ParameterNames.Parameters, jObject, queryParameters, (String)null);
 
             return __GetParameters(queryParameters, parameterNames);
         }

@@ -36,7 +36,7 @@ namespace MeasureOrderEntryService
 {
     public class RfmsDataEndpoint : ServiceBase
     {
-        static private readonly Logger LOG = LogManager.GetCurrentClassLogger(typeof(RfmsDataEndpoint));
+        static private readonly Logger LOG = LogManager.GetCurrentClassLogger();
 
         private static int DEFAULT_CONCURRENT_CALLS = 20;
         private static int MIN_CONCURRENT_CALLS = 5;
@@ -146,7 +146,7 @@ namespace MeasureOrderEntryService
                         ISchedulerFactory sf = new StdSchedulerFactory();
                         _scheduler = sf.GetScheduler().Result;
                     }
-                    _scheduler.Clear();
+                    _scheduler.Clear().Wait();
 
                     IJobDetail cacheUpdateJob = JobBuilder.Create<CacheUpdater>()
                         .WithIdentity("CacheUpdate", "RfmsDataEndpoint")
@@ -161,11 +161,12 @@ namespace MeasureOrderEntryService
                         .StartNow()
                         .Build();
 
-                    _scheduler.ScheduleJob(cacheUpdateJob, cacheUpdateTrigger);
-                    _scheduler.Start();
+                    _scheduler.ScheduleJob(cacheUpdateJob, cacheUpdateTrigger).Wait();
+                    _scheduler.Start().Wait();
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    LOG.Error(e, "Could not schedule the cache update");
                 }
             }
         }
@@ -257,6 +258,7 @@ namespace MeasureOrderEntryService
             {
                 LOG.Error(E, "Could not connect to store queue, the service will terminate.");
                 Stop();
+                return;
             }
 
             //***Reply Queue Connect 
@@ -272,6 +274,7 @@ namespace MeasureOrderEntryService
             {
                 LOG.Error(E, "Could not connect to reply queue, the service will terminate.");
                 Stop();
+                return;
             }
 
             LOG.Info("Connected to store queue");
@@ -320,6 +323,7 @@ namespace MeasureOrderEntryService
                     {
                         _scheduler.Standby();
                         _scheduler.Clear();
+                        await _scheduler.Shutdown();
                         _scheduler = null;
                     }
                 }
@@ -714,7 +718,7 @@ namespace MeasureOrderEntryService
                 try
                 {
                     ServiceBusMessage replyMessage = GenerateResponse(method, response, start, replyBlobPath, messageId);
-                    _replyClient.SendMessageAsync(replyMessage);
+                    _replyClient.SendMessageAsync(replyMessage).Wait();
                 }
                 catch (Exception E)
                 {

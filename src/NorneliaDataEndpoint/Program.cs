@@ -8,7 +8,7 @@ namespace MeasureOrderEntryService
 {
     static class Program
     {
-        static readonly NLog.Logger LOG = NLog.LogManager.GetCurrentClassLogger(typeof(Program));
+        static readonly NLog.Logger LOG = NLog.LogManager.GetCurrentClassLogger();
         
         /// <summary>
         /// Main entry point for the service.

@@ -19,8 +19,17 @@ namespace MeasureOrderEntryService.Tests
     {
         public readonly string DataFile;
         private readonly Process _service;
+        private readonly Thread _drain;
+        private string _output;
 
-        public RunningService()
+        public RunningService() : this(null, null)
+        {
+        }
+
+        /// <summary>
+        /// The service with other connection strings for its store and reply queues (null: the broker's).
+        /// </summary>
+        internal RunningService(string storeQueueAccess, string storeReplyAccess)
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -38,7 +47,7 @@ namespace MeasureOrderEntryService.Tests
             DataFile = Path.Combine(folder, DbLogon.DATA_FILE);
             File.WriteAllText(DataFile, JObject.FromObject(new
             {
-                SystemConfiguration = new { MobileSettings = new { User = "mobile", StoreQueue = "store", StoreQueueAccess = access, StoreReplyQueue = "store-reply", StoreReplyAccess = access, StoreCacheQueue = "store-cache", StoreCacheAccess = access, CacheUpdateTime = "02:00:00" } },
+                SystemConfiguration = new { MobileSettings = new { User = "mobile", StoreQueue = "store", StoreQueueAccess = storeQueueAccess ?? access, StoreReplyQueue = "store-reply", StoreReplyAccess = storeReplyAccess ?? access, StoreCacheQueue = "store-cache", StoreCacheAccess = access, CacheUpdateTime = "02:00:00" } },
                 Tables = JObject.Parse(@"{ ""Customer"": [ { ""SeqNum"": 1, ""LastName"": ""Lee"", ""Phone"": ""555"" }, { ""SeqNum"": 2, ""LastName"": ""Big"", ""Notes"": """ + new string('x', 300 * 1024) + @""" } ],
                     ""Product"": [ { ""SeqNum"": 5, ""ItemNumber"": ""BERBER"", ""MeasureProduct"": 2 } ], ""XCrew"": [ { ""CrewName"": ""Bob"" } ] }")
             }).ToString());
@@ -50,11 +59,24 @@ namespace MeasureOrderEntryService.Tests
                 RedirectStandardOutput = true
             });
             string line;
-            while ((line = _service.StandardOutput.ReadLine()) != null && !line.Contains("Service started, listening to queue"))
+            while ((line = _service.StandardOutput.ReadLine()) != null && !line.Contains("Service started, listening to queue") && !line.Contains("the service will terminate"))
             {
             }
             Assert.NotNull(line);
-            new Thread(() => _service.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+            _drain = new Thread(() => _output = _service.StandardOutput.ReadToEnd()) { IsBackground = true };
+            _drain.Start();
+        }
+
+        /// <summary>
+        /// What the service logged after it started (or gave up), once it has stopped.
+        /// </summary>
+        public string Output
+        {
+            get
+            {
+                _drain.Join(10000);
+                return _output;
+            }
         }
 
         /// <summary>
@@ -117,6 +139,24 @@ namespace MeasureOrderEntryService.Tests
             Assert.Contains("\"Method\":\"Accounting.PayablesBySupplier\"", Call("Accounting.PayablesBySupplierParameters", "{}", "false"));
             Assert.Contains("Unknown method 'accounting.nothing' called", Call("Accounting.Nothing", "{\"legacy\":false}"));
             Assert.Contains("No / Invalid Method Name Supplied", Call("", "{}"));
+        }
+
+        [Fact]
+        public void AQueueThatCannotBeReachedIsLoggedAndNotUsed()
+        {
+            RunningService service = new RunningService("not a connection string", null);
+            Thread.Sleep(2000);
+            service.Dispose();
+            Assert.DoesNotContain("Connected to store queue", service.Output);
+
+            service = new RunningService(null, "Endpoint=sb://127.0.0.1:1;SharedAccessKeyName=test;SharedAccessKey=test;UseDevelopmentEmulator=true");
+            JObject data = JObject.Parse(File.ReadAllText(service.DataFile));
+            data["SystemConfiguration"]["MobileSettings"]["StoreReplyAccess"] = data["SystemConfiguration"]["MobileSettings"]["StoreQueueAccess"];
+            string clientData = service.DataFile + ".client";
+            File.WriteAllText(clientData, data.ToString());
+            Assert.Equal(1, Client.Call("Ping", "{}", null, null, null, clientData, 3));
+            service.Dispose();
+            Assert.Contains("Error posting message to queue", service.Output);
         }
 
         [Fact]

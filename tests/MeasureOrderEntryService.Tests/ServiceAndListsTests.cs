@@ -32,6 +32,7 @@ namespace MeasureOrderEntryService.Tests
             Assert.Equal(new[] { false, true }, today.Select(e => (bool)e["IsError"]));
             Assert.Equal(new[] { Api.USER, "ann" }, today.Select(e => (string)e["Username"]));
             Assert.Empty(Api.Ok("QueryApiLogEntries", new { date = "2001-01-01" }));
+            Assert.NotEmpty(Api.Ok("QueryApiLogEntries", new { date = "2001-01-01", end_date = DateTime.Today.ToString("yyyy-MM-dd") }));
         }
 
         [Fact]
@@ -46,6 +47,7 @@ namespace MeasureOrderEntryService.Tests
             Assert.Equal("m", (string)ann["Units"]);
             Assert.Equal(5, (int)ann["Tax"]);
             Assert.Equal("ft", (string)Api.Ok("GetParameters")["Parameters"]["Units"]);
+            Assert.Equal(new[] { "Units" }, ((JObject)Api.Ok("GetParameters", new { username = "ann", Parameters = "Units" })["Parameters"]).Properties().Select(p => p.Name));
             Assert.Equal(new[] { "ft", "m" }, Api.Ok("GetAllParameters").Select(p => (string)p["Parameters"]["Units"]));
             Assert.True((bool)Api.Ok("ClearParametersCache"));
         }

@@ -29,7 +29,7 @@ namespace MeasureOrderEntryService.Model
 {
 	public partial class ModelMessageHandler : IMessageHandler
 	{
-		private static readonly Logger LOG = LogManager.GetCurrentClassLogger(typeof(ModelMessageHandler));
+		private static readonly Logger LOG = LogManager.GetCurrentClassLogger();
 
 		#region Method Handlers
 		#region Accounting

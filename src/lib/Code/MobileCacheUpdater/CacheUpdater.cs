@@ -22,7 +22,7 @@ namespace MobileCacheUpdater
         private ServiceBusSender _cacheUpdateSend;
         private string _storeId;
 
-        private static readonly Logger LOG = LogManager.GetCurrentClassLogger(typeof(CacheUpdater));
+        private static readonly Logger LOG = LogManager.GetCurrentClassLogger();
 
         private static int SUBGROUP_SIZE = 3;
 
@@ -72,7 +72,11 @@ namespace MobileCacheUpdater
                                 {
                                     currentSubsetProducts = Utilities.GetSubset<ProductWithColors>(products, i, SUBGROUP_SIZE);
 
-                                    SendDataPacket("CACHE-CacheRefresh", JsonConvert.SerializeObject(currentSubsetProducts));
+                                    if (!SendDataPacket("CACHE-CacheRefresh", JsonConvert.SerializeObject(currentSubsetProducts)))
+                                    {
+                                        ret = false;
+                                        continue;
+                                    }
 
                                     UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync);
                                 }
@@ -97,7 +101,11 @@ namespace MobileCacheUpdater
                             {
                                 currentSubsetProducts = Utilities.GetSubset<ProductWithColors>(products, i, SUBGROUP_SIZE);
 
-                                SendDataPacket("CACHE-CacheAdd", JsonConvert.SerializeObject(currentSubsetProducts));
+                                if (!SendDataPacket("CACHE-CacheAdd", JsonConvert.SerializeObject(currentSubsetProducts)))
+                                {
+                                    ret = false;
+                                    continue;
+                                }
 
                                 UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync);
                             }
@@ -121,7 +129,11 @@ namespace MobileCacheUpdater
                             {
                                 currentSubsetProducts = Utilities.GetSubset<ProductWithColors>(products, i, SUBGROUP_SIZE);
 
-                                SendDataPacket("CACHE-CacheUpdate", JsonConvert.SerializeObject(currentSubsetProducts));
+                                if (!SendDataPacket("CACHE-CacheUpdate", JsonConvert.SerializeObject(currentSubsetProducts)))
+                                {
+                                    ret = false;
+                                    continue;
+                                }
 
                                 UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync);
                             }
@@ -148,7 +160,10 @@ namespace MobileCacheUpdater
                                 deleteProductIds.Add(product.SeqNum);
                             }
 
-                            SendDataPacket("CACHE-CacheDelete", JsonConvert.SerializeObject(deleteProductIds));
+                            if (!SendDataPacket("CACHE-CacheDelete", JsonConvert.SerializeObject(deleteProductIds)))
+                            {
+                                throw new InvalidOperationException("CACHE-CacheDelete was not sent");
+                            }
 
                             List<int> currentDeleteProductSubset;
 
@@ -222,8 +237,9 @@ namespace MobileCacheUpdater
             await Execute();
         }
 
-        private void SendDataPacket(string method, string data)
+        private bool SendDataPacket(string method, string data)
         {
+            bool sent = false;
             try
             {
                 if (_cacheUpdateSend != null && method != null 
@@ -242,6 +258,7 @@ namespace MobileCacheUpdater
 
                         _cacheUpdateSend.SendMessageAsync(message).Wait();
                         LOG.Info("Data packet sent for {method}", method);
+                        sent = true;
                     }
                     else
                     {
@@ -256,6 +273,7 @@ namespace MobileCacheUpdater
             {
                 LOG.Error(ex);
             }
+            return sent;
         }
 
         private void UpdateProductStatus(List<ProductWithColors> products, MeasureStatusFlag newStatus)

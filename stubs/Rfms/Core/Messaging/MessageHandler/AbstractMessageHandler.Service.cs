@@ -70,12 +70,17 @@ namespace Rfms.Core.Messaging.MessageHandler
         }
 
         /// <summary>
-        /// The parameters of the user named (MessageHandler passes the username option here), else of the calling user.
+        /// The calling user's parameters; with names given (comma-separated), only those.
         /// </summary>
         protected AbstractMessageHandlerResponse __GetParameters(QueryParameters queryParameters, string parameterNames)
         {
-            string username = string.IsNullOrEmpty(parameterNames) ? queryParameters.Username : parameterNames;
-            return new AbstractMessageHandlerResponse("GetParameters", false, LegacyUserParameters.Get(username), queryParameters);
+            LegacyUserParameters parameters = LegacyUserParameters.Get(queryParameters.Username);
+            if (!string.IsNullOrEmpty(parameterNames))
+            {
+                List<string> names = parameterNames.Split(',').Select(n => n.Trim()).ToList();
+                parameters.Parameters = parameters.Parameters.Where(p => names.Contains(p.Key, StringComparer.OrdinalIgnoreCase)).ToDictionary(p => p.Key, p => p.Value);
+            }
+            return new AbstractMessageHandlerResponse("GetParameters", false, parameters, queryParameters);
         }
 
         protected AbstractMessageHandlerResponse __ListAccounts(QueryParameters queryParameters, bool requireSecurity)
