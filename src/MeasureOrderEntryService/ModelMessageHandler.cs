@@ -339,6 +339,10 @@ namespace MeasureOrderEntryService.Model
 
                         _Response = new AbstractMessageHandlerResponse("Accounting_PayableGetCheckRecord", false, new CheckJsonModel(_check));
                     }
+                    else
+                    {
+                        _Response = new AbstractMessageHandlerResponse("Accounting_PayableGetCheckRecord", new OperationResponseListJsonModel(true, "Check not found"));
+                    }
                 }
                 else
                 {
@@ -559,7 +563,7 @@ namespace MeasureOrderEntryService.Model
             {
                 List<SubAccount> _subAccount = SubAccount.Get(_AccCode);
 
-                if (_subAccount.Count > 1)
+                if (_subAccount.Count > 0)
                 {
                     foreach (SubAccount item in _subAccount)
                     {

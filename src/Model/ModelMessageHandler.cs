@@ -136,7 +136,7 @@ namespace MeasureOrderEntryService.Model
             BankingFindJsonModel jmFind = GetParameter<BankingFindJsonModel>((Rfms.Model.Query.ParameterNames)127, jObject, (BankingFindJsonModel)null);
             bool downloadCSV = GetParameter<bool>((Rfms.Model.Query.ParameterNames)81, jObject, false);
             CheckingAccountJsonModel jmChecking = GetParameter<CheckingAccountJsonModel>((Rfms.Model.Query.ParameterNames)53, jObject, (CheckingAccountJsonModel)null);
-            if (jmChecking != null)
+            if (jmChecking != null && jmFind != null)
             {
                 CheckingAccount checkingAccount = jmChecking.GenerateModel();
                 BankingFind find = jmFind.GetModel();
@@ -232,6 +232,10 @@ namespace MeasureOrderEntryService.Model
                             {
                                 response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingPostSingleCheck", new Rfms.JsonModel.OperationResponseListJsonModel(results.Item2));
                             }
+                        }
+                        else
+                        {
+                            response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingPostSingleCheck", new Rfms.JsonModel.OperationResponseListJsonModel(true, "The check was not posted"));
                         }
                         DbLogon.RecordLocking.UnLock((LockType)9, checkingAccount.CheckTableName, null, null, true, null);
                     }

@@ -559,7 +559,16 @@ namespace MeasureOrderEntryService.Model
 					var lockEntry = Rfms.Database.DbLogon.RecordLocking.Lock(Rfms.Locking.LockType.CheckingAccountCheckRegister, parameters.CheckingAccount.CheckRegister);
 					if(lockEntry.LockEntry != null)
 					{
-						var results = (new BankCharge(parameters).PostBankCharge());
+						Tuple<BankingTransactionReturnData, OperationResponseList> results;
+						try
+						{
+							results = (new BankCharge(parameters).PostBankCharge());
+						}
+						catch (Exception)
+						{
+							Rfms.Database.DbLogon.RecordLocking.UnLock(Rfms.Locking.LockType.CheckingAccountCheckRegister, parameters.CheckingAccount.CheckRegister);
+							throw;
+						}
 						if (!results.Item2.IsError)
 						{
 							Rfms.Database.DbLogon.RecordLocking.UnLock(Rfms.Locking.LockType.CheckingAccountCheckRegister, parameters.CheckingAccount.CheckRegister);

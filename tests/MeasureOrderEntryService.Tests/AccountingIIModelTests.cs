@@ -59,6 +59,7 @@ namespace MeasureOrderEntryService.Tests
             Ok("AccountCodeGetRecord", P(CODE, "6000"));
             Assert.Equal(5, Ok("AccountCodeList").Count());
             Assert.Equal(new[] { "", "01" }, Ok("AccountCodeGetSubAccountCodes", P(CODE, "6000")).Select(s => (string)s["Sub"]));
+            Assert.Single(Ok("AccountCodeGetSubAccountCodes", P(CODE, "4000")));
 
             Fails("AccountCodeDeleteRecord", P(CODE, "4000"));
             Ok("AccountCodeDeleteRecord", P(CODE, "6000"));
@@ -157,6 +158,7 @@ namespace MeasureOrderEntryService.Tests
             Ok("BankingPostSingleCheck", new { PostCheckParameters = new { CheckingAccount = CHK1, CheckNumber = 103, Amount = 5, AccountCode = "5000" } });
             Assert.Equal(new[] { 101, 102 }, Ok("CheckingMissingCheckNumbers", P(ACCOUNT, "CHK1", "Accounting_CheckingMissingCheckNumbers_DateRange", new { From = "2026-01-01", To = "2099-01-01" })).Select(n => (int)n));
             Assert.Equal("Landlord", (string)Ok("CheckingGetCheckRecord", P(ACCOUNT, "CHK1", "GridId", single["Transaction"]["GridId"]))["PayeeName"]);
+            Fails("CheckingGetCheckRecord", P(ACCOUNT, "CHK1", "GridId", 99));
 
             JToken transfer = Ok("BankingQuery", new { CheckingAccount = new { AccountNumber = "SAV" }, BankingFind = new { } })[0];
             Assert.Equal("CHK1", (string)Ok("CheckingViewTransferRecord", P(ACCOUNT, "SAV", ROW, transfer))[0]["FromCheckingAccount"]);

@@ -87,6 +87,8 @@ namespace MeasureOrderEntryService.Tests
             Fails("PayableMarkPaidOnline", new { Parameters = RUN, PayableSeqNums = new[] { 1, 99 } });
             Assert.Equal(0, (double)Ok("PayableGetRecord", new { SeqNum = 1 })["Value"]["AmountPaid"]);
             Assert.Equal(new[] { 100.0, 2 }, Values(Ok("PayableMarkPaidOnline", new { Parameters = RUN, PayableSeqNums = new[] { 1 } }).Single(), "AmountPaid", "DiscountTaken"));
+            Assert.Contains("Check writing parameters not provided", Fails("PayableMarkPaidOnline", new { PayableSeqNums = new[] { 3 } }));
+            Fails("PayableMarkPaidOnline", new { Parameters = new { }, PayableSeqNums = new[] { 3 } });
 
             Ok("PayableFlag", new { ModelData = new[] { new { SeqNum = 3, Tagged = true } } });
             Fails("PayableFlag", new { ModelData = new[] { new { SeqNum = 3, Tagged = false }, new { SeqNum = 99, Tagged = true } } });
@@ -98,6 +100,7 @@ namespace MeasureOrderEntryService.Tests
         {
             Assert.Equal(40, (double)Ok("PayableGetInventory", new { Payable_Supplier = "9", InvoiceNumber = "B1" })["TotalCost"]);
             Assert.Equal("01", (string)Ok("PayableGetLastAPDetailForSupplier", new { Vendor = "Mohawk" }).Single()["Sub"]);
+            Fails("PayableGetLastAPDetailForSupplier", new { Vendor = "9" });
             Assert.Equal(1, (double)Ok("PayableDiscountTakenList", new { DateRange = new { From = "2026-01-01", To = "2026-01-31" } }).Single()["DiscountTaken"]);
             Fails("PayableDiscountTakenList", new { DateRange = new { From = "2026-02-01", To = "2026-01-01" } });
             Assert.Equal("G", (string)Ok("GstCodeList").Single()["Code"]);
@@ -129,6 +132,9 @@ namespace MeasureOrderEntryService.Tests
             JToken checks = Ok("CheckingCreateChecksFromPayableFlagList", new { CheckWritingParameters = RUN });
             Assert.Equal(new[] { 98.0, 80 }, Values(checks, "Amount"));
             Assert.Contains("already used", Fails("CheckingPopulateCheckNumbers", new { CheckWritingParameters = RUN, CheckList = checks }));
+            JToken registerLock = Api.Ok("Utilities.Lock", new { lock_type = "CheckTable", lock_param1 = "CheckCHK2", usr = "other" }, false)["LockEntry"];
+            Assert.Contains("already locked", Fails("CheckingPopulateCheckNumbers", new { CheckWritingParameters = new { CheckingAccount = account }, CheckList = checks }));
+            Api.Ok("Utilities.UnLock", new { lock_entry = registerLock, usr = "other" }, false);
 
             Assert.Equal(new[] { 500, 501 }, Ok("CheckingPopulateCheckNumbers", new { CheckWritingParameters = new { CheckingAccount = account }, CheckList = checks })["Checks"].Select(c => (int)c["CheckNumber"]));
         }
@@ -150,6 +156,7 @@ namespace MeasureOrderEntryService.Tests
             Assert.Equal(new[] { 200.0, 200 }, Values(Ok("GeneralLedgerJournalClosePrintPreliminaryBalanceSheet", close), "Balance"));
             Assert.Equal(new[] { 200.0, -300, 100 }, Values(Ok("GeneralLedgerJournalClosePrintPreliminaryTrialBalance", close), "EndingBalance"));
             Assert.Equal(new[] { 300.0, 100, 200 }, Values(Ok("GeneralLedgerJournalClosePrintPreliminaryStatementofIncome", close), "Period"));
+            Assert.Equal("Accounting_GeneralLedgerJournalClosePrintPreliminaryStatementofIncome", Api.Call("Accounting.GeneralLedgerJournalClosePrintPreliminaryStatementofIncome", new { Session = session, FormatCSV = true }, false).MethodName);
             Assert.Equal(2, Ok("GeneralLedgerJournalPreliminaryCloseReport", new { Session = session, JournalFind = new { AccountCodes = new[] { "1000" } } }).Count());
 
             Ok("GeneralLedgerJournalCloseSave", close);

@@ -65,23 +65,23 @@ namespace MeasureOrderEntryService.Model
                     OperationResponseList results = operationResults.Item2;
                     if (!results.IsError)
                         response = new AbstractMessageHandlerResponse(
-                            "Accounting_RecurringPayableSaveRecord",
+                            "Accounting_PayableVoidRecord",
                             false,
                             new VoidedPayableJsonModel(operationResults.Item1));
                     else
                         response = new AbstractMessageHandlerResponse(
-                            "Accounting_RecurringPayableSaveRecord",
+                            "Accounting_PayableVoidRecord",
                             new OperationResponseListJsonModel(results));
                 }
                 else
                     response = new AbstractMessageHandlerResponse(
-                        "Accounting_PayableSaveRecord",
+                        "Accounting_PayableVoidRecord",
                         true,
                         lockOwnership.ErrorMessage);
             }
             else
                 response = new AbstractMessageHandlerResponse(
-                    "Accounting_RecurringPayableSaveRecord",
+                    "Accounting_PayableVoidRecord",
                     new OperationResponseListJsonModel(true, "Payable not found"));
 
             return response;
@@ -109,6 +109,10 @@ namespace MeasureOrderEntryService.Model
                         false,
                         payableDetailJsonModels);
                 }
+                else
+                    response = new AbstractMessageHandlerResponse(
+                        "Accounting_PayableGetLastAPDetailForSupplier",
+                        new OperationResponseListJsonModel(true, "No payable details found for supplier"));
             }
             else
                 response = new AbstractMessageHandlerResponse(
@@ -368,7 +372,7 @@ namespace MeasureOrderEntryService.Model
                 else
                     response = new AbstractMessageHandlerResponse(
                         "Accounting_CheckingAccountGetRecord",
-                        new OperationResponseListJsonModel(false, "Record not found")
+                        new OperationResponseListJsonModel(true, "Record not found")
                         );
             }
             else
@@ -506,11 +510,21 @@ namespace MeasureOrderEntryService.Model
                                 LockEntry checkRegisterLock = DbLogon.RecordLocking.Lock(LockType.CheckTable, checkWritingParameters.CheckingAccount.CheckTableName, null, null, true, null, false).LockEntry;
                                 if (checkRegisterLock != null)
                                 {
-                                    /*Convert each item in list to model*/
-                                    foreach (CheckJsonModel checkJsonModel in checkJsonModelList)
-                                        checkList.Add(checkJsonModel.GetModel());
+                                    Tuple<SortedDictionary<int, Check>, OperationResponseList, EFTInformation> createTuple;
+                                    try
+                                    {
+                                        /*Convert each item in list to model*/
+                                        foreach (CheckJsonModel checkJsonModel in checkJsonModelList)
+                                            checkList.Add(checkJsonModel.GetModel());
 
-                                    Tuple<SortedDictionary<int, Check>, OperationResponseList, EFTInformation> createTuple = CheckWriting.PopulateCheckNumbers(checkList, checkWritingParameters);
+                                        createTuple = CheckWriting.PopulateCheckNumbers(checkList, checkWritingParameters);
+                                    }
+                                    catch (Exception)
+                                    {
+                                        DbLogon.RecordLocking.UnLock(LockType.SetCheckNumberLock, RecordLocking.PROCESS_RUNNING);
+                                        DbLogon.RecordLocking.UnLock(LockType.CheckTable, checkWritingParameters.CheckingAccount.CheckTableName);
+                                        throw;
+                                    }
 
                                     List<CheckJsonModel> checkJsonResultList = new List<CheckJsonModel>();
                                     foreach (Check check in createTuple.Item1.Values)
@@ -540,15 +554,21 @@ namespace MeasureOrderEntryService.Model
 
                                 }
                                 else
+                                {
+                                    DbLogon.RecordLocking.UnLock(LockType.SetCheckNumberLock, RecordLocking.PROCESS_RUNNING);
                                     response = new AbstractMessageHandlerResponse(
                                         "Accounting_CheckingPopulateCheckNumbers",
                                         new OperationResponseListJsonModel(true, "Problem getting check register lock"));
+                                }
                             }
                             else
+                            {
+                                DbLogon.RecordLocking.UnLock(LockType.SetCheckNumberLock, RecordLocking.PROCESS_RUNNING);
                                 response = new AbstractMessageHandlerResponse(
                                     "Accounting_CheckingPopulateCheckNumbers",
                                     new OperationResponseListJsonModel(true, "Check register already locked by another user")
                                     );
+                            }
                         }
                         else
                             response = new AbstractMessageHandlerResponse(

@@ -305,7 +305,7 @@ namespace MeasureOrderEntryService.Model
                             data2.WriteRecord(sb, data2);
                         }
 
-                        response = new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalClosePrintPreliminaryBalanceSheet", false, sb);
+                        response = new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalClosePrintPreliminaryStatementofIncome", false, sb);
 
                     }
                     else

@@ -527,10 +527,10 @@ namespace MeasureOrderEntryService.Model
             List<string> accountCodes = GetParameter<List<string>>(ParameterNames.AccountCodes, jObject, null);
             bool excludeZeroDollarAccountCodes = GetParameter<bool>(ParameterNames.IncludeZeroBalance, jObject, false);
 
-            List<MonthEndAccountsPayableByAccountCode> data = MonthEndAccountsPayableByAccountCode.Get(jobDateRange, accountCodes, storeCodes, excludeZeroDollarAccountCodes);
-
             try
             {
+                List<MonthEndAccountsPayableByAccountCode> data = MonthEndAccountsPayableByAccountCode.Get(jobDateRange, accountCodes, storeCodes, excludeZeroDollarAccountCodes);
+
                 if (!asCsv)
                 {
                     response = new AbstractMessageHandlerResponse(MethodInfo.GetCurrentMethod().Name, false, data);

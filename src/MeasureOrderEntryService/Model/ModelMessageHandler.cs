@@ -278,8 +278,8 @@ namespace MeasureOrderEntryService.Model
 			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
 			LockResults lockResultsForCheck = null;
 			OperationResponseList operationResponseList = new OperationResponseList(ModelOperation.GetRecord, false, "Accounting_PayableMarkPaidOnline");
-			CheckWritingParameters checkParameters = GetParameter<CheckWritingParametersJsonModel>(Rfms.Model.Query.ParameterNames.Parameters, jObject, null).GetModel();
-			List<int> payableSeqNums = GetParameter<List<int>>(Rfms.Model.Query.ParameterNames.PayableSeqNums, jObject, null);
+			CheckWritingParameters checkParameters = GetParameter<CheckWritingParametersJsonModel>(Rfms.Model.Query.ParameterNames.Parameters, jObject, null)?.GetModel();
+			List<int> payableSeqNums = GetParameter<List<int>>(Rfms.Model.Query.ParameterNames.PayableSeqNums, jObject, new List<int>());
 			List<int> paidSeqNums = new List<int>();
 			List<PayableJsonModel> paidPayables = new List<PayableJsonModel>();
 			List<LockResults> payableLocks = new List<LockResults>();
@@ -304,7 +304,7 @@ namespace MeasureOrderEntryService.Model
 
 				if (!lockFailed)
 				{
-					lockResultsForCheck = DbLogon.RecordLocking.Lock(LockType.CheckRegister, checkParameters.CheckingAccount.CheckRegister, null, null, true);
+					lockResultsForCheck = DbLogon.RecordLocking.Lock(LockType.CheckRegister, checkParameters?.CheckingAccount.CheckRegister, null, null, true);
 					if (lockResultsForCheck.OwnLock && lockResultsForCheck.LockEntry.Owner == DbLogon.Username)
 					{
 						if (checkParameters != null)
@@ -333,9 +333,10 @@ namespace MeasureOrderEntryService.Model
 										DbLogon.RollBack(cmd);
 									}
 								}
-								catch (Exception)
+								catch (Exception e)
 								{
 									DbLogon.RollBack(cmd);
+									operationResponseList.AddResult("Accounting_PayableMarkPaidOnline", e.Message);
 								}
 							}
 							if (operationResponseList.IsError)
@@ -366,8 +367,9 @@ namespace MeasureOrderEntryService.Model
 					returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_CheckingPopulateCheckNumbers", true, new OperationResponseListJsonModel(operationResponseList));
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableMarkPaidOnline", e);
 			}
 			finally
 			{
@@ -391,7 +393,7 @@ namespace MeasureOrderEntryService.Model
 		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableFlag(JObject jObject)
 		{
 
-			List<PayableDataRowJsonModel> rows = this.GetParameter<List<PayableDataRowJsonModel>>(ParameterNames.ModelData, jObject, null);
+			List<PayableDataRowJsonModel> rows = this.GetParameter<List<PayableDataRowJsonModel>>(ParameterNames.ModelData, jObject, new List<PayableDataRowJsonModel>());
 			List<int> taggedSeqNums = new List<int>();
 			List<int> untaggedSeqNums = new List<int>();
 			foreach (PayableDataRowJsonModel item in rows)

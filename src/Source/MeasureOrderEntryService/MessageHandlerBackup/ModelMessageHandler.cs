@@ -202,6 +202,10 @@ namespace MeasureOrderEntryService.Model
 				}
 				resp.AddFilter(find);
 			}
+			else
+			{
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidOnline", new OperationResponseListJsonModel(true, "No report parameters provided"));
+			}
 			return resp;
 		}
 
