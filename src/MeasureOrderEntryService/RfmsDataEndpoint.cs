@@ -431,7 +431,7 @@ namespace MeasureOrderEntryService
         {
             ServiceBusMessage message = null;
             string body = (data != null) ? JsonConvert.SerializeObject(data) : "";
-            int bodySize = Encoding.ASCII.GetByteCount(body);
+            int bodySize = Encoding.UTF8.GetByteCount(body);
             if (bodySize < (256 * 1024)) //256k request body size limit. Not sure if this includes encoding on the client side though. Since every request should be very small, we'll be conservative and just use 256k.
             {
                 message = new ServiceBusMessage(body);
@@ -540,7 +540,7 @@ namespace MeasureOrderEntryService
                 }
                 finally
                 {
-                    args.CompleteMessageAsync(args.Message);
+                    args.CompleteMessageAsync(args.Message).Wait();
                 }
             }
             return Task.CompletedTask;
@@ -747,7 +747,7 @@ namespace MeasureOrderEntryService
                 jsonValue = RfmsJsonSerializer.SerializeToString((response.Results != null) ? response.Results : "null response", response.Zip);
             }
 
-            int bodySize = Encoding.ASCII.GetByteCount(jsonValue);
+            int bodySize = Encoding.UTF8.GetByteCount(jsonValue);
 
 
             if ((replyBlobPath != null) && (replyBlobPath.Length > 0))

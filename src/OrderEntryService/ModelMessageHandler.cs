@@ -304,7 +304,14 @@ namespace MeasureOrderEntryService.Model
 					{
 						report.WriteRecord(csv, report);
 					}
-					csv.SaveCSV("MonthEndWIPLaborReport.txt", false);
+					try
+					{
+						csv.SaveCSV("MonthEndWIPLaborReport.txt", false);
+					}
+					catch (Exception fileException)
+					{
+						LOG.Error(fileException);
+					}
 					response = new AbstractMessageHandlerResponse("Accounting_MonthEndWIPLabor", false, csv, null);
 				}
 				response.AddFilter(find);

@@ -542,7 +542,14 @@ namespace MeasureOrderEntryService.Model
                     {
                         ap.WriteRecord(data_csv, ap);
                     }
-                    data_csv.SaveCSV("MonthEndAPByAC.txt", false);
+                    try
+                    {
+                        data_csv.SaveCSV("MonthEndAPByAC.txt", false);
+                    }
+                    catch (Exception fileException)
+                    {
+                        LOG.Error(fileException);
+                    }
                     response = new AbstractMessageHandlerResponse(MethodInfo.GetCurrentMethod().Name, false, data_csv);
                 }
 

@@ -78,7 +78,10 @@ namespace MobileCacheUpdater
                                         continue;
                                     }
 
-                                    UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync);
+                                    if (!UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync))
+                                    {
+                                        ret = false;
+                                    }
                                 }
                             }
                         }
@@ -107,7 +110,10 @@ namespace MobileCacheUpdater
                                     continue;
                                 }
 
-                                UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync);
+                                if (!UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync))
+                                {
+                                    ret = false;
+                                }
                             }
                         }
                     }
@@ -135,7 +141,10 @@ namespace MobileCacheUpdater
                                     continue;
                                 }
 
-                                UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync);
+                                if (!UpdateProductStatus(currentSubsetProducts, MeasureStatusFlag.FullCacheSync))
+                                {
+                                    ret = false;
+                                }
                             }
                         }
                     }
@@ -171,7 +180,10 @@ namespace MobileCacheUpdater
                             {
                                 currentDeleteProductSubset = Utilities.GetSubset<int>(deleteProductIds, i, SUBGROUP_SIZE);
 
-                                UpdateProductStatus(currentDeleteProductSubset, MeasureProductFlag.NoAction);
+                                if (!UpdateProductStatus(currentDeleteProductSubset, MeasureProductFlag.NoAction))
+                                {
+                                    ret = false;
+                                }
                             }
                         }
                     }
@@ -245,7 +257,7 @@ namespace MobileCacheUpdater
                 if (_cacheUpdateSend != null && method != null 
                     && data != null && method.Length > 0 )
                 {
-                    int bodySize = Encoding.ASCII.GetByteCount(data);
+                    int bodySize = Encoding.UTF8.GetByteCount(data);
                     if (bodySize < (256 * 1024))
                     {
                         ServiceBusMessage message = new ServiceBusMessage(data);
@@ -276,7 +288,7 @@ namespace MobileCacheUpdater
             return sent;
         }
 
-        private void UpdateProductStatus(List<ProductWithColors> products, MeasureStatusFlag newStatus)
+        private bool UpdateProductStatus(List<ProductWithColors> products, MeasureStatusFlag newStatus)
         {
             try
             {
@@ -302,10 +314,12 @@ namespace MobileCacheUpdater
             catch( Exception ex )
             {
                 LOG.Error(ex);
+                return false;
             }
+            return true;
         }
 
-        private void UpdateProductStatus(List<int> products, MeasureProductFlag newStatus)
+        private bool UpdateProductStatus(List<int> products, MeasureProductFlag newStatus)
         {
             try
             {
@@ -331,7 +345,9 @@ namespace MobileCacheUpdater
             catch (Exception ex)
             {
                 LOG.Error(ex);
+                return false;
             }
+            return true;
         }
     }
 }
