@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using Rfms.Core.Api;
-using Rfms.Core.Messaging.MessageHandler;
 
 namespace MeasureOrderEntryService
 {

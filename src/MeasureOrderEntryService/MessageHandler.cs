@@ -1,4 +1,3 @@
-using NLog;
 using Rfms.Batch;
 using Rfms.BusinessLogic.Assign;
 using Rfms.Core.Api;
@@ -10,7 +9,6 @@ using Rfms.Core.Api.SchedulePro.InstallerPro.WorkTime;
 using Rfms.Database;
 using Rfms.JsonModel.Legacy;
 using Rfms.Locking;
-using Rfms.Model.BusinessLogic;
 using Rfms.Model.BusinessLogic.Receiving;
 using Rfms.Model.Common.Attachments;
 using Rfms.Model.Composite;
@@ -24,7 +22,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Reflection;
-using System.Threading.Tasks;
 using System.Web;
 
 namespace MeasureOrderEntryService {

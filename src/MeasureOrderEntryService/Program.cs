@@ -49,7 +49,7 @@ namespace MeasureOrderEntryService
                 }
                 else
                 {
-                    LOG.Error(String.Format("Unhandled runtime exception no exception provided"));
+                    LOG.Error("Unhandled runtime exception no exception provided");
                 }
             }
             catch (Exception e)

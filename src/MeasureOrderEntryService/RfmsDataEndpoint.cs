@@ -7,11 +7,9 @@ using Quartz.Impl;
 using Rfms.Core.Api;
 using Rfms.Core.Api.SchedulePro;
 using Rfms.Database;
-using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
 using Rfms.JsonModel.Converters;
 using Rfms.JsonModel.Legacy;
-using Rfms.Model;
 using Rfms.Model.Common;
 using Rfms.Model.Modules.OrderEntry;
 using Rfms.Model.Modules.Config;
@@ -29,7 +27,6 @@ using System.Xml;
 using Microsoft.WindowsAzure.Storage.Blob;
 using System.Text;
 using MobileCacheUpdater;
-using System.ComponentModel;
 using MeasureOrderEntryService.Model;
 
 namespace MeasureOrderEntryService

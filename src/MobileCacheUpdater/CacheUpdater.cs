@@ -225,7 +225,7 @@ namespace MobileCacheUpdater
                 try
                 {
                     if (_cacheUpdateSend != null)
-                        await _cacheUpdateSend.DisposeAsync(); ;
+                        await _cacheUpdateSend.DisposeAsync();
                 }
                 catch (Exception) { }
 
@@ -325,17 +325,10 @@ namespace MobileCacheUpdater
             {
                 if (products != null && products.Count > 0)
                 {
-                    List<int> productIds = new List<int>();
-
-                    foreach (int productId in products)
-                    {
-                        productIds.Add(productId);
-                    }
-
                     using (SqlCommand cmd = Rfms.Database.DbLogon.SqlCommand)
                     {
                         cmd.CommandText = "UPDATE [dbo].[PriceList] SET [MeasureProduct]=@Flag WHERE ";
-                        SqlHelper.AddSqlInClause<int>(cmd, "@S", "[SeqNum]", productIds, false, false);
+                        SqlHelper.AddSqlInClause<int>(cmd, "@S", "[SeqNum]", products, false, false);
                         cmd.Parameters.AddWithValue("@Flag", (byte)newStatus);
 
                         SqlHelper.ExecuteUpdate(cmd);

@@ -1,18 +1,12 @@
 using Rfms.Model;
 using Rfms.Model.Common;
-using Rfms.Model.Composite;
 using Rfms.Model.Query;
-
 
 using Rfms.JsonModel;
 
 using Rfms.Core.Api;
-using Rfms.Core.Messaging.MessageHandler;
-
 
 using Newtonsoft.Json.Linq;
-
-using NLog;
 
 namespace MeasureOrderEntryService.Model
 {
