@@ -1,590 +1,697 @@
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NLog;
-using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.BusinessLogic.Accounting.Payables;
-using Rfms.Database;
+using Rfms.Core.Api;
 using Rfms.JsonModel;
-using Rfms.JsonModel.Util;
 using Rfms.JsonModel.Common;
-using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Find;
 using Rfms.JsonModel.GridDataSources;
-using Rfms.Locking;
-using Rfms.Model;
+using Rfms.JsonModel.Util;
+using Rfms.Model.Bsla;
 using Rfms.Model.Common;
 using Rfms.Model.Composite;
-using Rfms.Model.Flags;
+using Rfms.Model.Find;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Query;
-using Rfms.Model.Types;
-using Rfms.Resolvers;
+using Rfms.Model;
+using Rfms.Core.Messaging.MessageHandler;
+using Rfms.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
 
 namespace MeasureOrderEntryService.Model
 {
 	public partial class ModelMessageHandler : IMessageHandler
 	{
+		private static readonly Logger LOG = LogManager.GetCurrentClassLogger();
+
+		#region Method Handlers
+		#region Accounting
+
+		#region Payables
 
 		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableGetRecord(JObject jObject)
+		private AbstractMessageHandlerResponse Accounting_PayablesBySupplier(JObject jObject)
 		{
-			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
-			if (this.IsGetDefaultParameters)
+			AbstractMessageHandlerResponse resp = null;
+			if (IsGetDefaultParameters)
 			{
-				new UIController();
-				return returnResponse;
-			}
-			int seqNum = this.GetParameter<int>(ParameterNames.SeqNum, jObject, 0);
-			bool getChildren = this.GetParameter<bool>(ParameterNames.GetChildren, jObject, false);
-			bool lockRecord = this.GetParameter<bool>(ParameterNames.Lock, jObject, false);
-			bool loadForDisplay = this.GetParameter<bool>(ParameterNames.LoadForDisplay, jObject, false);
-
-			if (seqNum == 0)
-			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", new OperationResponseListJsonModel(true, "No payable seqNum provided"));
+				UIController json = PayableReportsFindJsonModel.PayablesBySupplierController();
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesBySupplier", false, json);
 			}
 			else
 			{
-				ActsPay actsPay = ActsPay.Get(seqNum);
-				if (actsPay == null)
+				PayableReportsFindJsonModel jsonFind = GetParameter<PayableReportsFindJsonModel>(ParameterNames.payableReportsFindModel, jObject, null);
+				if (jsonFind != null)
 				{
-					returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", new OperationResponseListJsonModel(true, "Payable '" + seqNum + "' not found"));
+					PayableReportsFind find = jsonFind.GetModel();
+					find.PayableReportFindType = PayableReportFindType.BySupplier;
+
+					List<PayablesBySupplierDataRowJsonModel> list = new List<PayablesBySupplierDataRowJsonModel>();
+					foreach (PayablesBySupplierDataRow row in PayablesBySupplierDataRow.List(find))
+					{
+						list.Add(new PayablesBySupplierDataRowJsonModel(row));
+					}
+					resp = new AbstractMessageHandlerResponse("Accounting_PayablesBySupplier", false, list);
+					resp.AddFilter(find);
 				}
 				else
 				{
-					var payable = new Payable(actsPay, getChildren, lockRecord, false);
-					var accountCodes = new List<string>();
-					var subAccountCodes = new List<string>();
-					foreach (var item in payable.PayableDetails)
-					{
-						accountCodes.Add(item.Act);
-						subAccountCodes.Add(item.Act + "|" + item.Sub);
-					}
-					Dictionary<string, object> result = new Dictionary<string, object>();
-					var accountCodesDct = AccountCodeResolver.GetAccountCodesDct(accountCodes);
-					var subAccountCodesDct = AccountCodeResolver.GetSubAccountCodesDct(subAccountCodes);
-					var storesDct = StoreResolver.GetStoresDct();
-					result.Add("Value", new PayableJsonModel(payable, storesDct, accountCodesDct, subAccountCodesDct));
-					LockEntry newLockEntry = null;
-					if (loadForDisplay)
-					{
-						newLockEntry = DbLogon.RecordLocking.Lock(payable, true).LockEntry;
-						if (newLockEntry == null)
-						{
-							returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", new OperationResponseListJsonModel(true, "Could not lock payable: " + seqNum));
-						}
-						else
-						{
-							result.Add("lockInfo", new LockEntryJsonModel(newLockEntry));
-							returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", false, result);
-						}
-						return returnResponse;
-					}
-					returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", false, result);
+					resp = new AbstractMessageHandlerResponse("Accounting_PayablesBySupplier", new OperationResponseListJsonModel(true, "Parameters were null"));
 				}
 			}
-
-			return returnResponse;
+			return resp;
 		}
 
-
 		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableGetRecordBySupplierInvoiceNumber(JObject jObject)
+		private AbstractMessageHandlerResponse Accounting_PayablesDue(JObject jObject)
 		{
-			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
-			string supplier = this.GetParameter<string>(ParameterNames.Payable_Supplier, jObject, "");
-			string invoiceNumber = this.GetParameter<string>(ParameterNames.InvoiceNumber, jObject, "");
-			bool getChildren = this.GetParameter<bool>(ParameterNames.GetChildren, jObject, false);
-			bool lockRecord = this.GetParameter<bool>(ParameterNames.Lock, jObject, false);
-			bool loadForDisplay = this.GetParameter<bool>(ParameterNames.LoadForDisplay, jObject, false);
+			AbstractMessageHandlerResponse resp = null;
 
-
-			if (string.IsNullOrWhiteSpace(supplier) || string.IsNullOrWhiteSpace(invoiceNumber))
+			PayableReportsFindJsonModel jsonFind = GetParameter<PayableReportsFindJsonModel>(ParameterNames.payableReportsFindModel, jObject, null);
+			if (jsonFind != null)
 			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", new OperationResponseListJsonModel(true, "No payable supplier or invoice number provided"));
+				PayableReportsFind find = jsonFind.GetModel();
+				find.PayableReportFindType = PayableReportFindType.DueReport;
+
+				List<PayablesDueDataRowJsonModel> list = new List<PayablesDueDataRowJsonModel>();
+				foreach (PayablesDueDataRow row in PayablesDueDataRow.List(find))
+				{
+					list.Add(new PayablesDueDataRowJsonModel(row));
+				}
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesDue", false, list);
+				resp.AddFilter(find);
 			}
 			else
 			{
-				ActsPay actsPay = ActsPay.Get(supplier, invoiceNumber);
-				if (actsPay == null)
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesDue", new OperationResponseListJsonModel(true, "Parameters were null"));
+			}
+			return resp;
+		}
+
+		[MessageHandlerMethod]
+		private AbstractMessageHandlerResponse Accounting_PayablesFlagged(JObject jObject)
+		{
+			List<PayablesFlaggedDataRowJsonModel> list = new List<PayablesFlaggedDataRowJsonModel>();
+			foreach (PayablesFlaggedDataRow row in PayablesFlaggedDataRow.List())
+			{
+				list.Add(new PayablesFlaggedDataRowJsonModel(row));
+			}
+			return new AbstractMessageHandlerResponse("Accounting_PayablesFlagged", false, list);
+		}
+
+		[MessageHandlerMethod]
+		private AbstractMessageHandlerResponse Accounting_PayablesPaidByAccountCode(JObject jObject)
+		{
+			AbstractMessageHandlerResponse resp = null;
+			PayablesPaidByAccountCodeFindJsonModel jsonFind = GetParameter<PayablesPaidByAccountCodeFindJsonModel>(ParameterNames.findModel, jObject, null);
+			bool measureCSV = GetParameter<bool>(ParameterNames.measureCSV, jObject, false);
+			if (jsonFind != null)
+			{
+				PayablesPaidByAccountCodeFind find = jsonFind.GetModel();
+
+				List<PayablesPaidByAccountCodeDataRow> rows = new List<PayablesPaidByAccountCodeDataRow>();
+				rows = PayablesPaidByAccountCodeDataRow.List(find);
+				if (!measureCSV)
 				{
-					returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", new OperationResponseListJsonModel(true, "Payable not found with Supplier: " + supplier + " and Invoice Number: " + invoiceNumber));
+					resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidByAccountCode", false, rows);
 				}
 				else
 				{
-
-					Payable payable = new Payable(actsPay, getChildren, lockRecord, false);
-					List<string> accountCodes = new List<string>();
-					List<string> subAccountCodes = new List<string>();
-					foreach (PayableDetail item in payable.PayableDetails)
+					CSVOutputClass csv = new CSVOutputClass();
+					foreach (PayablesPaidByAccountCodeDataRow row in rows)
 					{
-						accountCodes.Add(item.Act);
-						subAccountCodes.Add(item.Act + "|" + item.Sub);
+						row.WriteRecord(csv, row);
 					}
-
-					Dictionary<string, object> result = new Dictionary<string, object>();
-					Dictionary<string, string> accountCodesDct = AccountCodeResolver.GetAccountCodesDct(accountCodes);
-					Dictionary<string, string> subAccountCodesDct = AccountCodeResolver.GetSubAccountCodesDct(subAccountCodes);
-					Dictionary<int, StoreDisplay> storesDct = StoreResolver.GetStoresDct();
-					result.Add("Value", new PayableJsonModel(payable, storesDct, accountCodesDct, subAccountCodesDct));
-					LockEntry lockEntry = null;
-					if (loadForDisplay)
-					{
-
-						lockEntry = DbLogon.RecordLocking.Lock(payable, true).LockEntry;
-						if (lockEntry == null)
-						{
-							returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", new OperationResponseListJsonModel(true, "Could not lock payable: " + payable.SeqNum));
-						}
-						else
-						{
-							result.Add("lockInfo", new LockEntryJsonModel(lockEntry));
-							returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", false, result);
-						}
-						return returnResponse;
-					}
-					returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetRecord", false, result);
+					resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidByAccountCode", false, csv);
 				}
-			}
-
-			return returnResponse;
-		}
-
-		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableQuery(JObject jObject)
-		{
-
-			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
-
-			PayableFindJsonModel findModel = GetParameter<PayableFindJsonModel>(ParameterNames.Find, jObject, null);
-			if (findModel == null)
-			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableQuery", new OperationResponseListJsonModel(true, "No search parameters provided"));
+				resp.AddFilter(find);
 			}
 			else
 			{
-				Rfms.Model.Find.PayableFind modelFromFindCriteria = findModel.GetModel();
-				if (modelFromFindCriteria.PayableFindType == Rfms.Model.Find.PayableFindType.SupplierOrDueDate)
-				{
-					modelFromFindCriteria = new Rfms.Model.Find.PayableFind
-					{
-						Supplier = modelFromFindCriteria.Supplier,
-						DueDate = { From = Date.MinRfmsDate, To = ((modelFromFindCriteria.DueDate.To != null) ? modelFromFindCriteria.DueDate.To : Date.MaxRfmsDate) },
-						Stores = modelFromFindCriteria.Stores,
-						PayableFindType = modelFromFindCriteria.PayableFindType,
-						FlagType = modelFromFindCriteria.FlagType
-					};
-				}
-
-				if (modelFromFindCriteria.PayableFindType == Rfms.Model.Find.PayableFindType.Supplier)
-				{
-					modelFromFindCriteria = new Rfms.Model.Find.PayableFind
-					{
-						Supplier = modelFromFindCriteria.Supplier,
-						PayableFindType = modelFromFindCriteria.PayableFindType
-					};
-				}
-				if (modelFromFindCriteria.PayableFindType == Rfms.Model.Find.PayableFindType.Flag)
-				{
-					modelFromFindCriteria = new Rfms.Model.Find.PayableFind
-					{
-						PayableFindType = modelFromFindCriteria.PayableFindType,
-						FlagType = modelFromFindCriteria.FlagType
-					};
-				}
-				List<PayableDataRowJsonModel> rows = new List<PayableDataRowJsonModel>();
-				foreach (PayableDataRow item in PayableDataRow.List(modelFromFindCriteria))
-				{
-					rows.Add(new PayableDataRowJsonModel(item));
-				}
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableQuery", false, rows);
-				returnResponse.AddFilter(modelFromFindCriteria);
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidByAccountCode", new OperationResponseListJsonModel(true, "Parameters were null"));
 			}
-
-			return returnResponse;
+			return resp;
 		}
 
 		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableSaveRecord(JObject jObject)
+		private AbstractMessageHandlerResponse Accounting_PayablesPaidByCheckNumber(JObject jObject)
 		{
+			AbstractMessageHandlerResponse resp = null;
+			bool measureCSV = GetParameter<bool>(ParameterNames.measureCSV, jObject, false);
+			PayablesPaidByCheckNumberFindJsonModel jsonFind = GetParameter<PayablesPaidByCheckNumberFindJsonModel>(ParameterNames.findModel, jObject, null);
+			if (jsonFind != null)
+			{
+				PayablesPaidByCheckNumberOrOnlineFind find = jsonFind.GetModel();
 
-			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
-
-			PayableJsonModel payableModel = this.GetParameter<PayableJsonModel>(ParameterNames.ModelData, jObject, null);
-			bool allowInvoiceNumberOverride = this.GetParameter<bool>(ParameterNames.AllowInvoiceNumberOverride, jObject, false);
-			if (allowInvoiceNumberOverride && payableModel != null)
-			{
-				payableModel.SeqNum = 0;
-			}
-			Payable payable = payableModel?.GenerateModel();
-			LockEntry lockEntry = null;
-			if (payable != null && payable.ExistsInDatabase)
-			{
-				LockEntryJsonModel lockInfo = this.GetParameter<LockEntryJsonModel>(ParameterNames.LockInfo, jObject, null);
-				if (lockInfo != null)
+				List<PayablesPaidByCheckNumberOrOnlineDataRow> rows = new List<PayablesPaidByCheckNumberOrOnlineDataRow>();
+				rows = PayablesPaidByCheckNumberOrOnlineDataRow.List(find, false);
+				if (!measureCSV)
 				{
-					lockEntry = lockInfo.GetModel();
-				}
-			}
-			if (payable != null)
-			{
-				if (!allowInvoiceNumberOverride)
-				{
-					OwnLockResults ownLockResults = DbLogon.RecordLocking.OwnLock(lockEntry, payable);
-					if (!payable.ExistsInDatabase || ownLockResults.OwnLock)
-					{
-						OperationResponseList operationResponseList = payable.Save(false);
-						if (!operationResponseList.IsError)
-						{
-							returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableSaveRecord", false, new PayableJsonModel(payable));
-						}
-						else
-						{
-							returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableSaveRecord", true, new OperationResponseListJsonModel(operationResponseList));
-						}
-					}
-					else
-					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableSaveRecord", new OperationResponseListJsonModel(true, ownLockResults.ErrorMessage));
-					}
+					resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidByCheckNumber", false, rows);
 				}
 				else
 				{
-					PayableJsonModel projectedModel = this.GetParameter<PayableJsonModel>(ParameterNames.ModelData, jObject, null);
-					if (projectedModel != null)
+					CSVOutputClass csv = new CSVOutputClass();
+					foreach (PayablesPaidByCheckNumberOrOnlineDataRow row in rows)
 					{
-						projectedModel.ProjectedCheckAmount = payable.ProjectedCheckAmount;
-						projectedModel.ProjectedDiscountAmount = payable.ProjectedDiscountAmount;
-						projectedModel.InvoiceTotal = payable.InvoiceTotal;
-						projectedModel.GSTIncludedAmount = payable.GSTIncludedAmount;
-						projectedModel.DaysUntilDue = payable.DaysUntilDue;
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableSaveRecord", false, projectedModel);
+						row.WriteRecord(csv, row);
 					}
+					resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidByCheckNumber", false, csv);
 				}
+				resp.AddFilter(find);
 			}
 			else
 			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableSaveRecord", new OperationResponseListJsonModel(true, "No payable or error reading payable"));
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidByCheckNumber", new OperationResponseListJsonModel(true, "No parameters given"));
 			}
-			return returnResponse;
+			return resp;
 		}
 
 		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableMarkPaidOnline(JObject jObject)
+		private AbstractMessageHandlerResponse Accounting_PayablesPaidOnline(JObject jObject)
 		{
-			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
-			LockResults lockResultsForCheck = null;
-			OperationResponseList operationResponseList = new OperationResponseList(ModelOperation.GetRecord, false, "Accounting_PayableMarkPaidOnline");
-			CheckWritingParameters checkParameters = GetParameter<CheckWritingParametersJsonModel>(Rfms.Model.Query.ParameterNames.Parameters, jObject, null)?.GetModel();
-			List<int> payableSeqNums = GetParameter<List<int>>(Rfms.Model.Query.ParameterNames.PayableSeqNums, jObject, new List<int>());
-			List<int> paidSeqNums = new List<int>();
-			List<PayableJsonModel> paidPayables = new List<PayableJsonModel>();
-			List<LockResults> payableLocks = new List<LockResults>();
-			bool lockFailed = false;
+			AbstractMessageHandlerResponse resp = null;
+
+			PayablesPaidOnlineFindJsonModel jsonFind = GetParameter<PayablesPaidOnlineFindJsonModel>(ParameterNames.findModel, jObject, null);
+			bool measureCSV = GetParameter<bool>(ParameterNames.measureCSV, jObject, false);
+			if (jsonFind != null)
+			{
+				PayablesPaidByCheckNumberOrOnlineFind find = jsonFind.GetModel();
+
+				List<PayablesPaidByCheckNumberOrOnlineDataRow> rows = new List<PayablesPaidByCheckNumberOrOnlineDataRow>();
+				rows = PayablesPaidByCheckNumberOrOnlineDataRow.List(find, true);
+				if (!measureCSV)
+				{
+					resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidOnline", false, rows);
+				}
+				else
+				{
+					CSVOutputClass csv = new CSVOutputClass();
+					foreach (PayablesPaidByCheckNumberOrOnlineDataRow row in rows)
+					{
+						row.WriteRecord(csv, row);
+					}
+					resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidOnline", false, csv);
+				}
+				resp.AddFilter(find);
+			}
+			else
+			{
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesPaidOnline", new OperationResponseListJsonModel(true, "No report parameters provided"));
+			}
+			return resp;
+		}
+
+		[MessageHandlerMethod]
+		private AbstractMessageHandlerResponse Accounting_PayablesTotals(JObject jObject)
+		{
+			PayableTotalParameters parameters = GetParameter<PayableTotalParameters>(ParameterNames.p, jObject, null);
+			AbstractMessageHandlerResponse resp = null;
+
+			if(parameters == null)
+			{
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesTotals", new OperationResponseListJsonModel(true, "No parameters given"));
+			}
+			else if (!parameters.NormalizePeriods())
+			{
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesTotals", new OperationResponseListJsonModel(true, "Invalid parameters"));
+			}
+			else
+			{
+				resp = new AbstractMessageHandlerResponse("Accounting_PayablesTotals", false, PayableTotal.GetTotals(parameters));
+			}
+
+			return resp;
+		}
+
+		#endregion
+
+		[MessageHandlerMethod]
+		private AbstractMessageHandlerResponse Accounting_APPurchasesForLastYear(JObject jObject)
+		{
+			List<APPurchasesForLastYearJsonModel> list = new List<APPurchasesForLastYearJsonModel>();
+			foreach (APPurchasesForLastYear row in APPurchasesForLastYear.List(null))
+			{
+				list.Add(new APPurchasesForLastYearJsonModel(row));
+			}
+			return new AbstractMessageHandlerResponse("Accounting_APPurchasesForLastYear", false, list);
+		}
+
+		[MessageHandlerMethod]
+		private AbstractMessageHandlerResponse Accounting_AccountsReceivableARTotalsQuery(JObject jObject)
+		{
+			AbstractMessageHandlerResponse resp = null;
+			AccountsReceivableARTotalsQueryFindJsonModel jsonFind = GetParameter<AccountsReceivableARTotalsQueryFindJsonModel>(ParameterNames.findModel, jObject, null);
+
+			if (jsonFind != null)
+			{
+				AccountsReceivableARTotalsQueryFind find = jsonFind.GetModel();
+				List<AccountsReceivableARTotalsQueryDataRow> rows = new List<AccountsReceivableARTotalsQueryDataRow>();
+
+				rows = AccountsReceivableARTotalsQueryDataRow.List(find);
+				List<AccountsReceivableARTotalsQueryDataRowJsonModel> json = new List<AccountsReceivableARTotalsQueryDataRowJsonModel>();
+				foreach (AccountsReceivableARTotalsQueryDataRow row in rows)
+				{
+					json.Add(new AccountsReceivableARTotalsQueryDataRowJsonModel(row));
+				}
+				resp = new AbstractMessageHandlerResponse("Accounting_AccountsReceivableARTotalsQuery", false, json);
+				resp.AddFilter(find);
+			}
+			else
+			{
+				resp = new AbstractMessageHandlerResponse("Accounting_AccountsReceivableARTotalsQuery", new OperationResponseListJsonModel(true, "Parameters were null"));
+			}
+			return resp;
+		}
+		#endregion
+		#endregion
+		#region static 
+
+		public static SortedDictionary<string, Tuple<MethodInfo, MessageHandlerMethod>> ApiMethods { get; private set; }
+
+
+		static ModelMessageHandler()
+		{
+			ApiMethods = new SortedDictionary<string, Tuple<MethodInfo, MessageHandlerMethod>>();
+			foreach (MethodInfo method in typeof(ModelMessageHandler).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance))
+			{
+				MessageHandlerMethod mark = method.GetCustomAttribute<MessageHandlerMethod>();
+				if (mark != null)
+				{
+					ApiMethods.Add(method.Name.ToLower().Replace('_', '.'), new Tuple<MethodInfo, MessageHandlerMethod>(method, mark));
+				}
+			}
+		}
+		#endregion
+
+		#region Methods
+
+		/// <summary>
+		/// Retrieves the data from url and returns it as a base64 encoded string
+		/// </summary>
+		/// <returns></returns>
+		protected string DownloadBase64Blob(string url)
+		{
+			string ret = null;
 			try
 			{
-
-
-				foreach (int item in payableSeqNums)
+				using (Stream stream = ((HttpWebResponse)WebRequest.Create(url).GetResponse()).GetResponseStream())
 				{
-					LockResults lockResults = DbLogon.RecordLocking.Lock(LockType.Payable, item, null, null, true);
-					if (lockResults.LockEntry != null && lockResults.OwnLock && lockResults.LockEntry.Owner == DbLogon.Username)
+					long pos = 0;
+					if (stream.CanSeek)
 					{
-						payableLocks.Add(lockResults);
+						pos = stream.Position;
+						stream.Position = 0;
 					}
-					else
+					try
 					{
-						operationResponseList.AddResults(LockResults.LockResultToMOR(lockResults));
-						lockFailed = true;
-					}
-				}
-
-				if (!lockFailed)
-				{
-					lockResultsForCheck = DbLogon.RecordLocking.Lock(LockType.CheckRegister, checkParameters?.CheckingAccount.CheckRegister, null, null, true);
-					if (lockResultsForCheck.OwnLock && lockResultsForCheck.LockEntry.Owner == DbLogon.Username)
-					{
-						if (checkParameters != null)
+						byte[] buffer = new byte[4096];
+						int count = 0, nbytes;
+						while ((nbytes = stream.Read(buffer, count, buffer.Length - count)) > 0)
 						{
-							using (SqlCommand cmd = DbLogon.SqlCommand)
+							count += nbytes;
+							if (count == buffer.Length)
 							{
-								DbLogon.BeginTransation(cmd);
-								try
+								// We filled the buffer, but have not seen the end of stream.
+								// To avoid continually resizing the buffer a byte at a time,
+								// read a byte.  If not end of stream, double the buffer size.
+								int extraByte = stream.ReadByte();
+								if (extraByte != -1)
 								{
-									foreach (int item in payableSeqNums)
-									{
-										checkParameters.CheckRunType = BankAccountType.OnlinePayment;
-										operationResponseList.AddResults(CheckWriting.MarkSinglePayablePaidOnline(item, checkParameters));
-										if (operationResponseList.IsError)
-										{
-											break;
-										}
-										paidSeqNums.Add(item);
-									}
-									if (!operationResponseList.IsError)
-									{
-										DbLogon.Commit(cmd);
-									}
-									else
-									{
-										DbLogon.RollBack(cmd);
-									}
+									byte[] newBuffer = new byte[buffer.Length * 2];
+									Buffer.BlockCopy(buffer, 0, newBuffer, 0, buffer.Length);
+									Buffer.SetByte(newBuffer, count, (byte)extraByte);
+									buffer = newBuffer;
+									count++;
 								}
-								catch (Exception e)
-								{
-									DbLogon.RollBack(cmd);
-									operationResponseList.AddResult("Accounting_PayableMarkPaidOnline", e.Message);
-								}
-							}
-							if (operationResponseList.IsError)
-							{
-								returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_CheckingPopulateCheckNumbers", true, new OperationResponseListJsonModel(operationResponseList));
-							}
-							else
-							{
-								foreach (Payable paidPayable in Payable.List(paidSeqNums))
-								{
-									paidPayables.Add(new PayableJsonModel(paidPayable));
-								}
-								returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_CheckingPopulateCheckNumbers", false, paidPayables);
 							}
 						}
-						else
+
+						byte[] data = buffer;
+						if (buffer.Length != count)
 						{
-							returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_CheckingPopulateCheckNumbers", true, new OperationResponseListJsonModel(true, "Check writing parameters not provided"));
+							// Shrink it back down
+							data = new byte[count];
+							Buffer.BlockCopy(buffer, 0, data, 0, count);
+						}
+
+						ret = Encoding.Default.GetString(data);
+
+						if (ret.Contains(","))
+						{
+							ret = ret.Split(',')[1];
+						}
+					}
+					finally
+					{
+						if (stream.CanSeek)
+						{
+							stream.Position = pos;
+						}
+					}
+				}
+			}
+			catch (Exception)
+			{
+				ret = null;
+			}
+
+			return ret;
+		}
+
+		private bool IsApiMethod(string methodName)
+		{
+			bool ret = false;
+			try
+			{
+				if (!String.IsNullOrWhiteSpace(methodName))
+				{
+					methodName = methodName.ToLower();
+					if (methodName.EndsWith("parameters"))
+					{
+						methodName = methodName.Replace("parameters", "");
+						IsGetDefaultParameters = true;
+					}
+					else
+					{
+						IsGetDefaultParameters = false;
+					}
+					ret = ApiMethods.ContainsKey(methodName);
+				}
+			}
+			catch (Exception)
+			{
+				ret = false;
+				IsGetDefaultParameters = false;
+			}
+			return ret;
+		}
+
+		private string GetMethodName(string methodName)
+		{
+			string ret = "";
+			if (!String.IsNullOrWhiteSpace(methodName))
+			{
+				methodName = methodName.ToLower();
+				if (methodName.EndsWith("parameters"))
+				{
+					ret = methodName.Replace("parameters", "");
+				}
+				else
+				{
+					ret = methodName;
+				}
+			}
+			return ret;
+		}
+
+		private bool IsGetDefaultParameters { get; set; }
+
+		protected bool HasProperty(Rfms.Model.Query.ParameterNames paramName, JObject jObject)
+		{
+			bool ret = false;
+
+			try
+			{
+				if (jObject != null)
+				{
+					JToken val;
+					ret = jObject.TryGetValue(paramName.Name(), StringComparison.InvariantCultureIgnoreCase, out val);
+				}
+			}
+			catch (Exception)
+			{
+				ret = false;
+			}
+
+			return ret;
+		}
+		protected bool HasProperty(List<Rfms.Model.Query.ParameterNames> paramNames, JObject jObject)
+		{
+			bool ret = false;
+			if (jObject != null)
+			{
+				foreach (ParameterNames param in paramNames)
+				{
+					if (HasProperty(param, jObject))
+					{
+						ret = true;
+						break;
+					}
+				}
+			}
+			return ret;
+		}
+		protected bool HasParameter(Rfms.Model.Query.ParameterNames paramName, JObject jObject, QueryParameters queryParameters)
+		{
+			bool ret = false;
+
+			try
+			{
+				if ((queryParameters != null && queryParameters.HasParameter(paramName)) || HasProperty(paramName, jObject))
+				{
+					ret = true;
+				}
+			}
+			catch (Exception)
+			{
+				ret = false;
+			}
+
+			return ret;
+		}
+		protected bool HasParameter(List<Rfms.Model.Query.ParameterNames> paramNames, JObject jObject, QueryParameters queryParameters)
+		{
+			bool ret = false;
+			if (jObject != null)
+			{
+				foreach (ParameterNames param in paramNames)
+				{
+					if (HasParameter(param, jObject, queryParameters))
+					{
+						ret = true;
+						break;
+					}
+				}
+			}
+			return ret;
+		}
+		protected T GetParameter<T>(ParameterNames paramName, JObject jObject, T defaultValue = default(T))
+		{
+			try
+			{
+				if (jObject != null && HasProperty(paramName, jObject))
+				{
+					return jObject.GetValue(paramName.Name(), StringComparison.OrdinalIgnoreCase).ToObject<T>();
+				}
+				else
+				{
+					return defaultValue;
+				}
+			}
+			catch (Exception)
+			{
+				return defaultValue;
+			}
+		}
+
+		protected T GetParameter<T>(List<ParameterNames> paramNames, JObject jObject, T defaultValue)
+		{
+			T ret = defaultValue;
+			try
+			{
+				foreach (ParameterNames paramName in paramNames)
+				{
+					if (HasProperty(paramName, jObject))
+					{
+						ret = jObject.GetValue(paramName.Name(), StringComparison.OrdinalIgnoreCase).ToObject<T>();
+						break;
+					}
+				}
+			}
+			catch (Exception)
+			{
+				ret = defaultValue;
+			}
+			return ret;
+		}
+
+		public AbstractMessageHandlerResponse HandleMethodCall(string defaultUsername, string messageId, string methodName, JObject jObject)
+		{
+			AbstractMessageHandlerResponse ret = null;
+			try
+			{
+				Rfms.Database.DbLogon.Username = GetParameter<string>(ParameterNames.usr, jObject, defaultUsername);
+				if (methodName != null)
+				{
+					if (IsApiMethod(methodName))
+					{
+						bool rollback = AbstractMessageHandler.IsRollback(jObject);
+						SqlCommand s = null;
+						LOG.Info("{messageId} calling method '{methodName}' with rollback {rollback}", messageId, methodName, rollback);
+						try
+						{
+							if (rollback)
+							{
+								s = Rfms.Database.DbLogon.SqlCommand;
+								Rfms.Database.DbLogon.BeginTransation(s);
+							}
+							ret = ApiMethods[GetMethodName(methodName)].Item1.Invoke(this, new object[] { jObject }) as AbstractMessageHandlerResponse;
+						}
+						finally
+						{
+							if (rollback && s != null)
+							{
+								Rfms.Database.DbLogon.RollBack(s);
+								s.Dispose();
+							}
 						}
 					}
 					else
 					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_CheckingPopulateCheckNumbers", true, new OperationResponseListJsonModel(true, "Cannot lock check register"));
+						LOG.Error("Unknown method '{methodName}'", methodName);
+						ret = new AbstractMessageHandlerResponse(methodName, true, "Unknown method '" + methodName + "' called", null);
 					}
 				}
 				else
 				{
-					returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_CheckingPopulateCheckNumbers", true, new OperationResponseListJsonModel(operationResponseList));
+					LOG.Error("Unknown method [null method name]");
+					ret = new AbstractMessageHandlerResponse("null method name", true, "Unknown method [null method name]", null);
 				}
 			}
-			catch (Exception e)
+			catch (Exception ex)
 			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableMarkPaidOnline", e);
+				LOG.Error(ex);
+				ret = new AbstractMessageHandlerResponse(methodName, ex);
 			}
-			finally
-			{
-				foreach (LockResults payableLock in payableLocks)
-				{
-					if (payableLock.LockEntry != null)
-					{
-						DbLogon.RecordLocking.UnLock(payableLock.LockEntry);
-					}
-				}
-				if (lockResultsForCheck != null && lockResultsForCheck.LockEntry != null)
-				{
-					DbLogon.RecordLocking.UnLock(lockResultsForCheck.LockEntry);
-				}
-			}
-
-			return returnResponse;
+			return ret;
 		}
 
-		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableFlag(JObject jObject)
-		{
+		#endregion
 
-			List<PayableDataRowJsonModel> rows = this.GetParameter<List<PayableDataRowJsonModel>>(ParameterNames.ModelData, jObject, new List<PayableDataRowJsonModel>());
-			List<int> taggedSeqNums = new List<int>();
-			List<int> untaggedSeqNums = new List<int>();
-			foreach (PayableDataRowJsonModel item in rows)
-			{
-				if (item.Tagged.HasValue)
-				{
-					if (item.Tagged.Value)
-					{
-						taggedSeqNums.Add(item.SeqNum);
-						continue;
-					}
-				}
-				untaggedSeqNums.Add(item.SeqNum);
-			}
-			OperationResponseList operationResponseList = new OperationResponseList(ModelOperation.SetRecord, false, "Accounting_PayableFlag");
-			using (SqlCommand cmd = DbLogon.SqlCommand)
-			{
-				DbLogon.BeginTransation(cmd);
-				if (untaggedSeqNums.Count != 0)
-				{
-					operationResponseList.AddResults(Payable.FlagPayables(untaggedSeqNums, false));
-				}
-				if (!operationResponseList.IsError && taggedSeqNums.Count != 0)
-				{
-					operationResponseList.AddResults(Payable.FlagPayables(taggedSeqNums, true));
-				}
-				if (operationResponseList.IsError)
-				{
-					DbLogon.RollBack(cmd);
-				}
-				else
-				{
-					DbLogon.Commit(cmd);
-				}
-			}
-			return new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableFlag", new OperationResponseListJsonModel(operationResponseList));
-		}
+		#region Electronic Commerce
 
 		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableGetInventory(JObject jObject)
+		private AbstractMessageHandlerResponse ECommerce_ProductGetRecord(JObject jObject)
 		{
-			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
-			string supplier = this.GetParameter<string>(ParameterNames.Payable_Supplier, jObject, "");
-			string invoiceNumber = this.GetParameter<string>(ParameterNames.InvoiceNumber, jObject, "");
-			if (!string.IsNullOrWhiteSpace(supplier) && !string.IsNullOrWhiteSpace(invoiceNumber))
+			EC832Product record = EC832Product.Get(GetParameter<int>(ParameterNames.rcdId, jObject, default(int)));
+			if (record != null)
 			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetInventory", false, new PayableInventoryJsonModel(Payable.InventoryOnPayable(supplier, invoiceNumber)));
+				return new AbstractMessageHandlerResponse("ECommerce_ProductGetRecord", false, new EC832ProductJsonModel(record));
 			}
 			else
 			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableGetInventory", new OperationResponseListJsonModel(true, "Required information not supplied"));
+				return new AbstractMessageHandlerResponse("ECommerce_ProductGetRecord", new OperationResponseListJsonModel(true, "E-Commerce Product record was not found"));
 			}
-
-			return returnResponse;
 		}
 
+		[MessageHandlerMethod]
+		private AbstractMessageHandlerResponse EC832_ProductDeleteRecord(JObject jObject)
+		{
+			AbstractMessageHandlerResponse resp = null;
+			EC832Product record = EC832Product.Get(GetParameter<int>(ParameterNames.rcdId, jObject, default(int)));
+			if (record != null)
+			{
+				OperationResponseList list = record.Delete();
+				if (!list.IsError)
+				{
+					resp = new AbstractMessageHandlerResponse("EC832_ProductDeleteRecord", new OperationResponseListJsonModel(false, "Deleted EC832 record"));
+				}
+				else
+				{
+					resp = new AbstractMessageHandlerResponse("EC832_ProductDeleteRecord", new OperationResponseListJsonModel(list));
+				}
+			}
+			else
+			{
+				resp = new AbstractMessageHandlerResponse("EC832_ProductDeleteRecord", new OperationResponseListJsonModel(true, "EC832 record was not found"));
+			}
+			return resp;
+		}
 
 		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableSplitRecord(JObject jObject)
+		private AbstractMessageHandlerResponse EC832_ProductAddCostRecord(JObject jObject)
 		{
-			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
-			int payableSeqNum = this.GetParameter<int>(ParameterNames.PayableSeqNum, jObject, 0);
-			double splitFee = this.GetParameter<double>(ParameterNames.SplitFee, jObject, 0.0);
-			Date newInvoiceDate = this.GetParameter<Date>(ParameterNames.NewInvoiceDate, jObject, Date.Now);
-			LockEntryJsonModel lockInfo = this.GetParameter<LockEntryJsonModel>(ParameterNames.LockInfo, jObject, null);
-			LockEntry lockEntry = null;
-			if (lockInfo != null)
+			AbstractMessageHandlerResponse resp = null;
+			EC_832ProdCostJsonModel json = GetParameter<EC_832ProdCostJsonModel>(ParameterNames.model, jObject, null);
+			if (json != null)
 			{
-				lockEntry = lockInfo.GetModel();
-			}
-			Payable payable = Payable.Get(payableSeqNum, false, true, true);
-			if (payable != null)
-			{
-				OwnLockResults ownLockResults = DbLogon.RecordLocking.OwnLock(lockEntry, payable);
-				if (ownLockResults.OwnLock)
+				EC_832ProdCost record = json.GenerateModel();
+				if (record != null)
 				{
-					Tuple<OperationResponseList, Payable, Payable> tuple = new SplitPayable(payable, splitFee, newInvoiceDate).Split();
-					OperationResponseList item = tuple.Item1;
-					if (!item.IsError)
+					int prodSeqNum = record.ProdSeqNum;
+					OperationResponseList list = EC832Product.AddProdCostRecord(record, prodSeqNum);
+					if (!list.IsError)
 					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", false, new SplitPayableJsonModel(tuple.Item2, tuple.Item3));
+						resp = new AbstractMessageHandlerResponse("EC832_ProductAddCostRecord", new OperationResponseListJsonModel(false, "Added EC832 Product Cost record"));
 					}
 					else
 					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", new OperationResponseListJsonModel(item));
+						resp = new AbstractMessageHandlerResponse("EC832_ProductAddCostRecord", new OperationResponseListJsonModel(list));
 					}
-				}
-				else
-				{
-					returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", true, ownLockResults.ErrorMessage);
 				}
 			}
 			else
 			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", new OperationResponseListJsonModel(true, "Payable not found"));
+				resp = new AbstractMessageHandlerResponse("EC832_ProductAddCostRecord", new OperationResponseListJsonModel(true, "EC832 Product Cost record was not found"));
 			}
-
-			return returnResponse;
+			return resp;
 		}
 
 		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableApplyToOrder(JObject jObject)
+		private AbstractMessageHandlerResponse EC832_ProductDeleteCostRecord(JObject jObject)
 		{
-			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
-			int payableSeqNum = this.GetParameter<int>(ParameterNames.PayableSeqNum, jObject, 0);
-			int orderSeqNum = this.GetParameter<int>(ParameterNames.OrderSeqNum, jObject, 0);
-			LockEntryJsonModel lockInfo = this.GetParameter<LockEntryJsonModel>(ParameterNames.LockInfo, jObject, null);
-			LockEntry lockEntry = null;
-			if (lockInfo != null)
+			AbstractMessageHandlerResponse resp = null;
+			EC_832ProdCost record = EC_832ProdCost.Get(GetParameter<int>(ParameterNames.rcdId, jObject, default(int)));
+			if (record != null)
 			{
-				lockEntry = lockInfo.GetModel();
-			}
-			Payable payable = Payable.Get(payableSeqNum, false, true, true);
-			if (payable != null)
-			{
-				OwnLockResults ownLockResults = DbLogon.RecordLocking.OwnLock(lockEntry, payable);
-				if (ownLockResults.OwnLock)
+				OperationResponseList list = record.Delete();
+				if (!list.IsError)
 				{
-					Header header = Header.Get(orderSeqNum);
-					Order order = null;
-					if (header != null)
-					{
-						order = new Order(header, false, false);
-					}
-					OperationResponseList operationResponseList = new LinkPayableToOrder(payable, order).LinkToOrder();
-					if (!operationResponseList.IsError)
-					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", false, new PayableJsonModel(payable));
-					}
-					else
-					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", new OperationResponseListJsonModel(operationResponseList));
-					}
+					resp = new AbstractMessageHandlerResponse("EC832_ProductDeleteCostRecord", new OperationResponseListJsonModel(false, "Deleted EC832 Product Cost record"));
 				}
 				else
 				{
-					returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableSaveRecord", true, ownLockResults.ErrorMessage);
+					resp = new AbstractMessageHandlerResponse("EC832_ProductDeleteCostRecord", new OperationResponseListJsonModel(list));
 				}
 			}
 			else
 			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", new OperationResponseListJsonModel(true, "Payable not found"));
+				resp = new AbstractMessageHandlerResponse("EC832_ProductDeleteCostRecord", new OperationResponseListJsonModel(true, "EC832 Product Cost record was not found"));
 			}
-
-			return returnResponse;
+			return resp;
 		}
 
 		[MessageHandlerMethod]
-		private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_PayableRemoveFromOrder(JObject jObject)
+		private AbstractMessageHandlerResponse EC832_ColorDeleteRecord(JObject jObject)
 		{
-			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
-			int payableSeqNum = this.GetParameter<int>(ParameterNames.PayableSeqNum, jObject, 0);
-			LockEntryJsonModel lockInfo = this.GetParameter<LockEntryJsonModel>(ParameterNames.LockInfo, jObject, null);
-			LockEntry lockEntry = null;
-			if (lockInfo != null)
+			AbstractMessageHandlerResponse resp = null;
+			EC832Color record = EC832Color.Get(GetParameter<int>(ParameterNames.rcdId, jObject, default(int)));
+			if (record != null)
 			{
-				lockEntry = lockInfo.GetModel();
-			}
-			Payable payable = Payable.Get(payableSeqNum, false, true, true);
-			if (payable != null)
-			{
-				OwnLockResults ownLockResults = DbLogon.RecordLocking.OwnLock(lockEntry, payable);
-				if (ownLockResults.OwnLock)
+				OperationResponseList list = record.Delete();
+				if (!list.IsError)
 				{
-					Header header = Header.Get(payable.OrderAppliedTo);
-					Order order = null;
-					if (header != null)
-					{
-						order = new Order(header, false, false);
-					}
-					OperationResponseList operationResponseList = new LinkPayableToOrder(payable, order).RemoveLinkToOrder();
-					if (!operationResponseList.IsError)
-					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", false, new PayableJsonModel(payable));
-					}
-					else
-					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", new OperationResponseListJsonModel(operationResponseList));
-					}
+					resp = new AbstractMessageHandlerResponse("EC832_ColorDeleteRecord", new OperationResponseListJsonModel(false, "Deleted EC832 Color record"));
 				}
 				else
 				{
-					returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_PayableSaveRecord", true, ownLockResults.ErrorMessage);
+					resp = new AbstractMessageHandlerResponse("EC832_ColorDeleteRecord", new OperationResponseListJsonModel(list));
 				}
 			}
 			else
 			{
-				returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", new OperationResponseListJsonModel(true, "Payable not found"));
+				resp = new AbstractMessageHandlerResponse("EC832_ColorDeleteRecord", new OperationResponseListJsonModel(true, "EC832 Color record was not found"));
 			}
-
-			return returnResponse;
+			return resp;
 		}
+		#endregion
 	}
 }
