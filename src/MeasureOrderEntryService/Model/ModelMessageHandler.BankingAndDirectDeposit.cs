@@ -6,6 +6,7 @@ using Rfms.Model;
 using Rfms.Model.Common;
 using Rfms.Model.Find;
 using Rfms.Model.GridDataSources;
+using Rfms.Model.Query;
 using Rfms.Model.Types;
 using Rfms.Resolvers;
 using Rfms.Utility;
@@ -25,23 +26,23 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_BankingDeposit(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            BankingDepositParameters parameters = GetParameter<BankingDepositParameters>((Rfms.Model.Query.ParameterNames)408, jObject, (BankingDepositParameters)null);
+            BankingDepositParameters parameters = GetParameter<BankingDepositParameters>(ParameterNames.Parameters, jObject, null);
             if (parameters != null)
             {
-                if (DbLogon.RecordLocking.IsLocked((LockType)9, parameters.CheckingAccount.CheckRegister, null, null) == null)
+                if (DbLogon.RecordLocking.IsLocked(LockType.CheckingAccountCheckRegister, parameters.CheckingAccount.CheckRegister, null, null) == null)
                 {
-                    if (DbLogon.RecordLocking.Lock((LockType)9, parameters.CheckingAccount.CheckRegister, null, null, true, null, false).LockEntry != null)
+                    if (DbLogon.RecordLocking.Lock(LockType.CheckingAccountCheckRegister, parameters.CheckingAccount.CheckRegister, null, null, true, null, false).LockEntry != null)
                     {
                         Tuple<BankingTransactionReturnData, OperationResponseList> results = new BankingDeposit(parameters).PostBankingDeposit(false);
                         if (!results.Item2.IsError)
                         {
-                            DbLogon.RecordLocking.UnLock((LockType)9, parameters.CheckingAccount.CheckRegister, null, null, true, null);
+                            DbLogon.RecordLocking.UnLock(LockType.CheckingAccountCheckRegister, parameters.CheckingAccount.CheckRegister, null, null, true, null);
                             response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingDeposit", false, results.Item1);
                         }
                         else
                         {
-                            DbLogon.RecordLocking.UnLock((LockType)9, parameters.CheckingAccount.CheckRegister, null, null, true, null);
-                            response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingDeposit", true, (object)new Rfms.JsonModel.OperationResponseListJsonModel(results.Item2));
+                            DbLogon.RecordLocking.UnLock(LockType.CheckingAccountCheckRegister, parameters.CheckingAccount.CheckRegister, null, null, true, null);
+                            response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingDeposit", true, new Rfms.JsonModel.OperationResponseListJsonModel(results.Item2));
                         }
                     }
                     else
@@ -69,43 +70,43 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_BankingTransfer(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            BankingTransferParameters parameters = GetParameter<BankingTransferParameters>((Rfms.Model.Query.ParameterNames)408, jObject, (BankingTransferParameters)null);
+            BankingTransferParameters parameters = GetParameter<BankingTransferParameters>(ParameterNames.Parameters, jObject, null);
             if (parameters != null)
             {
-                LockOwner lockOwner1 = DbLogon.RecordLocking.IsLocked((LockType)9, parameters.SourceCheckingAccount.CheckRegister, null, null);
-                if (lockOwner1 == null)
+                LockOwner sourceLockOwner = DbLogon.RecordLocking.IsLocked(LockType.CheckingAccountCheckRegister, parameters.SourceCheckingAccount.CheckRegister, null, null);
+                if (sourceLockOwner == null)
                 {
-                    if (DbLogon.RecordLocking.Lock((LockType)9, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null, false).LockEntry != null)
+                    if (DbLogon.RecordLocking.Lock(LockType.CheckingAccountCheckRegister, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null, false).LockEntry != null)
                     {
-                        LockOwner lockOwner2 = DbLogon.RecordLocking.IsLocked((LockType)9, parameters.DestinationCheckingAccount.CheckRegister, null, null);
-                        if (lockOwner2 == null)
+                        LockOwner destinationLockOwner = DbLogon.RecordLocking.IsLocked(LockType.CheckingAccountCheckRegister, parameters.DestinationCheckingAccount.CheckRegister, null, null);
+                        if (destinationLockOwner == null)
                         {
-                            if (DbLogon.RecordLocking.Lock((LockType)9, parameters.DestinationCheckingAccount.CheckRegister, null, null, true, null, false).LockEntry != null)
+                            if (DbLogon.RecordLocking.Lock(LockType.CheckingAccountCheckRegister, parameters.DestinationCheckingAccount.CheckRegister, null, null, true, null, false).LockEntry != null)
                             {
                                 BankingTransferReturnData transferReturnData = new BankingTransfer(parameters, null).PostTransfer(false);
                                 if (!transferReturnData.OperationResponseList.IsError)
                                 {
-                                    DbLogon.RecordLocking.UnLock((LockType)9, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null);
-                                    DbLogon.RecordLocking.UnLock((LockType)9, parameters.DestinationCheckingAccount.CheckRegister, null, null, true, null);
+                                    DbLogon.RecordLocking.UnLock(LockType.CheckingAccountCheckRegister, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null);
+                                    DbLogon.RecordLocking.UnLock(LockType.CheckingAccountCheckRegister, parameters.DestinationCheckingAccount.CheckRegister, null, null, true, null);
                                     response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingTransfer", false, transferReturnData);
                                 }
                                 else
                                 {
-                                    DbLogon.RecordLocking.UnLock((LockType)9, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null);
-                                    DbLogon.RecordLocking.UnLock((LockType)9, parameters.DestinationCheckingAccount.CheckRegister, null, null, true, null);
-                                    response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingTransfer", true, (object)new Rfms.JsonModel.OperationResponseListJsonModel(transferReturnData.OperationResponseList));
+                                    DbLogon.RecordLocking.UnLock(LockType.CheckingAccountCheckRegister, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null);
+                                    DbLogon.RecordLocking.UnLock(LockType.CheckingAccountCheckRegister, parameters.DestinationCheckingAccount.CheckRegister, null, null, true, null);
+                                    response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingTransfer", true, new Rfms.JsonModel.OperationResponseListJsonModel(transferReturnData.OperationResponseList));
                                 }
                             }
                             else
                             {
-                                DbLogon.RecordLocking.UnLock((LockType)9, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null);
+                                DbLogon.RecordLocking.UnLock(LockType.CheckingAccountCheckRegister, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null);
                                 response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingTransfer", new Rfms.JsonModel.OperationResponseListJsonModel(true, "Problem getting lock for Destination Account"));
                             }
                         }
                         else
                         {
-                            DbLogon.RecordLocking.UnLock((LockType)9, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null);
-                            response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingTransfer", new Rfms.JsonModel.OperationResponseListJsonModel(true, "Destination Account already locked by " + lockOwner2.Username));
+                            DbLogon.RecordLocking.UnLock(LockType.CheckingAccountCheckRegister, parameters.SourceCheckingAccount.CheckRegister, null, null, true, null);
+                            response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingTransfer", new Rfms.JsonModel.OperationResponseListJsonModel(true, "Destination Account already locked by " + destinationLockOwner.Username));
                         }
                     }
                     else
@@ -115,7 +116,7 @@ namespace MeasureOrderEntryService.Model
                 }
                 else
                 {
-                    response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingTransfer", new Rfms.JsonModel.OperationResponseListJsonModel(true, "Source Account already locked by " + lockOwner1.Username));
+                    response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingTransfer", new Rfms.JsonModel.OperationResponseListJsonModel(true, "Source Account already locked by " + sourceLockOwner.Username));
                 }
             }
             else
@@ -133,18 +134,18 @@ namespace MeasureOrderEntryService.Model
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             List<BankingDataRowJsonModel> jsonList = new List<BankingDataRowJsonModel>();
-            BankingFindJsonModel jmFind = GetParameter<BankingFindJsonModel>((Rfms.Model.Query.ParameterNames)127, jObject, (BankingFindJsonModel)null);
-            bool downloadCSV = GetParameter<bool>((Rfms.Model.Query.ParameterNames)81, jObject, false);
-            CheckingAccountJsonModel jmChecking = GetParameter<CheckingAccountJsonModel>((Rfms.Model.Query.ParameterNames)53, jObject, (CheckingAccountJsonModel)null);
+            BankingFindJsonModel jmFind = GetParameter<BankingFindJsonModel>(ParameterNames.BankingFind, jObject, null);
+            bool downloadCSV = GetParameter<bool>(ParameterNames.DownloadCSV, jObject, false);
+            CheckingAccountJsonModel jmChecking = GetParameter<CheckingAccountJsonModel>(ParameterNames.CheckingAccount, jObject, null);
             if (jmChecking != null && jmFind != null)
             {
                 CheckingAccount checkingAccount = jmChecking.GenerateModel();
                 BankingFind find = jmFind.GetModel();
-                if (find.FindType == (BankingFindType)0)
+                if (find.FindType == BankingFindType.All)
                 {
                     find = new BankingFind() { FindType = find.FindType };
                 }
-                if (find.FindType == (BankingFindType)1)
+                if (find.FindType == BankingFindType.Outstanding)
                 {
                     find = new BankingFind() { FindType = find.FindType, StatementEndingDate = find.StatementEndingDate };
                 }
@@ -163,7 +164,7 @@ namespace MeasureOrderEntryService.Model
                     CSVOutputClass outputClass = new CSVOutputClass();
                     foreach (BankingDataRow bankingDataRow in models)
                     {
-                        bankingDataRow.WriteRecord(outputClass, (ICSVWriter)bankingDataRow);
+                        bankingDataRow.WriteRecord(outputClass, bankingDataRow);
                     }
                     response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingQuery", false, outputClass);
                 }
@@ -182,8 +183,8 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_BankingRegisterReport(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            BankingFindJsonModel jmFind = GetParameter<BankingFindJsonModel>((Rfms.Model.Query.ParameterNames)127, jObject, (BankingFindJsonModel)null);
-            List<CheckingAccountJsonModel> jmCheckings = GetParameter<List<CheckingAccountJsonModel>>((Rfms.Model.Query.ParameterNames)54, jObject, (List<CheckingAccountJsonModel>)null);
+            BankingFindJsonModel jmFind = GetParameter<BankingFindJsonModel>(ParameterNames.BankingFind, jObject, null);
+            List<CheckingAccountJsonModel> jmCheckings = GetParameter<List<CheckingAccountJsonModel>>(ParameterNames.CheckingAccounts, jObject, null);
             if (jmFind != null && jmCheckings != null && jmCheckings.Count > 0)
             {
 
@@ -194,8 +195,8 @@ namespace MeasureOrderEntryService.Model
                     checkingAccounts.Add(checkingAccountJsonModel.GenerateModel());
                 }
                 List<BankingMonthEndReportDataRow> models = BankingMonthEndReportDataRow.List(bankingFind, checkingAccounts);
-                Dictionary<string, string> dictionary = AccountCodeResolver.GetAccountCodesDct(null);
-                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingRegisterReport", false, Rfms.JsonModel.GridDataSources.BankingMonthEndReportDataRowJsonModel.Get(models, dictionary));
+                Dictionary<string, string> accountCodesDct = AccountCodeResolver.GetAccountCodesDct(null);
+                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingRegisterReport", false, Rfms.JsonModel.GridDataSources.BankingMonthEndReportDataRowJsonModel.Get(models, accountCodesDct));
                 response.AddFilter(bankingFind);
             }
             else
@@ -213,13 +214,13 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_BankingPostSingleCheck(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            BankingPostSingleCheckParameters parameters = GetParameter<BankingPostSingleCheckParameters>((Rfms.Model.Query.ParameterNames)31, jObject, (BankingPostSingleCheckParameters)null);
+            BankingPostSingleCheckParameters parameters = GetParameter<BankingPostSingleCheckParameters>(ParameterNames.PostCheckParameters, jObject, null);
             if (parameters != null)
             {
                 CheckingAccount checkingAccount = parameters.CheckingAccount.GenerateModel();
-                if (DbLogon.RecordLocking.IsLocked((LockType)9, checkingAccount.CheckTableName, null, null) == null)
+                if (DbLogon.RecordLocking.IsLocked(LockType.CheckingAccountCheckRegister, checkingAccount.CheckTableName, null, null) == null)
                 {
-                    if (DbLogon.RecordLocking.Lock((LockType)9, checkingAccount.CheckTableName, null, null, true, null, false).LockEntry != null)
+                    if (DbLogon.RecordLocking.Lock(LockType.CheckingAccountCheckRegister, checkingAccount.CheckTableName, null, null, true, null, false).LockEntry != null)
                     {
                         Tuple<BankingTransactionReturnData, OperationResponseList> results = new BankingPostSingleCheck(parameters).SaveRecord(false);
                         if (results != null)
@@ -237,7 +238,7 @@ namespace MeasureOrderEntryService.Model
                         {
                             response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_BankingPostSingleCheck", new Rfms.JsonModel.OperationResponseListJsonModel(true, "The check was not posted"));
                         }
-                        DbLogon.RecordLocking.UnLock((LockType)9, checkingAccount.CheckTableName, null, null, true, null);
+                        DbLogon.RecordLocking.UnLock(LockType.CheckingAccountCheckRegister, checkingAccount.CheckTableName, null, null, true, null);
                     }
                     else
                     {
@@ -264,9 +265,9 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_BankingReconcileStart(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            Rfms.Model.Types.Date statementEndingDate = GetParameter<Rfms.Model.Types.Date>((Rfms.Model.Query.ParameterNames)364, jObject, null);
-            double statementEndingBalance = GetParameter<double>((Rfms.Model.Query.ParameterNames)112, jObject, 0);
-            string checkRegister = GetParameter<string>((Rfms.Model.Query.ParameterNames)55, jObject, "");
+            Rfms.Model.Types.Date statementEndingDate = GetParameter<Rfms.Model.Types.Date>(ParameterNames.StatementDate, jObject, null);
+            double statementEndingBalance = GetParameter<double>(ParameterNames.StatementEndingBalance, jObject, 0);
+            string checkRegister = GetParameter<string>(ParameterNames.CheckRegister, jObject, "");
             if (statementEndingDate != null && checkRegister != "")
             {
                 BankReconcile bankReconcile = BankReconcile.GetBankReconcile(checkRegister, statementEndingDate, statementEndingBalance);
@@ -286,7 +287,7 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_BankingReconcileSaveState(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            BankReconcile bankReconcile = GetParameter<BankReconcile>((Rfms.Model.Query.ParameterNames)408, jObject, null);
+            BankReconcile bankReconcile = GetParameter<BankReconcile>(ParameterNames.Parameters, jObject, null);
             if (bankReconcile != null)
             {
                 Tuple<OperationResponseList, BankReconcile> results = bankReconcile.SaveStatusChanges();
@@ -313,7 +314,7 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse Accounting_BankingReconcileFinish(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            BankReconcile bankReconcile = GetParameter<BankReconcile>((Rfms.Model.Query.ParameterNames)408, jObject, null);
+            BankReconcile bankReconcile = GetParameter<BankReconcile>(ParameterNames.Parameters, jObject, null);
             if (bankReconcile != null)
             {
                 Tuple<OperationResponseList, BankReconcile> results = bankReconcile.MarkReconciled();
@@ -340,7 +341,7 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse DirectDeposit_BusinessAccountGetRecord(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            EBUSI busInfo = EBUSI.Get(GetParameter<int>((Rfms.Model.Query.ParameterNames)347, jObject, 0));
+            EBUSI busInfo = EBUSI.Get(GetParameter<int>(ParameterNames.BusinessSeqNum, jObject, 0));
             if (busInfo != null)
             {
                 response = new Rfms.Core.Api.AbstractMessageHandlerResponse("DirectDeposit_BusinessAccountGetRecord", false, new EFTBusinessInformationJsonModel(busInfo));
@@ -359,7 +360,7 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse DirectDeposit_BusinessAccountSaveRecord(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            EFTBusinessInformationJsonModel busInfoJson = GetParameter<EFTBusinessInformationJsonModel>((Rfms.Model.Query.ParameterNames)46, jObject, (EFTBusinessInformationJsonModel)null);
+            EFTBusinessInformationJsonModel busInfoJson = GetParameter<EFTBusinessInformationJsonModel>(ParameterNames.BusinessInformation, jObject, null);
             if (busInfoJson != null)
             {
                 EBUSI busInfo = busInfoJson.GenerateModel();
@@ -394,7 +395,7 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse DirectDeposit_BusinessAccountDeleteRecord(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            EBUSI busInfo = EBUSI.Get(GetParameter<int>((Rfms.Model.Query.ParameterNames)347, jObject, 0));
+            EBUSI busInfo = EBUSI.Get(GetParameter<int>(ParameterNames.BusinessSeqNum, jObject, 0));
             if (busInfo != null)
             {
                 OperationResponseList deleteResult = busInfo.Delete(true);
@@ -438,7 +439,7 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse DirectDeposit_SystemSetupSaveRecord(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            ESetupJsonModel setupUpdate = GetParameter<ESetupJsonModel>((Rfms.Model.Query.ParameterNames)385, jObject, (ESetupJsonModel)null);
+            ESetupJsonModel setupUpdate = GetParameter<ESetupJsonModel>(ParameterNames.SystemSetup, jObject, null);
             if (setupUpdate != null)
             {
                 ESetup model = setupUpdate.GenerateModel();
@@ -476,15 +477,15 @@ namespace MeasureOrderEntryService.Model
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             List<MonthEndAccountsReceivableDataRowJsonModel> jsonList = new List<MonthEndAccountsReceivableDataRowJsonModel>();
 
-            Date endingDate = GetParameter<Date>((Rfms.Model.Query.ParameterNames)86, jObject, null);
-            List<int> accounts = GetParameter<List<int>>((Rfms.Model.Query.ParameterNames)367, jObject, new List<int>());
-            int? agingDateOptions = GetParameter<int?>((Rfms.Model.Query.ParameterNames)9, jObject, (int?)null);
-            int? intoDays = GetParameter<int?>((Rfms.Model.Query.ParameterNames)10, jObject, (int?)null);
-            int? fromDays = GetParameter<int?>((Rfms.Model.Query.ParameterNames)11, jObject, (int?)null);
-            int? maxDays = GetParameter<int?>((Rfms.Model.Query.ParameterNames)12, jObject, (int?)null);
-            bool addCustomer = GetParameter<bool>((Rfms.Model.Query.ParameterNames)72, jObject, false);
-            bool downloadCSV = GetParameter<bool>((Rfms.Model.Query.ParameterNames)81, jObject, false);
-            bool validInvoicesOnly = GetParameter<bool>((Rfms.Model.Query.ParameterNames)67, jObject, false);
+            Date endingDate = GetParameter<Date>(ParameterNames.EndingDate, jObject, null);
+            List<int> accounts = GetParameter<List<int>>(ParameterNames.Accounts, jObject, new List<int>());
+            int? agingDateOptions = GetParameter<int?>(ParameterNames.AgingDateOptions, jObject, null);
+            int? intoDays = GetParameter<int?>(ParameterNames.AgingIntoDays, jObject, null);
+            int? fromDays = GetParameter<int?>(ParameterNames.AgingFromDays, jObject, null);
+            int? maxDays = GetParameter<int?>(ParameterNames.AgingMaxDays, jObject, null);
+            bool addCustomer = GetParameter<bool>(ParameterNames.AddCustomer, jObject, false);
+            bool downloadCSV = GetParameter<bool>(ParameterNames.DownloadCSV, jObject, false);
+            bool validInvoicesOnly = GetParameter<bool>(ParameterNames.ValidInvoicesOnly, jObject, false);
             List<MonthEndAccountsReceivableDataRow> models = MonthEndAccountsReceivableDataRow.List(endingDate, accounts, agingDateOptions, intoDays, fromDays, maxDays, validInvoicesOnly, addCustomer);
             foreach (MonthEndAccountsReceivableDataRow monthEndAccountsReceivableDataRow in models)
             {

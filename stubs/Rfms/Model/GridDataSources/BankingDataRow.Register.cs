@@ -15,7 +15,7 @@ using System.Linq;
 
 namespace Rfms.Model.GridDataSources
 {
-    public partial class BankingDataRow : ICSVWriter
+    public partial class BankingDataRow
     {
         public const string CHECK = "Check";
         public const string ONLINE = "Online";
@@ -221,15 +221,5 @@ namespace Rfms.Model.GridDataSources
             }
             return rows;
         }
-    }
-}
-
-namespace Rfms.Utility
-{
-    /// <summary>
-    /// A report row that writes itself as CSV (see CSVOutputExtensions.WriteRecord).
-    /// </summary>
-    public interface ICSVWriter
-    {
     }
 }

@@ -1,8 +1,7 @@
 // Stand-in for the RFMS library (Rfms.Model.Query): the names of the API's parameters. Name() gives the JSON
 // property a client sends: an upper-case name loses its PARAMETERNAME(S)_ / PARAMETER_ / XAPIPARAMETERNAMES_ /
 // RFMSAPI_OPTIONS_ / NEW_API_ prefix and is lower-cased (PARAMETERNAMES_CUST_SEQNUM is "cust_seqnum"); any other
-// name is sent as it is written. The members that the service names by number ((ParameterNames)408) stand at that
-// place; the others follow in order.
+// name is sent as it is written.
 using System.Text.RegularExpressions;
 
 namespace Rfms.Model.Query
