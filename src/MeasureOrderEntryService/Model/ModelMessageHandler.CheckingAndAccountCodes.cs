@@ -40,7 +40,7 @@ namespace MeasureOrderEntryService.Model
             var checkWritingParameters = GetParameter<CheckWritingParametersJsonModel>(ParameterNames.Accounting_CheckingCheckRunPostData_CheckWritingParameters, jObject);
             var LockChecksInRegister = GetParameter<LockEntryJsonModel>(ParameterNames.Accounting_LockChecksInRegister_LockID, jObject);
             var LockCheckRegister = GetParameter<LockEntryJsonModel>(ParameterNames.Accounting_LockCheckRegister_LockID, jObject);
-            LockEntry _LockChecks = null;
+            LockEntry _LockCheckRegister = null;
             LockEntry _LockChecksInRegister = null;
             OwnLockResults _Result = new OwnLockResults();
 
@@ -63,10 +63,10 @@ namespace MeasureOrderEntryService.Model
                             List<Check> checksIn = new List<Check>();
                             if (_checkWritingParameters != null)
                             {
-                                _LockChecks = LockCheckRegister.GetModel();
-                                _Result = DbLogon.RecordLocking.OwnLock(_LockChecks, LockType.CheckRegister, _checkWritingParameters.CheckingAccount.CheckTableName, null, null);
+                                _LockCheckRegister = LockCheckRegister.GetModel();
+                                _Result = DbLogon.RecordLocking.OwnLock(_LockCheckRegister, LockType.CheckRegister, _checkWritingParameters.CheckingAccount.CheckTableName, null, null);
 
-                                if ((_LockChecks != null) && (_Result.OwnLock))
+                                if ((_LockCheckRegister != null) && (_Result.OwnLock))
                                 {
                                     _TableName = _checkWritingParameters.CheckingAccount.CheckTableName;
 
@@ -330,7 +330,7 @@ namespace MeasureOrderEntryService.Model
                         {
                             _check.Remittances = Remittance.List(_CheckingAccountNumber, _check.Chk_Num, RemittancePaidSelectorFlag.None);
                         }
-                        else //for dirrect disperses
+                        else //for direct disbursements
                         {
                             List<int> _UniqueKeys = new List<int>();
                             _UniqueKeys.Add(_check.OnlineAPSeqNum);
@@ -497,7 +497,7 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Accounting_AccountCodeList(JObject jObject)
         {
             AbstractMessageHandlerResponse _Response = null;
-            List<AccountCodeJsonModel> _jmAccountCodeCodes = new List<AccountCodeJsonModel>();
+            List<AccountCodeJsonModel> _jmAccountCodes = new List<AccountCodeJsonModel>();
             bool Inactives = GetParameter<bool>(ParameterNames.Inactive, jObject);
             List<AccountCode> _AccountCodes = new List<AccountCode>();
             _AccountCodes=  AccountCode.GetAccountCodes(Inactives,true);
@@ -508,13 +508,13 @@ namespace MeasureOrderEntryService.Model
             {
                 foreach (AccountCode item in _AccountCodes)
                 {
-                    _jmAccountCodeCodes.Add(new AccountCodeJsonModel(item,Inactives));
+                    _jmAccountCodes.Add(new AccountCodeJsonModel(item,Inactives));
                 }
             }
 
-            if (_jmAccountCodeCodes != null)
+            if (_jmAccountCodes != null)
             {
-                _Response = new AbstractMessageHandlerResponse("Accounting_AccountCodeList", false, _jmAccountCodeCodes);
+                _Response = new AbstractMessageHandlerResponse("Accounting_AccountCodeList", false, _jmAccountCodes);
             }
             else
             {
@@ -561,11 +561,11 @@ namespace MeasureOrderEntryService.Model
 
             if (!String.IsNullOrWhiteSpace(_AccCode))
             {
-                List<SubAccount> _subAccount = SubAccount.Get(_AccCode);
+                List<SubAccount> _subAccounts = SubAccount.Get(_AccCode);
 
-                if (_subAccount.Count > 0)
+                if (_subAccounts.Count > 0)
                 {
-                    foreach (SubAccount item in _subAccount)
+                    foreach (SubAccount item in _subAccounts)
                     {
                         _jmSubAccounts.Add(new SubAccountJsonModel(item));
                     }

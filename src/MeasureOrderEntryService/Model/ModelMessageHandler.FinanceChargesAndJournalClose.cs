@@ -11,11 +11,9 @@ using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Find;
 using Rfms.Model;
 using Rfms.Model.Common;
-using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.Query;
 using Rfms.Model.Types;
-using Rfms.Model.Validation;
 using Rfms.Utility;
 
 namespace MeasureOrderEntryService.Model
@@ -30,16 +28,16 @@ namespace MeasureOrderEntryService.Model
             var printFinanceChargeStatements = GetParameter(ParameterNames.PrintFinanceChargeStatements, jObject, false);
             var rateInPercent = GetParameter(ParameterNames.RateInPercent, jObject, 0.0);
 
-            var response = FinanceChargeHeader.PostCharges(accountCodes, date, printFinanceChargeStatements, rateInPercent);
+            var postResult = FinanceChargeHeader.PostCharges(accountCodes, date, printFinanceChargeStatements, rateInPercent);
 
             var resultsJson = new List<FinanceChargeResultJsonModel>();
 
-            foreach (var result in response.Item2)
+            foreach (var result in postResult.Item2)
             {
                 resultsJson.Add(new FinanceChargeResultJsonModel(result));
             }
 
-            return new AbstractMessageHandlerResponse("Accounting_FinanceChargesPost", response.Item1, resultsJson);
+            return new AbstractMessageHandlerResponse("Accounting_FinanceChargesPost", postResult.Item1, resultsJson);
         }
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Accounting_FinanceChargesQuery(Newtonsoft.Json.Linq.JObject jObject)
@@ -59,8 +57,8 @@ namespace MeasureOrderEntryService.Model
 
                 var financeChargesResp = new List<FinanceChargeJsonModel>();
 
-                foreach (var financeChar in financeCharges) {
-                    financeChargesResp.Add(new FinanceChargeJsonModel(financeChar));
+                foreach (var financeCharge in financeCharges) {
+                    financeChargesResp.Add(new FinanceChargeJsonModel(financeCharge));
                 }
 
                 response = new AbstractMessageHandlerResponse("Accounting_FinanceChargesQuery", false, financeChargesResp);
@@ -80,19 +78,19 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Accounting_FinanceChargesUnPost(Newtonsoft.Json.Linq.JObject jObject)
         {
             AbstractMessageHandlerResponse response = null;
-            var response2 = new OperationResponseList(ModelOperation.View, false, "Accounting_FinanceChargesUnPost");
+            var unpostResults = new OperationResponseList(ModelOperation.View, false, "Accounting_FinanceChargesUnPost");
             var date = GetParameter(ParameterNames.Date, jObject, (Date)null);
-            if (date != (Date)null)
+            if (date != null)
             {
 
-                response2.AddResults(Receipt.FinanceChargesUnpost(date));
+                unpostResults.AddResults(Receipt.FinanceChargesUnpost(date));
 
-                if (response2.IsError == false)
+                if (unpostResults.IsError == false)
                 {
-                    response = new AbstractMessageHandlerResponse("Accounting_FinanceChargesUnPost", false, response2);
+                    response = new AbstractMessageHandlerResponse("Accounting_FinanceChargesUnPost", false, unpostResults);
                 }
                 else {
-                    response = new AbstractMessageHandlerResponse("Accounting_FinanceChargesUnPost", true, response2);
+                    response = new AbstractMessageHandlerResponse("Accounting_FinanceChargesUnPost", true, unpostResults);
                 }
             }
             else {
@@ -107,12 +105,12 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Accounting_GeneralLedgerJournalClose(Newtonsoft.Json.Linq.JObject jObject)
         {
             AbstractMessageHandlerResponse response = null;
-            var respData = new JournalCloseParameters();
+            var closeParameters = new JournalCloseParameters();
 
-            respData.IncludeInventoryAdjustments = GetParameter(ParameterNames.IncludeInventoryAdjustments, jObject, false);
-            respData.SubAccountInventory = GetParameter(ParameterNames.SubAccountInventory, jObject, false);
-            respData.SalesTaxLiability = GetParameter(ParameterNames.SalesTaxLiability, jObject, 0.00);
-            respData.SoftClose = GetParameter(ParameterNames.SoftClose, jObject, false);
+            closeParameters.IncludeInventoryAdjustments = GetParameter(ParameterNames.IncludeInventoryAdjustments, jObject, false);
+            closeParameters.SubAccountInventory = GetParameter(ParameterNames.SubAccountInventory, jObject, false);
+            closeParameters.SalesTaxLiability = GetParameter(ParameterNames.SalesTaxLiability, jObject, 0.00);
+            closeParameters.SoftClose = GetParameter(ParameterNames.SoftClose, jObject, false);
 
             var jsonBuilder = new Dictionary<string, object>();
             jsonBuilder.Add("Response", null);
@@ -120,7 +118,7 @@ namespace MeasureOrderEntryService.Model
             
             JournalClose journalClose = null;
             try {
-                journalClose = new JournalClose(respData);
+                journalClose = new JournalClose(closeParameters);
                 var resp = journalClose.StartClose();
                 if (resp.IsError == false)
                 {
@@ -191,13 +189,13 @@ namespace MeasureOrderEntryService.Model
                 var balanceSheetRows = BalanceSheetRow.GetBalanceSheet(journalClose, storeNumbers, combineStoreData);
                 if (outputCSVFormat)
                 {
-                    var sb = new CSVOutputClass();
-                    foreach (var data2 in balanceSheetRows)
+                    var csv = new CSVOutputClass();
+                    foreach (var row in balanceSheetRows)
                     {
-                        data2.WriteRecord(sb, data2);
+                        row.WriteRecord(csv, row);
                     }
 
-                    response = new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalClosePrintPreliminaryBalanceSheet", false, (object)sb);
+                    response = new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalClosePrintPreliminaryBalanceSheet", false, csv);
                 }
                 else
                 {
@@ -247,7 +245,7 @@ namespace MeasureOrderEntryService.Model
             AbstractMessageHandlerResponse response = null;
 
             var data = GetParameter(ParameterNames.Session, jObject, (JournalSession)null);
-            var findDataJson = GetParameter<JournalFindJsonModel>(ParameterNames.JournalFind, jObject, (JournalFindJsonModel)null);
+            var findDataJson = GetParameter<JournalFindJsonModel>(ParameterNames.JournalFind, jObject, null);
 
             List<JournalInformationDataRow> journalInformationData = null;
 
@@ -299,13 +297,13 @@ namespace MeasureOrderEntryService.Model
                 {
                     if (outputCSVFormat)
                     {
-                        var sb = new CSVOutputClass();
-                        foreach (var data2 in statementofIncomeRpt.StatementofIncomeDataRows)
+                        var csv = new CSVOutputClass();
+                        foreach (var row in statementofIncomeRpt.StatementofIncomeDataRows)
                         {
-                            data2.WriteRecord(sb, data2);
+                            row.WriteRecord(csv, row);
                         }
 
-                        response = new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalClosePrintPreliminaryStatementofIncome", false, sb);
+                        response = new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalClosePrintPreliminaryStatementofIncome", false, csv);
 
                     }
                     else
@@ -369,7 +367,7 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Accounting_GeneralLedgerPrintClosedJournalReport(Newtonsoft.Json.Linq.JObject jObject)
         {
-            var findDataJson = GetParameter<JournalFindJsonModel>(ParameterNames.JournalFind, jObject, (JournalFindJsonModel)null);
+            var findDataJson = GetParameter<JournalFindJsonModel>(ParameterNames.JournalFind, jObject, null);
             AbstractMessageHandlerResponse response = null;
             List<JournalInformationDataRow> journalInformationData = null;
 
@@ -414,22 +412,22 @@ namespace MeasureOrderEntryService.Model
             var operatorId = GetParameter(ParameterNames.OperatorId, jObject, (string)null);
             var description = GetParameter(ParameterNames.Description, jObject, (string)null);
 
-            if (transactionDate != (Date)null && transactionDate <= SystemConfiguration.AccountingSettings.GeneralLedgerDate)
+            if (transactionDate != null && transactionDate <= SystemConfiguration.AccountingSettings.GeneralLedgerDate)
             {
                 response.AddResult("JournalBatchEntries", "Transaction Date cannot be in closed G/L period");
             }
             
-            if (transactionDate == (Date)null)
+            if (transactionDate == null)
             {
                 response.AddResult("JournalBatchEntries", "Transaction Date cannot be null");
             }
 
-            if (reversalDate != (Date)null && reversalDate <= transactionDate)
+            if (reversalDate != null && reversalDate <= transactionDate)
             {
                 response.AddResult("JournalBatchEntries", "Reversal Date cannot be on or before the Transaction Date");
             }
 
-            if (reversalDate != (Date)null && reversalDate <= SystemConfiguration.AccountingSettings.GeneralLedgerDate)
+            if (reversalDate != null && reversalDate <= SystemConfiguration.AccountingSettings.GeneralLedgerDate)
             {
                 response.AddResult("JournalBatchEntries", "Reversal Date cannot be in closed G/L period");
             }
@@ -443,19 +441,19 @@ namespace MeasureOrderEntryService.Model
             {
                 var journalBatchEntries = new List<Rfms.Model.Composite.JournalBatchEntries>();
 
-                foreach (var journatBatchEntriesJsonModel in journalBatchEntriesJson)
+                foreach (var journalBatchEntriesJsonModel in journalBatchEntriesJson)
                 {
-                    journalBatchEntries.Add(journatBatchEntriesJsonModel.GenerateModel());
+                    journalBatchEntries.Add(journalBatchEntriesJsonModel.GenerateModel());
                 }
 
-                var x = Rfms.Model.Composite.JournalBatchEntries.PostBatchJournal(journalBatchEntries, transactionDate, reversalDate, operatorId, description);
+                var postResult = Rfms.Model.Composite.JournalBatchEntries.PostBatchJournal(journalBatchEntries, transactionDate, reversalDate, operatorId, description);
 
-                if (x.Item2.IsError == false)
+                if (postResult.Item2.IsError == false)
                 {
-                    return new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalBatchEntries", false, new JournalBatchResponse() { BatchNumber = x.Item1 });
+                    return new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalBatchEntries", false, new JournalBatchResponse() { BatchNumber = postResult.Item1 });
                 }
                 else {
-                    return new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalBatchEntries", true, new OperationResponseListJsonModel(x.Item2));
+                    return new AbstractMessageHandlerResponse("Accounting_GeneralLedgerJournalBatchEntries", true, new OperationResponseListJsonModel(postResult.Item2));
                 }
             }
             else {
@@ -470,11 +468,11 @@ namespace MeasureOrderEntryService.Model
 
             try
             {
-                var ardata = GetParameter(ParameterNames.Data, jObject, (ArDueButtonJsonModel)null);
+                var jsonFilter = GetParameter(ParameterNames.Data, jObject, (ArDueButtonJsonModel)null);
 
-                if (ardata != null)
+                if (jsonFilter != null)
                 {
-                    var filter = ardata.GetModel();
+                    var filter = jsonFilter.GetModel();
 
                     var arData = new List<ArDataJsonModel>();
                     var arDueButtons = ArDueButton.Query(filter);

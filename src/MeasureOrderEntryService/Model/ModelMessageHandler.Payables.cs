@@ -1,13 +1,9 @@
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NLog;
 using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.BusinessLogic.Accounting.Payables;
 using Rfms.Database;
 using Rfms.JsonModel;
-using Rfms.JsonModel.Util;
 using Rfms.JsonModel.Common;
-using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Find;
 using Rfms.JsonModel.GridDataSources;
 using Rfms.Locking;
@@ -34,7 +30,6 @@ namespace MeasureOrderEntryService.Model
 			Rfms.Core.Api.AbstractMessageHandlerResponse returnResponse = null;
 			if (this.IsGetDefaultParameters)
 			{
-				new UIController();
 				return returnResponse;
 			}
 			int seqNum = this.GetParameter<int>(ParameterNames.SeqNum, jObject, 0);
@@ -470,15 +465,15 @@ namespace MeasureOrderEntryService.Model
 				OwnLockResults ownLockResults = DbLogon.RecordLocking.OwnLock(lockEntry, payable);
 				if (ownLockResults.OwnLock)
 				{
-					Tuple<OperationResponseList, Payable, Payable> tuple = new SplitPayable(payable, splitFee, newInvoiceDate).Split();
-					OperationResponseList item = tuple.Item1;
-					if (!item.IsError)
+					Tuple<OperationResponseList, Payable, Payable> split = new SplitPayable(payable, splitFee, newInvoiceDate).Split();
+					OperationResponseList splitResults = split.Item1;
+					if (!splitResults.IsError)
 					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", false, new SplitPayableJsonModel(tuple.Item2, tuple.Item3));
+						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", false, new SplitPayableJsonModel(split.Item2, split.Item3));
 					}
 					else
 					{
-						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", new OperationResponseListJsonModel(item));
+						returnResponse = new Rfms.Core.Api.AbstractMessageHandlerResponse("Accounting_RecurringPayableSaveRecord", new OperationResponseListJsonModel(splitResults));
 					}
 				}
 				else

@@ -17,7 +17,6 @@ using Rfms.Model.Types;
 using Rfms.Utility;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace MeasureOrderEntryService.Model
@@ -93,7 +92,7 @@ namespace MeasureOrderEntryService.Model
                 if (jsonFilter != null)
                 {
                     ARStatementFind agingFilter = jsonFilter.GetModel();
-                    agingFilter.MinimumAgeToInclude = default(MiniumnAgeToIncludeType);
+                    agingFilter.MinimumAgeToInclude = default(MinimumAgeToIncludeType);
                     agingFilter.DoingAging = true;
 
                     foreach (StatementDataRow row in StatementDataRow.GetAgingReportData(agingFilter))
@@ -482,11 +481,11 @@ namespace MeasureOrderEntryService.Model
             {
                 Date jobDateRange = GetParameter<Date>(ParameterNames.JobDateRange, jObject, Date.Now);
                 List<int> storeCodes = GetParameter<List<int>>(ParameterNames.ListOfStoreCodes, jObject, Store.ListStoreCode());
-                bool showOnlyNegativeDeposits = GetParameter<bool>(ParameterNames.IncludeZeroBalance, jObject, false);
+                bool includeZeroBalance = GetParameter<bool>(ParameterNames.IncludeZeroBalance, jObject, false);
                 bool showOnlyNegativeBalance = GetParameter<bool>(ParameterNames.ShowOnlyNegativeDeposits, jObject, false);
                 bool AsCsv = GetParameter<bool>(ParameterNames.AsCSV, jObject, false);
 
-                List<MonthEndOpenOrders> data = MonthEndOpenOrders.Get(jobDateRange, storeCodes, showOnlyNegativeDeposits, showOnlyNegativeBalance);
+                List<MonthEndOpenOrders> data = MonthEndOpenOrders.Get(jobDateRange, storeCodes, includeZeroBalance, showOnlyNegativeBalance);
 
                 if (!AsCsv)
                 {

@@ -8,7 +8,6 @@ using Rfms.JsonModel.Find;
 using Rfms.JsonModel.GridDataSources;
 using Rfms.JsonModel.Util;
 using Rfms.Model.Bsla;
-using Rfms.Model.Common;
 using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.GridDataSources;
@@ -20,7 +19,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
@@ -534,23 +532,23 @@ namespace MeasureOrderEntryService.Model
 					if (IsApiMethod(methodName))
 					{
 						bool rollback = AbstractMessageHandler.IsRollback(jObject);
-						SqlCommand s = null;
+						SqlCommand cmd = null;
 						LOG.Info("{messageId} calling method '{methodName}' with rollback {rollback}", messageId, methodName, rollback);
 						try
 						{
 							if (rollback)
 							{
-								s = Rfms.Database.DbLogon.SqlCommand;
-								Rfms.Database.DbLogon.BeginTransation(s);
+								cmd = Rfms.Database.DbLogon.SqlCommand;
+								Rfms.Database.DbLogon.BeginTransation(cmd);
 							}
 							ret = ApiMethods[GetMethodName(methodName)].Item1.Invoke(this, new object[] { jObject }) as AbstractMessageHandlerResponse;
 						}
 						finally
 						{
-							if (rollback && s != null)
+							if (rollback && cmd != null)
 							{
-								Rfms.Database.DbLogon.RollBack(s);
-								s.Dispose();
+								Rfms.Database.DbLogon.RollBack(cmd);
+								cmd.Dispose();
 							}
 						}
 					}

@@ -48,7 +48,7 @@ namespace Rfms.Model.Find
         public ValueRange<Date> StatementDate { get; set; }
     }
 
-    public enum MiniumnAgeToIncludeType
+    public enum MinimumAgeToIncludeType
     {
         All,
         Over30,
@@ -66,7 +66,7 @@ namespace Rfms.Model.Find
         public int CustSeqNum { get; set; }
         public Date AsOfDate { get; set; }
         public List<int> Stores { get; set; }
-        public MiniumnAgeToIncludeType MinimumAgeToInclude { get; set; }
+        public MinimumAgeToIncludeType MinimumAgeToInclude { get; set; }
         public bool IncludeInvoicesOnHold { get; set; }
         public bool IncludeNotJobCosted { get; set; }
         public bool ShowRetainage { get; set; }
