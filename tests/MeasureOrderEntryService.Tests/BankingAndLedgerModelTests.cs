@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MeasureOrderEntryService.Tests
 {
-    public class AccountingIIModelTests
+    public class BankingAndLedgerModelTests
     {
         private const string DB = @"{ 'Account': [ { 'Code': '1000' }, { 'Code': '1010' },
                 { 'Code': '4000', 'Description': 'Sales', 'AccountType': 'Income' }, { 'Code': '5000', 'AccountType': 'Expense' } ],
@@ -41,7 +41,7 @@ namespace MeasureOrderEntryService.Tests
             return Api.Json(response).ToString();
         }
 
-        public AccountingIIModelTests()
+        public BankingAndLedgerModelTests()
         {
             Api.Database(DB);
             AccountingSettings settings = DbLogon.SystemConfiguration.AccountingSettings;

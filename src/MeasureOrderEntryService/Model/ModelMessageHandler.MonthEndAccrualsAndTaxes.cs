@@ -19,7 +19,6 @@ namespace MeasureOrderEntryService.Model
 	public partial class ModelMessageHandler : IMessageHandler
 	{
 
-		//26) Month-End Reports
 		#region AccrualInventory_Report
 
 		[MessageHandlerMethod]
@@ -65,7 +64,6 @@ namespace MeasureOrderEntryService.Model
 
 		#endregion
 
-		//27) Month-End Reports
 		#region Accrual Labor Report
 
 		[MessageHandlerMethod]
@@ -113,7 +111,6 @@ namespace MeasureOrderEntryService.Model
 
 		#endregion
 
-		//28) Month-End Reports
 		#region WIP Material Report
 
 		/// <summary>
@@ -167,7 +164,6 @@ namespace MeasureOrderEntryService.Model
 
 		#endregion
 
-		//29) Month-End Reports
 		#region WIP Material Percent Billed Report
 
 		[MessageHandlerMethod]
@@ -267,7 +263,6 @@ namespace MeasureOrderEntryService.Model
 
 		#endregion
 
-		//30) Month-End Reports
 		#region WIP Labor Report
 
 		[MessageHandlerMethod]
@@ -325,7 +320,6 @@ namespace MeasureOrderEntryService.Model
 		}
 
 		#endregion
-		//31) Month-End Reports
 		#region Accounts Receivable (Unbooked)
 
 		/// <summary>
@@ -437,10 +431,10 @@ namespace MeasureOrderEntryService.Model
 				if (toCSV)
 				{
 					CSVOutputClass csv = new CSVOutputClass();
-					foreach (var product in results)
+					foreach (var row in results)
 					{
-						product.ReportType = reportType;
-						product.WriteRecord(csv, product);
+						row.ReportType = reportType;
+						row.WriteRecord(csv, row);
 					}
 
 					response = new AbstractMessageHandlerResponse("Accounting_MonthEndTaxReport", false, csv);
@@ -459,7 +453,6 @@ namespace MeasureOrderEntryService.Model
 		}
 		#endregion
 
-		//33) Month-End Reports
 		#region Inventory Balance Report
 
 		[MessageHandlerMethod]
@@ -509,7 +502,6 @@ namespace MeasureOrderEntryService.Model
 
 		#endregion
 
-		//34) Month-End Reports
 		#region GST Balance Report
 		[MessageHandlerMethod]
 		private AbstractMessageHandlerResponse Accounting_MonthEndGSTReport(Newtonsoft.Json.Linq.JObject jObject)

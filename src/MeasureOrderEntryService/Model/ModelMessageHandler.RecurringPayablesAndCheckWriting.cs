@@ -1,7 +1,4 @@
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NLog;
-using Rfms.BusinessLogic;
 using Rfms.BusinessLogic.Accounting;
 using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.BusinessLogic.Accounting.Payables;
@@ -9,20 +6,16 @@ using Rfms.Core.Api;
 using Rfms.Database;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
-using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.GridDataSources;
 using Rfms.Locking;
 using Rfms.Model;
 using Rfms.Model.Common;
-using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Query;
-using Rfms.Model.Types;
 using Rfms.Model.Validation;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using Date = Rfms.Model.Types.Date;
 
 namespace MeasureOrderEntryService.Model

@@ -1,6 +1,6 @@
 // Stand-in for the RFMS library (Rfms.Model.Find, .Flags): the criteria of the checking register and of the month-end
-// reports of accounting II, the journal find's period as those reports read it, the kinds of those reports and what a
-// check's remittance shows.
+// accrual, work in progress and tax reports, the journal find's period as those reports read it, the kinds of those
+// reports and what a check's remittance shows.
 using Newtonsoft.Json;
 using Rfms.Model.Flags;
 using Rfms.Model.Types;

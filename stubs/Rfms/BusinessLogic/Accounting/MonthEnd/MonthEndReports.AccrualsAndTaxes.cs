@@ -1,8 +1,9 @@
 // Stand-in for the RFMS library (Rfms.BusinessLogic.Accounting.MonthEnd and .AR, Rfms.Model.GridDataSources): the
-// month-end reports of accounting II, computed on a day from the stored orders, receipts, payables and stock. A line
-// is labor when its product is a service (ProductType SERVICE), else material; its cost is quantity x unit cost. Work
-// in progress is the delivered lines of the booked (not yet billed) orders; a billed order's labor is accrued until
-// payables applied to the order pay it. With CombineStores every row is of store 0.
+// month-end accrual, work in progress, tax, inventory balance, GST and unbooked receivable reports, computed on a day
+// from the stored orders, receipts, payables and stock. A line is labor when its product is a service (ProductType
+// SERVICE), else material; its cost is quantity x unit cost. Work in progress is the delivered lines of the booked
+// (not yet billed) orders; a billed order's labor is accrued until payables applied to the order pay it. With
+// CombineStores every row is of store 0.
 using Rfms.BusinessLogic.Accounting.AR;
 using Rfms.BusinessLogic.Accounting.MonthEnd;
 using Rfms.JsonModel.Legacy;
