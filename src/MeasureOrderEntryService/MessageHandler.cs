@@ -22,7 +22,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Reflection;
-using System.Web;
 
 namespace MeasureOrderEntryService {
     public class MessageHandler : AbstractMessageHandler, IMessageHandler {
