@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Rfms.BusinessLogic.Accounting;
 using Rfms.BusinessLogic.Accounting.Checking;
 using Rfms.BusinessLogic.Accounting.Payables;
 using Rfms.Core.Api;
