@@ -1,39 +1,25 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Data.SqlClient;
-using System.Linq;
-using System.Linq.Expressions;
-using System.Runtime.CompilerServices;
-using Azure.Messaging.ServiceBus.Administration;
-using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
-using Quartz.Util;
 using Rfms.BusinessLogic.Financials;
 using Rfms.BusinessLogic.Payroll;
-using Rfms.Contexts;
 using Rfms.Contexts.Payroll;
-using Rfms.Core;
 using Rfms.Core.Api;
 using Rfms.Database;
 using Rfms.DataDump;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
-using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Find;
 using Rfms.JsonModel.Payroll;
 using Rfms.Model;
 using Rfms.Model.Common;
-using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.Find.Payroll;
-using Rfms.Model.Flags;
 using Rfms.Model.Interfaces;
 using Rfms.Model.Query;
-using Rfms.Model.QueryEngine;
 using Rfms.Model.Types;
 using Rfms.Utility;
-using DateRange = Rfms.Model.Types.DateRange;
 
 namespace MeasureOrderEntryService.Model
 {
@@ -50,7 +36,7 @@ namespace MeasureOrderEntryService.Model
                 UK_Country model = json.GenerateModel();
                 OperationResponseList operationResponseList = model.Save(false);
                 if (!operationResponseList.IsError)
-                    response = new AbstractMessageHandlerResponse("Customer_UKCountrySave", false, (object) new UK_CountryJsonModel(model));
+                    response = new AbstractMessageHandlerResponse("Customer_UKCountrySave", false, new UK_CountryJsonModel(model));
                 else
                     response = new AbstractMessageHandlerResponse("Customer_UKCountrySave", new OperationResponseListJsonModel(operationResponseList));
             }
@@ -83,7 +69,7 @@ namespace MeasureOrderEntryService.Model
             List<UK_County> ukCountyList = UK_County.List();
             foreach (UK_County ukCounty in ukCountyList)
                 collection.Add(new UK_CountyJsonModel(ukCounty));
-            return new AbstractMessageHandlerResponse("Customer_UKCountyList", false, (object) collection, (QueryParameters) null);
+            return new AbstractMessageHandlerResponse("Customer_UKCountyList", false, collection, null);
         }
 
         [MessageHandlerMethod]
@@ -96,7 +82,7 @@ namespace MeasureOrderEntryService.Model
                 UK_County model = json.GenerateModel();
                 OperationResponseList operationResponseList = model.Save(false);
                 if (!operationResponseList.IsError)
-                    response = new AbstractMessageHandlerResponse("Customer_UKCountySave", false, (object) new UK_CountyJsonModel(model));
+                    response = new AbstractMessageHandlerResponse("Customer_UKCountySave", false, new UK_CountyJsonModel(model));
                 else
                     response = new AbstractMessageHandlerResponse("Customer_UKCountySave", new OperationResponseListJsonModel(operationResponseList));
             }
@@ -124,7 +110,7 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse DataDump_DailyProductDownload(JObject jObject)
         {
             List<ProductInfo> productList = ProductInfo.GetShownOnWeb();
-            return new AbstractMessageHandlerResponse("DataDump_DailyProductDownload", false, (object)productList);
+            return new AbstractMessageHandlerResponse("DataDump_DailyProductDownload", false, productList);
         }
         #region "Financials"
         [MessageHandlerMethod]
@@ -139,7 +125,7 @@ namespace MeasureOrderEntryService.Model
             record.Cash = SummaryCash.GetCashSummary();
             //get Inventory
             record.Inventory = new SummaryInventory(Rfms.Model.Composite.Inventory.GetInventoryMoneyTotals());
-            return new AbstractMessageHandlerResponse("Financials_CurrentTotals", false, (object)record);
+            return new AbstractMessageHandlerResponse("Financials_CurrentTotals", false, record);
         }
 
         [MessageHandlerMethod]
@@ -152,7 +138,7 @@ namespace MeasureOrderEntryService.Model
                 if (find.DateRange.To <= DbLogon.SystemConfiguration.AccountingSettings.JournalDate)
                 {
                     FinancialRatios results = FinancialRatios.GetFinancialRatios(find.DateRange);
-                    response = results != null ? new AbstractMessageHandlerResponse("Financials_FinancialRatios", false, (object) results) : new AbstractMessageHandlerResponse("Financials_FinancialRatios", new OperationResponseListJsonModel(true, "error retrieving financial ratios"));
+                    response = results != null ? new AbstractMessageHandlerResponse("Financials_FinancialRatios", false, results) : new AbstractMessageHandlerResponse("Financials_FinancialRatios", new OperationResponseListJsonModel(true, "error retrieving financial ratios"));
                 }
                 else
                 {
@@ -169,7 +155,7 @@ namespace MeasureOrderEntryService.Model
         {
             AbstractMessageHandlerResponse response = null;
             SummaryAP record = SummaryAP.GetSummaryAP();
-            response = record != null ? new AbstractMessageHandlerResponse("Financials_SummaryAP", false, (object) record) : new AbstractMessageHandlerResponse("Financials_SummaryAP", new OperationResponseListJsonModel(true, "error generating report"));
+            response = record != null ? new AbstractMessageHandlerResponse("Financials_SummaryAP", false, record) : new AbstractMessageHandlerResponse("Financials_SummaryAP", new OperationResponseListJsonModel(true, "error generating report"));
             return response;
         }
 
@@ -178,7 +164,7 @@ namespace MeasureOrderEntryService.Model
         {
             AbstractMessageHandlerResponse response = null;
             SummaryAR record = SummaryAR.GetSummaryAR();
-            response = record != null ? new AbstractMessageHandlerResponse("Financials_SummaryAR", false, (object) record) : new AbstractMessageHandlerResponse("Financials_SummaryAR", new OperationResponseListJsonModel(true, "error generating report"));
+            response = record != null ? new AbstractMessageHandlerResponse("Financials_SummaryAR", false, record) : new AbstractMessageHandlerResponse("Financials_SummaryAR", new OperationResponseListJsonModel(true, "error generating report"));
             return response;
         }
 
@@ -212,7 +198,7 @@ namespace MeasureOrderEntryService.Model
                 }
             }
             if (rows.Count > 0)
-                response = new AbstractMessageHandlerResponse("Financials_SummaryCash", false, (object) rows);
+                response = new AbstractMessageHandlerResponse("Financials_SummaryCash", false, rows);
             else
                 response = new AbstractMessageHandlerResponse("Financials_SummaryCash", new OperationResponseListJsonModel(true, "no data found matching parameters"));
             return response;
@@ -226,7 +212,7 @@ namespace MeasureOrderEntryService.Model
             if (modelFind != null)
             {
                 List<SummaryCustomerType> records = SummaryCustomerType.GetSummaryByCustomerType(modelFind);
-                response = records != null ? new AbstractMessageHandlerResponse("Financials_SummaryCustomerType", false, (object) records) : new AbstractMessageHandlerResponse("Financials_SummaryCustomerType", new OperationResponseListJsonModel(true, "error generating report"));
+                response = records != null ? new AbstractMessageHandlerResponse("Financials_SummaryCustomerType", false, records) : new AbstractMessageHandlerResponse("Financials_SummaryCustomerType", new OperationResponseListJsonModel(true, "error generating report"));
             }
             else
                 response = new AbstractMessageHandlerResponse("Financials_SummaryCustomerType", new OperationResponseListJsonModel(true, "No report parameters provided"));
@@ -238,12 +224,12 @@ namespace MeasureOrderEntryService.Model
         {
             AbstractMessageHandlerResponse response = null;
             //get Inventory
-            Tuple<double, double> f = Rfms.Model.Composite.Inventory.GetInventoryMoneyTotals();
+            Tuple<double, double> inventoryTotals = Rfms.Model.Composite.Inventory.GetInventoryMoneyTotals();
             JObject record = new JObject();
-            record.Add("Value", f?.Item1);
-            record.Add("OnOrder", f?.Item2);
-            if (f != null)
-                response = new AbstractMessageHandlerResponse("Financials_SummaryInventory", false, (object) record);
+            record.Add("Value", inventoryTotals?.Item1);
+            record.Add("OnOrder", inventoryTotals?.Item2);
+            if (inventoryTotals != null)
+                response = new AbstractMessageHandlerResponse("Financials_SummaryInventory", false, record);
             else
                 response = new AbstractMessageHandlerResponse("Financials_SummaryInventory", new OperationResponseListJsonModel(true, "error generating report"));
             return response;
@@ -257,7 +243,7 @@ namespace MeasureOrderEntryService.Model
             if (modelFind != null)
             {
                 List<SummaryPC> records = SummaryPC.GetPCBreakdown(modelFind);
-                response = records != null ? new AbstractMessageHandlerResponse("Financials_SummaryProductCode", false, (object) records) : new AbstractMessageHandlerResponse("Financials_SummaryProductCode", new OperationResponseListJsonModel(true, "error generating report"));
+                response = records != null ? new AbstractMessageHandlerResponse("Financials_SummaryProductCode", false, records) : new AbstractMessageHandlerResponse("Financials_SummaryProductCode", new OperationResponseListJsonModel(true, "error generating report"));
             }
             else
                 response = new AbstractMessageHandlerResponse("Financials_SummaryProductCode", new OperationResponseListJsonModel(true, "no report parameters provided"));
@@ -272,7 +258,7 @@ namespace MeasureOrderEntryService.Model
             if (modelFind != null)
             {
                 List<SummarySales> records = SummarySales.GetSalesSummary(modelFind);
-                response = records != null ? new AbstractMessageHandlerResponse("Financials_SummarySales", false, (object) records) : new AbstractMessageHandlerResponse("Financials_SummarySales", new OperationResponseListJsonModel(true, "error generating report"));
+                response = records != null ? new AbstractMessageHandlerResponse("Financials_SummarySales", false, records) : new AbstractMessageHandlerResponse("Financials_SummarySales", new OperationResponseListJsonModel(true, "error generating report"));
             }
             else
                 response = new AbstractMessageHandlerResponse("Financials_SummarySales", new OperationResponseListJsonModel(true, "No report parameters provided"));
@@ -287,7 +273,7 @@ namespace MeasureOrderEntryService.Model
             if (modelFind != null)
             {
                 List<SummarySalesperson> records = SummarySalesperson.GetSummaryBySalesperson(modelFind);
-                response = records != null ? new AbstractMessageHandlerResponse("Financials_SummarySalesperson", false, (object) records) : new AbstractMessageHandlerResponse("Financials_SummarySalesperson", new OperationResponseListJsonModel(true, "error generating report"));
+                response = records != null ? new AbstractMessageHandlerResponse("Financials_SummarySalesperson", false, records) : new AbstractMessageHandlerResponse("Financials_SummarySalesperson", new OperationResponseListJsonModel(true, "error generating report"));
             }
             else
                 response = new AbstractMessageHandlerResponse("Financials_SummarySalesperson", new OperationResponseListJsonModel(true, "No report parameters provided"));
@@ -306,9 +292,9 @@ namespace MeasureOrderEntryService.Model
             Country country = context.SystemConfiguration.CommonSettings.CountryCode;
             List<TaxRatesJsonModel> ratesJson = TaxRatesJsonModel.ToJsonModel(context.TaxRatesRepository.ListActive(country));
             if (ratesJson != null)
-                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesList", false, (object) ratesJson);
+                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesList", false, ratesJson);
             else
-                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesList", true, (object) "Unable to retrieve annualized tax rates.");
+                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesList", true, "Unable to retrieve annualized tax rates.");
             return response;
         }
 
@@ -324,7 +310,7 @@ namespace MeasureOrderEntryService.Model
                 }
 
                 PayrollService.UpdateSystemTaxRates();
-                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesCheckForUpdate", false, (object)"Annualized tax rates were updated to the latest version.");
+                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesCheckForUpdate", false, "Annualized tax rates were updated to the latest version.");
             }
             catch (Exception e)
             {
@@ -344,9 +330,9 @@ namespace MeasureOrderEntryService.Model
             TaxRates taxRate = context.TaxRatesRepository.GetBySeqNum(seqNum);
             TaxRatesJsonModel taxRateJson = (taxRate != null) ? new TaxRatesJsonModel(taxRate) : null;
             if (taxRateJson != null)
-                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesGet", false, (object) taxRateJson);
+                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesGet", false, taxRateJson);
             else
-                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesGet", true, (object) "Annualized tax rate with this seqnum does not exist.");
+                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesGet", true, "Annualized tax rate with this seqnum does not exist.");
             return response;
         }
 
@@ -362,7 +348,7 @@ namespace MeasureOrderEntryService.Model
                 {
                     OperationResponseList operationResponseList = model.Save(false);
                     if (!operationResponseList.IsError)
-                        response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesSave", false, (object) new TaxRatesJsonModel(model));
+                        response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesSave", false, new TaxRatesJsonModel(model));
                     else
                         response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesSave", new OperationResponseListJsonModel(operationResponseList));
                 }
@@ -405,8 +391,8 @@ namespace MeasureOrderEntryService.Model
                     TaxRates rates = (TaxRates) taxRates;
                     taxRatesJsonList.Add(new TaxRatesJsonModel(rates));
                 }
-                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesQuery", false, (object) taxRatesJsonList);
-                response.AddFilter((AbstractFindFilter) modelFind);
+                response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesQuery", false, taxRatesJsonList);
+                response.AddFilter(modelFind);
             }
             else
                 response = new AbstractMessageHandlerResponse("HumanResources_AnnualizedTaxRatesQuery", new OperationResponseListJsonModel(true, "No search parameters provided"));
@@ -417,7 +403,6 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Payroll_PercentageTaxRatesGet(JObject jObject)
         {
             AbstractMessageHandlerResponse response = null;
-            IPayrollDBContext context = new PayrollDbContext();
 
             return response;
         }
@@ -431,7 +416,7 @@ namespace MeasureOrderEntryService.Model
             {
                 PersonnelDept dept = PersonnelDept.Get(seqNum);
                 if (dept != null)
-                    response = new AbstractMessageHandlerResponse("Payroll_DepartmentGet", false, (object) new PersonnelDeptJsonModel(dept));
+                    response = new AbstractMessageHandlerResponse("Payroll_DepartmentGet", false, new PersonnelDeptJsonModel(dept));
                 else
                     response = new AbstractMessageHandlerResponse("Payroll_DepartmentGet", new OperationResponseListJsonModel(true, "could not retrieve department"));
             }
@@ -453,7 +438,7 @@ namespace MeasureOrderEntryService.Model
                     OperationResponseList results = dept.Delete(false);
                     OperationResults<PersonnelDept> returnOR = new OperationResults<PersonnelDept>(results, dept);
                     if (results != null && !(results.IsError))
-                        response = new AbstractMessageHandlerResponse("Payroll_DepartmentDelete", false, (object) new OperationResponseListJsonModel(returnOR.ResponseList));
+                        response = new AbstractMessageHandlerResponse("Payroll_DepartmentDelete", false, new OperationResponseListJsonModel(returnOR.ResponseList));
                     else
                         response = new AbstractMessageHandlerResponse("Payroll_DepartmentDelete", new OperationResponseListJsonModel(returnOR.ResponseList));
                 }
@@ -480,10 +465,10 @@ namespace MeasureOrderEntryService.Model
                 
                 Dictionary<string, string> testModel = new Dictionary<string, string>();
                 testModel.Add("note", generatedHtml);
-                response = new AbstractMessageHandlerResponse("InternalTesting_HTML", false, (object) testModel);
+                response = new AbstractMessageHandlerResponse("InternalTesting_HTML", false, testModel);
             } else
             {
-                response = new AbstractMessageHandlerResponse("InternalTesting_HTML", true, (object)"null / no note provided");
+                response = new AbstractMessageHandlerResponse("InternalTesting_HTML", true, "null / no note provided");
             }
             return response;
         }
