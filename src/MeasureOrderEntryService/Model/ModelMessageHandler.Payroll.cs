@@ -9,12 +9,9 @@ using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
 using Rfms.Model.Common;
 using Rfms.JsonModel.Find;
-using System.Threading;
 using Rfms.JsonModel.GridDataSources;
 using Rfms.Locking;
 using Rfms.Model.Types;
-using Rfms.BusinessLogic;
-using Rfms.Core;
 using Rfms.Contexts.Payroll;
 using Rfms.BusinessLogic.Payroll.APTaxForm;
 using Rfms.BusinessLogic.Payroll.TaxFormGeneration;
@@ -23,7 +20,6 @@ using Rfms.Model.Common.Payroll;
 using Rfms.Model.Common.PersonnelManagement;
 using Rfms.BusinessLogic.Payroll.PreparePay;
 using Rfms.BusinessLogic.Payroll.JsonModel;
-using Rfms.Contexts.Payroll.Repositories;
 
 namespace MeasureOrderEntryService.Model
 {
@@ -557,7 +553,6 @@ namespace MeasureOrderEntryService.Model
         {
             AbstractMessageHandlerResponse foMessageHandlerResponse = null;
             PayrollDbContext loContext = new PayrollDbContext();
-            Date loDate = new Date();
             TaxFormGenerationParametersJsonModel loTaxFormGenerationParametersJsonModel =
                 new TaxFormGenerationParametersJsonModel(TaxFormGenerationParameters.Get(loContext));
             if (loTaxFormGenerationParametersJsonModel != null)
@@ -578,13 +573,13 @@ namespace MeasureOrderEntryService.Model
 
             AbstractMessageHandlerResponse foMessageHandlerResponse = null;
 
-            int aplABListenSeqNum = GetParameter<int>(ParameterNames.SeqNum, jObject, 0);
+            int liTaxFormAPSeqNum = GetParameter<int>(ParameterNames.SeqNum, jObject, 0);
 
-            if (aplABListenSeqNum > 0)
+            if (liTaxFormAPSeqNum > 0)
             {
                 IPayrollDBContext loPayrollContext = new PayrollDbContext();
 
-                TaxFormAP loTaxFormAp = loPayrollContext.TaxFormAPRepository.Get(aplABListenSeqNum);
+                TaxFormAP loTaxFormAp = loPayrollContext.TaxFormAPRepository.Get(liTaxFormAPSeqNum);
                 TaxFormAPJsonModel loTaxFormAPJsonModel = new TaxFormAPJsonModel(loTaxFormAp);
 
                 if (loTaxFormAp != null)

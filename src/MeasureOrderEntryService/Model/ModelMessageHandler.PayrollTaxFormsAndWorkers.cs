@@ -29,7 +29,6 @@ namespace MeasureOrderEntryService.Model
                 TaxFormAP _taxFormAP = _jsonModel.GenerateModel();
                 if (_taxFormAP != null)
                 {
-                    bool _existingEmployee = _taxFormAP.ExistsInDatabase;
                     OperationResponseList _responseList = null;
 
                     if (_taxFormAP.ExistsInDatabase)
@@ -307,7 +306,6 @@ namespace MeasureOrderEntryService.Model
                 TaxForms _taxformW2 = _jsonModel.GenerateModel();
                 if (_taxformW2 != null)
                 {
-                    bool _existingEmployee = _taxformW2.ExistsInDatabase;
 
                     // Lock record to prevent multiple users saving
                     LockResults _lock = null;
@@ -406,8 +404,6 @@ namespace MeasureOrderEntryService.Model
             if (_jsonModel != null)
             {
                 TaxFormsFind _find = _jsonModel.GenerateModel();
-                IPayrollDBContext _context = new PayrollDbContext();
-                List<TaxForms> _list = _context.TaxFormRepository.List(_find);
 
                 List<TaxForms> _taxFormList = TaxForms.List(_find);
                 output = new AbstractMessageHandlerResponse("Payroll_TaxFormList", false, _taxFormList);
@@ -519,7 +515,7 @@ namespace MeasureOrderEntryService.Model
 
                 if (employee != null)
                 {
-                    output = new AbstractMessageHandlerResponse("Payroll_WorkerGet", false, new JsonEmployee((IEmployee)employee));
+                    output = new AbstractMessageHandlerResponse("Payroll_WorkerGet", false, new JsonEmployee(employee));
                 }
                 else
                 {
@@ -560,7 +556,6 @@ namespace MeasureOrderEntryService.Model
                 {
                     var records = Rfms.Model.Common.Installer.CreateProviderRecord(scheduleProLine);
                     var responseList = records.Item1;
-                    var installer = records.Item2;
                     output = new AbstractMessageHandlerResponse("Providers_PostFromSchedulePro", new OperationResponseListJsonModel(responseList));
                 }
                 else

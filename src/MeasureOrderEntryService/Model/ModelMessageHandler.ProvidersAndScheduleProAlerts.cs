@@ -28,10 +28,10 @@ namespace MeasureOrderEntryService.Model
             Double liabilityLimit = this.GetParameter(ParameterNames.Quantity, jObject, 0.0);
             Int32 provSkillsId = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, 0);
             Boolean forceEmail = this.GetParameter(ParameterNames.IsForced, jObject, false);
-            Double hlimit = this.GetParameter(ParameterNames.HealthClinicsLimit, jObject, 0.0);
-            Double rlimit = this.GetParameter(ParameterNames.RetirementLimit, jObject, 0.0);
-            Double cblimit = this.GetParameter(ParameterNames.ChangeOrdersLimit, jObject, 0.0);
-            Tuple<Rfms.Model.OperationResponseList, Rfms.Model.Common.Installer> providerResults = Rfms.Model.Common.Installer.CreateProviderRecord(provEmail, userId, completedOn, liabilityLimit, provSkillsId, forceEmail, hlimit, rlimit, cblimit);
+            Double healthClinicsLimit = this.GetParameter(ParameterNames.HealthClinicsLimit, jObject, 0.0);
+            Double retirementLimit = this.GetParameter(ParameterNames.RetirementLimit, jObject, 0.0);
+            Double changeOrdersLimit = this.GetParameter(ParameterNames.ChangeOrdersLimit, jObject, 0.0);
+            Tuple<Rfms.Model.OperationResponseList, Rfms.Model.Common.Installer> providerResults = Rfms.Model.Common.Installer.CreateProviderRecord(provEmail, userId, completedOn, liabilityLimit, provSkillsId, forceEmail, healthClinicsLimit, retirementLimit, changeOrdersLimit);
             Rfms.Core.Api.AbstractMessageHandlerResponse response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Providers_PostFromOrderEntry", new Rfms.JsonModel.OperationResponseListJsonModel(providerResults.Item1));
             return response;
         }
@@ -88,9 +88,9 @@ namespace MeasureOrderEntryService.Model
 
             if (identifiers != null)
             {
-                List<ProvSkills> provSkillss = ProvSkills.Get(identifiers);
+                List<ProvSkills> provSkillsList = ProvSkills.Get(identifiers);
                 List<Rfms.JsonModel.Common.ProvSkillsJsonModel> dataModels = new List<Rfms.JsonModel.Common.ProvSkillsJsonModel>();
-                foreach (var item in provSkillss)
+                foreach (var item in provSkillsList)
                 {
                     dataModels.Add(new Rfms.JsonModel.Common.ProvSkillsJsonModel(item));
                 }
@@ -250,9 +250,9 @@ namespace MeasureOrderEntryService.Model
 
             if (identifiers != null)
             {
-                List<ProvUnionCodes> provUnionCodess = ProvUnionCodes.Get(identifiers);   
+                List<ProvUnionCodes> provUnionCodesList = ProvUnionCodes.Get(identifiers);   
                 List<Rfms.JsonModel.Common.ProvUnionCodesJsonModel> dataModels = new List<Rfms.JsonModel.Common.ProvUnionCodesJsonModel>();
-                foreach (var item in provUnionCodess)
+                foreach (var item in provUnionCodesList)
                 {
                     dataModels.Add(new Rfms.JsonModel.Common.ProvUnionCodesJsonModel(item));
                 }
@@ -412,9 +412,9 @@ namespace MeasureOrderEntryService.Model
 
             if (identifiers != null)
             {
-                List<ProvWageDeters> provWageDeterss = ProvWageDeters.Get(identifiers);   
+                List<ProvWageDeters> provWageDetersList = ProvWageDeters.Get(identifiers);   
                 List<Rfms.JsonModel.Common.ProvWageDetersJsonModel> dataModels = new List<Rfms.JsonModel.Common.ProvWageDetersJsonModel>();
-                foreach (var item in provWageDeterss)
+                foreach (var item in provWageDetersList)
                 {
                     dataModels.Add(new Rfms.JsonModel.Common.ProvWageDetersJsonModel(item));
                 }
@@ -529,7 +529,7 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertGetRecord(JObject jObject)
         {
-            Int32 identifier = (Int32)this.GetParameter(ParameterNames.AbstractIdentifier, jObject, (Int32)0);
+            Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, 0);
             XBCOE xbcoe = XBCOE.Get(identifier);
             if(xbcoe != null)
             {
@@ -544,7 +544,7 @@ namespace MeasureOrderEntryService.Model
         }
 
         /// <summary>
-        /// This class enaes the deletion of a ScheduleProAlert record.
+        /// This class enables the deletion of a ScheduleProAlert record.
         /// </summary>
         /// <param name="jObject"></param>
         /// <returns></returns>
@@ -552,7 +552,7 @@ namespace MeasureOrderEntryService.Model
         private Rfms.Core.Api.AbstractMessageHandlerResponse SchedulePro_AlertDeleteRecord(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
-            Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, (Int32)0);
+            Int32 identifier = this.GetParameter(ParameterNames.AbstractIdentifier, jObject, 0);
 
             XBCOE xbcoe = XBCOE.Get(identifier);
             if (xbcoe != null)
@@ -741,7 +741,7 @@ namespace MeasureOrderEntryService.Model
 
         //SchedulePro_AlertUpdateJobQuantityForEditedQuantity
         /// <summary>
-        /// This class  handles the the JobQuantity update for edited ScheduleProAlerts.
+        /// This class  handles the JobQuantity update for edited ScheduleProAlerts.
         /// </summary>
         /// <param name="jObject"></param>
         /// <returns></returns>
@@ -776,7 +776,7 @@ namespace MeasureOrderEntryService.Model
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
             String crewName = this.GetParameter(ParameterNames.CrewName, jObject, (String)null);
-            String region = this.GetParameter(ParameterNames.Status, jObject, "ALL");
+            String capacityType = this.GetParameter(ParameterNames.Status, jObject, "ALL");
             Rfms.Model.Find.ValueRange<Rfms.Model.Types.Date> dateRange = this.GetParameter(ParameterNames.DateValueRange, jObject, (Rfms.Model.Find.ValueRange<Rfms.Model.Types.Date>)null);
             if (crewName == null)
             {
@@ -786,7 +786,7 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                List<ScheduleProCapacity> scheduleProCapacities = ScheduleProCapacity.Get(crewId: null, crewName, dateRange, region);
+                List<ScheduleProCapacity> scheduleProCapacities = ScheduleProCapacity.Get(crewId: null, crewName, dateRange, capacityType);
                 if (scheduleProCapacities == null || scheduleProCapacities.Count == 0)
                 {
                     response = new AbstractMessageHandlerResponse(
