@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using System.Data.SqlClient;
-using System.Linq;
 using Newtonsoft.Json.Linq;
-using Rfms.Core;
 using Rfms.Core.Api;
 using Rfms.JsonModel;
 using Rfms.JsonModel.BusinessLogic;
@@ -16,7 +13,6 @@ using Rfms.Model;
 using Rfms.Model.Common;
 using Rfms.Model.Composite;
 using Rfms.Model.Find;
-using Rfms.Model.Flags;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Types;
 using Rfms.Model.Query;
@@ -565,7 +561,7 @@ namespace MeasureOrderEntryService.Model
             AbstractMessageHandlerResponse response;
 
 
-            var jObjModel = GetParameter<JobCostParametersJsonModel>(ParameterNames.JobCostParameters, jObject, (JobCostParametersJsonModel)null);
+            var jObjModel = GetParameter<JobCostParametersJsonModel>(ParameterNames.JobCostParameters, jObject, null);
 
 
             if (jObjModel != null)
@@ -574,14 +570,14 @@ namespace MeasureOrderEntryService.Model
                 if (model != null && model.JobCostDate != default(Date) && !string.IsNullOrWhiteSpace(model.OrderNumber))
                 {
 
-                    OperationResponseList operationResonses = JobCoster.OkToJobCost(model);
-                    if (!operationResonses.IsError)
+                    OperationResponseList operationResponses = JobCoster.OkToJobCost(model);
+                    if (!operationResponses.IsError)
                     {
                         response = new AbstractMessageHandlerResponse("OrderEntry_OkToJobCost", false, "ok to job cost order number: " + model.OrderNumber);
                     }
                     else
                     {
-                        response = new AbstractMessageHandlerResponse("OrderEntry_OkToJobCost", new OperationResponseListJsonModel(operationResonses));
+                        response = new AbstractMessageHandlerResponse("OrderEntry_OkToJobCost", new OperationResponseListJsonModel(operationResponses));
                     }
 
                 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
-using System.Linq;
 
 using Rfms.Core.Api;
 using Rfms.JsonModel;
@@ -17,10 +15,7 @@ using Rfms.Model.Find;
 using Rfms.Model.Find.Order;
 using Rfms.Model.Flags;
 using Rfms.Model.GridDataSources;
-using Rfms.Model.Query;
-using Rfms.BusinessLogic.OrderEntry;
 
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Params = Rfms.Model.Query.ParameterNames;
 namespace MeasureOrderEntryService.Model
@@ -343,7 +338,6 @@ namespace MeasureOrderEntryService.Model
         {
 
             AbstractMessageHandlerResponse response = null;
-            int cityNumber = GetParameter<int>(Params.City, jObject, 0);
             CountyJsonModel countyJsonModel = GetParameter<CountyJsonModel>(Params.City, jObject, null);
 
             if (countyJsonModel != null)
@@ -487,12 +481,12 @@ namespace MeasureOrderEntryService.Model
             string orderNumber = GetParameter<string>(Params.InvoiceNumber, jObject, "");
             if (!String.IsNullOrWhiteSpace(orderNumber))
             {
-                List<AddonCreditMemoJsonModel> response2 = new List<AddonCreditMemoJsonModel>();
+                List<AddonCreditMemoJsonModel> addonCreditMemoJsonModels = new List<AddonCreditMemoJsonModel>();
                 foreach (Header header in Header.GetChangeOrders(orderNumber))
                 {
-                    response2.Add(new AddonCreditMemoJsonModel(new AddonCreditMemo(header)));
+                    addonCreditMemoJsonModels.Add(new AddonCreditMemoJsonModel(new AddonCreditMemo(header)));
                 }
-                response = new AbstractMessageHandlerResponse("OrderEntry_AddonCreditMemoListRecords", false, response2);
+                response = new AbstractMessageHandlerResponse("OrderEntry_AddonCreditMemoListRecords", false, addonCreditMemoJsonModels);
             }
             else
             {

@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Rfms.JsonModel.BusinessLogic.OrderEntry;
 using Rfms.JsonModel.Common;
@@ -15,7 +14,6 @@ using Rfms.Model.Composite;
 using Rfms.Database;
 using Rfms.Locking;
 using Rfms.BusinessLogic.OrderEntry;
-using System.Data.SqlClient;
 using Rfms.BusinessLogic.OrderEntry.Reports;
 
 namespace MeasureOrderEntryService.Model
@@ -72,13 +70,13 @@ namespace MeasureOrderEntryService.Model
         {
             AbstractMessageHandlerResponse response = null;
             OverageJsonModel model = GetParameter<OverageJsonModel>(ParameterNames.Overage, jObject);
-            LockEntryJsonModel lockEntry = GetParameter<LockEntryJsonModel>(ParameterNames.LockEntry, jObject);
+            LockEntryJsonModel lockEntryJsonModel = GetParameter<LockEntryJsonModel>(ParameterNames.LockEntry, jObject);
             List<OrderLineJsonModel> originalOrderLines = GetParameter<List<OrderLineJsonModel>>(ParameterNames.OrderLines, jObject);
             List<OverageLineJsonModel> overageLines = GetParameter<List<OverageLineJsonModel>>(ParameterNames.ModelList, jObject);
 
             if (model != null)
             {
-                Overage mom = model.GetModel();
+                Overage overage = model.GetModel();
 
                 List<OrderLine> orderLines = new List<OrderLine>();
 
@@ -86,7 +84,7 @@ namespace MeasureOrderEntryService.Model
                 {
                     foreach (OrderLineJsonModel orderLine in originalOrderLines)
                     {
-                        orderLines.Add(orderLine.GetModel(mom.OriginalOrder));
+                        orderLines.Add(orderLine.GetModel(overage.OriginalOrder));
                     }
                 }
 
@@ -96,17 +94,17 @@ namespace MeasureOrderEntryService.Model
                 {
                     foreach (OverageLineJsonModel overageLine in overageLines)
                     {
-                        overageLinesNew.Add(overageLine.GetModel(mom));
+                        overageLinesNew.Add(overageLine.GetModel(overage));
                     }
                 }
 
-                if (mom.IsInsert)
+                if (overage.IsInsert)
                 {
-                    OperationResponseList orl = mom.Save(overageLinesNew, orderLines, false);
+                    OperationResponseList orl = overage.Save(overageLinesNew, orderLines, false);
 
                     if (!orl.IsError)
                     {
-                        Order order = Order.Get(OrderTypeFlag.Overage, mom.OverageHeader.Control_Num, true, true);
+                        Order order = Order.Get(OrderTypeFlag.Overage, overage.OverageHeader.Control_Num, true, true);
                         response = new AbstractMessageHandlerResponse("OrderEntry_OverageSaveRecord", false, new OrderJsonModel(order));
                     }
                     else
@@ -116,19 +114,19 @@ namespace MeasureOrderEntryService.Model
                 }
                 else
                 {
-                    if (lockEntry != null)
+                    if (lockEntryJsonModel != null)
                     {
-                        LockEntry l = lockEntry.GetModel();
+                        LockEntry lockEntry = lockEntryJsonModel.GetModel();
 
-                        OwnLockResults results = DbLogon.RecordLocking.OwnLock(l, mom);
+                        OwnLockResults results = DbLogon.RecordLocking.OwnLock(lockEntry, overage);
 
                         if (results.OwnLock)
                         {
-                            OperationResponseList orl = mom.Save(overageLinesNew, orderLines, false);
+                            OperationResponseList orl = overage.Save(overageLinesNew, orderLines, false);
 
                             if (!orl.IsError)
                             {
-                                Order order = Order.Get(OrderTypeFlag.Overage, mom.OverageHeader.Control_Num, true, true);
+                                Order order = Order.Get(OrderTypeFlag.Overage, overage.OverageHeader.Control_Num, true, true);
                                 response = new AbstractMessageHandlerResponse("OrderEntry_OverageSaveRecord", false, new OrderJsonModel(order));
                             }
                             else
@@ -397,13 +395,13 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                BaselineDiscrepancies Retvalue = null;
+                BaselineDiscrepancies discrepancies = null;
 
                 if (headerSeqNum != 0)
                 {
                     if (BaseLineComposite.BaseLineExists(headerSeqNum, BaseLineType.Sold))//Does a baseline even exist
                     {
-                        Retvalue = new BaselineDiscrepancies(billingSeqNum, headerSeqNum);
+                        discrepancies = new BaselineDiscrepancies(billingSeqNum, headerSeqNum);
                     }
                     else
                     {
@@ -414,7 +412,7 @@ namespace MeasureOrderEntryService.Model
                 {
                     if (BaseLineComposite.BaseLineExists(billingSeqNum, BaseLineType.Cascade)) // does a baseline currently exist
                     {
-                        Retvalue = new BaselineDiscrepancies(billingSeqNum, headerSeqNum);
+                        discrepancies = new BaselineDiscrepancies(billingSeqNum, headerSeqNum);
                     }
                     else
                     {
@@ -422,13 +420,13 @@ namespace MeasureOrderEntryService.Model
                     }
                 }
 
-                if (Retvalue != null)
+                if (discrepancies != null)
                 {
-                    if (Retvalue.BaselineDiscrepanciesDataRows != null)
+                    if (discrepancies.BaselineDiscrepanciesDataRows != null)
                     {
-                        if (Retvalue.BaselineDiscrepanciesDataRows.Count > 0)
+                        if (discrepancies.BaselineDiscrepanciesDataRows.Count > 0)
                         {
-                            response = new AbstractMessageHandlerResponse("OrderEntry_BaselineDiscrepancies", false, Retvalue);
+                            response = new AbstractMessageHandlerResponse("OrderEntry_BaselineDiscrepancies", false, discrepancies);
                         }
                         else
                         {
@@ -564,18 +562,18 @@ namespace MeasureOrderEntryService.Model
 
             if (headerSeqNum > 0 && orderNumber != "")
             {
-                List<JCXTComm> rettyValue = JCXTComm.Get(headerSeqNum, orderNumber, orderType);
+                List<JCXTComm> commissions = JCXTComm.Get(headerSeqNum, orderNumber, orderType);
 
-                List<JCXTCommJsonModel> xRetVal = new List<JCXTCommJsonModel>();
+                List<JCXTCommJsonModel> commissionJsonModels = new List<JCXTCommJsonModel>();
 
-                foreach (JCXTComm model in rettyValue)
+                foreach (JCXTComm model in commissions)
                 {
-                    xRetVal.Add(new JCXTCommJsonModel(model));
+                    commissionJsonModels.Add(new JCXTCommJsonModel(model));
                 }
 
-                if (xRetVal != null)
+                if (commissionJsonModels != null)
                 {
-                    response = new AbstractMessageHandlerResponse("OrderEntry_AdditionalCommissionGetRecord", false, xRetVal);
+                    response = new AbstractMessageHandlerResponse("OrderEntry_AdditionalCommissionGetRecord", false, commissionJsonModels);
                 }
                 else
                 {
@@ -600,18 +598,18 @@ namespace MeasureOrderEntryService.Model
 
             if (requestedHeaderSeqNum != null)
             {
-                List<JCXTComm> rettyValue = JCXTComm.List(requestedHeaderSeqNum, orderType);
+                List<JCXTComm> commissions = JCXTComm.List(requestedHeaderSeqNum, orderType);
 
-                List<JCXTCommJsonModel> xRetVal = new List<JCXTCommJsonModel>();
+                List<JCXTCommJsonModel> commissionJsonModels = new List<JCXTCommJsonModel>();
 
-                foreach (JCXTComm model in rettyValue)
+                foreach (JCXTComm model in commissions)
                 {
-                    xRetVal.Add(new JCXTCommJsonModel(model));
+                    commissionJsonModels.Add(new JCXTCommJsonModel(model));
                 }
 
-                if (xRetVal != null)
+                if (commissionJsonModels != null)
                 {
-                    response = new AbstractMessageHandlerResponse("OrderEntry_AdditionalCommissionListRecords", false, xRetVal);
+                    response = new AbstractMessageHandlerResponse("OrderEntry_AdditionalCommissionListRecords", false, commissionJsonModels);
                 }
                 else
                 {

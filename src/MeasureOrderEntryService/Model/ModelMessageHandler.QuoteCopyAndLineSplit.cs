@@ -94,9 +94,9 @@ namespace MeasureOrderEntryService.Model
             {
                 Tuple<OperationResponseList, Rfms.Model.Composite.Order> t = 
                     Rfms.BusinessLogic.OrderEntry.CopyOE.CopyToQuote(invType, orderSeqNum, cn_CustNum, jf_FabNum, jf_LinNum, copyLinesToNewQuote, seqNumList);
-                OperationResponseList spaceList = t.Item1;
+                OperationResponseList copyResponses = t.Item1;
                 Rfms.Model.Composite.Order quote = t.Item2;
-                if (!spaceList.IsError)
+                if (!copyResponses.IsError)
                 {
                     resp = new AbstractMessageHandlerResponse("OrderEntry_CopyQuote",
                         false, new OrderJsonModel(quote));
@@ -104,7 +104,7 @@ namespace MeasureOrderEntryService.Model
                 else
                 {
                     resp = new AbstractMessageHandlerResponse("OrderEntry_CopyQuote",
-                        new OperationResponseListJsonModel(spaceList));
+                        new OperationResponseListJsonModel(copyResponses));
                 }
             }
             else
