@@ -13,7 +13,6 @@ using Rfms.Model.Query;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Products = Rfms.BusinessLogic.Products;
 
 namespace MeasureOrderEntryService.Model
 {
@@ -38,10 +37,10 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Product_ManufacturerDeleteRecord(JObject jObject)
         {
             AbstractMessageHandlerResponse response = null;
-            var manufacturerComposite = Rfms.Model.Common.Manufacturer.Get(GetParameter<int>(ParameterNames.ManufacturerCompSeqNum, jObject, 0));
-            if (manufacturerComposite != null)
+            var manufacturer = Rfms.Model.Common.Manufacturer.Get(GetParameter<int>(ParameterNames.ManufacturerCompSeqNum, jObject, 0));
+            if (manufacturer != null)
             {
-                OperationResponseList result = manufacturerComposite.Delete(false);
+                OperationResponseList result = manufacturer.Delete(false);
                 if (!result.IsError)
                 {
                     response = new AbstractMessageHandlerResponse("Product_ManufacturerDeleteRecord", new OperationResponseListJsonModel(false, "Deleted manufacturer record"));
@@ -136,7 +135,6 @@ namespace MeasureOrderEntryService.Model
             List<ManufacturerLightweightJsonModel> responseModel = new List<ManufacturerLightweightJsonModel>();
 
             manufacturers = ManufacturerComposite.List();
-            responseModel = new List<ManufacturerLightweightJsonModel>();
             foreach(var man in manufacturers)
             {
                 responseModel.Add(new ManufacturerLightweightJsonModel(man));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.Text;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Composite;
 using Rfms.JsonModel.Common;
@@ -103,11 +102,11 @@ namespace MeasureOrderEntryService.Model
             PreAuthJsonModel preAuthInput = GetParameter<PreAuthJsonModel>(ParameterNames.PreAuthInput, jObject);
             if (preAuthInput != null)
             {
-                PreAuth tokenInfo = preAuthInput.GenerateModel();
-                OperationResponseList orl = tokenInfo.Save();
+                PreAuth preAuth = preAuthInput.GenerateModel();
+                OperationResponseList orl = preAuth.Save();
                 if (!orl.IsError)
                 {
-                    response = new AbstractMessageHandlerResponse("Payment_AddPreAuthorization", false, new PreAuthJsonModel(tokenInfo));
+                    response = new AbstractMessageHandlerResponse("Payment_AddPreAuthorization", false, new PreAuthJsonModel(preAuth));
                 }
                 else
                 {
@@ -162,8 +161,8 @@ namespace MeasureOrderEntryService.Model
             int saleTypeFilter = GetParameter<int>(ParameterNames.SaleTypeFlag, jObject);
             string invNumFilter = GetParameter<string>(ParameterNames.InvoiceNumberFilter, jObject, "");
             int storeNumber = GetParameter<int>(ParameterNames.StoreNumber, jObject);
-            double refundAMount= GetParameter<double>(ParameterNames.RefundAmount, jObject);
-            List<ReceiptForRefundDataRow> list = ReceiptForRefundDataRow.List(customerNumber, saleTypeFilter, invNumFilter, storeNumber, refundAMount);
+            double refundAmount= GetParameter<double>(ParameterNames.RefundAmount, jObject);
+            List<ReceiptForRefundDataRow> list = ReceiptForRefundDataRow.List(customerNumber, saleTypeFilter, invNumFilter, storeNumber, refundAmount);
             List<ReceiptForRefundJsonModel> receiptList = new List<ReceiptForRefundJsonModel>();
             foreach (ReceiptForRefundDataRow r in list)
             {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Rfms.Core.Api;
 using Rfms.Model;
 using Rfms.Model.Query;
@@ -57,16 +56,16 @@ namespace MeasureOrderEntryService.Model
                     }
                     break;
                 case BundleTemplateTypeFlag.Template:
-                    List<GenericBundleDetailJsonModel> genericSJsonModels = new List<GenericBundleDetailJsonModel>();
+                    List<GenericBundleDetailJsonModel> genericDetailJsonModels = new List<GenericBundleDetailJsonModel>();
                     List<GenericBundleDetail> genericBundleDetails = GenericBundleDetail.GetWithBundleSeqnum(seqNum);
 
                     if (genericBundleDetails.Count > 0)
                     {
                         foreach (GenericBundleDetail detail in genericBundleDetails)
                         {
-                            genericSJsonModels.Add(new GenericBundleDetailJsonModel(detail));
+                            genericDetailJsonModels.Add(new GenericBundleDetailJsonModel(detail));
                         }
-                        response = new AbstractMessageHandlerResponse("Product_ProductTemplatesBundlesListDetails", false, genericSJsonModels);
+                        response = new AbstractMessageHandlerResponse("Product_ProductTemplatesBundlesListDetails", false, genericDetailJsonModels);
                     }
                     else
                     {
@@ -505,21 +504,21 @@ namespace MeasureOrderEntryService.Model
 
             AbstractMessageHandlerResponse response = null;
 
-            AdjustmentReportFind jcaFind = this.GetParameter(ParameterNames.ParametersObj, jObject, (AdjustmentReportFind)null);
+            AdjustmentReportFind adjustmentReportFind = this.GetParameter(ParameterNames.ParametersObj, jObject, (AdjustmentReportFind)null);
             bool outputCSV = this.GetParameter(ParameterNames.CsvOutput, jObject, false);
 
-            if (jcaFind != null)
+            if (adjustmentReportFind != null)
             {
                 
-                    List<AdjustmentReport> jcaReport = AdjustmentReport.Query(jcaFind);
+                    List<AdjustmentReport> adjustmentReports = AdjustmentReport.Query(adjustmentReportFind);
 
-                    if (jcaReport != null)
+                    if (adjustmentReports != null)
                     {
                         if (outputCSV)
                         {
                             CSVOutputClass csvReport = new CSVOutputClass();
 
-                            foreach(AdjustmentReport report in jcaReport)
+                            foreach(AdjustmentReport report in adjustmentReports)
                             {
                                 report.WriteRecord(csvReport, report);
                             }
@@ -528,7 +527,7 @@ namespace MeasureOrderEntryService.Model
                         }
                         else
                         {
-                            response = new AbstractMessageHandlerResponse("SalesReports_AdjustmentReport", false, jcaReport);
+                            response = new AbstractMessageHandlerResponse("SalesReports_AdjustmentReport", false, adjustmentReports);
                         }
                     }
                     else

@@ -1,10 +1,5 @@
 using System.Collections.Generic;
 
-using NLog;
-using Quartz;
-using Quartz.Impl;
-using Azure.Messaging.ServiceBus;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Rfms.Model;
 using Rfms.Model.Query;
@@ -370,7 +365,7 @@ namespace MeasureOrderEntryService.Model
                 "Product_WarrantyListRecords",
                 false,
                 data,
-                (QueryParameters)null
+                null
             );
         }
 
@@ -1019,7 +1014,7 @@ namespace MeasureOrderEntryService.Model
                 "Product_SampleTypeListRecords",
                 false,
                 data,
-                (QueryParameters)null
+                null
             );
         }
 

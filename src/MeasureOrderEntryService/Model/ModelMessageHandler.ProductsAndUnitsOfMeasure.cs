@@ -12,7 +12,6 @@ using Rfms.Model.Query;
 using Rfms.Model.Flags;
 using Rfms.BusinessLogic.Products;
 using Rfms.Model.Common;
-using Rfms.Model.Composite;
 using PriceTag = Rfms.Model.Common.PriceTag;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Find.Product;
@@ -462,7 +461,6 @@ namespace MeasureOrderEntryService.Model
             AbstractMessageHandlerResponse response;
             RangeEditJsonModel rangeEditJsonModel = new RangeEditJsonModel();
 
-            string rangeEditStatus = GetParameter(ParameterNames.status, jObject, (string)null);
             rangeEditJsonModel = GetParameter(ParameterNames.rangeEditJsonModel, jObject, (RangeEditJsonModel)null);
 
             if (rangeEditJsonModel != null)
@@ -517,7 +515,7 @@ namespace MeasureOrderEntryService.Model
 
                 if (records.Count == 0)
                 {
-                    response = new AbstractMessageHandlerResponse(nameof(Product_ProdLogQuery), new OperationResponseListJsonModel(true, $"No product log records returned."));
+                    response = new AbstractMessageHandlerResponse(nameof(Product_ProdLogQuery), new OperationResponseListJsonModel(true, "No product log records returned."));
                 }
                 else
                 {
@@ -556,8 +554,8 @@ namespace MeasureOrderEntryService.Model
                     };
 
                     //Get the datarows and convert to JResponse
-                    List<ProductFindDataRowJsonModel> responsedList = ProductFindDataRowJsonModel.ToJsonModel(ProductFindDataRow.List(productFindModel));
-                    return new AbstractMessageHandlerResponse(nameof(Product_TagProductRecord), false, responsedList);
+                    List<ProductFindDataRowJsonModel> refreshedRows = ProductFindDataRowJsonModel.ToJsonModel(ProductFindDataRow.List(productFindModel));
+                    return new AbstractMessageHandlerResponse(nameof(Product_TagProductRecord), false, refreshedRows);
                 }
             }
 
@@ -603,11 +601,11 @@ namespace MeasureOrderEntryService.Model
         {
             AbstractMessageHandlerResponse response = null;
 
-            int product = GetParameter(ParameterNames.seqnum, jObject, 0);
+            int prodSeqnum = GetParameter(ParameterNames.seqnum, jObject, 0);
 
-            if (product != 0)
+            if (prodSeqnum != 0)
             {
-                ProductGetCostDataRow productGetCostDataRow = ProductGetCostDataRow.GetCost(product);
+                ProductGetCostDataRow productGetCostDataRow = ProductGetCostDataRow.GetCost(prodSeqnum);
 
                 if (productGetCostDataRow == null)
                 {

@@ -11,9 +11,7 @@ using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Query;
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace MeasureOrderEntryService.Model
 {
@@ -35,13 +33,13 @@ private AbstractMessageHandlerResponse Product_QualitySaveRecord(JObject jObject
 	QualityJsonModel json = GetParameter(ParameterNames.Quality, jObject, (QualityJsonModel)null);
 	if (json != null)
 	{
-		Quality qty = json.GenerateModel();
-		if (qty != null)
+		Quality quality = json.GenerateModel();
+		if (quality != null)
 		{
-			OperationResponseList opListResponse = qty.Save();
+			OperationResponseList opListResponse = quality.Save();
 			if (!opListResponse.IsError)
 			{
-				response = new AbstractMessageHandlerResponse("Product_QualitySaveRecord", false, new QualityJsonModel(qty));
+				response = new AbstractMessageHandlerResponse("Product_QualitySaveRecord", false, new QualityJsonModel(quality));
 			}
 			else
 			{
@@ -70,10 +68,10 @@ private AbstractMessageHandlerResponse Product_QualityDeleteRecord(JObject jObje
 	int id = GetParameter(ParameterNames.ID, jObject, 0);
 	bool cascade = GetParameter(ParameterNames.Cascade, jObject, false);
 
-	Quality qty = Quality.Get(id);
-	if (qty != null)
+	Quality quality = Quality.Get(id);
+	if (quality != null)
 	{
-		OperationResponseList opListResponse = qty.Delete(cascade);
+		OperationResponseList opListResponse = quality.Delete(cascade);
 		if (!opListResponse.IsError)
 		{
 			response = new AbstractMessageHandlerResponse("Product_QualityDeleteRecord", new OperationResponseListJsonModel(false, "deleted quality setup record"));
@@ -99,10 +97,10 @@ private AbstractMessageHandlerResponse Product_QualityDeleteRecord(JObject jObje
 private AbstractMessageHandlerResponse Product_QualityGetRecord(JObject jObject)
 {
 	int id = GetParameter(ParameterNames.ID, jObject, 0);
-	Quality qty = Quality.Get(id);
-	if (qty != null)
+	Quality quality = Quality.Get(id);
+	if (quality != null)
 	{
-		return new AbstractMessageHandlerResponse("Product_QualityGetRecord", false, new QualityJsonModel(qty));
+		return new AbstractMessageHandlerResponse("Product_QualityGetRecord", false, new QualityJsonModel(quality));
 	}
 	return new AbstractMessageHandlerResponse("Product_QualityGetRecord", new OperationResponseListJsonModel(true, "quality set up record was not found"));
 }
@@ -115,9 +113,9 @@ private AbstractMessageHandlerResponse Product_QualityListRecords(JObject jObjec
 {
 	List<QualityJsonModel> jsonModelList = new List<QualityJsonModel>();
 
-	foreach (Quality qty in Quality.List())
+	foreach (Quality quality in Quality.List())
 	{
-		jsonModelList.Add(new QualityJsonModel(qty));
+		jsonModelList.Add(new QualityJsonModel(quality));
 	}
 
 	return new AbstractMessageHandlerResponse("Product_QualityListRecords", false, jsonModelList);
@@ -248,7 +246,7 @@ private AbstractMessageHandlerResponse Product_SpeciesSaveRecord(JObject jObject
 	}
 	else
 	{
-		response = new AbstractMessageHandlerResponse("Product_SpeciesSaveRecord", true, (object)new OperationResponseListJsonModel(true, "no Species record provided (null)"));
+		response = new AbstractMessageHandlerResponse("Product_SpeciesSaveRecord", true, new OperationResponseListJsonModel(true, "no Species record provided (null)"));
 	}
 
 	return response;
@@ -492,7 +490,6 @@ private AbstractMessageHandlerResponse Product_SupplierSaveRecord(JObject jObjec
 {
 	AbstractMessageHandlerResponse response = null;
 
-	int supplierSequenceNumber = this.GetParameter(ParameterNames.ID, jObject, 0);
 	SupplierCompositeJsonModel supplierCompositeJsonModel = this.GetParameter(ParameterNames.Composite, jObject, (SupplierCompositeJsonModel)null);
 	if (supplierCompositeJsonModel != null)
 	{
@@ -559,7 +556,6 @@ private AbstractMessageHandlerResponse Product_SupplierLightweight(JObject jObje
 		SupplierFind supplierFind = supplierFindJsonModel.GetModel();
 
 		supplierDataRows = SupplierDataRow.List(supplierFind);
-		supplierLightweightJsonModelList = new List<SupplierLightweightJsonModel>();
 		foreach (SupplierDataRow supplierDataRow in supplierDataRows)
 		{
 			supplierLightweightJsonModelList.Add(new SupplierLightweightJsonModel(supplierDataRow));
