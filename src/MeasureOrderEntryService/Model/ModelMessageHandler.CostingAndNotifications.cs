@@ -29,7 +29,7 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Inventory_SoftReserveSaveRecord(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
             Rfms.JsonModel.Common.SoftResvJsonModel softresvjsonmodel = GetParameter(Rfms.Model.Query.ParameterNames.InventoryCostingParameters, jObject, (Rfms.JsonModel.Common.SoftResvJsonModel)null);
             if (softresvjsonmodel != null)
             {
@@ -37,24 +37,24 @@ namespace MeasureOrderEntryService.Model
                 OperationResponseList response = record.Save(false);
                 if (!response.IsError)
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveSaveRecord", false, new SoftResvJsonModel(record));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveSaveRecord", false, new SoftResvJsonModel(record));
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveSaveRecord", new OperationResponseListJsonModel(response));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveSaveRecord", new OperationResponseListJsonModel(response));
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveSaveRecord", new OperationResponseListJsonModel(true, "No data provided"));
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveSaveRecord", new OperationResponseListJsonModel(true, "No data provided"));
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
 
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Inventory_SoftReserveDeleteRecord(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
             int input = GetParameter(Rfms.Model.Query.ParameterNames.InvoiceSeqnum, jObject, -1);
             OperationResponseList response = new OperationResponseList(ModelOperation.Delete, true, "SoftResv");
             if (input > 0)
@@ -63,18 +63,18 @@ namespace MeasureOrderEntryService.Model
                 if (record != null)
                 {
                     response = record.Delete(false);
-                    authResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveDeleteRecord", new OperationResponseListJsonModel(response));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveDeleteRecord", new OperationResponseListJsonModel(response));
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveDeleteRecord", new OperationResponseListJsonModel(true, "Soft Reserve not found"));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveDeleteRecord", new OperationResponseListJsonModel(true, "Soft Reserve not found"));
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveDeleteRecord", new OperationResponseListJsonModel(true, "No data provided"));
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Inventory_SoftReserveDeleteRecord", new OperationResponseListJsonModel(true, "No data provided"));
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
 
         #endregion
@@ -147,8 +147,7 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Costing_GeneratePayableForCosting(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse messageHandlerResponse;
-            Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel jsonModel = this.GetParameter<Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel>(Rfms.Model.Query.ParameterNames.InventoryCostingParameters, jObject, (Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel)null);
-            string str;
+            Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel jsonModel = this.GetParameter<Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel>(Rfms.Model.Query.ParameterNames.InventoryCostingParameters, jObject, null);
             if (jsonModel != null)
             {
                 InventoryCostingParameters invParams = jsonModel.GenerateModel();
@@ -158,22 +157,21 @@ namespace MeasureOrderEntryService.Model
                     if (!payable.Item2.IsError)
                     {
                         invParams.Payable = payable.Item1;
-                        messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_GeneratePayableForCosting", false, (object)new InventoryCostingParametersJsonModel(invParams));
+                        messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_GeneratePayableForCosting", false, new InventoryCostingParametersJsonModel(invParams));
                     }
                     else
                     {
-                        messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_GeneratePayableForCosting", (object)new OperationResponseListJsonModel(payable.Item2));
+                        messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_GeneratePayableForCosting", new OperationResponseListJsonModel(payable.Item2));
                     }
                 }
                 else
                 {
-                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_GeneratePayableForCosting", true, (object)"Error: CostingGeneratePayable.GenerateAP returned a null");
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_GeneratePayableForCosting", true, "Error: CostingGeneratePayable.GenerateAP returned a null");
                 }
             }
             else
             {
-                str = "Error: Costing Parameters were null";
-                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_GeneratePayableForCosting", true, (object)str);
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_GeneratePayableForCosting", true, "Error: Costing Parameters were null");
             }
             return messageHandlerResponse;
         }
@@ -183,32 +181,30 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Costing_CostInventory(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse messageHandlerResponse;
-            Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel jsonModel = this.GetParameter<Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel>(Rfms.Model.Query.ParameterNames.InventoryCostingParameters, jObject, (Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel)null);
-            string str;
+            Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel jsonModel = this.GetParameter<Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel>(Rfms.Model.Query.ParameterNames.InventoryCostingParameters, jObject, null);
             if (jsonModel != null)
             {
                 InventoryCostingParameters invParams = jsonModel.GenerateModel();
                 OperationResponseList lockCheckResponse = InventoryCosting.CheckLocks(invParams);
                 if (lockCheckResponse.IsError)
                 {
-                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", true, (object)new OperationResponseListJsonModel(lockCheckResponse));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", true, new OperationResponseListJsonModel(lockCheckResponse));
                     return messageHandlerResponse;
                 }
                 Tuple<List<string>, OperationResponseList> checkCostingOutput = InventoryCosting.ProcessCosting(invParams);
                 if (!checkCostingOutput.Item2.IsError)
                 {
-                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", false, (object)new CostingProcessResponseJsonModel(checkCostingOutput.Item1));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", false, new CostingProcessResponseJsonModel(checkCostingOutput.Item1));
                     InventoryCosting.UnLockCosting(invParams);
                 }
                 else
                 {
-                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", (object)new OperationResponseListJsonModel(checkCostingOutput.Item2));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", new OperationResponseListJsonModel(checkCostingOutput.Item2));
                 }
             }
             else
             {
-                str = "Error: Costing Parameters were null";
-                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", true, (object)str);
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CostInventory", true, "Error: Costing Parameters were null");
             }
             return messageHandlerResponse;
         }
@@ -220,8 +216,7 @@ namespace MeasureOrderEntryService.Model
         private AbstractMessageHandlerResponse Costing_CalculateTotals(JObject jObject)
         {
             Rfms.Core.Api.AbstractMessageHandlerResponse messageHandlerResponse;
-            Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel jsonModel = this.GetParameter<Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel>(Rfms.Model.Query.ParameterNames.InventoryCostingParameters, jObject, (Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel)null);
-            string str;
+            Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel jsonModel = this.GetParameter<Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel>(Rfms.Model.Query.ParameterNames.InventoryCostingParameters, jObject, null);
             if (jsonModel != null)
             {
                 InventoryCostingParameters invParams = jsonModel.GenerateModel();
@@ -229,17 +224,16 @@ namespace MeasureOrderEntryService.Model
                 {
                     CostingCalculateTotals iCost = new CostingCalculateTotals(invParams, Rfms.Model.Flags.CostingCallingLocation.Costing);
                     iCost.Calculate();
-                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CalculateTotals", false, (object)new CostingCalculateTotalsJsonModel(iCost));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CalculateTotals", false, new CostingCalculateTotalsJsonModel(iCost));
                 }
                 else
                 {
-                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CalculateTotals", true, (object)"Error: Costing_CalculateTotals - Can not generate model");
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CalculateTotals", true, "Error: Costing_CalculateTotals - Can not generate model");
                 }
             }
             else
             {
-                str = "Error: Costing_CalculateTotals - Costing Parameters were null";
-                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CalculateTotals", true, (object)str);
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_CalculateTotals", true, "Error: Costing_CalculateTotals - Costing Parameters were null");
             }
             return messageHandlerResponse;
         }
@@ -251,7 +245,7 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Costing_AutoMatch(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse;
+            AbstractMessageHandlerResponse messageHandlerResponse;
             int invoice_seqnum = GetParameter(Rfms.Model.Query.ParameterNames.InvoiceSeqnum, jObject, 0);
             if (invoice_seqnum > 0)
             {
@@ -259,25 +253,25 @@ namespace MeasureOrderEntryService.Model
                 if (!outParams.Item2.IsError)
                 {
                     InventoryCostingParametersJsonModel outParamsJM = new InventoryCostingParametersJsonModel(outParams.Item1);
-                    authResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", false, outParamsJM);
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", false, outParamsJM);
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", true, outParams.Item2);
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", true, outParams.Item2);
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", true, "Error: Costing_AutoMatch - Invoice Seqnum is 0");
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_AutoMatch", true, "Error: Costing_AutoMatch - Invoice Seqnum is 0");
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
 
         /// <summary>Are POs Auto-Match eligible</summary>
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Costing_IsAutoMatchEligible(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse;
+            AbstractMessageHandlerResponse messageHandlerResponse;
             List<int> AP_SeqNums = GetParameter(Rfms.Model.Query.ParameterNames.ListAPSeqNums, jObject, (List<int>)null);
             if (AP_SeqNums != null)
             {
@@ -287,36 +281,36 @@ namespace MeasureOrderEntryService.Model
                     if (outAM.Count > 0)
                     {
                         List<CostingAutoMatchEligibleJsonModel> outAMM = CostingAutoMatchEligibleJsonModel.ListToJson(outAM);
-                        authResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", false, outAMM);
+                        messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", false, outAMM);
                     }
                     else
                     {
-                        authResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", true, "Message: Costing.IsAutoMatchValid - No matched returned");
+                        messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", true, "Message: Costing.IsAutoMatchValid - No matched returned");
                     }
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", true, "Error: Costing.IsAutoMatchValid - Invoice Seqnum list count is 0");
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", true, "Error: Costing.IsAutoMatchValid - Invoice Seqnum list count is 0");
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", true, "Error: Costing.IsAutoMatchValid - Invoice Seqnum list is null");
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_IsAutoMatchEligible", true, "Error: Costing.IsAutoMatchValid - Invoice Seqnum list is null");
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
 
 
         #endregion
 
 
-        #region Costing Py Post
+        #region Costing Direct Post
 
         /// <summary>Generates a Payable upon Posting a PVS</summary>
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Costing_DirectPostGeneratePayable(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
             InventoryCostingParameters invParams = new InventoryCostingParameters();
             Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel jm = GetParameter(Rfms.Model.Query.ParameterNames.InventoryCostingParameters, jObject, (Rfms.JsonModel.BusinessLogic.Inventory.InventoryCostingParametersJsonModel)null);
             if (jm != null)
@@ -329,50 +323,50 @@ namespace MeasureOrderEntryService.Model
                     if (!genP.Item2.IsError)
                     {
                         invParams.Payable = genP.Item1;
-                        authResponse = new AbstractMessageHandlerResponse("Costing_DirectPostGeneratePayable", false, new InventoryCostingParametersJsonModel(invParams));
+                        messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_DirectPostGeneratePayable", false, new InventoryCostingParametersJsonModel(invParams));
                     }
                     else
                     {
-                        authResponse = new AbstractMessageHandlerResponse("Costing_DirectPostGeneratePayable", new OperationResponseListJsonModel(genP.Item2));
+                        messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_DirectPostGeneratePayable", new OperationResponseListJsonModel(genP.Item2));
                     }
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Costing_DirectPostGeneratePayable", true, "Error: CostingGeneratePayable.GenerateAP returned a null");
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_DirectPostGeneratePayable", true, "Error: CostingGeneratePayable.GenerateAP returned a null");
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Costing_DirectPostGeneratePayable", true, "Error: Costing Parameters were null");
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_DirectPostGeneratePayable", true, "Error: Costing Parameters were null");
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
 
         /// <summary>Costing for matched PIs</summary>
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Costing_DirectPostPostPayable(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
             InventoryCostingParametersJsonModel jm = GetParameter(Rfms.Model.Query.ParameterNames.InventoryCostingParameters, jObject, (InventoryCostingParametersJsonModel)null);
             if (jm != null)
             {
                 InventoryCostingParameters invParams = jm.GenerateModel();
                 invParams.DirectPost = true;
-                OperationResponseList pyPostResponse = InventoryCosting.DirectPostPostPayable(invParams);
-                if (!pyPostResponse.IsError)
+                OperationResponseList directPostResponse = InventoryCosting.DirectPostPostPayable(invParams);
+                if (!directPostResponse.IsError)
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Costing_DirectPostPostPayable", false, new CostingProcessResponseJsonModel());
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_DirectPostPostPayable", false, new CostingProcessResponseJsonModel());
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Costing_DirectPostPostPayable", new OperationResponseListJsonModel(pyPostResponse));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_DirectPostPostPayable", new OperationResponseListJsonModel(directPostResponse));
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Costing_DirectPostPostPayable", true, "Error: Costing Parameters were null");
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Costing_DirectPostPostPayable", true, "Error: Costing Parameters were null");
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
         #endregion
 
@@ -426,14 +420,14 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Inventory_GetConsolidateList(JObject jObject)
         {
-            AbstractMessageHandlerResponse NonDefault = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
             ConsolidateGetInventoryJsonModel incCons = GetParameter(Rfms.Model.Query.ParameterNames.ComponentGetInformation, jObject, (ConsolidateGetInventoryJsonModel)null);
             if (incCons != null)
             {
                 ConsolidateGetInventory consOp = incCons.GenerateModel();
                 if (consOp.TargetInventory == "")
                 {
-                    NonDefault = new AbstractMessageHandlerResponse("Inventory_GetConsolidateList", new OperationResponseListJsonModel(true, "No TargetInventory data provided"));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Inventory_GetConsolidateList", new OperationResponseListJsonModel(true, "No TargetInventory data provided"));
                 }
                 else
                 {
@@ -443,14 +437,14 @@ namespace MeasureOrderEntryService.Model
                     {
                         ConsMfgItemsJ.Add(new InventoryDataRowJsonModel(rec));
                     }
-                    NonDefault = new AbstractMessageHandlerResponse("Inventory_GetConsolidateList", false, ConsMfgItemsJ);
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Inventory_GetConsolidateList", false, ConsMfgItemsJ);
                 }
             }
             else
             {
-                NonDefault = new AbstractMessageHandlerResponse("Inventory_GetConsolidateList", new OperationResponseListJsonModel(true, "No ConsolidateGetInventoryJsonModel provided"));
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Inventory_GetConsolidateList", new OperationResponseListJsonModel(true, "No ConsolidateGetInventoryJsonModel provided"));
             }
-            return NonDefault;
+            return messageHandlerResponse;
         }
 
         #endregion
@@ -465,7 +459,7 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Notifications_SaveSetUpRecord(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
 
             NotificationSetUpJsonModel input = GetParameter(Rfms.Model.Query.ParameterNames.NotificationSetUpInputData, jObject, (NotificationSetUpJsonModel)null);
             if (input != null)
@@ -476,30 +470,30 @@ namespace MeasureOrderEntryService.Model
                     OperationResponseList response = record.Save(false);
                     if (!response.IsError)
                     {
-                        authResponse = new AbstractMessageHandlerResponse("Notifications_SaveSetUpRecord", false, new NotificationSetUpJsonModel(record));
+                        messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_SaveSetUpRecord", false, new NotificationSetUpJsonModel(record));
                     }
                     else
                     {
-                        authResponse = new AbstractMessageHandlerResponse("Notifications_SaveSetUpRecord", new OperationResponseListJsonModel(response));
+                        messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_SaveSetUpRecord", new OperationResponseListJsonModel(response));
                     }
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Notifications_SaveSetUpRecord", new OperationResponseListJsonModel(true, "could not read notification setup data"));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_SaveSetUpRecord", new OperationResponseListJsonModel(true, "could not read notification setup data"));
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Notifications_SaveSetUpRecord", new OperationResponseListJsonModel(true, "no set up record provided (null)"));
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_SaveSetUpRecord", new OperationResponseListJsonModel(true, "no set up record provided (null)"));
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
 
 
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Notifications_DeleteSetUpRecord(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
 
             int input = GetParameter(Rfms.Model.Query.ParameterNames.InvoiceSeqnum, jObject, 0);
             NotificationSetUp record = NotificationSetUp.Get(input);
@@ -508,50 +502,50 @@ namespace MeasureOrderEntryService.Model
                 OperationResponseList response = record.Delete(false);
                 if (!response.IsError)
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Notifications_DeleteSetUpRecord", new OperationResponseListJsonModel(false, "deleted"));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_DeleteSetUpRecord", new OperationResponseListJsonModel(false, "deleted"));
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("Notifications_DeleteSetUpRecord", new OperationResponseListJsonModel(response));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_DeleteSetUpRecord", new OperationResponseListJsonModel(response));
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Notifications_DeleteSetUpRecord", new OperationResponseListJsonModel(true, "notifications setup record was not found"));
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_DeleteSetUpRecord", new OperationResponseListJsonModel(true, "notifications setup record was not found"));
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
 
 
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Notifications_GetSetUpRecord(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
             int input = GetParameter(Rfms.Model.Query.ParameterNames.InvoiceSeqnum, jObject, 0);
             NotificationSetUp record = NotificationSetUp.Get(input);
             if (record != null)
             {
-                authResponse = new AbstractMessageHandlerResponse("Notifications_GetSetUpRecord", false, new NotificationSetUpJsonModel(record));
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_GetSetUpRecord", false, new NotificationSetUpJsonModel(record));
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("Notifications_GetSetUpRecord", new OperationResponseListJsonModel(true, "notification set up record was not found"));
+                messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_GetSetUpRecord", new OperationResponseListJsonModel(true, "notification set up record was not found"));
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
 
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse Notifications_ListSetUpRecords(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
             bool input = GetParameter(Rfms.Model.Query.ParameterNames.OnlyVisibleRecords, jObject, true);
             List<NotificationSetUpJsonModel> records = new List<NotificationSetUpJsonModel>();
             foreach (NotificationSetUp record in NotificationSetUp.List(input))
             {
                 records.Add(new NotificationSetUpJsonModel(record));
             }
-            authResponse = new AbstractMessageHandlerResponse("Notifications_ListSetUpRecords", false, records);
-            return authResponse;
+            messageHandlerResponse = new AbstractMessageHandlerResponse("Notifications_ListSetUpRecords", false, records);
+            return messageHandlerResponse;
         }
 
         #endregion
@@ -565,7 +559,7 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse OrderEntry_ReceiptsForCreditCardRefund(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse;
+            AbstractMessageHandlerResponse messageHandlerResponse;
             ReceiptsForCreditCardRefundFindJsonModel input = GetParameter(Rfms.Model.Query.ParameterNames.OrderFind, jObject, (ReceiptsForCreditCardRefundFindJsonModel)null);
             if (input != null)
             {
@@ -575,20 +569,20 @@ namespace MeasureOrderEntryService.Model
                 {
                     recordsJ.Add(new ReceiptForRefundJsonModel(record));
                 }
-                authResponse = new AbstractMessageHandlerResponse("OrderEntry_ReceiptsForCreditCardRefund", false, recordsJ);
+                messageHandlerResponse = new AbstractMessageHandlerResponse("OrderEntry_ReceiptsForCreditCardRefund", false, recordsJ);
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("OrderEntry_ReceiptsForCreditCardRefund", true, "No Parameters");
+                messageHandlerResponse = new AbstractMessageHandlerResponse("OrderEntry_ReceiptsForCreditCardRefund", true, "No Parameters");
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
 
 
         [MessageHandlerMethod]
         private AbstractMessageHandlerResponse OrderEntry_GetOrder(JObject jObject)
         {
-            AbstractMessageHandlerResponse authResponse = null;
+            AbstractMessageHandlerResponse messageHandlerResponse = null;
             string orderNumInput = GetParameter(Rfms.Model.Query.ParameterNames.OrderNumber, jObject, (string)null);
             bool calculate = GetParameter(Rfms.Model.Query.ParameterNames.Calculate, jObject, false);
             bool copy = GetParameter(Rfms.Model.Query.ParameterNames.Copy, jObject, false);
@@ -598,18 +592,18 @@ namespace MeasureOrderEntryService.Model
                 if (header != null)
                 {
                     Order order = new Order(header, calculate, copy);
-                    authResponse = new AbstractMessageHandlerResponse("OrderEntry_GetOrder", false, new OrderJsonModel(order));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("OrderEntry_GetOrder", false, new OrderJsonModel(order));
                 }
                 else
                 {
-                    authResponse = new AbstractMessageHandlerResponse("OrderEntry_GetOrder", new OperationResponseListJsonModel(true, "Order '" + orderNumInput + "' not found"));
+                    messageHandlerResponse = new AbstractMessageHandlerResponse("OrderEntry_GetOrder", new OperationResponseListJsonModel(true, "Order '" + orderNumInput + "' not found"));
                 }
             }
             else
             {
-                authResponse = new AbstractMessageHandlerResponse("OrderEntry_GetOrder", new OperationResponseListJsonModel(true, "No order number provided"));
+                messageHandlerResponse = new AbstractMessageHandlerResponse("OrderEntry_GetOrder", new OperationResponseListJsonModel(true, "No order number provided"));
             }
-            return authResponse;
+            return messageHandlerResponse;
         }
         #endregion
     }
