@@ -1,8 +1,4 @@
-using Microsoft.WindowsAzure.Storage;
 using Newtonsoft.Json.Linq;
-using NLog;
-using Quartz;
-using Quartz.Impl;
 using Rfms.Communication.Center;
 using Rfms.Core.Api;
 using Rfms.JsonModel;
@@ -16,9 +12,7 @@ using Rfms.Model.Composite;
 using Rfms.Model.Find;
 using Rfms.Model.GridDataSources;
 using Rfms.Model.Query;
-using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 
 namespace MeasureOrderEntryService.Model
 {
@@ -98,7 +92,7 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                response = new AbstractMessageHandlerResponse("Communication_PdfHistoryGet", new OperationResponseListJsonModel(true, $"PDF History not found"));
+                response = new AbstractMessageHandlerResponse("Communication_PdfHistoryGet", new OperationResponseListJsonModel(true, "PDF History not found"));
             }
 
             return response;
@@ -124,7 +118,7 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                response = new AbstractMessageHandlerResponse("Communication_PdfHistoryDelete", new OperationResponseListJsonModel(false, $"PDF History deleted"));
+                response = new AbstractMessageHandlerResponse("Communication_PdfHistoryDelete", new OperationResponseListJsonModel(false, "PDF History deleted"));
             }
 
             return response;
@@ -151,7 +145,7 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                response = new AbstractMessageHandlerResponse("Communication_RfmsMailGet", new OperationResponseListJsonModel(true, $"Mail message not found"));
+                response = new AbstractMessageHandlerResponse("Communication_RfmsMailGet", new OperationResponseListJsonModel(true, "Mail message not found"));
             }
 
             return response;
@@ -177,7 +171,7 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                response = new AbstractMessageHandlerResponse("Communication_RfmsMailDelete", new OperationResponseListJsonModel(false, $"RFMS Mail deleted"));
+                response = new AbstractMessageHandlerResponse("Communication_RfmsMailDelete", new OperationResponseListJsonModel(false, "RFMS Mail deleted"));
             }
 
             return response;
@@ -329,7 +323,7 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                response = new AbstractMessageHandlerResponse("Contacts_Get", new OperationResponseListJsonModel(true, $"Contact was not found"));
+                response = new AbstractMessageHandlerResponse("Contacts_Get", new OperationResponseListJsonModel(true, "Contact was not found"));
             }
 
             return response;
@@ -389,7 +383,7 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                response = new AbstractMessageHandlerResponse("Contacts_Delete", new OperationResponseListJsonModel(false, $"Contact deleted"));
+                response = new AbstractMessageHandlerResponse("Contacts_Delete", new OperationResponseListJsonModel(false, "Contact deleted"));
             }
 
             return response;
@@ -478,7 +472,7 @@ namespace MeasureOrderEntryService.Model
             }
             else
             {
-                response = new AbstractMessageHandlerResponse("Customer_Get", new OperationResponseListJsonModel(true, $"Customer not found"));
+                response = new AbstractMessageHandlerResponse("Customer_Get", new OperationResponseListJsonModel(true, "Customer not found"));
             }
 
             return response;
@@ -543,7 +537,7 @@ namespace MeasureOrderEntryService.Model
                     }
                     else
                     {
-                        response = new AbstractMessageHandlerResponse("Customer_Delete", new OperationResponseListJsonModel(false, $"Customer deleted"));
+                        response = new AbstractMessageHandlerResponse("Customer_Delete", new OperationResponseListJsonModel(false, "Customer deleted"));
                     }
 
                 }

@@ -1,6 +1,4 @@
 using Newtonsoft.Json.Linq;
-using NLog;
-using Rfms.BusinessLogic.ECommerce;
 using Rfms.Core.Api;
 using Rfms.JsonModel;
 using Rfms.JsonModel.Common;
@@ -14,9 +12,7 @@ using Rfms.Model.GridDataSources;
 using Rfms.Model.Query;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Rfms.Model.Find;
-using System.Xml.Serialization;
 
 namespace MeasureOrderEntryService.Model
 {  
@@ -229,11 +225,11 @@ namespace MeasureOrderEntryService.Model
             int seqNum = GetParameter<int>(ParameterNames.SeqNum, jObject, 0);
             bool isForce = GetParameter<bool>(ParameterNames.Force, jObject);
 
-            EC_832SupplierXRef noteModel = EC_832SupplierXRef.Get(seqNum);
+            EC_832SupplierXRef supplierXRef = EC_832SupplierXRef.Get(seqNum);
 
-            if (noteModel != null)
+            if (supplierXRef != null)
             {
-                OperationResponseList response = noteModel.Delete(isForce);
+                OperationResponseList response = supplierXRef.Delete(isForce);
 
                 if (!response.IsError)
                 {
@@ -610,9 +606,9 @@ namespace MeasureOrderEntryService.Model
         {
             AbstractMessageHandlerResponse responseObject = null;
 
-            int commTypeOwner = GetParameter<int>(ParameterNames.SeqNum, jObject, 0);
+            int seqNum = GetParameter<int>(ParameterNames.SeqNum, jObject, 0);
 
-            ECCommunicationSetup record = ECCommunicationSetup.Get(commTypeOwner);
+            ECCommunicationSetup record = ECCommunicationSetup.Get(seqNum);
 
             if (record != null)
             {

@@ -7,8 +7,6 @@ using Rfms.Model.Query;
 using Rfms.Model.Validation;
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using Rfms.Database;
 using static Rfms.Database.DbLogon;
 using Rfms.JsonModel.Common;
 
@@ -231,13 +229,13 @@ namespace MeasureOrderEntryService.Model
             string itemCode = GetParameter<string>(ParameterNames.ItemCode, jObject, "");
             int branchSeqnum = GetParameter<int>(ParameterNames.Seqnum, jObject, 0);
             bool getReservations = GetParameter<bool>(ParameterNames.OrderReservations, jObject, false);
-            bool getIzpReservationsForSlabsOnly = GetParameter<bool>(ParameterNames.LocationReservations, jObject, false);
+            bool getLocationReservations = GetParameter<bool>(ParameterNames.LocationReservations, jObject, false);
             bool getReceiversForMultipleLocations = GetParameter<bool>(ParameterNames.Receivers, jObject, false);
 
             Rfms.Model.Common.ItemInventory itemInventory = Rfms.Model.Common.ItemInventory.Get(itemCode, branchSeqnum);
             if (itemInventory != null)
             {
-                return new AbstractMessageHandlerResponse("Inventory_GetItemInventory", false, new Rfms.JsonModel.Composite.InventoryJsonModel(new Rfms.Model.Composite.Inventory(itemInventory, getReservations, getIzpReservationsForSlabsOnly, getReceiversForMultipleLocations)));
+                return new AbstractMessageHandlerResponse("Inventory_GetItemInventory", false, new Rfms.JsonModel.Composite.InventoryJsonModel(new Rfms.Model.Composite.Inventory(itemInventory, getReservations, getLocationReservations, getReceiversForMultipleLocations)));
             }
             return new AbstractMessageHandlerResponse("Inventory_GetItemInventory", new OperationResponseListJsonModel(true, "Inventory was not found"));
         }
@@ -264,13 +262,13 @@ namespace MeasureOrderEntryService.Model
         {
             string rollId = GetParameter<string>(ParameterNames.RollId, jObject, "");
             bool getReservations = GetParameter<bool>(ParameterNames.OrderReservations, jObject, false);
-            bool getIzpReservationsForSlabsOnly = GetParameter<bool>(ParameterNames.LocationReservations, jObject, false);
+            bool getLocationReservations = GetParameter<bool>(ParameterNames.LocationReservations, jObject, false);
             bool getReceiversForMultipleLocations = GetParameter<bool>(ParameterNames.Receivers, jObject, false);
 
             Rfms.Model.Common.RollInventory rollInventory = Rfms.Model.Common.RollInventory.Get(rollId);
             if (rollInventory != null)
             {
-                return new AbstractMessageHandlerResponse("Inventory_GetRollInventory", false, new Rfms.JsonModel.Composite.InventoryJsonModel(new Rfms.Model.Composite.Inventory(rollInventory, getReservations, getIzpReservationsForSlabsOnly, getReceiversForMultipleLocations)));
+                return new AbstractMessageHandlerResponse("Inventory_GetRollInventory", false, new Rfms.JsonModel.Composite.InventoryJsonModel(new Rfms.Model.Composite.Inventory(rollInventory, getReservations, getLocationReservations, getReceiversForMultipleLocations)));
             }
             return new AbstractMessageHandlerResponse("Inventory_GetRollInventory", new OperationResponseListJsonModel(true, "Inventory was not found"));
         }
@@ -497,7 +495,7 @@ namespace MeasureOrderEntryService.Model
                 OperationResponseList response = purOrder.CancelPO(batchJob);
                 if ((!response.IsError) && (!response.IsException))
                 {
-                    rt = new AbstractMessageHandlerResponse("Inventory_PurchaseOrderCancelPO", false, new OperationResponseListJsonModel(response), (QueryParameters)null);
+                    rt = new AbstractMessageHandlerResponse("Inventory_PurchaseOrderCancelPO", false, new OperationResponseListJsonModel(response), null);
                 }
                 else
                 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NLog;
 using Newtonsoft.Json.Linq;
 using Rfms.Model.Query;
 using Rfms.JsonModel.GridDataSources;
@@ -11,7 +10,6 @@ using Rfms.JsonModel.Common;
 using Rfms.Model.Common;
 using Rfms.Model.Common.Attachments;
 using System;
-using Rfms.Model;
 using Rfms.Communication.Center;
 
 namespace MeasureOrderEntryService.Model
@@ -27,17 +25,17 @@ namespace MeasureOrderEntryService.Model
 
             List<QuoteCostComparisonDataRowJsonModel> modelList = new List<QuoteCostComparisonDataRowJsonModel>();
 
-            List<int> stageNum = this.GetParameter<List<int>>(ParameterNames.QUOTE_STAGE_NUM, jObject, new List<int>());
+            List<int> stageNums = this.GetParameter<List<int>>(ParameterNames.QUOTE_STAGE_NUM, jObject, new List<int>());
             List<string> economicSzns = this.GetParameter<List<string>>(ParameterNames.ECONOMIC_SZNS, jObject, new List<string>());
             string cabinetStyle = this.GetParameter<string>(ParameterNames.CABSTYLE, jObject, "");
             Rfms.Model.Types.Date testDate = this.GetParameter<Rfms.Model.Types.Date>(ParameterNames.TEST_DATE, jObject, Rfms.Model.Types.Date.Now);
             bool useSalesEstimates = this.GetParameter<bool>(ParameterNames.USE_SALES_ESTIMATES, jObject, false);
 
-            List<Rfms.Model.GridDataSources.QuoteCostComparisonReportDataRow> modellist = Rfms.Model.GridDataSources.QuoteCostComparisonReportDataRow.List(stageNum, economicSzns, cabinetStyle, testDate, useSalesEstimates);
+            List<Rfms.Model.GridDataSources.QuoteCostComparisonReportDataRow> reportRows = Rfms.Model.GridDataSources.QuoteCostComparisonReportDataRow.List(stageNums, economicSzns, cabinetStyle, testDate, useSalesEstimates);
 
-            if (modellist != null)
+            if (reportRows != null)
             {
-                foreach (var model in modellist)
+                foreach (var model in reportRows)
                 {
                     modelList.Add(new QuoteCostComparisonDataRowJsonModel(model));
                 }
@@ -211,20 +209,20 @@ namespace MeasureOrderEntryService.Model
 
             try
             {
-                AttachmentParameters attachemntParam = new AttachmentParameters(pictureGroup, param1, param2, param3);
+                AttachmentParameters attachmentParam = new AttachmentParameters(pictureGroup, param1, param2, param3);
 
                 (Attachment model, string errorMessage) attachmentResult = (null, "");
 
                 if (!string.IsNullOrWhiteSpace(docType))
                 {
-                     attachmentResult = Attachment.Add(docType, fileName, tags, docType, attachemntParam, relatedRecordId, true);
+                     attachmentResult = Attachment.Add(docType, fileName, tags, docType, attachmentParam, relatedRecordId, true);
                 }
                 else
                 {
 
                     byte[] base64DecodedBytes = Convert.FromBase64String(DownloadBase64Blob(base64FileData));
 
-                    attachmentResult = Attachment.Add(base64DecodedBytes, fileName, tags, docType, attachemntParam, relatedRecordId, false);
+                    attachmentResult = Attachment.Add(base64DecodedBytes, fileName, tags, docType, attachmentParam, relatedRecordId, false);
                 }
 
                 CommunicationJsonModel communicationJsonModel = null;
@@ -323,9 +321,9 @@ namespace MeasureOrderEntryService.Model
             if (pictureGroup != PictureGroups.UNKNOWN)
             {
                 List<AttachmentJsonModel> list = new List<AttachmentJsonModel>();
-                AttachmentParameters attachemntParam = new AttachmentParameters(pictureGroup, param1, param2, param3);
+                AttachmentParameters attachmentParam = new AttachmentParameters(pictureGroup, param1, param2, param3);
 
-                foreach (var att in Attachment.List(attachemntParam))
+                foreach (var att in Attachment.List(attachmentParam))
                 {
                     list.Add(new AttachmentJsonModel(att));
                 }
@@ -355,8 +353,8 @@ namespace MeasureOrderEntryService.Model
             try
             {
                 AttachmentJsonModel model = null;
-                AttachmentParameters attachemntParam = new AttachmentParameters(pictureGroup, param1, param2, param3);
-                Attachment att = Attachment.UpdatePaperlessLinking(attachemntParam, attachId);
+                AttachmentParameters attachmentParam = new AttachmentParameters(pictureGroup, param1, param2, param3);
+                Attachment att = Attachment.UpdatePaperlessLinking(attachmentParam, attachId);
 
                 if (att != null)
                 {
@@ -385,7 +383,7 @@ namespace MeasureOrderEntryService.Model
         [MessageHandlerMethod]
         private Rfms.Core.Api.AbstractMessageHandlerResponse Attachment_PaperlessListDocumentTypes(JObject jObject)
         {
-            string param1 = this.GetParameter<string>(ParameterNames.SECTION, jObject, "");
+            string description = this.GetParameter<string>(ParameterNames.SECTION, jObject, "");
             PictureGroups pictureGroup = this.GetParameter<PictureGroups>(ParameterNames.PICTURE_GROUP, jObject, PictureGroups.UNKNOWN);
 
             Rfms.Core.Api.AbstractMessageHandlerResponse response = null;
@@ -396,7 +394,7 @@ namespace MeasureOrderEntryService.Model
 
                 if(DbLogon.SystemConfiguration.CommonSettings.UsePaperless)
                 {
-                    foreach(var type in PaperlessApiWrapper.ListPaperlessDocumentTypes(param1, pictureGroup, 1))
+                    foreach(var type in PaperlessApiWrapper.ListPaperlessDocumentTypes(description, pictureGroup, 1))
                     {
                         list.Add(new PaperlessDocumentTypeJsonModel(type));
                     }
@@ -479,8 +477,8 @@ namespace MeasureOrderEntryService.Model
 
             if (cmNote != null)
             {
-                CMNOTESJsonModel cmNotesSon = new CMNOTESJsonModel(cmNote);
-                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Communication_RemarksGet", false, cmNotesSon);
+                CMNOTESJsonModel cmNotesJsonModel = new CMNOTESJsonModel(cmNote);
+                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Communication_RemarksGet", false, cmNotesJsonModel);
             }
             else
             {
@@ -530,7 +528,7 @@ namespace MeasureOrderEntryService.Model
 
             if (orl.IsError)
             {
-                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Communication_RemarksDelete", new Rfms.JsonModel.OperationResponseListJsonModel(orl)); ;
+                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Communication_RemarksDelete", new Rfms.JsonModel.OperationResponseListJsonModel(orl));
             }
             else
             {
@@ -550,8 +548,8 @@ namespace MeasureOrderEntryService.Model
             
             if (cmNotesType != null)
             {
-                CMRMTYPEJsonModel cmNotesTypeSon = new CMRMTYPEJsonModel(cmNotesType);
-                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Communication_RemarksTypeGet", false, cmNotesTypeSon);
+                CMRMTYPEJsonModel cmNotesTypeJsonModel = new CMRMTYPEJsonModel(cmNotesType);
+                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Communication_RemarksTypeGet", false, cmNotesTypeJsonModel);
             }
             else
             {
@@ -608,7 +606,7 @@ namespace MeasureOrderEntryService.Model
 
             if (orl.IsError)
             {
-                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Communication_RemarksTypeDelete", new Rfms.JsonModel.OperationResponseListJsonModel(orl)); ;
+                response = new Rfms.Core.Api.AbstractMessageHandlerResponse("Communication_RemarksTypeDelete", new Rfms.JsonModel.OperationResponseListJsonModel(orl));
             }
             else
             {
