@@ -758,7 +758,7 @@ namespace MeasureOrderEntryService
             }
             else if (bodySize > (256 * 1024)) //256k request body size limit. Not sure if this includes encoding on the client side though. Since every request should be very small, we'll be conservative and just use 256k.
             {
-                replyMessage = new ServiceBusMessage(RfmsJsonSerializer.SerializeToString((object)"Maximum message response size exceeded", response.Zip));
+                replyMessage = new ServiceBusMessage(RfmsJsonSerializer.SerializeToString("Maximum message response size exceeded", response.Zip));
                 replyMessage.ApplicationProperties["IsError"] = true;
             }
             else
